@@ -1,0 +1,28 @@
+using System.Net.Http;
+using Prism.Navigation;
+using BaseXamarinApp.Business;
+using BaseXamarinApp.Model;
+using BaseXamarinApp.Repository;
+using BaseXamarinApp.Repository.Repository;
+using BaseXamarinApp.StaticClasses;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using XamForms.Controls;
+
+namespace BaseXamarinApp.Views.Appointment
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class AppointmentListPage : ContentPage
+    {
+        /// <summary>
+        /// Handlers named in the XAML (search, refresh) must exist on this class, or the markup
+        /// fails to build.
+        /// </summary>
+        public AppointmentListPage()
+        {
+            // Loads the XAML and assigns named elements; touch no named element before this call.
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,137 @@
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using BaseXamarinApp.Business.Common;
+using BaseXamarinApp.Model;
+
+namespace BaseXamarinApp.Business
+{
+    /// <summary>
+    /// Pass-through to RestCommonService.Current. None of these async methods awaits, so each runs
+    /// to completion on the caller's thread and returns a task that has already finished.
+    /// </summary>
+    public class AppointmentBusiness : IAppointmentBusiness
+    {
+        #region Appointment
+
+        /// <summary>
+        /// The third argument is forwarded unchanged. The page callers build it as a query-string
+        /// fragment, not a bare id.
+        /// </summary>
+        public async Task<IEnumerable<AppointmentItemModel>> GetAppointmentCategoryList(string customername, string apikey, string categoryId)
+        {
+            var getAppointmentCategoryList = RestCommonService.Current.RetrieveCategoryListAppointment(
+                   customername, apikey, categoryId);
+            return getAppointmentCategoryList;
+        }
+
+        public async Task<IEnumerable<AppointmentItemModel>> GetAppointmentServiceList(string customername, string apikey, string serviceId)
+        {
+            var getAppointmentServiceList = RestCommonService.Current.RetrieveAppointmentServiceList(
+                   customername, apikey, serviceId);
+            return getAppointmentServiceList;
+        }
+
+        /// <summary>
+        /// The provider page passes a fragment here such as "&amp;serviceId=5&amp;locationId=2".
+        /// </summary>
+        public async Task<IEnumerable<AppointmentProviderItemModel>> GetAppointmentProviderList(string customername, string apikey, string serviceId)
+        {
+            var getAppointmentProviderList = RestCommonService.Current.RetrieveAppointmentProviderList(
+                   customername, apikey, serviceId);
+            return getAppointmentProviderList;
+        }
+
+
+        /// <summary>
+        /// The provider page passes "&amp;serviceId=5" here. An empty result makes the caller skip
+        /// the add-on page.
+        /// </summary>
+        public async Task<IEnumerable<AppointmentAddOnItemModel>> GetAppointmentAddOnList(string customername, string apikey, string serviceId)
+        {
+            var getAppointmentAddOnList = RestCommonService.Current.RetrieveAppointmentAddOnList(
+                   customername, apikey, serviceId);
+            return getAppointmentAddOnList;
+        }
+
+        /// <summary>
+        /// Forwards the purchase-number argument as given. This layer adds no checks or defaults.
+        /// </summary>
+        public async Task<IEnumerable<AppointmentSlotItemModel>> GetAppointmentSlotList(string customername, string apikey, string pURNumber)
+        {
+            var getAppointmentSlotList = RestCommonService.Current.RetrieveAppointmentSlotList(
+                   customername, apikey, pURNumber);
+            return getAppointmentSlotList;
+        }
+
+        /// <summary>
+        /// Every commaSeprated* string must hold one entry per person, in the same order across the
+        /// lists, so that entry i in each list describes the same person. noofPersons is forwarded
+        /// as given and is not checked against those lists.
+        /// </summary>
+        public async Task<IEnumerable<ScheduleAppointmentItemModel>> ScheduleAppointmentPOST(string customername, string apikey, string locationId, string serviceId, string providerId, string timeZoneId, string timeZoneName, string appointmentDate,
+            string appointmentTime, string duration, string addOnIds, string commaSepratedFirstName, string commaSepratedLastName, string commaSepratedEmail, string commaSepratedMobileNumber, string commaSepratedCountryCode,
+            string commaSepratedNotes, int noofPersons, string purchaseNumber, bool noAppointmentSlot)
+        {
+            var getScheduleAppointmentItemModel = RestCommonService.Current.ScheduleAppointmentPOST(
+                   customername, apikey, locationId, serviceId, providerId, timeZoneId, timeZoneName, appointmentDate, appointmentTime, duration, addOnIds, commaSepratedFirstName, commaSepratedLastName, commaSepratedEmail, commaSepratedMobileNumber, commaSepratedCountryCode, commaSepratedNotes, noofPersons, purchaseNumber, noAppointmentSlot);
+            return getScheduleAppointmentItemModel;
+        }
+
+
+        /// <summary>
+        /// Same contract as ScheduleAppointmentPOST, but without date, time or duration. Use this
+        /// variant when the service sets NoSlotSelection.
+        /// </summary>
+        public async Task<IEnumerable<ScheduleAppointmentItemModel>> ScheduleAppointmentWithNoSlotPOST(string customername, string apikey, string locationId, string serviceId, string providerId, string timeZoneId, string timeZoneName,
+            string addOnIds, string commaSepratedFirstName, string commaSepratedLastName, string commaSepratedEmail, string commaSepratedMobileNumber, string commaSepratedCountryCode,
+            string commaSepratedNotes, int noofPersons, string purchaseNumber, bool noAppointmentSlot)
+        {
+            var getScheduleAppointmentItemModel = RestCommonService.Current.ScheduleAppointmentWithNoSlotPOST(
+                   customername, apikey, locationId, serviceId, providerId, timeZoneId, timeZoneName, addOnIds, commaSepratedFirstName, commaSepratedLastName, commaSepratedEmail, commaSepratedMobileNumber, commaSepratedCountryCode, commaSepratedNotes, noofPersons, purchaseNumber, noAppointmentSlot);
+            return getScheduleAppointmentItemModel;
+        }
+
+        /// <summary>
+        /// The customer's appointments are keyed by device id rather than by a user account.
+        /// </summary>
+        public async Task<IEnumerable<CustomerAppointmentItemModel>> GetCustomerAppointments(string customername, string apikey, string devicedid)
+        {
+            var getCustomerAppointments = RestCommonService.Current.RetrieveCustomerAppointments(
+                   customername, apikey, devicedid);
+            return getCustomerAppointments;
+        }
+
+        public async Task<IEnumerable<HistoryAppointmentsItemModel>> GetHistoryAppointments(string customername, string apikey, string devicedid)
+        {
+            var getHistoryAppointments = RestCommonService.Current.RetrieveHistoryAppointments(
+                   customername, apikey, devicedid);
+            return getHistoryAppointments;
+        }
+
+        public async Task<IEnumerable<UpcomingAppointmentsItemModel>> GetUpcomingAppointments(string customername, string apikey, string devicedid)
+        {
+            var getUpcomingAppointments = RestCommonService.Current.RetrieveUpcomingAppointments(
+                   customername, apikey, devicedid);
+            return getUpcomingAppointments;
+        }
+
+        public async Task<IEnumerable<CustomerAppointmentPurchaseItemModel>> GetCustomerAppointmentPurchaseHistory(string customername, string apikey, string devicedid)
+        {
+            var getCustomerAppointmentPurchaseHistory = RestCommonService.Current.RetrieveCustomerAppointmentsPurchaseHistory(
+                   customername, apikey, devicedid);
+            return getCustomerAppointmentPurchaseHistory;
+        }
+
+        /// <summary>
+        /// The provider page passes "&amp;providerId=..&amp;serviceId=.." as the third argument.
+        /// Only AdditionalPersonsAllowed from the last returned item decides the route.
+        /// </summary>
+        public async Task<IEnumerable<MaximumallowedpersonsModel>> GetMaxAllowedPersonsList(string customername, string apikey, string queryParameter)
+        {
+            var getMaxAllowedPersonsList = RestCommonService.Current.RetrieveMaxAllowedPersonsList(
+                   customername, apikey, queryParameter);
+            return getMaxAllowedPersonsList;
+        }
+        #endregion
+    }
+}

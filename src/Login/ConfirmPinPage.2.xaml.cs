@@ -1,0 +1,31 @@
+using BaseXamarinApp.Helpers;
+using BaseXamarinApp.Model;
+using BaseXamarinApp.Services;
+using BaseXamarinApp.ViewModels;
+using BaseXamarinApp.ViewModels.Login;
+using CarouselView.FormsPlugin.Abstractions;
+using Plugin.Fingerprint;
+using Prism.Common;
+using Rg.Plugins.Popup.Extensions;
+using System;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace BaseXamarinApp.Views.Login
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class ConfirmPinPage : ContentPage
+    {
+        /// <summary>
+        /// OneWayToSource makes the page push the entered PIN out to whatever binds to it; changes
+        /// made by the binding source never flow back. The declaring type given is PinPage, not
+        /// this page.
+        /// </summary>
+        public static BindableProperty PinProperty = BindableProperty.Create("Pin", typeof(String), typeof(PinPage), default(string), defaultBindingMode: BindingMode.OneWayToSource);
+        /// <summary>
+        /// Registered under the name "CnfPin" rather than matching the field name, so bindings must
+        /// use "CnfPin".
+        /// </summary>
+        public static BindableProperty PincnfProperty = BindableProperty.Create("CnfPin", typeof(String), typeof(PinPage), default(string), defaultBindingMode: BindingMode.OneWayToSource);
+    }
+}

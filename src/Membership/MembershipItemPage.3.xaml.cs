@@ -1,0 +1,17 @@
+using BaseXamarinApp.Business;
+using BaseXamarinApp.ViewModels.Membership;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace BaseXamarinApp.Views.Membership
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class MembershipItemPage : ContentPage
+    {
+        /// <summary>
+        /// Only assigned at construction because the field is readonly; it holds this page's item
+        /// view model.
+        /// </summary>
+        private readonly MembershipItemViewModel _viewModel;
+    }
+}

@@ -1,0 +1,11 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace BaseXamarinApp.Views.Membership
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class MembershipListPage : ContentPage
+    {
+
+    }
+}

@@ -1,0 +1,8 @@
+using Xamarin.Forms;
+
+namespace BaseXamarinApp.Views.Notification
+{
+    public partial class ChatPage : ContentPage
+    {
+    }
+}
