@@ -145,7 +145,7 @@ namespace BaseXamarinApp.Views
 
         void RadioButton_Clicked(object sender, EventArgs e)
         {
-            DisplayAddressDetailsModel obj = (DisplayAddressDetailsModel)(sender as RadioButton).BindingContext;
+            DisplayAddressDetailsModel obj = (DisplayAddressDetailsModel)(sender as Plugin.InputKit.Shared.Controls.RadioButton).BindingContext;
             _addressDetailsModelList.Where(w => w.IsSelected == true).ToList().ForEach(w => w.IsSelected = false);
             _addressDetailsModelList.Where(w => w.AddressId == obj.AddressId).Select(w => w.IsSelected = true).ToList();
             SavedAddressList.ItemsSource = _addressDetailsModelList;

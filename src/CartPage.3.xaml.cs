@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Web;
 using BaseXamarinApp.Business;
 using BaseXamarinApp.Model;
 using BaseXamarinApp.ViewModels;

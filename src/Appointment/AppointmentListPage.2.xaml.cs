@@ -1,5 +1,4 @@
 using System.Net.Http;
-using Prism.Navigation;
 using BaseXamarinApp.Business;
 using BaseXamarinApp.Model;
 using BaseXamarinApp.Repository;

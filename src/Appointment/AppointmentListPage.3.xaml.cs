@@ -55,7 +55,7 @@ namespace BaseXamarinApp.Views.Appointment
                         var down = new Label { StyleId = "down", Padding = new Thickness(5, 5, 10, 5), WidthRequest = 40, HorizontalOptions = LayoutOptions.EndAndExpand, VerticalOptions = LayoutOptions.CenterAndExpand, Text = "\uE90C", FontSize = 28 };
                         // Registered as "down" so the chevron can be looked up by name in this
                         // cell's scope.
-                        nameScope.RegisterName("down", down);
+                        ((INameScope)nameScope).RegisterName("down", down);
                         down.SetDynamicResource(VisualElement.StyleProperty, "FaIcons");
                         down.SetDynamicResource(Label.FontFamilyProperty, "Fonticomoon");
                         down.SetDynamicResource(Label.TextColorProperty, "DataGroupTextColor");

@@ -1,5 +1,3 @@
-using Prism;
-using Prism.Ioc;
 
 using BaseXamarinApp.Services.Resource;
 using BaseXamarinApp.Services.Validation;
@@ -16,7 +14,6 @@ using BaseXamarinApp.Views.Appointment;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Rg.Plugins.Popup.Extensions;
-using Rg.Plugins.Popup.Contracts;
 using BaseXamarinApp.Controls;
 
 namespace BaseXamarinApp.Views.Appointment

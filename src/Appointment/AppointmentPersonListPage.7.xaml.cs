@@ -1,9 +1,7 @@
-using Business;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using CarouselView.FormsPlugin.Abstractions;
 using Unity;
-using Model;
 using Newtonsoft.Json;
 using System.Net.Http;
 using System.Net.Http.Headers;

@@ -9,7 +9,6 @@ using BaseXamarinApp.Repository;
 using BaseXamarinApp.Repository.BookingRepository;
 using BaseXamarinApp.Repository.UserRepository;
 using CarouselView.FormsPlugin.Abstractions;
-using FFImageLoading;
 using Rg.Plugins.Popup.Extensions;
 using Xamarin.Forms;
 using Xamarin.Essentials;
@@ -20,7 +19,6 @@ using Point = BaseXamarinApp.Models.Point;
 using Xamarin.Forms.Xaml;
 using System.Runtime.CompilerServices;
 using Plugin.LatestVersion;
-using Plugin.LatestVersion.Abstractions;
 
 namespace BaseXamarinApp.Views.Appointment
 {

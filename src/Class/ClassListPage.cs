@@ -2,7 +2,6 @@ using BaseXamarinApp.Controls;
 using BaseXamarinApp.Models.Response;
 using BaseXamarinApp.Utility;
 using BaseXamarinApp.ViewModels.Class;
-using Prism.Navigation;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using static BaseXamarinApp.Rest.ApiCallHelper;

@@ -6,7 +6,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
 using static Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page;
 using BaseXamarinApp.PlatformServices;
-using Microsoft.Practices.ServiceLocation;
 
 using BaseXamarinApp.Model.DashboardModel;
 using CarouselView.FormsPlugin.Abstractions;

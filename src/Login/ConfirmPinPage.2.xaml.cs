@@ -5,7 +5,6 @@ using BaseXamarinApp.ViewModels;
 using BaseXamarinApp.ViewModels.Login;
 using CarouselView.FormsPlugin.Abstractions;
 using Plugin.Fingerprint;
-using Prism.Common;
 using Rg.Plugins.Popup.Extensions;
 using System;
 using Xamarin.Forms;

@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using BaseXamarinApp.Business;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Prism.Common;
 using BaseXamarinApp.Views.Record;
 using ImageCircle.Forms.Plugin.Abstractions;
 using BaseXamarinApp.Repository;

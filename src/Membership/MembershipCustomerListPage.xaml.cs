@@ -5,7 +5,6 @@ using BaseXamarinApp.Views.PopUp;
 using Newtonsoft.Json;
 using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
-using Rg.Plugins.Popup;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,7 +1,6 @@
 using BaseXamarinApp.Model;
 using Xamarin.Forms;
 using Business;
-using BusinessEntities;
 using BaseXamarinApp.Validation;
 using BaseXamarinApp.Common;
 using Xamarin.Essentials;

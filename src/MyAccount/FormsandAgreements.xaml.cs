@@ -7,7 +7,6 @@ using BaseXamarinApp.Views.Merchents;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using Xamarin.Forms.PlatformConfiguration.WindowsSpecific;
 using Xamarin.Forms.Xaml;
 using static BaseXamarinApp.CustomControls.BindablePicker;
 using Page = Xamarin.Forms.Page;

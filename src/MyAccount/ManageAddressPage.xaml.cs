@@ -1,6 +1,5 @@
 using BaseXamarinApp.Business;
 using BaseXamarinApp.Model;
-using Rg.Plugins.Popup;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -4,8 +4,6 @@ using BaseXamarinApp.Models;
 using BaseXamarinApp.Views.Login;
 using BaseXamarinApp.ViewModels;
 using Newtonsoft.Json;
-using Prism.Common;
-using Prism.Navigation;
 using System;
 using System.Collections.Generic;
 using BaseXamarinApp.UserDialogUtils;
@@ -16,7 +14,6 @@ using BaseXamarinApp.Model.ServiceRequest;
 using BaseXamarinApp.Model.ServiceResponse;
 
 using Xamarin.Forms;
-using static Xamarin.Essentials.Permissions;
 
 using BaseXamarinApp.Business.CommonApi;
 

@@ -2,7 +2,6 @@ namespace BaseXamarinApp.Views.MyAccount
 {
     using System;
     using System.Collections.Generic;
-    using System.Data;
     using System.Linq;
     using System.Threading.Tasks;
     using Business;

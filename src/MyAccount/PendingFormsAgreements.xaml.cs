@@ -1,7 +1,6 @@
 using BaseXamarinApp.Business;
 using BaseXamarinApp.DataWrapper;
 using BaseXamarinApp.Model;
-using Prism.Logging;
 using Rg.Plugins.Popup.Extensions;
 using System;
 using System.Collections.Generic;

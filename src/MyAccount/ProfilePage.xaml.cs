@@ -1,7 +1,6 @@
 using BaseXamarinApp.Business;
 using BaseXamarinApp.Model;
 using BaseXamarinApp.Views.PopUp;
-using Prism;
 using Rg.Plugins.Popup.Services;
 using SQLite;
 using System;

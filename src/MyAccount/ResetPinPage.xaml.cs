@@ -1,6 +1,5 @@
 using System;
 using BaseXamarinApp.Common;
-using Prism.Navigation;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using BaseXamarinApp.PopUp;

@@ -14,7 +14,6 @@ using Rg.Plugins.Popup.Extensions;
 using System.Net.Http;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Prism.Services;
 using BaseXamarinApp.Models.Menu;
 using BaseXamarinApp.Views.AboutAndLogin;
 using Newtonsoft.Json;

@@ -1,6 +1,4 @@
 using BaseXamarinApp.Services;
-using Prism.Commands;
-using Prism.Navigation;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Unity;

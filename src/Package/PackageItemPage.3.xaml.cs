@@ -1,5 +1,3 @@
-using BaseAppMultilingualization.Constant;
-using Prism.Navigation;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;

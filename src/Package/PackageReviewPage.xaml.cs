@@ -1,7 +1,6 @@
 using BaseXamarinApp.Business;
 using BaseXamarinApp.Model;
 using BaseXamarinApp.Views.PopUp;
-using Prism.Services;
 using Rg.Plugins.Popup.Services;
 using System;
 using System.Linq;

@@ -1,4 +1,3 @@
-using Prism.Navigation;
 using Unity;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -1,7 +1,6 @@
 using BaseXamarinApp.Business;
 using BaseXamarinApp.PlacesSearchBar;
 using Newtonsoft.Json;
-using Plugin.InputKit.Shared.Helpers;
 using System.Net.Http;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
