@@ -2,12 +2,8 @@ using System;
 
 using BaseXamarinApp.Common;
 
-using BaseXamarinApp.ViewModels;
 using BaseXamarinApp.Model;
 using BaseXamarinApp.Business;
-using BaseXamarinApp.Helpers;
-using static BaseXamarinApp.Common.TranslateExtension;
-using static BaseXamarinApp.Model.ClientBaseModel;
 using Xamarin.Forms.Xaml;
 
 namespace BaseXamarinApp.Views

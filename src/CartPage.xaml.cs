@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using BaseXamarinApp.Business;
-using BaseXamarinApp.Helper;
 using BaseXamarinApp.Model;
 using Newtonsoft.Json;
 using Rg.Plugins.Popup.Services;

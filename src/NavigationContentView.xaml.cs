@@ -1,8 +1,6 @@
 using BaseXamarinApp.Business;
 using BaseXamarinApp.Common;
-using BaseXamarinApp.Common.Extensions;
 using BaseXamarinApp.Model;
-using BaseXamarinApp.Model.Request;
 using Newtonsoft.Json;
 using Rg.Plugins.Popup.Services;
 using SQLite;

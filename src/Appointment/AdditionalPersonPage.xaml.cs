@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using BaseXamarinApp.Common;
-using BaseXamarinApp.Language;
 using BaseXamarinApp.Model;
 using Newtonsoft.Json;
 using Xamarin.Essentials;

@@ -2,8 +2,6 @@ using System.Net.Http;
 using BaseXamarinApp.Business;
 using BaseXamarinApp.Model;
 using BaseXamarinApp.Repository;
-using BaseXamarinApp.Repository.Repository;
-using BaseXamarinApp.StaticClasses;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

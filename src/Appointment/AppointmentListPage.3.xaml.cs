@@ -1,7 +1,5 @@
 namespace BaseXamarinApp.Views.Appointment
 {
-    using BaseXamarinApp.Helpers;
-    using BaseXamarinApp.ViewModel;
     using Unity;
     using Xamarin.Forms;
     using Xamarin.Forms.Internals;

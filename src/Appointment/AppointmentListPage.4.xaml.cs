@@ -1,20 +1,12 @@
 
-using BaseXamarinApp.Services.Resource;
-using BaseXamarinApp.Services.Validation;
-using BaseXamarinApp.Services.MessageProvider;
-using BaseXamarinApp.Services.Location;
 
 using BaseXamarinApp.Model;
-using BaseXamarinApp.Resource;
 using BaseXamarinApp.Common;
-using BaseXamarinApp.Interface;
-using BaseXamarinApp.Views.Common;
 using BaseXamarinApp.Views.Appointment;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Rg.Plugins.Popup.Extensions;
-using BaseXamarinApp.Controls;
 
 namespace BaseXamarinApp.Views.Appointment
 {

@@ -1,9 +1,5 @@
-using BaseXamarinApp.Business.Appointment;
 using BaseXamarinApp.Model;
 using BaseXamarinApp.PlacesSearchBar;
-using BaseXamarinApp.ViewModels;
-using BaseXamarinApp.ViewModels.Appointment;
-using BaseXamarinApp.ViewModels.Shop;
 using Plugin.Fingerprint;
 using Plugin.Fingerprint.Abstractions;
 using Rg.Plugins.Popup.Extensions;

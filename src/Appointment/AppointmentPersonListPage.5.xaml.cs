@@ -8,7 +8,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using System.Net.Http;
 using System.Net.Http.Headers;
-using BaseXamarinApp.CustomControl;
 using BaseXamarinApp.Views.PopUp;
 using Newtonsoft.Json;
 using Application = Xamarin.Forms.Application;

@@ -1,7 +1,5 @@
 using BaseXamarinApp.Common;
 using BaseXamarinApp.Model;
-using BaseXamarinApp.Model.ENUM;
-using BaseXamarinApp.Model.ViewModel;
 using BaseXamarinApp.Repository;
 using Unity;
 using Xamarin.Forms;

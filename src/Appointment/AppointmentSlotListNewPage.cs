@@ -1,8 +1,6 @@
 using System;
 using BaseXamarinApp.Business;
-using BaseXamarinApp.Base;
 using BaseXamarinApp.Custom;
-using BaseXamarinApp.Helper;
 using BaseXamarinApp.Model;
 using BaseXamarinApp.Views.Login;
 using Xamarin.Forms;

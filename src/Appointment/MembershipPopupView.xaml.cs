@@ -1,4 +1,3 @@
-using BaseXamarinApp.Helpers;
 using Rg.Plugins.Popup.Pages;
 using System;
 using Xamarin.Forms;

@@ -1,5 +1,4 @@
 using BaseXamarinApp.Business;
-using BaseXamarinApp.Library;
 using BaseXamarinApp.Model;
 using BaseXamarinApp.Views.PopUp;
 using Rg.Plugins.Popup.Services;

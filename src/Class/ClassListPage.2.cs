@@ -1,4 +1,3 @@
-using BaseXamarinApp.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

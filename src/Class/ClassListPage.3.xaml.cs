@@ -1,7 +1,4 @@
-using BaseXamarinApp.Business.Library;
 using BaseXamarinApp.Model;
-using BaseXamarinApp.Repository.Repository;
-using BaseXamarinApp.ViewModels.Class;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

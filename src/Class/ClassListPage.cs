@@ -1,10 +1,5 @@
-using BaseXamarinApp.Controls;
-using BaseXamarinApp.Models.Response;
-using BaseXamarinApp.Utility;
-using BaseXamarinApp.ViewModels.Class;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static BaseXamarinApp.Rest.ApiCallHelper;
 
 
 namespace BaseXamarinApp.Views.Class

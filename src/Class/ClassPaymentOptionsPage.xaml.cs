@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using BaseXamarinApp.Business;
 using BaseXamarinApp.Model;
-using BaseXamarinApp.Model.Profile;
-using BaseXamarinApp.Views.Common;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -1,15 +1,8 @@
-using BaseXamarinApp.ViewModels;
-using BaseXamarinApp.GlobalResources;
-using BaseXamarinApp.ErrorHandling;
-using BaseXamarinApp.Resx;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
 using static Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page;
-using BaseXamarinApp.PlatformServices;
 
-using BaseXamarinApp.Model.DashboardModel;
 using CarouselView.FormsPlugin.Abstractions;
-using BaseXamarinApp.Model.TransactionsModel;
 
 namespace BaseXamarinApp.Views.Dashboard
 {

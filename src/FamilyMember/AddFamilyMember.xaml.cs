@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using BaseXamarinApp.Common;
-using BaseXamarinApp.Resources;
 using BaseXamarinApp.Views.PopUp;
 using Xamarin.Forms.Xaml;
 

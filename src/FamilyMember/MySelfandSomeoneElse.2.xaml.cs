@@ -1,11 +1,8 @@
 using BaseXamarinApp.Business;
 using BaseXamarinApp.Common;
 using BaseXamarinApp.Model;
-using BaseXamarinApp.Service;
 using BaseXamarinApp.Views.Appointment;
 using BaseXamarinApp.Views.PopUp;
-using BaseXamarinApp.UtilSettings;
-using BaseXamarinApp.Views.Bookmark;
 using Newtonsoft.Json;
 using Rg.Plugins.Popup.Extensions;
 using System;

@@ -1,13 +1,9 @@
 using Xamarin.Forms;
 
-using BaseXamarinApp.ViewModels;
 using BaseXamarinApp.Model;
-using BaseXamarinApp.Managers;
 using BaseXamarinApp.Common;
-using BaseXamarinApp.ViewModels.FamilyMember;
 using Rg.Plugins.Popup.Services;
 using System.Linq.Expressions;
-using BaseXamarinApp.Views.Popups;
 
 namespace BaseXamarinApp.Views.FamilyMember {
     public partial class MySelfandSomeoneElse : Xamarin.Forms.ContentPage {

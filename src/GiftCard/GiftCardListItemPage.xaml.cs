@@ -1,14 +1,11 @@
 using BaseXamarinApp.Business;
 using BaseXamarinApp.Model;
-using BaseXamarinApp.Model.BookingModel;
 using BaseXamarinApp.Views.PopUp;
-using BaseXamarinApp.Views.Page;
 using System;
 using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Rg.Plugins.Popup.Services;
-using BaseXamarinApp.CustomControl;
 using Xamarin.Essentials;
 using BaseXamarinApp.Common;
 

@@ -1,8 +1,4 @@
-using BaseXamarinApp.Helpers;
 using BaseXamarinApp.Model;
-using BaseXamarinApp.Services;
-using BaseXamarinApp.ViewModels;
-using BaseXamarinApp.ViewModels.Login;
 using CarouselView.FormsPlugin.Abstractions;
 using Plugin.Fingerprint;
 using Rg.Plugins.Popup.Extensions;

@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using BaseXamarinApp.Business;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using BaseXamarinApp.Views.Record;
 using ImageCircle.Forms.Plugin.Abstractions;
 using BaseXamarinApp.Repository;
 using BaseXamarinApp.Views.Sidebar;

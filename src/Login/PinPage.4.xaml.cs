@@ -1,7 +1,3 @@
-using BaseXamarinApp.CustomControl;
-using BaseXamarinApp.DataConstants;
-using BaseXamarinApp.Helpers;
-using BaseXamarinApp.Resx;
 using Plugin.Fingerprint;
 using Plugin.Fingerprint.Abstractions;
 using Rg.Plugins.Popup.Pages;

@@ -1,5 +1,4 @@
 using BaseXamarinApp.Business;
-using BaseXamarinApp.ViewModels.Membership;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,5 +1,3 @@
-using BaseXamarinApp.ViewModels.Membership;
-using BaseXamarinApp.Helpers;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

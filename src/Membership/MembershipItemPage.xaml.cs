@@ -1,7 +1,6 @@
 using Rg.Plugins.Popup.Services;
 using BaseXamarinApp.Business;
 using BaseXamarinApp.Model;
-using BaseXamarinApp.Views.Features;
 using BaseXamarinApp.Views.PopUp;
 using System;
 using System.Collections.Generic;

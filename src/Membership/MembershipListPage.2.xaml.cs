@@ -1,7 +1,5 @@
 using BaseXamarinApp.Model;
 using Xamarin.Forms;
-using Business;
-using BaseXamarinApp.Validation;
 using BaseXamarinApp.Common;
 using Xamarin.Essentials;
 

@@ -1,6 +1,4 @@
-using BaseXamarinApp.Business.MyAccount;
 using BaseXamarinApp.Model;
-using BaseXamarinApp.ViewModels.MyAccount;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -4,7 +4,6 @@ using System.Diagnostics;
 
 using BaseXamarinApp.Model;
 
-using BaseXamarinApp.ViewModels;
 
 using Rg.Plugins.Popup.Extensions;
 

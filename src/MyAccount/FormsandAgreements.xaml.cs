@@ -3,12 +3,10 @@ using System.Net.Http;
 using BaseXamarinApp.Business;
 using BaseXamarinApp.CustomControls;
 using BaseXamarinApp.Model;
-using BaseXamarinApp.Views.Merchents;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static BaseXamarinApp.CustomControls.BindablePicker;
 using Page = Xamarin.Forms.Page;
 
 namespace BaseXamarinApp.Views.MyAccount

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using BaseXamarinApp.Common;
-using PaymentIntegration;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,21 +1,13 @@
 using BaseXamarinApp.Common;
-using BaseXamarinApp.Constants;
-using BaseXamarinApp.Models;
 using BaseXamarinApp.Views.Login;
-using BaseXamarinApp.ViewModels;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
-using BaseXamarinApp.UserDialogUtils;
-using BaseXamarinApp.Controller;
 using Rg.Plugins.Popup.Extensions;
 
-using BaseXamarinApp.Model.ServiceRequest;
-using BaseXamarinApp.Model.ServiceResponse;
 
 using Xamarin.Forms;
 
-using BaseXamarinApp.Business.CommonApi;
 
 namespace BaseXamarinApp.Views.MyAccount
 {

@@ -1,6 +1,4 @@
 using System;
-using BaseXamarinApp.Model.MyResponseModel;
-using BaseXamarinApp.Utility;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,5 +1,4 @@
 using BaseXamarinApp.Business;
-using BaseXamarinApp.DataWrapper;
 using BaseXamarinApp.Model;
 using Rg.Plugins.Popup.Extensions;
 using System;

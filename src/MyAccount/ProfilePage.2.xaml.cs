@@ -1,7 +1,5 @@
 using BaseXamarinApp.Business;
 using BaseXamarinApp.Model;
-using BaseXamarinApp.Resources.Language;
-using BaseXamarinApp.Statics;
 using Plugin.Fingerprint.Abstractions;
 using Plugin.Media;
 using System;

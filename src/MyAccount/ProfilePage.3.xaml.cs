@@ -1,11 +1,6 @@
 using BaseXamarinApp.Business;
 using BaseXamarinApp.Common;
 using BaseXamarinApp.Model;
-using BaseXamarinApp.Model.Filters;
-using BaseXamarinApp.Resources;
-using BaseXamarinApp.Service;
-using BaseXamarinApp.ServiceCalls;
-using BaseXamarinApp.Validations;
 using Plugin.InputKit.Shared.Controls;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

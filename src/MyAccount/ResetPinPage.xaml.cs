@@ -2,7 +2,6 @@ using System;
 using BaseXamarinApp.Common;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using BaseXamarinApp.PopUp;
 using BaseXamarinApp.Views.PopUp;
 using BaseXamarinApp.Views.Dashboard;
 using Newtonsoft.Json;

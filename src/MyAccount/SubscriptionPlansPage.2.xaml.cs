@@ -1,5 +1,4 @@
 using BaseXamarinApp.Model;
-using BaseXamarinApp.ViewModels.Master;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

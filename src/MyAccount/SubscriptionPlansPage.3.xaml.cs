@@ -1,5 +1,3 @@
-using BaseXamarinApp.Utility;
-using BaseXamarinApp.ViewModel;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

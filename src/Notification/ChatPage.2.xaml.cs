@@ -1,9 +1,5 @@
 using BaseXamarinApp.Business;
-using BaseXamarinApp.ChatHub;
-using BaseXamarinApp.CustomizedControls;
 using BaseXamarinApp.Model;
-using BaseXamarinApp.Services.Navigation;
-using BaseXamarinApp.ViewModels.Notification;
 using Newtonsoft.Json;
 using Plugin.LatestVersion;
 using Plugin.Media;

@@ -1,8 +1,3 @@
-using BaseXamarinApp.Enums;
-using BaseXamarinApp.Repository.Constants;
-using BaseXamarinApp.Repository.Enums;
-using BaseXamarinApp.ViewModel;
-using BaseXamarinApp.ViewModel.Notification;
 using ImageCircle.Forms.Plugin.Abstractions;
 using Plugin.Media;
 using System;

@@ -1,7 +1,3 @@
-using BaseXamarinApp.DataModel;
-using BaseXamarinApp.Global;
-using BaseXamarinApp.Interface;
-using BaseXamarinApp.ViewModel;
 using Rg.Plugins.Popup.Extensions;
 using Unity;
 using Xamarin.Essentials;

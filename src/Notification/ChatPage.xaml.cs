@@ -13,7 +13,6 @@ using ImageCircle.Forms.Plugin.Abstractions;
 using Device = Xamarin.Forms.Device;
 
 using System.Net.Http;
-using BaseXamarinApp.Views.Profile;
 using Rg.Plugins.Popup.Extensions;
 using System.Threading;
 using System.Timers;

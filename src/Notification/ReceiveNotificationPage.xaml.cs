@@ -1,11 +1,8 @@
-using BaseXamarinApp.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Unity;
 using BaseXamarinApp.Model;
-using BaseXamarinApp.Core;
 using Rg.Plugins.Popup.Services;
-using BaseXamarinApp.Helpers;
 using Plugin.InputKit.Shared.Controls;
 
 namespace BaseXamarinApp.Views.Notification

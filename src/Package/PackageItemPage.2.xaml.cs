@@ -1,7 +1,5 @@
 using BaseXamarinApp.Business;
 using BaseXamarinApp.Model;
-using BaseXamarinApp.Utility;
-using BaseXamarinApp.Resx;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,16 +1,8 @@
 using BaseXamarinApp.Common;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using BaseXamarinApp.Common.Utils;
 using Rg.Plugins.Popup.Extensions;
-using BaseXamarinApp.Controls;
 using PCLAppConfig;
-using BaseXamarinApp.Business.Restore;
-using BaseXamarinApp.Common.Services.Interface;
-using BaseXamarinApp.Model.Packages;
-using BaseXamarinApp.Views.Restore;
-using BaseXamarinApp.Business.Package;
-using BaseXamarinApp.Common.Services;
 
 namespace BaseXamarinApp.Views.Package
 {

@@ -4,7 +4,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using BaseXamarinApp.Views;
-using BaseXamarinApp.BusinessModel;
 using BaseXamarinApp.Common;
 using Unity;
 using Plugin.LatestVersion;

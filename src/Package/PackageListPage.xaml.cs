@@ -5,7 +5,6 @@ using BaseXamarinApp.Business;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using BaseXamarinApp.Model;
-using BaseXamarinApp.Resx;
 using Unity;
 using System.Drawing;
 using Image = Xamarin.Forms.Image;

@@ -1,9 +1,6 @@
 using BaseXamarinApp.Business;
 using BaseXamarinApp.Common;
-using BaseXamarinApp.Messages;
 using BaseXamarinApp.Model;
-using BaseXamarinApp.Repository.Utilities;
-using BaseXamarinApp.Resources;
 using Plugin.InputKit.Shared.Controls;
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,4 @@
 using BaseXamarinApp.Model;
-using BaseXamarinApp.ResourcesDictionaries;
-using BaseXamarinApp.Util;
 using System;
 using System.Collections.Generic;
 using System.Linq;

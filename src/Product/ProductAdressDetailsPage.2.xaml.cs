@@ -6,7 +6,6 @@ using Unity.ServiceLocation;
 using BaseXamarinApp.Business;
 using Rg.Plugins.Popup.Services;
 using BaseXamarinApp.Common;
-using BaseXamarinApp.Common.Popup;
 
 namespace BaseXamarinApp.Views.Product
 {

@@ -1,8 +1,5 @@
 using BaseXamarinApp.Model;
-using BaseXamarinApp.Resx;
-using BaseXamarinApp.ViewModels.Product;
 using Xamarin.Forms;
-using BaseXamarinApp.Services.Controls.ImageSource;
 
 namespace BaseXamarinApp.Views.Product
 {

@@ -9,7 +9,6 @@ using BaseXamarinApp.Business;
 using BaseXamarinApp.Views.MyAccount;
 using BaseXamarinApp.Views.Login;
 using BaseXamarinApp.Views.Notification;
-using BaseXamarinApp.Business.Base;
 using BaseXamarinApp.Views.Dashboard;
 using BaseXamarinApp.Views.Appointment;
 using BaseXamarinApp.Repository;

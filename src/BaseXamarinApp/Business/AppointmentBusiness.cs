@@ -132,6 +132,124 @@ namespace BaseXamarinApp.Business
                    customername, apikey, queryParameter);
             return getMaxAllowedPersonsList;
         }
+
+        public async Task<IEnumerable<AppointmentGroupModel>> GetAppointmentList(string customername, string apikey, string queryParameter)
+        {
+            var getAppointmentList = RestCommonService.Current.GetAppointmentList(
+                   customername, apikey, queryParameter);
+            return getAppointmentList;
+        }
+
+        public async Task<IEnumerable<MembershipByCustomerIdModel>> GetMembershipByCustomerId(string customername, string apikey, string queryParameter)
+        {
+            var getMembershipByCustomerId = RestCommonService.Current.GetMembershipByCustomerId(
+                   customername, apikey, queryParameter);
+            return getMembershipByCustomerId;
+        }
+
+        public async Task<IEnumerable<AppointmentLocationItemModel>> GetAppointmentLocationList(string customername, string apikey, string queryParameter)
+        {
+            var getAppointmentLocationList = RestCommonService.Current.GetAppointmentLocationList(
+                   customername, apikey, queryParameter);
+            return getAppointmentLocationList;
+        }
+
+        public async Task<IEnumerable<AppointmentProductOptionsItemModel>> GetAppointmentProductOptionsList(string customername, string apikey, string queryParameter)
+        {
+            var getAppointmentProductOptionsList = RestCommonService.Current.GetAppointmentProductOptionsList(
+                   customername, apikey, queryParameter);
+            return getAppointmentProductOptionsList;
+        }
+
+        public async Task<IEnumerable<AvailabiltiyCalenderTimeZoneItemModel>> GetCustomersViewAvailabiltiyCalenderTimeZone(string customername, string apikey, string queryParameter)
+        {
+            var getCustomersViewAvailabiltiyCalenderTimeZone = RestCommonService.Current.GetCustomersViewAvailabiltiyCalenderTimeZone(
+                   customername, apikey, queryParameter);
+            return getCustomersViewAvailabiltiyCalenderTimeZone;
+        }
+
+        public async Task<IEnumerable<AppointmentTimeZoneItemModel>> GetAppointmentTimeZonesList(string customername, string apikey, string queryParameter)
+        {
+            var getAppointmentTimeZonesList = RestCommonService.Current.GetAppointmentTimeZonesList(
+                   customername, apikey, queryParameter);
+            return getAppointmentTimeZonesList;
+        }
+
+        public async Task<IEnumerable<AppointmentSlotModelNew>> GetAppointmentSlotListWith10Slots(string customername, string apikey, string queryParameter)
+        {
+            var getAppointmentSlotListWith10Slots = RestCommonService.Current.GetAppointmentSlotListWith10Slots(
+                   customername, apikey, queryParameter);
+            return getAppointmentSlotListWith10Slots;
+        }
+
+        public async Task<IEnumerable<AppointmentSlotModelNew>> GetAppointmentSlotListNew(string customername, string apikey, string queryParameter)
+        {
+            var getAppointmentSlotListNew = RestCommonService.Current.GetAppointmentSlotListNew(
+                   customername, apikey, queryParameter);
+            return getAppointmentSlotListNew;
+        }
+
+        public async Task<System.Collections.ArrayList> GetAppointmentUnAvailableSlots(string customername, string apikey, string queryParameter)
+        {
+            var getAppointmentUnAvailableSlots = RestCommonService.Current.GetAppointmentUnAvailableSlots(
+                   customername, apikey, queryParameter);
+            return getAppointmentUnAvailableSlots;
+        }
+
+        public async Task<IEnumerable<SpecialDateModel>> GetResourceUnavailableList(string customername, string apikey, string queryParameter)
+        {
+            var getResourceUnavailableList = RestCommonService.Current.GetResourceUnavailableList(
+                   customername, apikey, queryParameter);
+            return getResourceUnavailableList;
+        }
+
+        public async Task<string> CheckSelectedSlot(string customername, string apikey, string queryParameter)
+        {
+            var checkSelectedSlot = RestCommonService.Current.CheckSelectedSlot(
+                   customername, apikey, queryParameter);
+            return checkSelectedSlot;
+        }
+
+        public async Task<IEnumerable<AppointmentProviderGroupModel>> GetAppointmentProviderGroupList(string customername, string apikey, string queryParameter)
+        {
+            var getAppointmentProviderGroupList = RestCommonService.Current.GetAppointmentProviderGroupList(
+                   customername, apikey, queryParameter);
+            return getAppointmentProviderGroupList;
+        }
+
+        public async Task<ItemFormsAgreementsModel> GetFromsAgreementsByAppointmentItemId(string customername, string apikey, string queryParameter)
+        {
+            var getFromsAgreementsByAppointmentItemId = RestCommonService.Current.GetFromsAgreementsByAppointmentItemId(
+                   customername, apikey, queryParameter);
+            return getFromsAgreementsByAppointmentItemId;
+        }
+
+        public async Task<IEnumerable<AppointmentPackagesItemModel>> GetAppointmentPackagesList(string customername, string apikey, string queryParameter)
+        {
+            var getAppointmentPackagesList = RestCommonService.Current.GetAppointmentPackagesList(
+                   customername, apikey, queryParameter);
+            return getAppointmentPackagesList;
+        }
+
+        public async Task<IEnumerable<FamilyMembersModel>> GetFamilyMembersList(string customername, string apikey, string queryParameter)
+        {
+            var getFamilyMembersList = RestCommonService.Current.GetFamilyMembersList(
+                   customername, apikey, queryParameter);
+            return getFamilyMembersList;
+        }
+
+        public async Task<string> SaveAppointmentGuestMember(string json)
+        {
+            var saveAppointmentGuestMember = RestCommonService.Current.SaveAppointmentGuestMember(json);
+            return saveAppointmentGuestMember;
+        }
+
+        public async Task<IEnumerable<AppointmentPaymentOptionModel>> GetAppointmentPaymentOptions(string customername, string apikey, string queryParameter)
+        {
+            var getAppointmentPaymentOptions = RestCommonService.Current.GetAppointmentPaymentOptions(
+                   customername, apikey, queryParameter);
+            return getAppointmentPaymentOptions;
+        }
         #endregion
     }
 }

@@ -1,0 +1,6 @@
+namespace BaseXamarinApp.Business
+{
+    public class CheckoutBusiness : ICheckoutBusiness
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace BaseXamarinApp.Business
+{
+    /// <summary>
+    /// Registered with the container; no page calls anything on it.
+    /// </summary>
+    public interface IAppointmentLocationBusiness
+    {
+    }
+}

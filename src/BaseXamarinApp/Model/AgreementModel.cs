@@ -1,0 +1,7 @@
+namespace BaseXamarinApp.Model
+{
+    public class AgreementModel
+    {
+        public string Name { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace BaseXamarinApp.PlacesSearchBar
+{
+    public class AutoCompleteResult
+    {
+        public List<AutoCompletePrediction> AutoCompletePlaces { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace BaseXamarinApp.Repository
+{
+    public class DorvevexRepository : IDorvevexRepository
+    {
+    }
+}
