@@ -121,14 +121,14 @@ namespace Phone
             var element = Find(roots, name, e => e is InputView || e is SearchBar);
             switch (element)
             {
+                case SearchBar search:
+                    search.SetValueFromRenderer(SearchBar.TextProperty, text);
+                    ((ISearchBarController)search).OnSearchButtonPressed();
+                    return null;
                 case InputView input:
                     input.SetValueFromRenderer(InputView.TextProperty, text);
                     if (input is Entry entry)
                         entry.SendCompleted();
-                    return null;
-                case SearchBar search:
-                    search.SetValueFromRenderer(SearchBar.TextProperty, text);
-                    ((ISearchBarController)search).OnSearchButtonPressed();
                     return null;
             }
             return "no entry is called " + name;

@@ -1,6 +1,7 @@
 // The animation ticker: signals about every 16 ms on the main thread while animations run.
 using System.Threading;
 using Xamarin.Forms;
+using Xamarin.Forms.Internals;
 
 namespace Phone
 {

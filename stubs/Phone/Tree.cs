@@ -2,6 +2,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Xamarin.Forms;
+using Xamarin.Forms.Internals;
 
 namespace Phone
 {
@@ -51,7 +52,7 @@ namespace Phone
             }
             for (int g = 0; g < items.Count; g++)
             {
-                var group = items.GetGroup(g);
+                var group = ((ITemplatedItemsList<Cell>)items).GetGroup(g);
                 yield return new Row { List = list, Cell = group.HeaderContent, Group = g, Index = -1, IsHeader = true };
                 for (int i = 0; i < group.Count; i++)
                     yield return new Row { List = list, Cell = group[i], Group = g, Index = i };
