@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace BaseXamarinApp.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ConfirmPage : ContentPage
     {
         /// <summary>

@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 
 namespace BaseXamarinApp.Views.Appointment
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class AppointmentListItemPage : ContentPage
     {
         public AppointmentListItemPage()

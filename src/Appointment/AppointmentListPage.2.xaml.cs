@@ -9,7 +9,6 @@ using XamForms.Controls;
 
 namespace BaseXamarinApp.Views.Appointment
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class AppointmentListPage : ContentPage
     {
         /// <summary>

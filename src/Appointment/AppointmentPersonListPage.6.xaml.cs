@@ -7,7 +7,6 @@ using Xamarin.Forms.Xaml;
 
 namespace BaseXamarinApp.Views.Appointment
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class AppointmentPersonListPage : ContentPage
     {
         /// <summary>

@@ -11,7 +11,6 @@ using BaseXamarinApp.Views;
 
 namespace BaseXamarinApp.Views.Appointment
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class AppointmentPersonListPage : ContentPage
     {
         /// <summary>

@@ -16,7 +16,6 @@ using Xamarin.Forms.Xaml;
 
 namespace BaseXamarinApp.Views.Appointment
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class AppointmentSlotListNewPage : ContentPage
     {
         /// <summary>

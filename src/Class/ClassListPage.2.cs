@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace BaseXamarinApp.Views.Class
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ClassListPage : ContentPage
     {
 

@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace BaseXamarinApp.Views.Dashboard
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DashboardNewPage : ContentPage
     {
         /// <summary>

@@ -13,7 +13,6 @@ using Xamarin.Forms.Xaml;
 
 namespace BaseXamarinApp.Views.FamilyMember
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MySelfandSomeoneElse : ContentPage
     {
         #region Methods

@@ -8,7 +8,6 @@ using Xamarin.Forms.Xaml;
 
 namespace BaseXamarinApp.Views.Login
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ConfirmPinPage : ContentPage
     {
         /// <summary>

@@ -7,7 +7,6 @@ using Xamarin.Forms.Xaml;
 
 namespace BaseXamarinApp.Views.Login
 {
-    [XamlFilePath("Views\\Login\\LogoutPage.xaml")]
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class LogoutPage : ContentPage
     {

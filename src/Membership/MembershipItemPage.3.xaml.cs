@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 
 namespace BaseXamarinApp.Views.Membership
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MembershipItemPage : ContentPage
     {
         /// <summary>

@@ -17,12 +17,6 @@ namespace BaseXamarinApp.Views.Membership
         private ListView MembershipList;
         private ActivityIndicator membershipLoader;
 
-        public MembershipListPage()
-        {
-            InitializeComponent();
-            manager = new Manager();
-        }
-
         /// <summary>
         /// The background image is added before the content grid, so it draws underneath; both are
         /// sized to fill the parent.

@@ -9,7 +9,6 @@ using Xamarin.Forms.Xaml;
 
 namespace BaseXamarinApp.Views.Membership
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MembershipListPage : ContentPage
     {
         /// <summary>

@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 
 namespace BaseXamarinApp.Views.MyAccount
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class AccountSummaryPage : ContentPage
     {
         // Item template of the invoice list.

@@ -10,7 +10,6 @@ using Xamarin.Forms.Xaml;
 
 namespace BaseXamarinApp.Views.MyAccount
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CustomerFromsNotesPage : ContentPage
     {
         private Image bgImage;

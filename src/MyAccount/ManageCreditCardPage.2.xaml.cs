@@ -10,7 +10,6 @@ namespace BaseXamarinApp.Views.MyAccount
     /// <summary>
     /// Manage credit card page.
     /// </summary>
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ManageCreditCardPage : ContentPage
     {
         #region Constructor
@@ -508,27 +507,6 @@ namespace BaseXamarinApp.Views.MyAccount
         #endregion Saved Card code end
 
         #region addCard_SaveCard_Event Start
-        /// <summary>
-        /// Adds the card save event
-        /// </summary>
-        /// <param name="sender">Sender.</param>
-        /// <param name="e">Tapped event Argument.</param>
-        protected void AddCard_Clicked(object sender, EventArgs e)
-        {
-            // The add button and the form take turns, so only one of them is visible at a time.
-            addButton.IsVisible = false;
-            stackAddCard.IsVisible = true;
-        }
-
-        /// <summary>
-        /// Save New card.
-        /// </summary>
-        /// <param name="sender">Sender.</param>
-        /// <param name="e">E.</param>
-        protected void SaveNewCard_Tapped(object sender, EventArgs e)
-        {
-        }
-
         protected void TxtCardNo_TextChanged(object sender, EventArgs e)
         {
             string cardNumber = null;

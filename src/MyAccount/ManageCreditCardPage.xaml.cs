@@ -80,10 +80,6 @@ namespace BaseXamarinApp.Views.MyAccount
       this.CrCardListLoader.IsVisible = false;
     }
 
-    private void Cardslist_ItemSelected(object sender, SelectedItemChangedEventArgs e)
-    {
-    }
-
     private void txtCardNo_Unfocused(object sender, FocusEventArgs e)
     {
       if (string.IsNullOrEmpty(this.txtCardNo.Text))

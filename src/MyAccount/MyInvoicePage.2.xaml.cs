@@ -11,7 +11,6 @@ using Xamarin.Forms;
 
 namespace BaseXamarinApp.Views.MyAccount
 {
-    [Xamarin.Forms.Xaml.XamlCompilation(Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
     public partial class MyInvoicePage : ContentPage
     {
         private View view = null;

@@ -200,12 +200,6 @@ namespace BaseXamarinApp.Views.MyAccount
             Content = relativeLayout;
         }
 
-        protected override void OnAppearing()
-        {
-            base.OnAppearing();
-            Load();
-        }
-
         /// <summary>
         /// Runs on every appearance, so the list reloads after returning from a pushed page; on
         /// failure the previous items stay shown.
@@ -223,11 +217,6 @@ namespace BaseXamarinApp.Views.MyAccount
             }
             pendingformsandagreementsLoader.IsVisible = false;
             pendingformsandagreementsLoader.IsRunning = false;
-        }
-
-        private async void TapGestureRecognizer_Tapped(object sender, EventArgs e)
-        {
-            await Navigation.PushAsync(new SendRequestFormView());
         }
 
         private async void TapGestureRecognizer_2Tapped(object sender, EventArgs e)

@@ -4,47 +4,12 @@ using Xamarin.Forms.Xaml;
 
 namespace BaseXamarinApp.Views.MyAccount
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PendingFormsAgreements : ContentPage
     {
         private static readonly Color SignedColor = Color.FromHex("#52B556");
 
         private string SignEventTitle { get; set; }
         private string ViewFormEventTitle { get; set; }
-
-        public PendingFormsAgreements()
-        {
-            InitializeComponent();
-
-            // The titles are read once when the page is built, so a later change to the resources
-            // is not picked up by this page.
-            SignEventTitle = AppControl.TouchMeProxy.GoResourceValue("SignEventTitle", LabelAttribute.Title);
-            ViewFormEventTitle = AppControl.TouchMeProxy.GoResourceValue("ViewFormEventTitle", LabelAttribute.Title);
-        }
-
-        /// <summary>
-        /// Opens the signing page for the tapped row's member. The push is not awaited, so a fast
-        /// double tap can push the page twice.
-        /// </summary>
-        protected void TapGestureRecognizerSign_Tapped(object sender, EventArgs e)
-        {
-            // The row's BindingContext is the FormAgreement being tapped, since the Frame sits in
-            // the cell template. A sender that is not a Frame throws here, before the null check
-            // on the cast result.
-            var formData = (sender as Frame).BindingContext as FormAgreement;
-            if (formData != null)
-                Navigation.PushAsync(new SignedAgreementForm(formData.MemberId), true);
-        }
-
-        /// <summary>
-        /// Opens the read-only preview for a row whose agreement is already signed.
-        /// </summary>
-        protected void TapGestureRecognizerSigned_Tapped(object sender, EventArgs e)
-        {
-            var formData = (sender as Frame).BindingContext as FormAgreement;
-            if (formData != null)
-                Navigation.PushAsync(new PreviewAgreementForm(formData.MemberId), true);
-        }
 
         #region - Item template -
         /// <summary>

@@ -7,7 +7,6 @@ using Xamarin.Forms.Xaml;
 
 namespace BaseXamarinApp.Views.MyAccount
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ProfilePage : ContentPage
     {
         public ProfilePage()

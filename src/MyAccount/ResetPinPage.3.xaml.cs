@@ -1,7 +1,6 @@
 using Xamarin.Forms;
 namespace BaseXamarinApp.Views.MyAccount {
     [Xamarin.Forms.Xaml.XamlFilePathAttribute("Views\\MyAccount\\ResetPinPage.xaml")]
-    [Xamarin.Forms.Xaml.XamlCompilationAttribute(Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
     public partial class ResetPinPage : Xamarin.Forms.ContentPage {
         
         /// <summary>

@@ -5,7 +5,6 @@ using Rg.Plugins.Popup.Services;
 
 namespace BaseXamarinApp.Views.MyAccount
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SubscriptionPlansPage : ContentPage
     {
         private static DataTemplate CreatePlanItemTemplate()

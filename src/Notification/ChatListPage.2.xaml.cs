@@ -325,20 +325,5 @@ namespace BaseXamarinApp.Views.Notification
 
             this.Content = relativeLayout;
         }
-
-        private async void TapGestureRecognizer_Tapped(object sender, EventArgs e)
-        {
-            // Dials whatever contactNumber shows; the extension label is not part of the URI, so
-            // only the main number is called. Empty text yields a bare "tel:" URI.
-            Device.OpenUri(new System.Uri("tel:" + contactNumber.Text));
-        }
-
-        public void searchBar_SearchButtonPressed(object sender, EventArgs e)
-        {
-        }
-
-        public async void SearchBar_TextChanged(object sender, TextChangedEventArgs e)
-        {
-        }
     }
 }

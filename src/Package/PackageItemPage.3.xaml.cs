@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 
 namespace BaseXamarinApp.Views.Package
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PackageItemPage : ContentPage
     {
         /// <summary>

@@ -6,7 +6,6 @@ using PCLAppConfig;
 
 namespace BaseXamarinApp.Views.Package
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PackageListPage : ContentPage
     {
         private Image bgImage;

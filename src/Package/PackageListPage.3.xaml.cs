@@ -11,7 +11,6 @@ using Plugin.LatestVersion;
 
 namespace BaseXamarinApp.Views.Package
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PackageListPage : ContentPage
     {
         DataTemplate LoadDataTemplate()

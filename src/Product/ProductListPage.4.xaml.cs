@@ -3,7 +3,6 @@ using Xamarin.Forms;
 
 namespace BaseXamarinApp.Views.Product
 {
-	[Xamarin.Forms.Xaml.XamlCompilation(Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
 	[Xamarin.Forms.Xaml.XamlFilePath("Views\\Product\\ProductListPage.xaml")]
 	public partial class ProductListPage : global::Xamarin.Forms.ContentPage
 	{		
