@@ -15,6 +15,113 @@ namespace BaseXamarinApp.Views
 {
     public partial class CartPage : ContentPage
     {
+        #region Declarations
+        readonly ICartBusiness _cartBusiness;
+        public string _username;
+        public string _apiKey;
+        public string _customerId;
+        public string _providerId;
+        List<CartGroupModel> _cartGroupModelList = new List<CartGroupModel>();
+        List<AppointmentSlots> _appointmentSlotsForCalenderEvent;
+        CouponCodes couponCodes;
+        PromoCodeCouponModel promoCodeCouponModel;
+        int _cartCount;
+        bool _userTapped, _isGroupOnService, _isCartHasProducts, _isPickUpfromStore, _showShippingAddress, _nobillingPage, couponApplied;
+        double _totalCartAmount, _totalCouponAmount, _totalDiscountAmount, _totalCartTax;
+        double StoreAmountval, storeCreditAppliedAmt, giftCardAmount, referralCodeAmount;
+        double advanceBookingFee, registrationFee, productwiseDisc, productwiseTaxAmt, packageTotalDiscout, membershipTotalDiscout;
+        double cartshippingPrice, cartshippingTax, cartExpediteFee;
+        #endregion
+
+        public CartPage(ICartBusiness cartBusiness, ICheckoutBusiness checkoutBusiness = null)
+        {
+            _cartBusiness = cartBusiness;
+            _username = Application.Current.Properties["CustomerName"].ToString();
+            _apiKey = Application.Current.Properties["apiKey"].ToString();
+            _customerId = Application.Current.Properties["customerId"].ToString();
+            _providerId = Application.Current.Properties["ProviderId"].ToString();
+            InitializeComponent();
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            GetCartPageValues();
+        }
+
+        /// <summary>
+        /// Loads the cart lines in their groups, then the footer through RefreshFooterValues.
+        /// </summary>
+        private async void GetCartPageValues()
+        {
+            try
+            {
+                _cartGroupModelList = (await _cartBusiness.GetCartItems(_username, _apiKey, "&customerId=" + _customerId)).ToList();
+                _cartCount = _cartGroupModelList.Sum(c => c.Count);
+                advanceBookingFee = _cartGroupModelList.SelectMany(c => c).Where(c => c.AdvanceBooking).Sum(c => c.AdvanceBookingFee);
+                footerListview.ItemsSource = _cartGroupModelList;
+                RefreshFooterValues();
+            }
+            catch (Exception ex)
+            {
+                _ = ex.Message;
+            }
+        }
+
+        private async void DeleteCartItem(int cartId)
+        {
+            try
+            {
+                if (await _cartBusiness.DeleteCartItem(_username, _apiKey, "&customerId=" + _customerId + "&cartId=" + cartId))
+                {
+                    GetCartPageValues();
+                }
+            }
+            catch (Exception ex)
+            {
+                _ = ex.Message;
+            }
+        }
+
+        /// <summary>
+        /// Opens the code popup; type 1 promotion, 2 deal-site, 3 gift card, 4 referral. CallbackMethod
+        /// runs when it closes.
+        /// </summary>
+        private async void ShowPromotionalPopup(int type)
+        {
+            var popup = new PopUp.PramotionalPopup(type);
+            popup.CallbackEvent += (s, isPopupdone) => CallbackMethod(s, isPopupdone);
+            await PopupNavigation.Instance.PushAsync(popup);
+        }
+
+        /// <summary>
+        /// The product-wise discount is the promotion applied; the tax is the shipping tax.
+        /// </summary>
+        private void calculateProductWiseDisc()
+        {
+            productwiseDisc = promoCodeCouponModel != null && promoCodeCouponModel.Amount > 0 ? promoCodeCouponModel.Amount : 0.0;
+            productwiseTaxAmt = cartshippingTax;
+        }
+
+        private async void CallbackPaymentMethod(object sender, bool isPopupdone)
+        {
+            if (isPopupdone)
+            {
+                if (_providerId == "2669")
+                {
+                    await Navigation.PushAsync(new Appointment.AppointmentListPage(App.Resolve<IAppointmentBusiness>(), App.Resolve<ICartBusiness>()));
+                }
+                else
+                {
+                    await Navigation.PushAsync(new FeatureListPage(App.Resolve<IFeatureListBusiness>(), App.Resolve<ICartBusiness>(), false));
+                }
+            }
+        }
+
+        private void GroupImage_Tapped(object sender, EventArgs e)
+        {
+        }
+
         private async void GetFooterValues()
         {
             try

@@ -7,6 +7,8 @@ namespace BaseXamarinApp.Views {
 
         private sealed partial class CardCellTemplate {
 
+            internal PaymentPage root;
+
             internal object LoadDataTemplate()
             {
                 var cell = new ViewCell();

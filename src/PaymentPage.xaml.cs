@@ -56,6 +56,7 @@ namespace BaseXamarinApp.Views
             _gatewayModel = checkoutDetailsModel.GateWayModel;
             InitializeComponent();
             txtExpiration.TextChanged += TxtExpiration_TextChanged;
+            SavedCardList.ItemTemplate = new DataTemplate(new CardCellTemplate { root = this }.LoadDataTemplate);
         }
 
         protected async override void OnAppearing()

@@ -6,6 +6,8 @@ namespace BaseXamarinApp.Views.Appointment
 {
     public partial class AppointmentListItemPage : ContentPage
     {
+        public DataTemplate AppointmentItemTemplate { get; set; }
+
         public AppointmentListItemPage()
         {
             InitializeComponent();

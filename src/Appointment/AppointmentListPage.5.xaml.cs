@@ -58,7 +58,7 @@ namespace BaseXamarinApp.Views.Appointment
                 // The padding of this horizontal stack, together with the box view below, forms
                 // the colored selection strip at the leading edge; the item controls both the
                 // padding and the strip color.
-                stackSelectedColorIndicator.SetBinding(Layout.PaddingProperty, "ItemSelectedPadding");
+                stackSelectedColorIndicator.SetBinding(Xamarin.Forms.Layout.PaddingProperty, "ItemSelectedPadding");
                 var mainContentLayout = new BoxView();
                 // The strip width is a theme resource while its color is bound per item, so a
                 // theme change resizes the strip without touching item data.

@@ -64,6 +64,10 @@ namespace BaseXamarinApp.Views.Appointment
                 _appointmentsPurchase = int.Parse(appointmentsPurchase);
             }
             InitializeComponent();
+            // The rows of both lists are built in code (CreatePersonItemTemplate,
+            // LoadPersonDataTemplate).
+            PersonList.ItemTemplate = CreatePersonItemTemplate();
+            SeladditionalPeople.ItemTemplate = new DataTemplate(LoadPersonDataTemplate);
             _SelfChecked = true;
             _someoneelseTapped = false;
             // The static reference lets other pages reach this instance. It is overwritten each

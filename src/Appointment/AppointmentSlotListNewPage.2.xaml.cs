@@ -16,6 +16,21 @@ namespace BaseXamarinApp.Views.Appointment
 {
     public partial class AppointmentSlotListNewPage : ContentPage
     {
+        private Xamarin.Forms.Image bgImage;
+        private Frame timezoneFrame;
+        private CustomPicker txtTimeZone;
+        private CustomCalander startDate;
+        private Label dateSelected;
+        private Label noRecordsMessage;
+        private Label lblDateandClick;
+        private StackLayout slSelectDateClick;
+        private FlexLayout slotlayout;
+        private Label lblmore;
+        private ScrollView listScrollView;
+        private ActivityIndicator AppointmentSlotListLoader;
+        private Frame Buttonframe;
+        private StackLayout slNext;
+
         /// <summary>
         /// Builds the whole page in code. The background image is added to the root layout before
         /// the content grid so it draws behind it, and the body children are stacked top to bottom
@@ -376,8 +391,8 @@ namespace BaseXamarinApp.Views.Appointment
                 HorizontalOptions = LayoutOptions.Center,
                 Margin = new Thickness(0)
             };
-            rootLayout.Children.Add(bgImage);
-            rootLayout.Children.Add(contentGrid);
+            ((Layout<View>)rootLayout).Children.Add(bgImage);
+            ((Layout<View>)rootLayout).Children.Add(contentGrid);
 
             Content = rootLayout;
         }

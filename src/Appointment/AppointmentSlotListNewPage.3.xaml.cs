@@ -69,5 +69,14 @@ namespace BaseXamarinApp.Views.Appointment
             AppointmentSlotListLoader.IsRunning = false;
             AppointmentSlotListLoader.IsVisible = false;
         }
+
+        /// <summary>
+        /// Marks the unavailable dates from startDate to endDate on the calendar; refreshMonth does
+        /// the query.
+        /// </summary>
+        private void GetUnavailableDates(string timeZoneId, string dayLightSaving, string gmtTime, DateTime startDate, DateTime endDate)
+        {
+            refreshMonth(startDate, endDate, timeZoneId, gmtTime, dayLightSaving);
+        }
     }
 }

@@ -44,13 +44,13 @@ namespace BaseXamarinApp.Views.Appointment
             base.OnAppearing();
         }
 
-        List<AppointmentSlotModel> _appointmentSlotItemModelList = null;
+        List<AppointmentSlotItemModel> _appointmentSlotItemModelList = null;
 
         private async void GetDataHandler()
         {
             try
             {
-                _appointmentSlotItemModelList = new List<AppointmentSlotModel>();
+                _appointmentSlotItemModelList = new List<AppointmentSlotItemModel>();
                 // The date goes out as yyyy-MM-dd, so the query is independent of the device
                 // culture.
                 string url = "&serviceId=" + _serviceId + "&locationId=" + _locationId.ToString() + "&resourceId=" + (_resourceId) + "&startDate=" + startDate.Date.ToString("yyyy-MM-dd") + "&timezon = 5.30 & dst = 0 & resultType = getSlots";

@@ -58,6 +58,10 @@ namespace BaseXamarinApp
                 // always takes precedence.
                 if (!App.Current.Properties.ContainsKey("ProviderId"))
                 { Application.Current.Properties["ProviderId"] = PCLAppConfig.ConfigurationManager.AppSettings["ProviderId"]; }
+                // A stored portal address (AppUrlPage's choice, or a former start's default) is
+                // the one RestCommonService talks to.
+                if (App.Current.Properties.ContainsKey("appurl"))
+                { AppConfigs.AppUrl = App.Current.Properties["appurl"].ToString(); }
                 // Async void, so page selection below does not wait for the table check to finish.
                 CreateNotificationTableIfNotExist();
                 // A key and a PIN both stored means the user is signed in but locked; the flag

@@ -12,6 +12,12 @@ namespace BaseXamarinApp.Views.Class
             this.CreateCustomList();
         }
 
+        private void CreateCustomList()
+        {
+            ClassList.GroupHeaderTemplate = CreateGroupHeaderTemplate();
+            ClassList.ItemTemplate = CreateClassItemTemplate();
+        }
+
         private DataTemplate CreateClassItemTemplate()
         {
             // The template factory runs once for every cell the list creates, so each row gets its
@@ -57,7 +63,7 @@ namespace BaseXamarinApp.Views.Class
                 };
                 // Padding comes from the row item, so the selected-state indent is set per row
                 // rather than by the template.
-                selectionLayout.SetBinding(Layout.PaddingProperty, "ItemSelectedPadding");
+                selectionLayout.SetBinding(Xamarin.Forms.Layout.PaddingProperty, "ItemSelectedPadding");
 
                 // Selection marker strip: its width comes from a theme resource and its colour
                 // from the row item, so the item can hide it with a transparent colour.

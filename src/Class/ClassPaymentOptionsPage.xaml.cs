@@ -123,7 +123,7 @@ namespace BaseXamarinApp.Views.Class
                 ClassPaymentOptionModel selectedItem = e.SelectedItem as ClassPaymentOptionModel;
 
                 // Clears every earlier selection so at most one option stays Selected.
-                _classPaymentOptionModelList.Where(w => w.Selected).ToList().ForEach(w => (w.Selected = false));
+                _classPaymentOptionModelList.Where(w => w.Selected).ToList().ForEach(w => w.Selected = false);
                 selectedItem.Selected = true;
                 // Looks the option up by Id in the stored list, so the class item holds the
                 // instance kept by this page.
@@ -200,7 +200,7 @@ namespace BaseXamarinApp.Views.Class
         {
             // Marks every option Selected. This is reached only from Next, which is visible only
             // with a single option, so in practice that one option is picked.
-            _classPaymentOptionModelList.Where(w => !w.Selected).ToList().ForEach(w => (w.Selected = true));
+            _classPaymentOptionModelList.Where(w => !w.Selected).ToList().ForEach(w => w.Selected = true);
             // FirstOrDefault returns null on an empty list. Next is hidden in that case.
             var firstPaymentMode = _classPaymentOptionModelList.FirstOrDefault();
             _classItemModel.SelectedPaymentMethod = firstPaymentMode;

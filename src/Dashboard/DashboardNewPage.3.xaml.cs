@@ -352,20 +352,7 @@ namespace BaseXamarinApp.Views.Dashboard
             };
             Dashboardlist.ItemSelected += Dashboardlist_ItemSelected;
 
-            var itemTemplateLoader = new DashboardItemTemplate { root = this };
-            var dashboardItemTemplate = new DataTemplate(itemTemplateLoader.LoadDataTemplate);
-            itemTemplateLoader.parentValues = new object[]
-            {
-                dashboardItemTemplate,
-                Dashboardlist,
-                contentStack,
-                scrlview,
-                mainStack,
-                mainGrid,
-                mainLayout,
-                this
-            };
-            Dashboardlist.ItemTemplate = dashboardItemTemplate;
+            Dashboardlist.ItemTemplate = new DataTemplate(LoadDataTemplate);
 
             contentStack.Children.Add(Dashboardlist);
             scrlview.Content = contentStack;

@@ -144,14 +144,7 @@ namespace BaseXamarinApp.Views.Dashboard
             };
             outstanding.ItemSelected += outstanding_ItemSelected;
 
-            var itemTemplate = new DataTemplate();
-            var itemTemplateLoader = new tg
-            {
-                parentValues = new object[] { itemTemplate, outstanding, listSection, content, grid, relativeLayout, this },
-                root = this
-            };
-            ((Xamarin.Forms.Internals.IDataTemplate)itemTemplate).LoadTemplate = itemTemplateLoader.LoadDataTemplate;
-            outstanding.ItemTemplate = itemTemplate;
+            outstanding.ItemTemplate = new DataTemplate(LoadDataTemplate);
             listSection.Children.Add(outstanding);
 
             content.Children.Add(listSection);

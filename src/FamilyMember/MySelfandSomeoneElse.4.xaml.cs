@@ -93,7 +93,7 @@ namespace BaseXamarinApp.Views.FamilyMember
             // The flag blocks double taps from pushing the page twice. It is cleared once
             // PushAsync completes, so the page can be opened again.
             _userTapped = true;
-            await Navigation.PushAsync(new AddFamilyMember(App.Resolve<IFamilyMembersBusiness>(), _selectedAppoinmentItemModel, null, null, null, isMemberTap: true, null, null));
+            await Navigation.PushAsync(new AddFamilyMember(App.Resolve<IFamilyMembersBusiness>(), _selectedAppoinmentItemModel, null, null, null, true, null, null));
             _userTapped = false;
         }
 
@@ -207,8 +207,7 @@ namespace BaseXamarinApp.Views.FamilyMember
                 // as they were.
                 if (FamilyMemberModel.Count() == 0)
                 {
-                    // The 140 is passed through to AlertPopup as isEmptyPopup.
-                    var alert = new AlertPopup("A", "Add Family Member.", false, isEmptyPopup: 140);
+                    var alert = new AlertPopup("A", "Add Family Member.", false, 140);
                     alert.Show();
                     return;
                 }
@@ -234,7 +233,7 @@ namespace BaseXamarinApp.Views.FamilyMember
                     return;
                 }
                 _userTapped = true;
-                await Navigation.PushAsync(new AddFamilyMember(App.Resolve<IFamilyMembersBusiness>(), _selectedAppoinmentItemModel, null, null, null, isMemberTap: true, null, null));
+                await Navigation.PushAsync(new AddFamilyMember(App.Resolve<IFamilyMembersBusiness>(), _selectedAppoinmentItemModel, null, null, null, true, null, null));
                 _userTapped = false;
             }
             catch (Exception Ex)
@@ -325,7 +324,7 @@ namespace BaseXamarinApp.Views.FamilyMember
                             }
                             else
                             {
-                                await Navigation.PushAsync(new AddFamilyMember(App.Resolve<IFamilyMembersBusiness>(), _selectedAppoinmentItemModel, null, null, null, isMemberTap: true, familyItem, null));
+                                await Navigation.PushAsync(new AddFamilyMember(App.Resolve<IFamilyMembersBusiness>(), _selectedAppoinmentItemModel, null, null, null, true, familyItem, null));
                             }
                             if (!(familyItem.Dob == ""))
                             {
@@ -335,7 +334,7 @@ namespace BaseXamarinApp.Views.FamilyMember
                             {
                                 // If both email and date of birth are empty, this pushes a second
                                 // AddFamilyMember page on top of the first one.
-                                await Navigation.PushAsync(new AddFamilyMember(App.Resolve<IFamilyMembersBusiness>(), _selectedAppoinmentItemModel, null, null, null, isMemberTap: true, familyItem, null));
+                                await Navigation.PushAsync(new AddFamilyMember(App.Resolve<IFamilyMembersBusiness>(), _selectedAppoinmentItemModel, null, null, null, true, familyItem, null));
                             }
                             objAdditionalPeopleModel.guestfullName = familyItem.FirstName + " " + familyItem.LastName;
                             myAdditionalPeopleList.Add(objAdditionalPeopleModel);

@@ -10,6 +10,8 @@ namespace BaseXamarinApp.Views.FamilyMember {
         
         private sealed partial class PersonCellTemplate {
             
+            internal MySelfandSomeoneElse root;
+            
             /// <summary>
             /// Builds the list cell that shows a person with a delete icon.
             /// </summary>

@@ -48,6 +48,8 @@ namespace BaseXamarinApp.Views.FamilyMember
             _classItemModel = classItemModel;
             _cartBusiness = cartBusiness;
             InitializeComponent();
+            PersonList.ItemTemplate = CreateListItemTemplate();
+            SeladditionalPeople.ItemTemplate = new DataTemplate(() => new PersonCellTemplate { root = this }.LoadDataTemplate());
             maxAllowed = new List<int>();
             // Offers seat counts from 1 up to AvailableSeats. For example, 3 free seats gives 1,
             // 2, 3, and 0 free seats leaves the picker empty.

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using BaseXamarinApp.Business;
 using BaseXamarinApp.Common;
 using BaseXamarinApp.Model;
@@ -11,8 +13,51 @@ using Xamarin.Forms.Xaml;
 
 namespace BaseXamarinApp.Views.Login
 {
+    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CustomerRegistrationPage : ContentPage
     {
+        private readonly ICustomerBusiness _customerBusiness;
+        private readonly RequiredFieldsModel _requiredFieldsModel;
+        private string _providerId;
+        private string _gender;
+        private bool _checkTermsandConditions;
+        private int cnt;
+        private int showvalidationmsg;
+        Regex hasNumber = new Regex(@"[0-9]+");
+        Regex hasLowerChar = new Regex(@"[a-z]+");
+        public DateTime? SelectedDate;
+        public string Format { get; set; }
+
+        /// <summary>
+        /// Shows only the profile fields the provider's model shows; the others are sent as null.
+        /// Email and password are always asked for, as CheckValidations always checks them.
+        /// </summary>
+        public CustomerRegistrationPage(ICustomerBusiness customerBusiness, RequiredFieldsModel requiredFieldsModel)
+        {
+            _customerBusiness = customerBusiness;
+            _requiredFieldsModel = requiredFieldsModel;
+            _providerId = Application.Current.Properties["ProviderId"].ToString();
+            InitializeComponent();
+
+            gender.ItemsSource = new List<GenderModel> { new GenderModel { Name = "Male", Id = 1 },
+                new GenderModel { Name = "Female", Id = 2 },
+                new GenderModel { Name = "Other", Id = 3 }
+            };
+
+            title.IsVisible = _requiredFieldsModel.TitleShow;
+            firstName.IsVisible = _requiredFieldsModel.FirstnameShow;
+            lastName.IsVisible = _requiredFieldsModel.LastnameShow;
+            gender.IsVisible = _requiredFieldsModel.GenderShow;
+            dob.IsVisible = _requiredFieldsModel.DobShow;
+            address.IsVisible = _requiredFieldsModel.AddressShow;
+            homePhone.IsVisible = _requiredFieldsModel.HomeNumberShow;
+            mobile.IsVisible = _requiredFieldsModel.MobileNumberShow;
+            businessPhone.IsVisible = _requiredFieldsModel.BusinessPhoneShow;
+            businessName.IsVisible = _requiredFieldsModel.BusinessNameShow;
+            website.IsVisible = _requiredFieldsModel.WebsiteShow;
+            referral.IsVisible = _requiredFieldsModel.ReferralShow;
+        }
+
         /// <summary>
         /// Every check runs without stopping early, so all faulty fields show their message at
         /// once. The result is true only if no check set the flag to false. For profile fields, a

@@ -115,8 +115,8 @@ namespace BaseXamarinApp.Views.Membership
                 IsPullToRefreshEnabled = true,
                 IsGroupingEnabled = true,
                 HasUnevenRows = true,
-                GroupHeaderTemplate = new DataTemplate(CreateGroupHeaderCell),
-                ItemTemplate = new DataTemplate(CreateMembershipCell)
+                GroupHeaderTemplate = new DataTemplate(LoadGroupHeaderTemplate),
+                ItemTemplate = (DataTemplate)LoadDataTemplate()
             };
             MembershipList.ItemSelected += MembershipList_ItemSelected;
             MembershipList.Refreshing += Handle_Refreshing;

@@ -11,14 +11,17 @@ namespace BaseXamarinApp.Views.Membership
 {
     public partial class MembershipListPage : ContentPage
     {
+        private readonly FontAttributesConverter fontAtrConverter = new FontAttributesConverter();
+        private readonly TextAlignmentConverter textAlignmentConverter = new TextAlignmentConverter();
+
         /// <summary>
-        /// InitializeComponent must run first so that elements declared in XAML exist before
-        /// ListItemTemplate uses them.
+        /// InitializeComponent must run first so that MembershipList exists before its item
+        /// template is set.
         /// </summary>
         public MembershipListPage()
         {
             InitializeComponent();
-            ListItemTemplate();
+            MembershipList.ItemTemplate = (DataTemplate)LoadDataTemplate();
         }
 
         public object LoadDataTemplate()
@@ -70,7 +73,7 @@ namespace BaseXamarinApp.Views.Membership
                selectedColorBarColor.Spacing = 0;
                // The item's padding decides how much of the selection bar shows around the
                // content. The bar's width comes from a theme resource, not from the item.
-               selectedColorBarColor.SetBinding(Layout.PaddingProperty, new Binding("ItemSelectedPadding"));
+               selectedColorBarColor.SetBinding(Xamarin.Forms.Layout.PaddingProperty, new Binding("ItemSelectedPadding"));
                BoxView boxView = new BoxView();
                boxView.SetBinding(BoxView.ColorProperty, new Binding("ItemSelectedBakgroundColor"));
                boxView.SetDynamicResource(VisualElement.WidthRequestProperty, "ListItemSelectedColorWidth");

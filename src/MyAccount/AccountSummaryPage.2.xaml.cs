@@ -8,6 +8,18 @@ namespace BaseXamarinApp.Views.MyAccount
 {
     public partial class AccountSummaryPage : ContentPage
     { 
+        private Image bgImage;
+        private Frame genderFrame;
+        private CustomPicker acctSummary;
+        private SearchBar searchBar;
+        private Label noRecordsMessage;
+        private ListView AccountSummary;
+        private StackLayout stkOutStanding;
+        private Label lblTotal;
+        private Label lblPaidTotal;
+        private Label lblBalTotal;
+        private ActivityIndicator AccountSummaryLoader;
+
         /// <summary>
         /// Builds the page in code instead of XAML; assigns the fields the handlers use
         /// (acctSummary, searchBar, AccountSummary, noRecordsMessage, the total labels,
@@ -29,13 +41,11 @@ namespace BaseXamarinApp.Views.MyAccount
             {
                 Aspect = Aspect.AspectFill
             };
-            RelativeLayout.SetWidthConstraint(bgImage, Constraint.RelativeToParent(parent => parent.Width));
-            RelativeLayout.SetHeightConstraint(bgImage, Constraint.RelativeToParent(parent => parent.Height));
-            rootLayout.Children.Add(bgImage);
+            rootLayout.Children.Add(bgImage, null, null,
+                Constraint.RelativeToParent(parent => parent.Width),
+                Constraint.RelativeToParent(parent => parent.Height));
 
             var contentGrid = new Grid();
-            RelativeLayout.SetWidthConstraint(contentGrid, Constraint.RelativeToParent(parent => parent.Width));
-            RelativeLayout.SetHeightConstraint(contentGrid, Constraint.RelativeToParent(parent => parent.Height));
 
             var mainStack = new StackLayout
             {
@@ -177,7 +187,7 @@ namespace BaseXamarinApp.Views.MyAccount
                 HasUnevenRows = true,
                 SeparatorVisibility = SeparatorVisibility.None,
                 VerticalScrollBarVisibility = ScrollBarVisibility.Never,
-                ItemTemplate = new DataTemplate(LoadAccountSummaryItem)
+                ItemTemplate = new DataTemplate(CreateInvoiceCell)
             };
             listStack.Children.Add(AccountSummary);
             mainStack.Children.Add(listStack);
@@ -215,7 +225,9 @@ namespace BaseXamarinApp.Views.MyAccount
             mainStack.Children.Add(AccountSummaryLoader);
 
             contentGrid.Children.Add(mainStack);
-            rootLayout.Children.Add(contentGrid);
+            rootLayout.Children.Add(contentGrid, null, null,
+                Constraint.RelativeToParent(parent => parent.Width),
+                Constraint.RelativeToParent(parent => parent.Height));
 
             Content = rootLayout;
         }

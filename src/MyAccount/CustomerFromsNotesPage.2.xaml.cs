@@ -34,13 +34,13 @@ namespace BaseXamarinApp.Views.MyAccount
         private StackLayout loadNext;
 
         /// <summary>
-        /// Builds the view tree first so the fields are set before GetFormNotesAgreements fills the
+        /// Builds the view tree first so the fields are set before GetFormsNotesList fills the
         /// list, picker and paging controls.
         /// </summary>
         public CustomerFromsNotesPage()
         {
             InitializeComponent();
-            GetFormNotesAgreements();
+            GetFormsNotesList();
         }
 
         /// <summary>

@@ -3,6 +3,9 @@ using Xamarin.Forms.Xaml;
 namespace BaseXamarinApp.Views.MyAccount {
 	public partial class CustomerFromsNotesPage : ContentPage {
 		private sealed partial class ij {
+			internal object[] parentValues;
+			internal CustomerFromsNotesPage root;
+
 			/// <summary>
 			/// Builds one list row per item. Every binding has no explicit source, so each path
 			/// resolves against the row's BindingContext (the note item); a missing property leaves

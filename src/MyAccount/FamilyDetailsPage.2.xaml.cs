@@ -20,32 +20,6 @@ namespace BaseXamarinApp.Views.MyAccount
         private ActivityIndicator MyFamilyListLoader;
         private Button add;
 
-        #region Constructors and Dependencies   
-        public FamilyDetailsPage()
-        {
-            try
-            {
-                InitializeComponent();
-                // Replaces the zero padding that InitializeComponent sets.
-                Padding = (OnPlatform<Thickness>)App.Current.Resources["PagePadding"];
-                ViewModel = new MyFamilyListViewModel();               
-                this.BindingContext = ViewModel;
-
-                // Runs after the binding context is set, so the ShowPayButton binding may show the
-                // button again for a regular user.
-                if (App.AppUserType == AppUserTypes.RegularUser)
-                    add.IsVisible = false;
-
-            }
-            catch (Exception ex)
-            {
-                Debug.WriteLine(ex.Message);
-            }
-        }
-
-
-        #endregion      
-
         #region Layout
 
         private void InitializeComponent()
@@ -120,6 +94,7 @@ namespace BaseXamarinApp.Views.MyAccount
                 SeparatorVisibility = SeparatorVisibility.None
             };
             FamilyMemberslist.ItemSelected += FamilyMemberslist_ItemSelected;
+            FamilyMemberslist.ItemTemplate = new DataTemplate(CreateFamilyMemberCell);
             contentStack.Children.Add(FamilyMemberslist);
 
             MyFamilyListLoader = new ActivityIndicator

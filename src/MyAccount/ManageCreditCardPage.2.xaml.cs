@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Text.RegularExpressions;
 using BaseXamarinApp.Common;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -170,7 +169,7 @@ namespace BaseXamarinApp.Views.MyAccount
                 VerticalOptions = LayoutOptions.FillAndExpand
             };
             Cardslist.ItemSelected += Cardslist_ItemSelected;
-            Cardslist.ItemTemplate = new DataTemplate(new SavedCardTemplate { Root = this }.LoadDataTemplate);
+            Cardslist.ItemTemplate = new DataTemplate(new kh { root = this }.LoadDataTemplate);
             stkSavedCards.Children.Add(Cardslist);
             scrollContent.Children.Add(stkSavedCards);
 
@@ -507,17 +506,6 @@ namespace BaseXamarinApp.Views.MyAccount
         #endregion Saved Card code end
 
         #region addCard_SaveCard_Event Start
-        protected void TxtCardNo_TextChanged(object sender, EventArgs e)
-        {
-            string cardNumber = null;
-
-            // Only the part of the text that matches Constant.regexPattern is checked. When
-            // nothing matches, Value is an empty string, not null.
-            cardNumber = Regex.Match(((InputView)sender).Text, Constant.regexPattern).Value;
-
-            string error = PaymentValidation.CheckCardNumber(cardNumber);
-        }
-
         protected void txtCardNo_Unfocused(object sender, EventArgs e)
         {
         }

@@ -7,6 +7,8 @@ namespace BaseXamarinApp.Views.MyAccount {
 
     public partial class ManageCreditCardPage : ContentPage {
         private sealed partial class kh {
+            internal ManageCreditCardPage root;
+
             /// <summary>
             /// Builds one list row. Every row gets its own ViewCell and NameScope, so "removeCard"
             /// can be registered in each row without a duplicate-name clash.

@@ -321,5 +321,52 @@ namespace BaseXamarinApp.Views.MyAccount
 
             Content = rootLayout;
         }
+
+        /// <summary>
+        /// Row of the purchase list: the item's name with its expand and menu taps, its details
+        /// while Expand is set and its actions while Showpopup is set.
+        /// </summary>
+        private ViewCell CreatePurchaseItemCell()
+        {
+            Label TapLabel(string text, EventHandler tapped)
+            {
+                var label = new Label { Text = text, Padding = new Thickness(5) };
+                var tap = new TapGestureRecognizer();
+                tap.Tapped += tapped;
+                label.GestureRecognizers.Add(tap);
+                return label;
+            }
+
+            var itemName = new Label { FontAttributes = FontAttributes.Bold, HorizontalOptions = LayoutOptions.StartAndExpand };
+            itemName.SetBinding(Label.TextProperty, "ItemName");
+            var header = new StackLayout { Orientation = StackOrientation.Horizontal };
+            header.Children.Add(itemName);
+            header.Children.Add(TapLabel("Details", TapGestureRecognizerExpand_Tapped));
+            header.Children.Add(TapLabel("...", TapGestureRecognizer3dots_Tapped));
+
+            var location = new Label();
+            location.SetBinding(Label.TextProperty, "Location");
+            var staffResource = new Label();
+            staffResource.SetBinding(Label.TextProperty, "StaffResource");
+            var details = new StackLayout();
+            details.SetBinding(VisualElement.IsVisibleProperty, "Expand");
+            details.Children.Add(location);
+            details.Children.Add(staffResource);
+            details.Children.Add(TapLabel("Package Items", TapGestureRecognizerPackageItems_Tapped));
+            details.Children.Add(TapLabel("Membership Items", TapGestureRecognizerMembershipItems_Tapped));
+
+            var actions = new StackLayout { Orientation = StackOrientation.Horizontal };
+            actions.SetBinding(VisualElement.IsVisibleProperty, "Showpopup");
+            actions.Children.Add(TapLabel("Reschedule", Reschedule_Tapped));
+            actions.Children.Add(TapLabel("Cancel", Cancel_Tapped));
+            actions.Children.Add(TapLabel("Invoice", Invoice_Tapped));
+
+            var row = new StackLayout { Padding = new Thickness(10) };
+            row.SetDynamicResource(VisualElement.BackgroundColorProperty, "PageItemSectionColor");
+            row.Children.Add(header);
+            row.Children.Add(details);
+            row.Children.Add(actions);
+            return new ViewCell { View = row };
+        }
     }
 }

@@ -33,13 +33,11 @@ namespace BaseXamarinApp.Views.MyAccount
             };
 
             bgImage = new Image { Aspect = Aspect.AspectFill };
-            RelativeLayout.SetWidthConstraint(bgImage, Constraint.RelativeToParent(parent => parent.Width));
-            RelativeLayout.SetHeightConstraint(bgImage, Constraint.RelativeToParent(parent => parent.Height));
-            relativeLayout.Children.Add(bgImage);
+            relativeLayout.Children.Add(bgImage, null, null,
+                Constraint.RelativeToParent(parent => parent.Width),
+                Constraint.RelativeToParent(parent => parent.Height));
 
             Grid grid = new Grid();
-            RelativeLayout.SetWidthConstraint(grid, Constraint.RelativeToParent(parent => parent.Width));
-            RelativeLayout.SetHeightConstraint(grid, Constraint.RelativeToParent(parent => parent.Height));
 
             StackLayout mainStack = new StackLayout
             {
@@ -191,97 +189,15 @@ namespace BaseXamarinApp.Views.MyAccount
                 SeparatorVisibility = SeparatorVisibility.None,
                 VerticalScrollBarVisibility = ScrollBarVisibility.Never
             };
-            pendinglistview.ItemTemplate = new DataTemplate(new PendingItemTemplate { root = this }.LoadDataTemplate);
+            pendinglistview.ItemTemplate = new DataTemplate(LoadAgreementCell);
             listStack.Children.Add(pendinglistview);
             mainStack.Children.Add(listStack);
 
             grid.Children.Add(mainStack);
-            relativeLayout.Children.Add(grid);
+            relativeLayout.Children.Add(grid, null, null,
+                Constraint.RelativeToParent(parent => parent.Width),
+                Constraint.RelativeToParent(parent => parent.Height));
             Content = relativeLayout;
-        }
-
-        /// <summary>
-        /// Runs on every appearance, so the list reloads after returning from a pushed page; on
-        /// failure the previous items stay shown.
-        /// </summary>
-        public async void Load()
-        {
-            pendingformsandagreementsLoader.IsVisible = true;
-            pendingformsandagreementsLoader.IsRunning = true;
-            SendRequestBusiness business = new SendRequestBusiness();
-            ResultArrayList result = await business.MyPendingAgreements();
-            if (result.Succeeded)
-            {
-                // If the result is not a list of this type, the list is cleared.
-                pendinglistview.ItemsSource = result.ResultObject as List<PendingFormsAgreementHistory>;
-            }
-            pendingformsandagreementsLoader.IsVisible = false;
-            pendingformsandagreementsLoader.IsRunning = false;
-        }
-
-        private async void TapGestureRecognizer_2Tapped(object sender, EventArgs e)
-        {
-            Frame selectedFrame = ((TapGestureRecognizer)sender).Parent as Frame;
-            // The chain climbs three parents from the tapped frame to reach the row's ViewCell, so
-            // it depends on the exact nesting in the item template; any wrapper added or removed
-            // there makes this null and the tap does nothing.
-            ViewCell selectedViewCell = selectedFrame.Parent.Parent.Parent as ViewCell;
-
-            if (selectedViewCell != null)
-            {
-                PendingFormsAgreementHistory item = selectedViewCell.BindingContext as PendingFormsAgreementHistory;
-                SendRequestBusiness business = new SendRequestBusiness();
-                int status = item.PendingStatus.PendingStatusId;
-                // A missing id is sent as 0 rather than failing the conversion.
-                int UserPendingFormsAndAgreementId = Convert.ToInt32(item.UserPendingFormsAndAgreementId == null ? 0 : item.UserPendingFormsAndAgreementId);
-                var data = await business.MyPendingRequestAddSign(UserPendingFormsAndAgreementId);
-                // Only the first returned record is read; an empty signature name means there is
-                // nothing signed yet, so the status decides what to show instead.
-                if (data != null && !string.IsNullOrEmpty(data[0].SignatureName))
-                {
-
-                    var result = data[0] as UserPendingAgreement;
-                    if (result != null)
-                    {                        
-                        // For an agreement, status 2 opens the signed copy at the signature path;
-                        // any other status opens the original document.
-                        if(status == 2)
-                        {
-                            await Navigation.PushAsync(new ViewAgreementDocument(result.SignaturePath));
-                        }
-                        else
-                        {
-                            await Navigation.PushAsync(new ViewAgreementDocument(result.DocumentPath));
-                        }
-
-                    }
-                    else
-                    {
-                        var resultag = data[0] as UserPendingForm;
-                        if (resultag != null)
-                        {
-                            await Navigation.PushAsync(new ViewAgreementDocument(resultag.SignaturePath));
-                        }
-                        else
-                        {
-                            App.Current.MainPage.DisplayAlert("Alert", "Something went wrong.", "Ok");
-                        }
-                    }
-                    
-                }
-                else
-                {
-                    // Status 1 means the document cannot be signed yet; any other status without a
-                    // signature sends the user to the request form.
-                    if (item.PendingStatus.PendingStatusId == 1)
-                        await App.Current.MainPage.DisplayAlert("", "Document is not ready to be digitally signed.", "Ok");
-                    else
-                    {
-                        await Navigation.PushAsync(new SendRequestFormView());
-                    }                        
-                }
-            }
-
         }
     }
 

@@ -7,6 +7,26 @@ namespace BaseXamarinApp.Views.MyAccount
     /// </summary>
     public partial class ResetPinPage : ContentPage
     {
+        private Label lblMsg;
+        private ExtendedEntry oldpinOne;
+        private ExtendedEntry oldpinTwo;
+        private ExtendedEntry oldpinThree;
+        private ExtendedEntry oldpinFour;
+        private Label valdiationOldPwd;
+        private ExtendedEntry newpinOne;
+        private ExtendedEntry newpinTwo;
+        private ExtendedEntry newpinThree;
+        private ExtendedEntry newpinFour;
+        private Label valdiationMsgPin;
+        private ExtendedEntry pinCnfOne;
+        private ExtendedEntry pinCnfTwo;
+        private ExtendedEntry pinCnfThree;
+        private ExtendedEntry pinCnfFour;
+        private ExtendedEntry pinCnfFive;
+        private Label valdiationMsgConfrimPin;
+        private Button btnSubmit;
+        private Button btnCancel;
+
         /// <summary>
         /// Builds the page in code; each PIN digit is its own one-character numeric box.
         /// </summary>

@@ -11,6 +11,25 @@ namespace BaseXamarinApp.Views.Notification
 {
     public partial class ChatListPage : ContentPage
     {
+        /// <summary>
+        /// Built in code by InitializeComponent; ChatListPage.xaml.cs shows, hides and fills them.
+        /// </summary>
+        private Image bgImage;
+        private StackLayout talktous;
+        private Frame frmTimings;
+        private Label lblChatResourceTimings;
+        private Frame frmSearchbar;
+        private SearchBar searchBar;
+        private ActivityIndicator chatListLoader;
+        private StackLayout contactus;
+        private Frame contactmessage;
+        private Label noRecordsMessage;
+        private Label hoursList;
+        private Label contactNumber;
+        private StackLayout stkExtNumber;
+        private Label extNumber;
+        private ListView ChatItemList;
+
         public ChatListPage()
         {
             InitializeComponent();

@@ -1,5 +1,5 @@
 namespace BaseXamarinApp.Views.Notification {
-    
+    using Xamarin.Forms;
     
     public partial class ChatListPage : Xamarin.Forms.ContentPage {
         

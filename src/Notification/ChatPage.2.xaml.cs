@@ -224,7 +224,7 @@ namespace BaseXamarinApp.Views.Notification
                                             {
                                                 if (ChatsGrouped[ChatsGrouped.Count - 1].Count > 0)
                                                 {
-                                                    CustomerChatHistoryList.ScrollTo(ChatsGrouped[ChatsGrouped.Count - 1][ChatsGrouped[ChatsGrouped.Count - 1].Count - 1], position: ScrollToPosition.End, animate: false);
+                                                    CustomerChatHistoryList.ScrollTo(ChatsGrouped[ChatsGrouped.Count - 1][ChatsGrouped[ChatsGrouped.Count - 1].Count - 1], position: ScrollToPosition.End, animated: false);
                                                 }
                                             }
                                         }
@@ -305,7 +305,7 @@ namespace BaseXamarinApp.Views.Notification
             {
                 stackGotoBottom.IsVisible = false;
                 // Scrolls to the last item of the last group. This throws if that group is empty.
-                CustomerChatHistoryList.ScrollTo(ChatsGrouped.Last()[ChatsGrouped.Last().Count - 1], ChatsGrouped.Last(), position: ScrollToPosition.End, animate: false);
+                CustomerChatHistoryList.ScrollTo(ChatsGrouped.Last()[ChatsGrouped.Last().Count - 1], ChatsGrouped.Last(), position: ScrollToPosition.End, animated: false);
             }
         }
 

@@ -10,6 +10,24 @@ namespace BaseXamarinApp.Views.Notification
     public partial class ChatPage : ContentPage
     {
         /// <summary>
+        /// Built in code by InitializeComponent; the other parts of ChatPage fill and toggle them.
+        /// </summary>
+        private CircleImage userImage;
+        private Label userName;
+        private Label status;
+        private Image bgImage;
+        private ActivityIndicator chatPageLoader;
+        private ListView CustomerChatHistoryList;
+        private StackLayout waiting;
+        private Label resourceName;
+        private StackLayout imagewaiting;
+        private Label waitingTime;
+        private Label notResponse;
+        private StackLayout stackGotoBottom;
+        private Image dispImage;
+        private Editor editorText;
+
+        /// <summary>
         /// Builds the page in code: title view with picture, name and status, then messages,
         /// jump-to-latest button and input bar over a full-size background.
         /// </summary>
@@ -85,13 +103,11 @@ namespace BaseXamarinApp.Views.Notification
             {
                 Aspect = Aspect.AspectFill
             };
-            RelativeLayout.SetWidthConstraint(bgImage, Constraint.RelativeToParent(parent => parent.Width));
-            RelativeLayout.SetHeightConstraint(bgImage, Constraint.RelativeToParent(parent => parent.Height));
-            rootLayout.Children.Add(bgImage);
+            rootLayout.Children.Add(bgImage,
+                widthConstraint: Constraint.RelativeToParent(parent => parent.Width),
+                heightConstraint: Constraint.RelativeToParent(parent => parent.Height));
 
             var contentGrid = new Grid();
-            RelativeLayout.SetWidthConstraint(contentGrid, Constraint.RelativeToParent(parent => parent.Width));
-            RelativeLayout.SetHeightConstraint(contentGrid, Constraint.RelativeToParent(parent => parent.Height));
 
             var chatScroll = new CustomScroll();
 
@@ -131,7 +147,7 @@ namespace BaseXamarinApp.Views.Notification
                 IsGroupingEnabled = true
             };
             CustomerChatHistoryList.ItemSelected += CustomerChatHistoryList_ItemSelected;
-            CustomerChatHistoryList.GroupHeaderTemplate = new DataTemplate(LoadGroupHeaderTemplate);
+            CustomerChatHistoryList.GroupHeaderTemplate = GroupHeaderTemplate;
             CustomerChatHistoryList.ItemTemplate = new DataTemplate(LoadItemTemplate);
             messagesLayout.Children.Add(CustomerChatHistoryList);
 
@@ -406,7 +422,9 @@ namespace BaseXamarinApp.Views.Notification
 
             chatScroll.Children.Add(chatStack);
             contentGrid.Children.Add(chatScroll);
-            rootLayout.Children.Add(contentGrid);
+            rootLayout.Children.Add(contentGrid,
+                widthConstraint: Constraint.RelativeToParent(parent => parent.Width),
+                heightConstraint: Constraint.RelativeToParent(parent => parent.Height));
             Content = rootLayout;
         }
     }

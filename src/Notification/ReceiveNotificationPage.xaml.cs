@@ -10,6 +10,26 @@ namespace BaseXamarinApp.Views.Notification
 	public partial class ReceiveNotificationPage : ContentPage
 	{
         /// <summary>
+        /// Built in code by InitializeComponent; the handlers in ReceiveNotificationPage.cs switch
+        /// tabs, page the e-mail log and show or hide these.
+        /// </summary>
+        private Image bgImage;
+        private Frame frmNotifications;
+        private Label lblNotification;
+        private Frame frmEmailNoti;
+        private Label lblEmailNoti;
+        private ActivityIndicator MyNotificationListLoader;
+        private Label noRecordsMessage;
+        private StackLayout slMyNotificationList;
+        private ListView MyNotificationList;
+        private StackLayout slEmailNotification;
+        private ListView EmailNotificationList;
+        private StackLayout stackPrevNext;
+        private StackLayout loadPrev;
+        private Label totalrecordsset;
+        private StackLayout loadNext;
+
+        /// <summary>
         /// Builds the page in code; the background image goes in first so the content grid draws
         /// over it.
         /// </summary>
@@ -174,7 +194,7 @@ namespace BaseXamarinApp.Views.Notification
             };
             EmailNotificationList.ItemSelected += EmailNotificationList_ItemSelected;
             EmailNotificationList.SeparatorVisibility = SeparatorVisibility.None;
-            EmailNotificationList.ItemTemplate = new DataTemplate(new EmailNotificationTemplateLoader { root = this }.LoadDataTemplate);
+            EmailNotificationList.ItemTemplate = new DataTemplate(new hn().LoadDataTemplate);
             slEmailNotification.Children.Add(EmailNotificationList);
 
             // Paging bar

@@ -125,8 +125,8 @@ namespace BaseXamarinApp.Views.Package
             };
             PackageList.ItemSelected += PackageList_ItemSelected;
             PackageList.Refreshing += Handle_Refreshing;
-            PackageList.GroupHeaderTemplate = new DataTemplate(LoadGroupHeaderTemplate);
-            PackageList.ItemTemplate = new DataTemplate(LoadPackageItemTemplate);
+            PackageList.GroupHeaderTemplate = LoadDataTemplate();
+            PackageList.ItemTemplate = new DataTemplate(new PackageItemTemplate { root = this }.LoadDataTemplate);
             contentStack.Children.Add(PackageList);
 
             packageListLoader = new ActivityIndicator

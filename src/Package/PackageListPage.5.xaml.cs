@@ -6,6 +6,8 @@ namespace BaseXamarinApp.Views.Package
     {
         private sealed partial class PackageItemTemplate
         {
+            internal PackageListPage root;
+
             /// <summary>
             /// Builds one package card for the list; the returned ViewCell's bindings resolve
             /// against each item's binding context, so every bound path here must exist on the item
@@ -52,7 +54,7 @@ namespace BaseXamarinApp.Views.Package
                 selectionLayout.Spacing = 0;
                 // Padding comes from the item, so a selected item can shift its content inward
                 // from the frame edge while unselected items stay flush.
-                selectionLayout.SetBinding(Layout.PaddingProperty, new Binding { Path = "ItemSelectedPadding" });
+                selectionLayout.SetBinding(Xamarin.Forms.Layout.PaddingProperty, new Binding { Path = "ItemSelectedPadding" });
 
                 // Coloured strip on the left of the card; its width is a resource and its colour
                 // comes from the item, so it only shows when the item supplies a visible colour.

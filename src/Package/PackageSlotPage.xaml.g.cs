@@ -6,7 +6,19 @@ namespace BaseXamarinApp.Views.Package {
     
     
     public partial class PackageSlotPage : ContentPage {
-        
+
+        private Image bgImage;
+        private Frame relationshipFrame;
+        private CustomPicker txtTimeZone;
+        private Calendar startDate;
+        private Label noRecordsMessage;
+        private FlexLayout morningslotlayout;
+        private FlexLayout afternoonslotlayout;
+        private FlexLayout eveningslotlayout;
+        private ActivityIndicator AppointmentSlotListLoader;
+        private StackLayout slNext;
+        private Frame Buttonframe;
+
         private void InitializeComponent() {
             this.SetDynamicResource(VisualElement.BackgroundColorProperty, "pagebackgroundColor");
             NavigationPage.SetTitleView(this, new NavigationContentView());
@@ -27,7 +39,7 @@ namespace BaseXamarinApp.Views.Package {
             };
             RelativeLayout.SetWidthConstraint(bgImage, Constraint.RelativeToParent(parent => parent.Width));
             RelativeLayout.SetHeightConstraint(bgImage, Constraint.RelativeToParent(parent => parent.Height));
-            rootLayout.Children.Add(bgImage);
+            ((Layout<View>)rootLayout).Children.Add(bgImage);
 
             Grid contentGrid = new Grid();
             RelativeLayout.SetWidthConstraint(contentGrid, Constraint.RelativeToParent(parent => parent.Width));
@@ -349,7 +361,7 @@ namespace BaseXamarinApp.Views.Package {
 
             pageLayout.Children.Add(bodyLayout);
             contentGrid.Children.Add(pageLayout);
-            rootLayout.Children.Add(contentGrid);
+            ((Layout<View>)rootLayout).Children.Add(contentGrid);
             Content = rootLayout;
         }
     }

@@ -11,6 +11,15 @@ namespace BaseXamarinApp.Views.Product
 {
     public partial class ProductAdressDetailsPage : ContentPage
     {
+        private Image bgImage;
+        private StackLayout layoutPickUpAddress;
+        private Label pickupAddressLabel;
+        private StackLayout stkShippingAddressHeading;
+        private Label noRecordsMessage;
+        private ActivityIndicator addressShpListLoader;
+        private StackLayout layoutShippingAddress;
+        private ListView SavedAddressList;
+
         /// <summary>
         /// Builds the page in code; fields set here are used elsewhere in the class, so they must
         /// be assigned before use.
@@ -239,7 +248,7 @@ namespace BaseXamarinApp.Views.Product
             SavedAddressList.BackgroundColor = Color.Transparent;
             SavedAddressList.VerticalScrollBarVisibility = ScrollBarVisibility.Never;
             SavedAddressList.SeparatorVisibility = SeparatorVisibility.None;
-            SavedAddressList.ItemTemplate = new DataTemplate(new SavedAddressListTemplate { root = this }.LoadDataTemplate);
+            SavedAddressList.ItemTemplate = CreateAddressItemTemplate();
 
             layoutShippingAddress.Children.Add(SavedAddressList);
             shippingStack.Children.Add(layoutShippingAddress);

@@ -55,7 +55,7 @@ namespace BaseXamarinApp.Views.Product
                 {
                     return ((RelativeLayout)p).Height;
                 }));
-            content.Children.Add(this.bgImage);
+            ((Layout<View>)content).Children.Add(this.bgImage);
             #endregion Bg Image
 
             #region Content Layout
@@ -123,47 +123,8 @@ namespace BaseXamarinApp.Views.Product
                 IsGroupingEnabled = true,
                 HasUnevenRows = true,
                 IsPullToRefreshEnabled = true,
-                GroupHeaderTemplate = new DataTemplate(() =>
-                {
-                    Grid parentCell = new Grid
-                    {
-                        BackgroundColor = Color.Transparent,
-                        RowSpacing = 0,
-                        ColumnSpacing = 0,
-                        RowDefinitions = new RowDefinitionCollection
-                        {
-                            new RowDefinition { Height = new GridLength(1, GridUnitType.Auto) },
-                        },
-                        Padding = new Thickness(0),
-                        ColumnDefinitions = new ColumnDefinitionCollection
-                        {
-                            new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) },
-                        },
-                    };
-                    parentCell.HeightRequest = 1000;
-                    return new ViewCell { View = parentCell };
-                }),
-
-                ItemTemplate = new DataTemplate(() =>
-                {
-
-                    Grid parentCell = new Grid
-                    {
-                        BackgroundColor = Color.Transparent,
-                        RowSpacing = 0,
-                        ColumnSpacing = 0,
-                        Padding = new Thickness(0),
-                        RowDefinitions = new RowDefinitionCollection
-                        {
-                            new RowDefinition { Height = new GridLength(1, GridUnitType.Auto) },
-                        },
-                        ColumnDefinitions = new ColumnDefinitionCollection
-                        {
-                            new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) },
-                        },
-                    };
-                    return new ViewCell { View = parentCell };
-                })
+                GroupHeaderTemplate = new DataTemplate(CreateGroupHeaderCell),
+                ItemTemplate = new DataTemplate(LoadDataTemplate)
             };
             this.ProductList.SetBinding(ListView.HeaderTemplateProperty, new Binding("."));
             this.ProductList.ItemSelected += ProductList_ItemSelected;
@@ -211,7 +172,7 @@ namespace BaseXamarinApp.Views.Product
                     this.productListLoader
                 }
             });
-            content.Children.Add(contentGrid);
+            ((Layout<View>)content).Children.Add(contentGrid);
             #endregion Content Layout
             this.Content = content;
 

@@ -36,7 +36,7 @@ namespace BaseXamarinApp.Views.Product
                 VerticalOptions = LayoutOptions.FillAndExpand,
                 Spacing = 0
             };
-            selectionLayout.SetBinding(Layout.PaddingProperty, "ItemSelectedPadding");
+            selectionLayout.SetBinding(Xamarin.Forms.Layout.PaddingProperty, "ItemSelectedPadding");
             selectionLayout.SetBinding(VisualElement.BackgroundColorProperty, "CellBakgroundColor");
 
             var selectionMarker = new BoxView();

@@ -134,10 +134,15 @@ namespace Phone
             return "no entry is called " + name;
         }
 
+        /// <summary>
+        /// A picker the page keeps hidden and shows only to open its dialog counts too.
+        /// </summary>
         public static string Pick(IEnumerable<Element> roots, string rest)
         {
             var (name, value) = Split(rest);
-            var element = Find(roots, name, e => e is Picker || e is DatePicker || e is TimePicker || e is XamForms.Controls.Calendar);
+            Func<Element, bool> kind = e => e is Picker || e is DatePicker || e is TimePicker || e is XamForms.Controls.Calendar;
+            var element = Find(roots, name, kind)
+                ?? roots.SelectMany(AllBelow).Where(kind).FirstOrDefault(e => Names(e).Any(n => string.Equals(n, name, StringComparison.OrdinalIgnoreCase)));
             switch (element)
             {
                 case Picker picker:
@@ -162,6 +167,9 @@ namespace Phone
             }
             return "no picker is called " + name;
         }
+
+        static IEnumerable<Element> AllBelow(Element root)
+            => new[] { root }.Concat(((IElementController)root).LogicalChildren.SelectMany(AllBelow));
 
         static (string first, string rest) Split(string text)
         {

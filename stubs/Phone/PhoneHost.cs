@@ -48,8 +48,11 @@ namespace Phone
 
         public string DataFolder => _dataFolder;
 
+        SynchronizationContext _callerContext;
+
         public string Start()
         {
+            _callerContext = SynchronizationContext.Current;
             SynchronizationContext.SetSynchronizationContext(_mainThread);
             Device.PlatformServices = new PlatformServices(_mainThread, _clock, _dataFolder);
             Device.Info = new PhoneDeviceInfo();
@@ -97,6 +100,7 @@ namespace Phone
             MessagingCenter.Unsubscribe<Page, PromptArguments>(this, Page.PromptSignalName);
             while (PopupNavigation.Instance.PopupStack.Count > 0)
                 PopupNavigation.Instance.PopAsync().Wait();
+            SynchronizationContext.SetSynchronizationContext(_callerContext);
         }
 
         public const string Help =
@@ -127,7 +131,7 @@ quit                stop the phone";
                 {
                     case "": case "show": break;
                     case "help": return Help;
-                    case "tap": Touch(); error = Controls.Tap(Roots(), rest); break;
+                    case "tap": Touch(); error = Controls.Tap(Roots(), rest); if (error != null && OpenMenu(rest)) error = null; break;
                     case "type": Touch(); error = Controls.Type(Roots(), rest); break;
                     case "pick": Touch(); error = Controls.Pick(Roots(), rest); break;
                     case "select": Touch(); error = Controls.Select(Roots(), rest); break;
@@ -151,8 +155,26 @@ quit                stop the phone";
 
         void Touch() => LastInteraction = _clock.Now;
 
+        /// <summary>
+        /// The drawer button that an Android phone shows for a flyout page.
+        /// </summary>
+        bool OpenMenu(string what)
+        {
+            var flyout = VisiblePages().OfType<FlyoutPage>().FirstOrDefault();
+            if (what != "menu" || flyout == null || flyout.IsPresented)
+                return false;
+            flyout.IsPresented = true;
+            return true;
+        }
+
         void Back()
         {
+            var drawer = VisiblePages().OfType<FlyoutPage>().FirstOrDefault(f => f.IsPresented);
+            if (drawer != null && PopupNavigation.Instance.PopupStack.Count == 0)
+            {
+                drawer.IsPresented = false;
+                return;
+            }
             var popups = PopupNavigation.Instance.PopupStack;
             if (popups.Count > 0)
             {
@@ -278,7 +300,12 @@ quit                stop the phone";
             var popups = PopupNavigation.Instance.PopupStack;
             if (popups.Count > 0)
                 return new Element[] { popups[popups.Count - 1] };
-            return VisiblePages().Where(p => p is ContentPage).Cast<Element>().Reverse();
+            var pages = VisiblePages().Where(p => p is ContentPage).Reverse().ToList();
+            var drawer = VisiblePages().OfType<FlyoutPage>().FirstOrDefault(f => f.IsPresented);
+            if (drawer != null)
+                pages = pages.OrderBy(p => p == drawer.Flyout ? 0 : 1).ToList();
+            var titleViews = pages.Select(NavigationPage.GetTitleView).Where(v => v != null);
+            return pages.Cast<Element>().Concat(titleViews);
         }
     }
 }

@@ -24,7 +24,12 @@ namespace Phone
             }
             if (leaf != null)
             {
+                if (pages.Any(p => p is FlyoutPage f && !f.IsPresented))
+                    text.AppendLine("[menu]");
                 text.AppendLine("== " + leaf.GetType().Name + (string.IsNullOrEmpty(leaf.Title) ? "" : ": " + leaf.Title) + " ==");
+                var titleView = NavigationPage.GetTitleView(leaf);
+                if (titleView != null)
+                    Write(titleView, text, "");
                 foreach (var item in leaf.ToolbarItems)
                     text.AppendLine("[" + item.Text + "]");
                 Write(leaf, text, "");
@@ -62,6 +67,8 @@ namespace Phone
                 text.AppendLine(indent + line);
             if (element is ListView list)
             {
+                if (list.HeaderElement != null)
+                    Write(list.HeaderElement, text, indent);
                 foreach (var row in Tree.Rows(list))
                 {
                     var rowText = RowText(row.Cell);
@@ -73,6 +80,8 @@ namespace Phone
                     else
                         text.AppendLine(indent + "  - " + rowText);
                 }
+                if (list.FooterElement != null)
+                    Write(list.FooterElement, text, indent);
                 return;
             }
             foreach (var child in Tree.Children(element))

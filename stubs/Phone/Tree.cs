@@ -69,10 +69,16 @@ namespace Phone
             yield return root;
             if (root is ListView list)
             {
+                if (list.HeaderElement != null)
+                    foreach (var e in Descendants(list.HeaderElement))
+                        yield return e;
                 foreach (var row in Rows(list))
                     if (row.Cell != null)
                         foreach (var e in Descendants(row.Cell))
                             yield return e;
+                if (list.FooterElement != null)
+                    foreach (var e in Descendants(list.FooterElement))
+                        yield return e;
                 yield break;
             }
             foreach (var child in Children(root))

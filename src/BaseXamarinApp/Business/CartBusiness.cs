@@ -93,6 +93,20 @@ namespace BaseXamarinApp.Business
             var cartCheckout = RestCommonService.Current.CartCheckout(json);
             return cartCheckout;
         }
+
+        public async Task<System.Collections.Generic.IEnumerable<CartGroupModel>> GetCartItems(string customername, string apikey, string queryParameter)
+        {
+            var getCartItems = RestCommonService.Current.GetCartItems(
+                   customername, apikey, queryParameter);
+            return getCartItems;
+        }
+
+        public async Task<bool> DeleteCartItem(string customername, string apikey, string queryParameter)
+        {
+            var deleteCartItem = RestCommonService.Current.DeleteCartItem(
+                   customername, apikey, queryParameter);
+            return deleteCartItem;
+        }
         #endregion
     }
 }

@@ -54,6 +54,14 @@ namespace BaseXamarinApp.Business
         /// means it failed, and "0" means the card was refused.
         /// </summary>
         Task<string> CartCheckout(string json);
+        /// <summary>
+        /// The cart page's lines, in groups; the fragment is "&amp;customerId=..".
+        /// </summary>
+        Task<System.Collections.Generic.IEnumerable<CartGroupModel>> GetCartItems(string customername, string apikey, string queryParameter);
+        /// <summary>
+        /// Removes one cart line ("&amp;customerId=..&amp;cartId=.."); true when done.
+        /// </summary>
+        Task<bool> DeleteCartItem(string customername, string apikey, string queryParameter);
         #endregion
     }
 }

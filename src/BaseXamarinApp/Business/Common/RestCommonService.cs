@@ -404,6 +404,16 @@ namespace BaseXamarinApp.Business.Common
             return Write<string>(json);
         }
 
+        public IEnumerable<CartGroupModel> GetCartItems(string customername, string apikey, string queryParameter)
+        {
+            return Read<IEnumerable<CartGroupModel>>("getCartItems", customername, apikey, queryParameter);
+        }
+
+        public bool DeleteCartItem(string customername, string apikey, string queryParameter)
+        {
+            return Read<bool>("deleteCartItem", customername, apikey, queryParameter);
+        }
+
         public bool DeleteFamilyMember(string customername, string apikey, string queryParameter)
         {
             return Read<bool>("deleteFamilyMember", customername, apikey, queryParameter);
