@@ -55,6 +55,16 @@ namespace BaseXamarinApp.Tests
         }
 
         /// <summary>
+        /// Logs in as the seeded customer and creates the PIN 1234, which ends on the dashboard.
+        /// </summary>
+        public string SignIn()
+        {
+            return Do("type txtCustomerName jane@example.com", "type txtPassword Secret1!", "tap LOGIN",
+                "type pinOne 1", "type pinTwo 2", "type pinThree 3", "type pinFour 4",
+                "type pinCnfOne 1", "type pinCnfTwo 2", "type pinCnfThree 3", "type pinCnfFour 4", "tap OK");
+        }
+
+        /// <summary>
         /// Closes the app and starts it again on the same phone, as a user reopening it.
         /// </summary>
         public string Restart()
