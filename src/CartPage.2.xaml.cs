@@ -96,10 +96,12 @@ namespace BaseXamarinApp.Views
                         {
                             // A positive id marks an accepted deal-site code. The amount is added
                             // to the coupon total, so it stacks with any promotion already
-                            // applied.
+                            // applied, and, as a gift card or referral code does, it becomes the
+                            // discount taken off the total below.
                             if (grouponCouponModel.GrouponId > 0)
                             {
                                 _totalCouponAmount += grouponCouponModel.Amount;
+                                productwiseDisc = grouponCouponModel.Amount;
                                 stkcouponapply.IsVisible = true;
                                 couponAppliedText.Text = "Groupon code " + popupcode._code.ToString() + " applied successfully.";
                                 groupOnBtn.IsEnabled = false;
@@ -387,8 +389,8 @@ namespace BaseXamarinApp.Views
         }
 
         /// <summary>
-        /// Fire-and-forget update. The reply is compared case-insensitively to "cart updated", but
-        /// nothing uses that result and errors are swallowed.
+        /// Fire-and-forget update. When the reply is "cart updated" (any case) the cart is loaded
+        /// again, so the lines and totals show the portal's prices; errors are swallowed.
         /// </summary>
         private async void UpdateCartItemQty(CartModel selectedItem)
         {
@@ -408,6 +410,10 @@ namespace BaseXamarinApp.Views
                 var jsonString = JsonConvert.SerializeObject(modifyCartItemReqModel);
                 var result = await _cartBusiness.UpdateCartItemQuantity(jsonString);
                 var status = result.ToLower() == "cart updated";
+                if (status)
+                {
+                    GetCartPageValues();
+                }
             }
             catch (Exception ex)
             {
@@ -578,6 +584,7 @@ namespace BaseXamarinApp.Views
                     carddetails.saveCard = "0";
 
                     param.carddetails = carddetails;
+                    param.couponcodes = couponCodes;
                     var jsonvalue = JsonConvert.SerializeObject(param);
                     var result = await _cartBusiness.CartCheckout(jsonvalue);
                     // Any non-empty reply is treated as the invoice number. An empty reply shows

@@ -504,6 +504,7 @@ namespace BaseXamarinApp.Views
                                             checkoutCardDetails.cvv = "";
                                             checkoutCardDetails.saveCard = "0";
                                             checkoutModel.carddetails = checkoutCardDetails;
+                                            checkoutModel.couponcodes = couponCodes;
                                             var CheckObj = JsonConvert.SerializeObject(checkoutModel);
                                             string orderno = await _cartBusiness.CartCheckout(CheckObj);
                                             // Only a non-empty order number counts as success.

@@ -212,6 +212,7 @@ namespace BaseXamarinApp.Views
                             _timer.IsVisible = true;
                             // Throws if "CartTimerMinutes" is absent or is not an integer.
                             _timer.CountDownMinutes = int.Parse(Application.Current.Properties["CartTimerMinutes"].ToString());
+                            Application.Current.Properties["CartCountdownTimer"] = _timer;
                             Device.StartTimer(new TimeSpan(0, 0, 1), () =>
                             {
                                 if (CTSTimer.IsCancellationRequested)

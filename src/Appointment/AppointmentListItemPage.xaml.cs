@@ -60,6 +60,9 @@ namespace BaseXamarinApp.Views.Appointment
             _customerId = Application.Current.Properties["customerId"].ToString();
 
             this.InitializeComponent();
+            // A new booking starts here: add-ons picked in an earlier booking must not be saved
+            // with this one.
+            AppointmentAddOnListPage.objAppointmentAddOnListPage = null;
 
             _appointmentId = _id.ToString();
             _serviceProviderId = "";
@@ -257,18 +260,26 @@ namespace BaseXamarinApp.Views.Appointment
 
         /// <summary>
         /// Used by the old booking process once a provider is known: add-ons go first, otherwise
-        /// straight to the slot list with that provider.
+        /// the quantity page for a service booked without a slot, else the slot list with that
+        /// provider.
         /// </summary>
         private async void CheckServiceAddons()
         {
             try
             {
+                // The review and the cart saves read the provider from the provider page's static
+                // instance, so the provider picked here is handed on through one.
+                AppointmentProviderListPage.objAppointmentProviderListPage = new AppointmentProviderListPage(App.Resolve<IAppointmentBusiness>(), App.Resolve<ICartBusiness>(), _appointmentId, locationId, _selectedAppoinmentItemModel, timeZoneId) { providerId = _serviceProviderId, providerName = _serviceProviderName };
                 var filters = "" + "&serviceId=" + _appointmentId.ToString();
                 var productAddOns = (await _appointmentBusiness.GetAppointmentAddOnList(Application.Current.Properties["CustomerName"].ToString(), Application.Current.Properties["apiKey"].ToString(), filters));
 
                 if (productAddOns.Count() > 0)
                 {
                     await Navigation.PushAsync(new AppointmentAddOnListPage(App.Resolve<IAppointmentBusiness>(), App.Resolve<ICartBusiness>(), productAddOns, locationId, timeZoneId, _serviceProviderId, _selectedAppoinmentItemModel, null, null));
+                }
+                else if (_selectedAppoinmentItemModel.NoSlotSelection)
+                {
+                    await Navigation.PushAsync(new Appointmentpurchasenumber(App.Resolve<IAppointmentBusiness>(), App.Resolve<ICartBusiness>(), _selectedAppoinmentItemModel, null, null));
                 }
                 else
                 {

@@ -297,6 +297,12 @@ namespace BaseXamarinApp.Views.Appointment
                         // add-ons.
                         cartSummaryModel.Quantity = 1;
 
+                        if (PackagesListPopupView.objPackagesListPopupView != null && PackagesListPopupView.objPackagesListPopupView.dontReedem == "Reedem")
+                        {
+                            cartSummaryModel.PackageEnrollmentId = PackagesListPopupView.objPackagesListPopupView.packageEnrollmentId;
+                            cartSummaryModel.PackageItemId = PackagesListPopupView.objPackagesListPopupView.packageItemId;
+                        }
+
                         if (_selectedAppoinmentItemModel.NewBookingProcess == true)
                         {
                             // New booking flow: each user-selected slot carries its own resource,

@@ -222,7 +222,7 @@ namespace BaseXamarinApp.Views.Appointment
                     {
                         resourceName = objuserSelectedSlot.ResourceName;
                         resourceId = objuserSelectedSlot.ResourceId;
-                        DateTime timeSlot = Convert.ToDateTime(objuserSelectedSlot.SelectedSlot.ToString());
+                        DateTime timeSlot = Convert.ToDateTime(objuserSelectedSlot.SelectedDateSlot.Split('$')[0]);
                         slotTime = string.IsNullOrEmpty(slotTime) ? timeSlot.ToString("ddd, dd MMM yyyy hh:mm tt") + "  (" + _timeZoneName.ToString() + ") " + resourceName : slotTime + "\n" + timeSlot.ToString("ddd, dd MMM yyyy hh:mm tt") + "  (" + _timeZoneName.ToString() + ") " + resourceName;
                     }
                     // The review page gets fresh instances from App.Resolve, not the business

@@ -240,42 +240,17 @@ namespace BaseXamarinApp.Views.Class
                     model.PackageEnrollmentId = packageModel.PackageEnrollmentId.ToString();
                     model.PackageItemId = packageModel.PackageItemId.ToString();
                 }
-                // Per-session path: one save per session and member. A failed save only breaks out
-                // of the member loop, so the next session is still tried. No add-ons are saved on
-                // this path.
-                if (_classItemModel.SelectedSessionModel != null && _classItemModel.SelectedSessionModel.Count() > 0)
+                // One round per chosen session, or a single round with the class's own session ids
+                // and dates when none were chosen; each round saves one cart line per member, with
+                // that member's add-ons. A failed save only breaks out of the member loop, so the
+                // next session is still tried.
+                var sessions = _classItemModel.SelectedSessionModel != null && _classItemModel.SelectedSessionModel.Count() > 0
+                    ? _classItemModel.SelectedSessionModel.Select(sessionItem => (Id: sessionItem.Id.ToString(), Dates: sessionItem.SlotDate + "  " + sessionItem.SlotTime)).ToList()
+                    : new[] { (Id: _classItemModel.Sessions, Dates: _classItemModel.SessionDates) }.ToList();
+                foreach (var session in sessions)
                 {
-                    foreach (var sessionItem in _classItemModel.SelectedSessionModel.ToList())
-                    {
-                        model.ClassSessionId = sessionItem.Id.ToString();
-                        model.ClassSessionDates = sessionItem.SlotDate + "  " + sessionItem.SlotTime;
-                        // With no members selected, nothing is saved and isSuccess stays false, so
-                        // no success or error popup appears.
-                        if (_classItemModel.SelectedPersonModel != null && _classItemModel.SelectedPersonModel.Count() > 0)
-                        {
-                            foreach (var personItem in _classItemModel.SelectedPersonModel.ToList())
-                            {
-                                model.MemberId = personItem.Id;
-                                var response = await _cartBusiness.SavetoCart(_username, _apiKey, model);
-                                message = response.message;
-                                if (response.message.Trim().ToUpper() == "CART ADDED")
-                                {
-                                    isSuccess = true;
-                                }
-                                else
-                                {
-                                    break;
-                                }
-                            }
-                        }
-                    }
-                }
-                else
-                {
-                    // No chosen slots: the class's own session ids and dates go in one cart line
-                    // per member.
-                    model.ClassSessionId = _classItemModel.Sessions;
-                    model.ClassSessionDates = _classItemModel.SessionDates;
+                    model.ClassSessionId = session.Id;
+                    model.ClassSessionDates = session.Dates;
                     if (_classItemModel.SelectedPersonModel != null && _classItemModel.SelectedPersonModel.Count() > 0)
                     {
                         foreach (var personItem in _classItemModel.SelectedPersonModel.ToList())

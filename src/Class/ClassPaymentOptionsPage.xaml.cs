@@ -141,10 +141,9 @@ namespace BaseXamarinApp.Views.Class
                 {
                     await Navigation.PushAsync(new ClassAddOnsListPage(App.Resolve<IClassBusiness>(), App.Resolve<IProductBusiness>(), _classItemModel));
                 }
-
                 // ToUpper makes the name match case-insensitive. Only the exact name "PER SESSION"
                 // leads to choosing sessions.
-                if (selectedPaymentMode.Name.ToUpper() == "PER SESSION")
+                else if (selectedPaymentMode.Name.ToUpper() == "PER SESSION")
                 {
                     await Navigation.PushAsync(new ClassSessionListPage(App.Resolve<IClassBusiness>(), App.Resolve<ICartBusiness>(), _classItemModel));
                 }

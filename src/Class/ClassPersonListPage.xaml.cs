@@ -177,6 +177,8 @@ namespace BaseXamarinApp.Views.Class
                     return;
                 }
 
+                // The chosen members' ids, e.g. "0,2001" (0 is Self).
+                _memberId = string.Join(",", _familyMembersModelList.Where(w => w.IsSelected == true).Select(w => w.Id));
                 // The session ids are joined with trailing commas, e.g. "12,15,", so the last
                 // comma is trimmed to give "12,15".
                 string queryParameters = "&customerId=" + _customerId.ToString() + "&memberId=" + _memberId

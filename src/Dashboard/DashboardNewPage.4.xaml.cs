@@ -279,6 +279,9 @@ namespace BaseXamarinApp.Views.Dashboard {
                 BackgroundColor = Color.Transparent,
                 Content = tagLabel
             };
+            var tagTap = new TapGestureRecognizer();
+            tagTap.Tapped += TapGestureRecognizerList_Tapped;
+            tagFrame.GestureRecognizers.Add(tagTap);
 
             var row = new StackLayout {
                 Orientation = StackOrientation.Horizontal,

@@ -242,7 +242,7 @@ namespace BaseXamarinApp.Views.Login
             var providerId = (string)Application.Current.Properties["ProviderId"].ToString();
             // An exception or a null result here escapes an async void method, so it is raised on
             // the synchronization context and is not caught locally.
-            IEnumerable<NotificationListModel> notifications = await _loginBusiness.GetNotificationList(_username, _apiKey, "&customerId=" + customerId);
+            IEnumerable<NotificationListModel> notifications = await _loginBusiness.GetNotificationList(Application.Current.Properties["CustomerName"].ToString(), Application.Current.Properties["apiKey"].ToString(), "&customerId=" + customerId);
             if (notifications.Count() > 0)
             {
                 Application.Current.Properties["NotificationCount"] = notifications.Where(x => x.IsNew).Count().ToString();

@@ -403,6 +403,7 @@ namespace BaseXamarinApp.Views.MyAccount
                 Margin = entryMargin
             };
             txtExpiration.Unfocused += txtExpiration_Unfocused;
+            txtExpiration.TextChanged += TxtExpiration_TextChanged;
             txtExpiration.SetDynamicResource(Entry.FontSizeProperty, "TextSizeNormal");
             txtExpiration.Behaviors.Add(new MaskedBehavior { Mask = "##/##", MaxLength = 5 });
             expirationFrame.Content = txtExpiration;

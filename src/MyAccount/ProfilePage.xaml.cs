@@ -41,6 +41,7 @@ namespace BaseXamarinApp.Views.MyAccount
 			_apiKey = Application.Current.Properties["apiKey"].ToString();
 			_customerId = Application.Current.Properties["customerId"].ToString();
 			InitializeComponent();
+			profilelistview.ItemTemplate = new DataTemplate(new ProfileDetailsTemplate(this).LoadDataTemplate);
 			_connection = DependencyService.Get<ISQLiteDB>().GetConnection();
 			if (Application.Current.Properties.ContainsKey("backgroundImageSource"))
 			{

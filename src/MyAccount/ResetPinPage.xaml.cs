@@ -54,7 +54,7 @@ namespace BaseXamarinApp.Views.MyAccount
 
         protected override void OnAppearing()
         {
-            this.FindByName<Entry>("oldpinOne").Focus();
+            oldpinOne.Focus();
             oldpinOne.TextChanged += OldPinOne_TextChanged;
             oldpinTwo.TextChanged += OldPinTwo_TextChanged;
             oldpinThree.TextChanged += OldPinThree_TextChanged;

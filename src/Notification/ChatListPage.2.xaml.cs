@@ -279,65 +279,7 @@ namespace BaseXamarinApp.Views.Notification
             ChatItemList.VerticalOptions = LayoutOptions.FillAndExpand;
             ChatItemList.SeparatorVisibility = SeparatorVisibility.None;
 
-            ChatItemList.ItemTemplate = new DataTemplate(() =>
-            {
-                var cell = new ViewCell();
-
-                var mainStackLayout = new StackLayout { Opacity = 0, Padding = new Thickness(0), Spacing = 0, BackgroundColor = (Color)App.Current.Resources["pagebackgroundColor"] };
-
-                var fullSubStack = new StackLayout
-                {
-                    Orientation = StackOrientation.Vertical,
-                    BackgroundColor = (Color)App.Current.Resources["pagebackgroundColor"],
-                    Spacing = 0,
-                    Padding = new Thickness(10,5,10,0),
-                    HeightRequest = 50,
-                    HorizontalOptions = LayoutOptions.FillAndExpand,
-                    VerticalOptions = LayoutOptions.FillAndExpand
-                  };
-
-                var tapGestureRecognizer = new TapGestureRecognizer();
-                tapGestureRecognizer.Tapped += ChatListPage_Tapped;
-                fullSubStack.GestureRecognizers.Add(tapGestureRecognizer);
-
-                var labelStack2 = new StackLayout {Orientation = StackOrientation.Horizontal, Spacing = 0, Padding = new Thickness(8,0,10,0),HorizontalOptions = LayoutOptions.CenterAndExpand, VerticalOptions = LayoutOptions.StartAndExpand };
-
-                var chatTitleLabel = new Label()
-                { 
-                    TextColor = (Color)App.Current.Resources["defaultFont"],
-                    FontSize = 16,
-                    WidthRequest = 300,
-                };
-
-                chatTitleLabel.SetBinding(Label.TextProperty, "ADUserName");
-                chatTitleLabel.HorizontalTextAlignment = TextAlignment.Center;
-                chatTitleLabel.FontAttributes = FontAttributes.Bold;
-
-                labelStack2.Children.Add(chatTitleLabel);
-
-                var labelStack1 = new StackLayout { Orientation = StackOrientation.Horizontal, Spacing = 0, Padding = new Thickness(8, 0, 10, 0), HorizontalOptions = LayoutOptions.CenterAndExpand, VerticalOptions = LayoutOptions.StartAndExpand };
-                Label emailLabel = new Label() { Text = "Email: ", FontSize = 16, TextColor = (Color)App.Current.Resources["defaultFont"], FontAttributes = FontAttributes.Bold, HorizontalTextAlignment = TextAlignment.Center };
-                Label chatEmailLabel = new Label() { TextColor = (Color)App.Current.Resources["defaultFont"], FontSize = 16 };
-
-                chatEmailLabel.SetBinding(Label.TextProperty, "ADOfficeEmail");
-                labelStack1.Children.Add(emailLabel);
-                labelStack1.Children.Add(chatEmailLabel);
-
-                mainStackLayout.IsVisible = true;
-
-                fullSubStack.Children.Add(labelStack2);
-                fullSubStack.Children.Add(labelStack1);
-             
-                mainStackLayout.Children.Add(fullSubStack);
-
-                var bottomLine = new Label { Text = "" };
-                bottomLine.HeightRequest = 1;
-                mainStackLayout.Children.Add(bottomLine);
-
-                cell.View = mainStackLayout;
-
-                return cell;
-            });
+            ChatItemList.ItemTemplate = new DataTemplate(LoadDataTemplate);
 
             headerGrid.Children.Add(ChatItemList);
             internetreconnectgrid.Children.Add(headerGrid);

@@ -164,15 +164,6 @@ namespace BaseXamarinApp.Views.Notification
         }
 
         /// <summary>
-        /// A tap on a row's content selects that row's contact, so ChatItemList_ItemSelected opens
-        /// the chat.
-        /// </summary>
-        private void ChatListPage_Tapped(object sender, EventArgs e)
-        {
-            ChatItemList.SelectedItem = ((StackLayout)sender).BindingContext;
-        }
-
-        /// <summary>
         /// Always returns true, so the hardware back button never pops this page; from the account
         /// page it pushes a new account page instead.
         /// </summary>

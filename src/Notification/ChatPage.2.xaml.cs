@@ -142,9 +142,9 @@ namespace BaseXamarinApp.Views.Notification
 
                     }
 
-                    // In out-of-hours mode, each sent message clears allow again, so the next tap
-                    // must pass the checks above once more.
-                    if (_stylesModel.allowChatoutOfWorkingHours)
+                    // In out-of-hours mode, a message sent outside office hours clears allow, so the
+                    // next tap outside office hours must pass the checks above once more.
+                    if (_stylesModel.allowChatoutOfWorkingHours && (systemDateTime < OfficeStart || systemDateTime > OfficeEnd))
                     {
                         allow = false;
                     }

@@ -21,14 +21,14 @@ namespace BaseXamarinApp.Views.PopUp
             // Must run before titleMsg is assigned, since the XAML creates it.
             InitializeComponent();
 
-            // Types 2 and 4 share the title; any value other than 1–4 falls back to "Code".
+            // Any value other than 1–4 falls back to "Code".
             if (_type == 1)
             {
                 titleMsg.Text = "Promotional Code";
             }
             else if (_type == 2)
             {
-                titleMsg.Text = "Referral Code";
+                titleMsg.Text = "Groupon Code";
             }
             else if (_type == 3)
             {

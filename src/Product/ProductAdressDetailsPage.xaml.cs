@@ -166,6 +166,7 @@ namespace BaseXamarinApp.Views.Product
             }
             else
             {
+                _checkoutDetailsModel.GateWayModel = await _addressBusiness.GetPaymentGateway(_username, _apiKey);
                 await Navigation.PushAsync(new ConfirmPage(App.Resolve<ICheckoutBusiness>(), App.Resolve<ICartBusiness>(), _checkoutDetailsModel));
             }
         }

@@ -162,6 +162,7 @@ namespace BaseXamarinApp.Views.Product
             var btn = (Button)sender;
 
             btnQty.Text = "0";
+            _productItemModel.Quantity = 0;
             addtoCart.Text = "Add To Cart";
             Buttonframe.IsEnabled = true;
             // The theme colours come from application resources; the (Color) casts throw if a key
@@ -204,6 +205,7 @@ namespace BaseXamarinApp.Views.Product
 
 
             btnQty.Text = "0";
+            _productItemModel.Quantity = 0;
             addtoCart.Text = "Add To Cart";
             Buttonframe.IsEnabled = true;
             Application.Current.Resources.TryGetValue("PageThemePrimaryButonColor", out object buttonFrameColour);
@@ -248,6 +250,7 @@ namespace BaseXamarinApp.Views.Product
             var btnCustom = (Button)sender;
 
             btnQty.Text = "0";
+            _productItemModel.Quantity = 0;
             addtoCart.Text = "Add To Cart";
             Buttonframe.IsEnabled = true;
             Application.Current.Resources.TryGetValue("PageThemePrimaryButonColor", out object buttonFrameColour);
@@ -284,6 +287,7 @@ namespace BaseXamarinApp.Views.Product
             var btnCustom = (Button)sender;
 
             btnQty.Text = "0";
+            _productItemModel.Quantity = 0;
             addtoCart.Text = "Add To Cart";
             Buttonframe.IsEnabled = true;
             Application.Current.Resources.TryGetValue("PageThemePrimaryButonColor", out object buttonFrameColour);
@@ -748,12 +752,14 @@ namespace BaseXamarinApp.Views.Product
                     if (selectedItemName == "Individual Item")
                     {
                         btnQty.Text = "0";
+                        _productItemModel.Quantity = 0;
                         inventorySoldAs = 0;
                         productPrice.Text =  string.Format("{0:C2}", ( _productItemModel.Price));
                     }
                     else
                     {
                         btnQty.Text = "0";
+                        _productItemModel.Quantity = 0;
                         inventorySoldAs = 0;
                         productPrice.Text = string.Format("{0:C2}", (_productItemModel.CasePrice));
 

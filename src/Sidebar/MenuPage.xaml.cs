@@ -167,6 +167,7 @@ namespace BaseXamarinApp.Views.Sidebar
                         await _cartBusiness.DeleteAllCartItems(_username, _apiKey, "&customerId=" + _customerId);
                         rootPage.Detail = new NavigationPage((Page)Activator.CreateInstance(page, item.args));
                         rootPage.IsPresented = false;//close side menu
+                        rootPage.IsGestureEnabled = false;
                         App.Current.MainPage = (Page)rootPage;
                     }
                     else

@@ -34,18 +34,28 @@ namespace Phone
         static IEnumerable<string> Names(Element e)
         {
             yield return e.StyleId;
+            if (string.IsNullOrEmpty(e.StyleId))
+                yield return Screen.FieldName(e);
             switch (e)
             {
-                case Label label: yield return Screen.Clean(Screen.LabelText(label)); break;
+                case Label label:
+                    var text = Screen.Clean(Screen.LabelText(label));
+                    yield return text.Length > 0 || !string.IsNullOrEmpty(e.StyleId) ? text : Screen.IconName(label);
+                    break;
+                case Image image: if (string.IsNullOrEmpty(e.StyleId)) yield return Screen.IconName(image); break;
                 case Button button: yield return Screen.Clean(button.Text); break;
                 case Entry entry: yield return entry.Placeholder; break;
                 case Editor editor: yield return editor.Placeholder; break;
                 case SearchBar search: yield return search.Placeholder; break;
                 case Picker picker: yield return picker.Title; break;
+                case XamForms.Controls.Calendar _: yield return "calendar"; break;
             }
         }
 
-        public static string Tap(IEnumerable<Element> roots, string what)
+        /// <summary>
+        /// A tap, or with taps 2 a double tap: it runs the tap recognizers that ask for that many taps.
+        /// </summary>
+        public static string Tap(IEnumerable<Element> roots, string what, int taps = 1)
         {
             var pages = roots.OfType<Page>().ToList();
             var item = pages.SelectMany(p => p.ToolbarItems).FirstOrDefault(t => string.Equals(t.Text, what, StringComparison.OrdinalIgnoreCase));
@@ -56,7 +66,15 @@ namespace Phone
             }
             var element = Find(roots, what, e => e is View);
             if (element == null)
-                return "nothing on screen is called " + what;
+            {
+                // "WHAT in ROW": WHAT on the list row that shows ROW.
+                var at = what.LastIndexOf(" in ", StringComparison.Ordinal);
+                var row = at < 0 ? null : roots.SelectMany(Tree.Descendants).OfType<ListView>().SelectMany(Tree.Rows)
+                    .FirstOrDefault(r => !r.IsHeader && Screen.RowText(r.Cell).IndexOf(what.Substring(at + 4), StringComparison.OrdinalIgnoreCase) >= 0);
+                if (row != null)
+                    return Tap(new Element[] { row.Cell }, what.Substring(0, at), taps);
+                return Renderers.Tap(roots, what);
+            }
             switch (element)
             {
                 case Button button: button.SendClicked(); return null;
@@ -70,7 +88,7 @@ namespace Phone
             {
                 if (e is View view)
                 {
-                    var tap = view.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault();
+                    var tap = view.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault(t => t.NumberOfTapsRequired == taps);
                     if (tap != null)
                     {
                         tap.SendTapped(view);
@@ -80,12 +98,15 @@ namespace Phone
                 if (e is Cell cell && cell.Parent is ListView list)
                     return TapRow(list, cell);
             }
-            return what + " does nothing when tapped";
+            // Text that only shows (a title holding the word) gives way to a web page's control.
+            return Renderers.Tap(roots, what) == null ? null : what + " does nothing when tapped";
         }
 
         static string TapRow(ListView list, Cell cell)
         {
-            var row = Tree.Rows(list).FirstOrDefault(r => r.Cell == cell && !r.IsHeader);
+            // A list that recycles its cells makes a new cell at each walk: its row is found by the item it shows.
+            var row = Tree.Rows(list).FirstOrDefault(r => r.Cell == cell && !r.IsHeader)
+                ?? Tree.Rows(list).FirstOrDefault(r => cell.BindingContext != null && r.Cell?.BindingContext == cell.BindingContext && !r.IsHeader);
             if (row == null)
                 return "that row can't be tapped";
             if (row.Group < 0)
@@ -108,6 +129,17 @@ namespace Phone
                     return Tap(new Element[] { header.Cell }, what);
                 return "no list row shows " + what;
             }
+            // A row whose whole content answers taps itself takes the finger, as on a phone.
+            for (var view = (row.Cell as ViewCell)?.View; view != null;
+                view = view is ContentView box ? box.Content : view is Layout<View> layout && layout.Children.Count == 1 ? layout.Children[0] : null)
+            {
+                var tap = view.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault(t => t.NumberOfTapsRequired == 1);
+                if (tap != null)
+                {
+                    tap.SendTapped(view);
+                    return null;
+                }
+            }
             return TapRow(row.List, row.Cell);
         }
 
@@ -126,12 +158,27 @@ namespace Phone
                     ((ISearchBarController)search).OnSearchButtonPressed();
                     return null;
                 case InputView input:
+                    Focus(input);
                     input.SetValueFromRenderer(InputView.TextProperty, text);
                     if (input is Entry entry)
                         entry.SendCompleted();
                     return null;
             }
-            return "no entry is called " + name;
+            return Renderers.Type(roots, name, text);
+        }
+
+        static WeakReference<VisualElement> focused;
+
+        /// <summary>
+        /// A finger on an entry: the one that had the focus loses it (Unfocused), this one gains it (Focused).
+        /// </summary>
+        static void Focus(VisualElement element)
+        {
+            if (focused != null && focused.TryGetTarget(out var before) && before != element && before.IsFocused)
+                before.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, false);
+            if (!element.IsFocused)
+                element.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, true);
+            focused = new WeakReference<VisualElement>(element);
         }
 
         /// <summary>

@@ -8,7 +8,7 @@ namespace Phone
 {
     class MainThread : SynchronizationContext
     {
-        readonly BlockingCollection<(SendOrPostCallback callback, object state)> _queue = new BlockingCollection<(SendOrPostCallback, object)>();
+        readonly BlockingCollection<(SendOrPostCallback callback, object state, bool tick)> _queue = new BlockingCollection<(SendOrPostCallback, object, bool)>();
         readonly int _threadId = Environment.CurrentManagedThreadId;
         int _operations;
 
@@ -19,7 +19,18 @@ namespace Phone
 
         public bool IsCurrent => Environment.CurrentManagedThreadId == _threadId;
 
-        public override void Post(SendOrPostCallback d, object state) => _queue.Add((d, state));
+        bool _inTick;
+
+        /// <summary>
+        /// Work posted while a timer's tick runs belongs to the tick.
+        /// </summary>
+        public override void Post(SendOrPostCallback d, object state) => _queue.Add((d, state, _inTick && IsCurrent));
+
+        /// <summary>
+        /// A timer's tick: run like any work, but a timer ticking on its own (a countdown shown
+        /// every second) does not keep the app from being idle.
+        /// </summary>
+        public void PostTick(SendOrPostCallback d) => _queue.Add((d, null, true));
 
         public override void Send(SendOrPostCallback d, object state)
         {
@@ -45,11 +56,16 @@ namespace Phone
         public override void OperationCompleted() => Interlocked.Decrement(ref _operations);
 
         /// <summary>
-        /// Runs queued work until the app is idle: nothing queued for 40 ms and no event handler
-        /// still running (one that has waited 1.5 s with nothing queued counts as idle), until
-        /// stop() says so, or for 30 s at most.
+        /// The event handlers still running.
         /// </summary>
-        public void RunUntilIdle(Func<bool> stop)
+        public int Operations => Volatile.Read(ref _operations);
+
+        /// <summary>
+        /// Runs queued work until the app is idle: nothing queued for 40 ms and no event handler
+        /// still running but the given number that were already waiting (one that has waited 1.5 s
+        /// with nothing queued counts as idle), until stop() says so, or for 30 s at most.
+        /// </summary>
+        public void RunUntilIdle(Func<bool> stop, int waiting = 0)
         {
             var quietSince = DateTime.UtcNow;
             var deadline = DateTime.UtcNow.AddSeconds(30);
@@ -58,19 +74,21 @@ namespace Phone
                 if (_queue.TryTake(out var item, 10))
                 {
                     Run(item);
-                    quietSince = DateTime.UtcNow;
+                    if (!item.tick)
+                        quietSince = DateTime.UtcNow;
                     continue;
                 }
                 if (stop())
                     return;
                 var quiet = (DateTime.UtcNow - quietSince).TotalMilliseconds;
-                if (quiet >= 40 && (Volatile.Read(ref _operations) <= 0 || quiet >= 1500))
+                if (quiet >= 40 && (Volatile.Read(ref _operations) <= waiting || quiet >= 1500))
                     return;
             }
         }
 
-        void Run((SendOrPostCallback callback, object state) item)
+        void Run((SendOrPostCallback callback, object state, bool tick) item)
         {
+            _inTick = item.tick;
             try
             {
                 item.callback(item.state);
@@ -78,6 +96,10 @@ namespace Phone
             catch (Exception ex)
             {
                 Crashes.Add(ex);
+            }
+            finally
+            {
+                _inTick = false;
             }
         }
     }

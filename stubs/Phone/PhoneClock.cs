@@ -46,7 +46,7 @@ namespace Phone
                 foreach (var timer in _timers.Where(t => !t.Queued && t.Due <= Now))
                 {
                     timer.Queued = true;
-                    _mainThread.Post(_ => Fire(timer), null);
+                    _mainThread.PostTick(_ => Fire(timer));
                 }
             }
         }

@@ -55,6 +55,10 @@ namespace Phone
             _callerContext = SynchronizationContext.Current;
             SynchronizationContext.SetSynchronizationContext(_mainThread);
             Device.PlatformServices = new PlatformServices(_mainThread, _clock, _dataFolder);
+            // Animations tick on this phone's main thread, not on that of a phone started before.
+            typeof(Ticker).GetProperty(nameof(Ticker.Default)).GetSetMethod(true).Invoke(null, new object[] { new PhoneTicker(_mainThread) });
+            // Animations tick on this phone's main thread, not on one an earlier run left.
+            Ticker.SetDefault(new PhoneTicker(_mainThread));
             Device.Info = new PhoneDeviceInfo();
             Device.SetIdiom(TargetIdiom.Phone);
             Device.SetFlags(Array.Empty<string>());
@@ -105,6 +109,8 @@ namespace Phone
 
         public const string Help =
 @"tap WHAT            tap a button, a label, an image, a switch or check box (by its text or name)
+tap WHAT in ROW     tap WHAT on the list row that shows ROW
+doubletap WHAT      tap it twice quickly
 type NAME TEXT      type TEXT into the entry NAME (its name or placeholder)
 pick NAME ITEM      choose ITEM in the picker NAME (a date picker or calendar takes yyyy-MM-dd)
 select TEXT         tap the list row that shows TEXT
@@ -132,6 +138,7 @@ quit                stop the phone";
                     case "": case "show": break;
                     case "help": return Help;
                     case "tap": Touch(); error = Controls.Tap(Roots(), rest); if (error != null && OpenMenu(rest)) error = null; break;
+                    case "doubletap": Touch(); error = Controls.Tap(Roots(), rest, 2); break;
                     case "type": Touch(); error = Controls.Type(Roots(), rest); break;
                     case "pick": Touch(); error = Controls.Pick(Roots(), rest); break;
                     case "select": Touch(); error = Controls.Select(Roots(), rest); break;
@@ -161,7 +168,7 @@ quit                stop the phone";
         bool OpenMenu(string what)
         {
             var flyout = VisiblePages().OfType<FlyoutPage>().FirstOrDefault();
-            if (what != "menu" || flyout == null || flyout.IsPresented)
+            if (what != "menu" || flyout == null || flyout.IsPresented || !Screen.CanOpenMenu(flyout))
                 return false;
             flyout.IsPresented = true;
             return true;
@@ -225,13 +232,34 @@ quit                stop the phone";
         /// </summary>
         public string Settle()
         {
-            for (int round = 0; round < 10; round++)
+            // Handlers that were still waiting (a popup's timer) at the end of a round are not waited
+            // for again in the next one: real time would pass, and their timers run out.
+            for (int round = 0, waiting = 0; round < 10; round++)
             {
-                _mainThread.RunUntilIdle(() => Dialog != null);
-                if (!UpdateVisiblePages())
+                _mainThread.RunUntilIdle(() => Dialog != null, waiting);
+                waiting = _mainThread.Operations;
+                if (!UpdateVisiblePages() && !Renderers.Run(VisiblePages().Cast<Element>().Concat(PopupNavigation.Instance.PopupStack)))
                     break;
             }
-            return Screen.Render(this, VisiblePages(), PopupNavigation.Instance.PopupStack, Dialog, TakeCrashes());
+            return Screen.Render(this, VisiblePages(), PopupNavigation.Instance.PopupStack, Dialog, TakeCrashes()) + TakeOpened();
+        }
+
+        int _opened = Xamarin.Essentials.Launcher.Opened.Count;
+        int _shared = Xamarin.Essentials.Share.Requests.Count;
+
+        /// <summary>
+        /// The addresses the app handed to the phone (dialer, mail, maps, browser) and the files it
+        /// offered to share since the last screen.
+        /// </summary>
+        string TakeOpened()
+        {
+            var opened = Xamarin.Essentials.Launcher.Opened;
+            var shared = Xamarin.Essentials.Share.Requests;
+            var text = string.Concat(opened.Skip(_opened).Select(uri => "\n!! opened " + uri))
+                + string.Concat(shared.Skip(_shared).Select(r => "\n!! share " + r.Title + ": " + System.IO.Path.GetFileName(r.File?.FullPath)));
+            _opened = opened.Count;
+            _shared = shared.Count;
+            return text;
         }
 
         List<Exception> TakeCrashes()

@@ -24,7 +24,7 @@ namespace Phone
             }
             if (leaf != null)
             {
-                if (pages.Any(p => p is FlyoutPage f && !f.IsPresented))
+                if (pages.Any(p => p is FlyoutPage f && !f.IsPresented && CanOpenMenu(f)))
                     text.AppendLine("[menu]");
                 text.AppendLine("== " + leaf.GetType().Name + (string.IsNullOrEmpty(leaf.Title) ? "" : ": " + leaf.Title) + " ==");
                 var titleView = NavigationPage.GetTitleView(leaf);
@@ -110,6 +110,7 @@ namespace Phone
                     var text = Clean(LabelText(label));
                     if (text.Length > 0)
                         return text;
+                    name = name ?? IconName(label);
                     return name != null && Tappable(label) ? "{" + name + "}" : null;
                 case Button button:
                     var caption = Clean(button.Text);
@@ -117,15 +118,16 @@ namespace Phone
                 case ImageButton imageButton:
                     return "[" + (name ?? "image button") + "]";
                 case Image image:
+                    name = name ?? IconName(image);
                     return name != null && Tappable(image) ? "{" + name + "}" : null;
                 case Entry entry:
-                    return (name ?? entry.Placeholder) + ": \u00ab" + (entry.IsPassword && !string.IsNullOrEmpty(entry.Text) ? new string('*', entry.Text.Length) : entry.Text) + "\u00bb";
+                    return (name ?? entry.Placeholder ?? FieldName(entry)) + ": \u00ab" + (entry.IsPassword && !string.IsNullOrEmpty(entry.Text) ? new string('*', entry.Text.Length) : entry.Text) + "\u00bb";
                 case Editor editor:
                     return (name ?? editor.Placeholder) + ": \u00ab" + editor.Text + "\u00bb";
                 case SearchBar search:
                     return (name ?? search.Placeholder) + ": \u00ab" + search.Text + "\u00bb";
                 case Picker picker:
-                    return (name ?? picker.Title) + ": <" + (picker.SelectedIndex >= 0 && picker.SelectedIndex < picker.Items.Count ? picker.Items[picker.SelectedIndex] : "") + "> (" + string.Join(" | ", picker.Items) + ")";
+                    return (name ?? (string.IsNullOrEmpty(picker.Title) ? FieldName(picker) : picker.Title)) + ": <" + (picker.SelectedIndex >= 0 && picker.SelectedIndex < picker.Items.Count ? picker.Items[picker.SelectedIndex] : "") + "> (" + string.Join(" | ", picker.Items) + ")";
                 case DatePicker date:
                     return (name ?? "date") + ": <" + date.Date.ToString("yyyy-MM-dd") + ">";
                 case TimePicker time:
@@ -141,11 +143,48 @@ namespace Phone
                 case XamForms.Controls.Calendar calendar:
                     return (name ?? "calendar") + ": " + calendar.StartDate.ToString("MMMM yyyy") + (calendar.SelectedDate.HasValue ? ", selected " + calendar.SelectedDate.Value.ToString("yyyy-MM-dd") : "");
                 case WebView web:
-                    return "(web page " + (web.Source is UrlWebViewSource url ? url.Url : "") + ")";
+                    return Renderers.Describe(web);
                 case ActivityIndicator busy:
                     return busy.IsRunning ? "(busy)" : null;
             }
             return null;
+        }
+
+        /// <summary>
+        /// What a page built in code calls an element that has no x:Name: the page's field that holds it.
+        /// </summary>
+        public static string FieldName(Element element)
+        {
+            var page = element.Parent;
+            while (page != null && !(page is Page))
+                page = page.Parent;
+            return page?.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic)
+                .FirstOrDefault(f => typeof(Element).IsAssignableFrom(f.FieldType) && ReferenceEquals(f.GetValue(page), element))?.Name;
+        }
+
+        /// <summary>
+        /// What an icon with no name and no readable text is called: the handler its own tap runs.
+        /// </summary>
+        public static string IconName(View view)
+        {
+            // An icon that is all of a frame's or a layout's content answers its tap.
+            var owner = view.GestureRecognizers.Count == 0 && ((view.Parent is ContentView box && box.Content == view)
+                || (view.Parent is Layout<View> layout && layout.Children.Count == 1)) ? (View)view.Parent : view;
+            var tap = owner.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault();
+            var handler = tap == null ? null : typeof(TapGestureRecognizer)
+                .GetField("Tapped", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)?.GetValue(tap) as Delegate;
+            return handler?.GetInvocationList().Last().Method.Name;
+        }
+
+        /// <summary>
+        /// The drawer opens by the button of the navigation bar over the detail's first page, or
+        /// by a swipe where the page lets it.
+        /// </summary>
+        public static bool CanOpenMenu(FlyoutPage flyout)
+        {
+            var navigation = flyout.Detail as NavigationPage;
+            return flyout.IsGestureEnabled || (navigation != null && navigation.CurrentPage != null
+                && navigation.Navigation.NavigationStack.Count == 1 && NavigationPage.GetHasNavigationBar(navigation.CurrentPage));
         }
 
         static bool Tappable(View view)

@@ -29,7 +29,7 @@ namespace BaseXamarinApp.Tests
             Directory.CreateDirectory(_folder);
             var data = Path.Combine(_folder, "data.json");
             File.Copy(Path.Combine(AppContext.BaseDirectory, "data.json"), data);
-            _server = PortalHost.Build(new[] { "--urls", "http://127.0.0.1:0", "--data", data });
+            _server = PortalHost.Build(new[] { "--urls", "http://127.0.0.1:0", "--data", data, "--hostBuilder:reloadConfigOnChange=false" });
             _server.StartAsync().Wait();
             Url = _server.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
             Phone = new PhoneHost(Path.Combine(_folder, "phone"), Url);
@@ -79,6 +79,7 @@ namespace BaseXamarinApp.Tests
         {
             Phone.Stop();
             _server.StopAsync().Wait();
+            _server.DisposeAsync().AsTask().Wait();
             try { Directory.Delete(_folder, true); } catch (IOException) { }
         }
     }

@@ -10,5 +10,12 @@ namespace Rg.Plugins.Popup.Pages
         public ScaleAnimation Animation { get; set; }
 
         public bool CloseWhenBackgroundIsClicked { get; set; } = true;
+
+        // As the package's popup page: the back button closes it unless the page says otherwise
+        // (the base page, parented to the application, would pop a modal page instead).
+        protected override bool OnBackButtonPressed()
+        {
+            return false;
+        }
     }
 }

@@ -94,16 +94,16 @@ public static class FamilyHandlers
     }
 
     /// <summary>
-    /// Whether the member (the customer when memberId is empty) already has a seat in any of the
-    /// sessions (or the class, when no session is named).
+    /// Whether any of the members (comma-separated ids, 0 or empty for the customer) already has
+    /// a seat in any of the sessions (or the class, when no session is named).
     /// </summary>
     static object Enrolled(PortalRequest r)
     {
         var c = r.Customer;
-        var memberId = r.Int("memberId");
+        var memberIds = (r.Str("memberId") ?? "").Split(',', StringSplitOptions.TrimEntries).Select(x => int.TryParse(x, out var id) ? id : 0).ToList();
         var classId = r.Int("classId");
         var sessions = r.Ids("sessionId");
-        return r.Data.ClassEnrollments.Any(e => e.CustomerId == c.Id && e.MemberId == memberId && e.ClassId == classId && e.Status == "enrolled"
+        return r.Data.ClassEnrollments.Any(e => e.CustomerId == c.Id && memberIds.Contains(e.MemberId) && e.ClassId == classId && e.Status == "enrolled"
             && (sessions.Count == 0 || sessions.Contains(e.SessionId)));
     }
 }

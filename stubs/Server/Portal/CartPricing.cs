@@ -305,8 +305,9 @@ public static class CartPricing
         var memberships = Round(lines.Where(l => !string.IsNullOrEmpty(S(l.Model, "MembershipName"))).Sum(l => D(l.Model, "MemberShipDiscountedPrice")));
         var (shipping, tax) = Shipping(state, lines);
         var before = Math.Max(0, subtotal - packages - memberships);
-        var off = Math.Min(before, coupon?.Amount ?? 0);
-        return new CartTotals(subtotal, packages, memberships, Round(off), shipping, tax, Round(Math.Max(0, before - off) + shipping + tax));
+        // A gift card pays what is due, shipping and its tax included; other codes come off the items.
+        var off = Math.Min(coupon?.Coupon?.Kind == "giftcard" ? before + shipping + tax : before, coupon?.Amount ?? 0);
+        return new CartTotals(subtotal, packages, memberships, Round(off), shipping, tax, Round(Math.Max(0, before + shipping + tax - off)));
     }
 
     /// <summary>
