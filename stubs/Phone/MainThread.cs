@@ -62,10 +62,11 @@ namespace Phone
 
         /// <summary>
         /// Runs queued work until the app is idle: nothing queued for 40 ms and no event handler
-        /// still running but the given number that were already waiting (one that has waited 1.5 s
-        /// with nothing queued counts as idle), until stop() says so, or for 30 s at most.
+        /// still running but the given number that were already waiting (one that has waited
+        /// `patience` ms, 1.5 s, with nothing queued counts as idle), until stop() says so, or for
+        /// 30 s at most.
         /// </summary>
-        public void RunUntilIdle(Func<bool> stop, int waiting = 0)
+        public void RunUntilIdle(Func<bool> stop, int waiting = 0, int patience = 1500)
         {
             var quietSince = DateTime.UtcNow;
             var deadline = DateTime.UtcNow.AddSeconds(30);
@@ -81,7 +82,7 @@ namespace Phone
                 if (stop())
                     return;
                 var quiet = (DateTime.UtcNow - quietSince).TotalMilliseconds;
-                if (quiet >= 40 && (Volatile.Read(ref _operations) <= waiting || quiet >= 1500))
+                if (quiet >= 40 && (Volatile.Read(ref _operations) <= waiting || quiet >= patience))
                     return;
             }
         }

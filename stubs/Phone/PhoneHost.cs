@@ -147,7 +147,11 @@ quit                stop the phone";
                     case "sleep": App.SendSleep(); break;
                     case "resume": App.SendResume(); break;
                     case "wait":
-                        _clock.Advance(TimeSpan.FromMinutes(double.Parse(rest, System.Globalization.CultureInfo.InvariantCulture)), () => Settle());
+                        var by = TimeSpan.FromMinutes(double.Parse(rest, System.Globalization.CultureInfo.InvariantCulture));
+                        _clock.Advance(by, () => Settle());
+                        // The app's own delays (a message that closes itself after 4 s) run in real
+                        // time: they are let run out too, for 5 s at most.
+                        _mainThread.RunUntilIdle(() => Dialog != null, 0, (int)Math.Min(by.TotalMilliseconds, 5000));
                         break;
                     default: error = "unknown command: " + command + " (help lists them)"; break;
                 }

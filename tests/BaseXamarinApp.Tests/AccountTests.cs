@@ -50,10 +50,10 @@ namespace BaseXamarinApp.Tests
                     "type txtStreetAddress 5 Elm Street", "type txtCity Madison", "type txtState WI", "type txtZip 53703", "type txtCountry USA", "tap SAVE");
                 Assert.Contains("Address Saved successfully.", app.Screen);
                 Assert.Contains("- Office: 5 Elm Street, Madison, WI 53703, USA", app.Screen);
-                app.Do("back", "tap EditAddress in 5 Elm Street", "type txtSuit Suite 4", "tap SAVE");
+                app.Do("wait 0.1", "tap EditAddress in 5 Elm Street", "type txtSuit Suite 4", "tap SAVE");
                 Assert.Contains("- Office: 5 Elm Street, Suite 4, Madison, WI 53703, USA", app.Screen);
                 Assert.Equal("Suite 4", Jane(app).Addresses.Single(a => a.Street == "5 Elm Street").Suite);
-                app.Do("back", "tap removeAddress in 5 Elm Street");
+                app.Do("wait 0.1", "tap removeAddress in 5 Elm Street");
                 Assert.Contains("Are you sure do you want delete address.", app.Screen);
                 app.Do("tap OK");
                 Assert.Contains("Address deleted successfully.", app.Screen);
@@ -102,9 +102,9 @@ namespace BaseXamarinApp.Tests
                     "pick relationship Son", "pick gender Male", "pick dobDate 2015-03-02", "type email max.doe@example.com", "tap SAVE");
                 Assert.Contains("Member saved successfully.", app.Screen);
                 Assert.Contains("- Max Doe | Relation: | Son | Email: | max.doe@example.com", app.Screen);
-                app.Do("back", "tap editMember in John Doe", "type mobile (217) 555-0199", "tap SAVE");
+                app.Do("wait 0.1", "tap editMember in John Doe", "type mobile (217) 555-0199", "tap SAVE");
                 Assert.Contains("John Doe | Relation: | Spouse | Email: | john.doe@example.com | Home: | (217) 555-0187 | Mobile: | (217) 555-0199", app.Screen);
-                app.Do("back", "tap removeMember in Emma Doe", "tap OK");
+                app.Do("wait 0.1", "tap removeMember in Emma Doe", "tap OK");
                 Assert.Contains("Member deleted successfully.", app.Screen);
                 Assert.DoesNotContain("Emma Doe", app.Screen);
                 var family = Jane(app).Family;
@@ -302,7 +302,7 @@ namespace BaseXamarinApp.Tests
                 Assert.Contains("== MyAccountPage", app.Screen);
                 Assert.True(Jane(app).Preferences["EmailNewsletter"]);
                 Assert.True(Jane(app).Preferences["MobileNotificationUnsubscribeAutoresponder"]);
-                app.Do("back", "tap Preferences");
+                app.Do("wait 0.1", "tap Preferences");
                 Assert.Contains("newletterEmailReminder: on", app.Screen);
                 Assert.Contains("autorespondersMobile: off", app.Screen);
             }
@@ -373,7 +373,7 @@ namespace BaseXamarinApp.Tests
                 app.SignIn();
                 app.Do("tap menu", "select My Account", "tap Manage Payment Options", "tap removeCard in 1111");
                 Assert.Contains("Customer cannot delete his card details.", app.Screen);
-                app.Do("back", "tap ADD NEW CARD", "type txtCardNo 4111", "type txtExpiration 0120");
+                app.Do("wait 0.1", "tap ADD NEW CARD", "type txtCardNo 4111", "type txtExpiration 0120");
                 Assert.Contains("!! alert: Warning: Invalid Card Number", app.Screen);
                 app.Do("answer OK", "type txtCvv 123");
                 Assert.Contains("!! alert: Warning: Enter valid year.", app.Screen);

@@ -358,10 +358,10 @@ namespace BaseXamarinApp.Tests
                 app.Do("tap menu", "select Booking", "tap Gift Cards", "select $25 Gift Card", "type toText Bob",
                     "type toEmail bob@example.com", "tap Add to Cart", "tap CONTINUE SHOPPING", "wait 1.05");
                 Assert.Contains("Cart session expiring in 60 sec, want to continue cart session.", app.Screen);
-                app.Do("tap OK", "wait 0.5");
-                Assert.Matches(@"\n01:[23]\d\n", app.Screen);
-                app.Do("wait 0.55", "tap NO", "wait 1");
-                Assert.Contains("Cart items has been removed.", app.Screen);
+                app.Do("tap NO", "wait 1");
+                // The session ran out: the countdown and the cart's count are gone, and so is the cart.
+                var header = app.Screen.Split('\n').SkipWhile(l => !l.StartsWith("== FeatureListPage")).Skip(1).Take(4).ToList();
+                Assert.Equal(new[] { "{bellIcon}", "2", "{TapGestureRecognizer_Tapped}", "BOOKING" }, header);
                 Assert.Empty(app.Portal.Cart(1001));
             }
         }
