@@ -129,17 +129,6 @@ namespace Phone
                     return Tap(new Element[] { header.Cell }, what);
                 return "no list row shows " + what;
             }
-            // A row whose whole content answers taps itself takes the finger, as on a phone.
-            for (var view = (row.Cell as ViewCell)?.View; view != null;
-                view = view is ContentView box ? box.Content : view is Layout<View> layout && layout.Children.Count == 1 ? layout.Children[0] : null)
-            {
-                var tap = view.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault(t => t.NumberOfTapsRequired == 1);
-                if (tap != null)
-                {
-                    tap.SendTapped(view);
-                    return null;
-                }
-            }
             return TapRow(row.List, row.Cell);
         }
 

@@ -29,7 +29,9 @@ namespace BaseXamarinApp.Tests
             Directory.CreateDirectory(_folder);
             var data = Path.Combine(_folder, "data.json");
             File.Copy(Path.Combine(AppContext.BaseDirectory, "data.json"), data);
-            _server = PortalHost.Build(new[] { "--urls", "http://127.0.0.1:0", "--data", data, "--hostBuilder:reloadConfigOnChange=false" });
+            // The portal's configuration is not watched: one test run starts many portals.
+            Environment.SetEnvironmentVariable("DOTNET_hostBuilder__reloadConfigOnChange", "false");
+            _server = PortalHost.Build(new[] { "--urls", "http://127.0.0.1:0", "--data", data });
             _server.StartAsync().Wait();
             Url = _server.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
             Phone = new PhoneHost(Path.Combine(_folder, "phone"), Url);
