@@ -318,13 +318,28 @@ quit                stop the phone";
             _visible.Clear();
             _visible.AddRange(now);
             foreach (var page in gone)
-                page.SendDisappearing();
+                Run(page.SendDisappearing);
             foreach (var page in come)
             {
                 page.IsPlatformEnabled = true;
-                page.SendAppearing();
+                Run(page.SendAppearing);
             }
             return true;
+        }
+
+        /// <summary>
+        /// What the app throws while a page appears is shown as its crash, as a phone would.
+        /// </summary>
+        void Run(Action action)
+        {
+            try
+            {
+                action();
+            }
+            catch (Exception ex)
+            {
+                _mainThread.Crashes.Add(ex);
+            }
         }
 
         IEnumerable<Element> Roots()
