@@ -61,6 +61,11 @@ namespace Phone
         public int Operations => Volatile.Read(ref _operations);
 
         /// <summary>
+        /// Runs after each work item, to note what the screen showed meanwhile.
+        /// </summary>
+        public Action AfterWork { get; set; }
+
+        /// <summary>
         /// Runs queued work until the app is idle: nothing queued for 40 ms and no event handler
         /// still running but the given number that were already waiting (one that has waited
         /// `patience` ms, 1.5 s, with nothing queued counts as idle), until stop() says so, or for
@@ -101,6 +106,7 @@ namespace Phone
             finally
             {
                 _inTick = false;
+                AfterWork?.Invoke();
             }
         }
     }

@@ -54,6 +54,7 @@ namespace Phone
         {
             _callerContext = SynchronizationContext.Current;
             SynchronizationContext.SetSynchronizationContext(_mainThread);
+            _mainThread.AfterWork = NotePopups;
             Device.PlatformServices = new PlatformServices(_mainThread, _clock, _dataFolder);
             // Animations tick on this phone's main thread, not on that of a phone started before.
             typeof(Ticker).GetProperty(nameof(Ticker.Default)).GetSetMethod(true).Invoke(null, new object[] { new PhoneTicker(_mainThread) });
@@ -127,6 +128,8 @@ quit                stop the phone";
         public string Execute(string line)
         {
             line = line.Trim();
+            _popupsAtStart = PopupNavigation.Instance.PopupStack.ToList();
+            _popupsSeen.Clear();
             var space = line.IndexOf(' ');
             var command = (space < 0 ? line : line.Substring(0, space)).ToLowerInvariant();
             var rest = space < 0 ? "" : line.Substring(space + 1).Trim();
@@ -245,7 +248,23 @@ quit                stop the phone";
                 if (!UpdateVisiblePages() && !Renderers.Run(VisiblePages().Cast<Element>().Concat(PopupNavigation.Instance.PopupStack)))
                     break;
             }
-            return Screen.Render(this, VisiblePages(), PopupNavigation.Instance.PopupStack, Dialog, TakeCrashes()) + TakeOpened();
+            NotePopups();
+            var closed = _popupsSeen.Where(p => !PopupNavigation.Instance.PopupStack.Contains(p) && !_popupsAtStart.Contains(p)).ToList();
+            return Screen.Render(this, VisiblePages(), PopupNavigation.Instance.PopupStack, Dialog, TakeCrashes(), closed) + TakeOpened();
+        }
+
+        List<PopupPage> _popupsAtStart = new List<PopupPage>();
+        readonly List<PopupPage> _popupsSeen = new List<PopupPage>();
+
+        /// <summary>
+        /// Notes each popup that shows while a command runs, so that one which closes itself
+        /// before the app is idle (a message shown for a few seconds) is still on the screen.
+        /// </summary>
+        void NotePopups()
+        {
+            foreach (var popup in PopupNavigation.Instance.PopupStack)
+                if (!_popupsSeen.Contains(popup))
+                    _popupsSeen.Add(popup);
         }
 
         int _opened = Xamarin.Essentials.Launcher.Opened.Count;

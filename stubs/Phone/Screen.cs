@@ -12,7 +12,7 @@ namespace Phone
 {
     static class Screen
     {
-        public static string Render(PhoneHost host, List<Page> pages, IReadOnlyList<PopupPage> popups, object dialog, List<Exception> crashes)
+        public static string Render(PhoneHost host, List<Page> pages, IReadOnlyList<PopupPage> popups, object dialog, List<Exception> crashes, List<PopupPage> closed)
         {
             var text = new StringBuilder();
             var leaf = pages.LastOrDefault(p => p is ContentPage);
@@ -33,6 +33,11 @@ namespace Phone
                 foreach (var item in leaf.ToolbarItems)
                     text.AppendLine("[" + item.Text + "]");
                 Write(leaf, text, "");
+            }
+            foreach (var shown in closed)
+            {
+                text.AppendLine("-- popup " + shown.GetType().Name + " (shown, now closed) --");
+                Write(shown, text, "  ");
             }
             if (popups.Count > 0)
             {
