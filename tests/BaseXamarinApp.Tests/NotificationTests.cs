@@ -1,7 +1,10 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using BaseXamarinApp.Views.Notification;
 using StandInPortal.Data;
+using Xamarin.Forms;
 using Xunit;
 
 namespace BaseXamarinApp.Tests
@@ -79,6 +82,7 @@ namespace BaseXamarinApp.Tests
 
                 app.Do("tap TapGestureRecognizerImage_Tapped");
                 Assert.Contains("-- popup ChatImagePopup", app.Screen);
+                StopChatTimers(app);
             }
         }
 
@@ -128,6 +132,7 @@ namespace BaseXamarinApp.Tests
         {
             using (var app = new AppSession())
             {
+                Offline(app);
                 var styles = app.Portal.Business.Styles;
                 foreach (var day in new[] { "Mon", "Tue", "Wed", "Thu", "Fri", "Sat", "Sun" })
                 {
@@ -160,6 +165,7 @@ namespace BaseXamarinApp.Tests
         {
             using (var app = new AppSession())
             {
+                Offline(app);
                 // The chat's time zone is one the app knows whose clock is the phone's, so its
                 // office hours (all day) hold now.
                 var now = DateTime.Now;
@@ -195,6 +201,23 @@ namespace BaseXamarinApp.Tests
                 app.Do("tap 217-555-0140");
                 Assert.Contains("!! opened tel:217-555-0140", app.Screen);
             }
+        }
+
+        /// <summary>
+        /// Maria offline: the chat page then starts no "no reply yet" timer (see StopChatTimers).
+        /// </summary>
+        static void Offline(AppSession app) => app.Portal.Data.Staff.Single(s => s.Name == "Maria Lopez").Online = false;
+
+        /// <summary>
+        /// A message to a staff member online starts the chat page's 1 s "no reply yet" timer, which
+        /// runs as long as the app does; it is stopped so that it does not tick on the phone of the
+        /// next test.
+        /// </summary>
+        static void StopChatTimers(AppSession app)
+        {
+            var root = (FlyoutPage)app.Phone.App.MainPage;
+            foreach (var chat in ((NavigationPage)root.Detail).Navigation.NavigationStack.OfType<ChatPage>())
+                ((System.Timers.Timer)typeof(ChatPage).GetField("timer", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(chat))?.Stop();
         }
 
         /// <summary>
