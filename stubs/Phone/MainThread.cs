@@ -13,6 +13,13 @@ namespace Phone
         int _operations;
 
         /// <summary>
+        /// The main thread of the app that started the work at hand: timers and tasks carry it
+        /// along, so an app that was closed (an earlier session in the same process) can't post to
+        /// the app that runs now.
+        /// </summary>
+        public static readonly AsyncLocal<MainThread> Owner = new AsyncLocal<MainThread>();
+
+        /// <summary>
         /// What the app threw out of a handler; a phone would show its crash dialog.
         /// </summary>
         public List<Exception> Crashes { get; } = new List<Exception>();

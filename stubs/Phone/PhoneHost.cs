@@ -54,6 +54,7 @@ namespace Phone
         {
             _callerContext = SynchronizationContext.Current;
             SynchronizationContext.SetSynchronizationContext(_mainThread);
+            MainThread.Owner.Value = _mainThread;
             _mainThread.AfterWork = NotePopups;
             Device.PlatformServices = new PlatformServices(_mainThread, _clock, _dataFolder);
             // Animations tick on this phone's main thread, not on that of a phone started before.

@@ -32,7 +32,12 @@ namespace Phone
 
         public OSAppTheme RequestedTheme => OSAppTheme.Light;
 
-        public void BeginInvokeOnMainThread(Action action) => _mainThread.Post(_ => action(), null);
+        public void BeginInvokeOnMainThread(Action action)
+        {
+            var owner = MainThread.Owner.Value;
+            if (owner == null || owner == _mainThread)
+                _mainThread.Post(_ => action(), null);
+        }
 
         public Ticker CreateTicker() => new PhoneTicker(_mainThread);
 

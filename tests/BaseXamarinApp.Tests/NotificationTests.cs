@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using BaseXamarinApp.Views.Notification;
 using StandInPortal.Data;
 using Xamarin.Forms;
@@ -82,7 +81,6 @@ namespace BaseXamarinApp.Tests
 
                 app.Do("tap TapGestureRecognizerImage_Tapped");
                 Assert.Contains("-- popup ChatImagePopup", app.Screen);
-                StopChatTimers(app);
             }
         }
 
@@ -204,21 +202,10 @@ namespace BaseXamarinApp.Tests
         }
 
         /// <summary>
-        /// Maria offline: the chat page then starts no "no reply yet" timer (see StopChatTimers).
+        /// Maria offline: the chat page then starts no "no reply yet" timer.
         /// </summary>
         static void Offline(AppSession app) => app.Portal.Data.Staff.Single(s => s.Name == "Maria Lopez").Online = false;
 
-        /// <summary>
-        /// A message to a staff member online starts the chat page's 1 s "no reply yet" timer, which
-        /// runs as long as the app does; it is stopped so that it does not tick on the phone of the
-        /// next test.
-        /// </summary>
-        static void StopChatTimers(AppSession app)
-        {
-            var root = (FlyoutPage)app.Phone.App.MainPage;
-            foreach (var chat in ((NavigationPage)root.Detail).Navigation.NavigationStack.OfType<ChatPage>())
-                ((System.Timers.Timer)typeof(ChatPage).GetField("timer", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(chat))?.Stop();
-        }
 
         /// <summary>
         /// A 1x1 PNG for the phone's gallery.
