@@ -139,8 +139,7 @@ namespace BaseXamarinApp.Views.Appointment {
                     return;
                 }
                 // Set only after the selection check passes, so a failed validation leaves the
-                // button usable; nothing in this method clears it again, so another handler or
-                // page must reset it before Proceed can run twice.
+                // button usable; cleared at the end, so Proceed works again while the page stays.
                 _userTapped = true;
               
                     if (_maximumallowedpersonsModel != null)
@@ -604,6 +603,7 @@ namespace BaseXamarinApp.Views.Appointment {
             {
                 var m = ex.Message;
             }
+            _userTapped = false;
         }
 
         private async void GetAdditionalPersonFamilyMemebers()

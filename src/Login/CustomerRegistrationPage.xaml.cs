@@ -360,7 +360,7 @@ namespace BaseXamarinApp.Views.Login
                                 firstName = _requiredFieldsModel.FirstnameShow ? firstName.Text : null,
                                 lastName = _requiredFieldsModel.LastnameShow ? string.IsNullOrEmpty(lastName.Text) ? "" : lastName.Text.Trim() : null,
                                 gender = _requiredFieldsModel.GenderShow ? _gender : null,
-                                dateOfBirth = _requiredFieldsModel.DobRequired ? string.IsNullOrEmpty(dob.Text) ? "" : dob.Text.Trim() : null,
+                                dateOfBirth = _requiredFieldsModel.DobShow ? string.IsNullOrEmpty(dob.Text) ? "" : dob.Text.Trim() : null,
                                 phone = _requiredFieldsModel.HomeNumberShow ? (string.IsNullOrEmpty(homePhone.Text) ? "" : homePhone.Text.Trim()) : null,
                                 mobile = _requiredFieldsModel.MobileNumberShow ? (string.IsNullOrEmpty(mobile.Text) ? "" : mobile.Text.Trim()) : null,
                                 address = _requiredFieldsModel.AddressShow ? (string.IsNullOrEmpty(address.Text) ? "" : address.Text.Trim()) : null,

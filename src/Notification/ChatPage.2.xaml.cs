@@ -190,9 +190,8 @@ namespace BaseXamarinApp.Views.Notification
                                 // DefaultIfEmpty turns an empty result into a single null, which
                                 // maps to 0, so _lastMsgId becomes "0".
                                 _lastMsgId = result.DefaultIfEmpty().Max(r => r == null ? 0 : r.Id).ToString();
-                                // editorText has not been cleared yet, so this repeats the earlier
-                                // check and holds. _imageStream is not cleared after a send, so
-                                // the same image goes with later messages until another is picked.
+                                // editorText and _imageStream have not been cleared yet, so this
+                                // repeats the earlier check and holds.
                                 if (!string.IsNullOrEmpty(editorText.Text) || _imageStream != null)
                                 {
                                     foreach (var model in result.ToList())
@@ -248,6 +247,7 @@ namespace BaseXamarinApp.Views.Notification
 
                                 }
                                 editorText.Text = "";
+                                _imageStream = null;
                             }
 
                         }

@@ -126,7 +126,9 @@ namespace BaseXamarinApp.Tests
                 app.Do("tap GO TO BOOKING", "tap Appointments", "tap Massage", "tap Couples Massage", "tap PROCEED", "select Maria Lopez");
                 Assert.Contains("(MAX ALLOWED: 1)", app.Screen);
                 app.Do("pick maxallowedList 1", "tap NEXT", "pick calendar " + Iso(day), "tap 11:00 AM", "tap PROCEED", "tap PROCEED");
-                app.Do("tap Someone Else", "select Emma Doe", "type guestfirstname Alex", "type guestlastname Stone",
+                app.Do("tap Someone Else", "select Emma Doe", "tap PROCEED");
+                Assert.Contains("Please Provide Additional Person(s) Details.", app.Screen);
+                app.Do("tap OK", "type guestfirstname Alex", "type guestlastname Stone",
                     "type guestemail alex.stone@example.com", "type guestdob 05/01/1990", "tap SAVE GUEST");
                 Assert.Contains("Alex Stone(Guest)", app.Screen);
                 app.Do("tap PROCEED");

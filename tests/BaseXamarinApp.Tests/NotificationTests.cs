@@ -79,6 +79,11 @@ namespace BaseXamarinApp.Tests
                 Assert.Equal(Png, Convert.FromBase64String(sent.Image));
                 Assert.Contains("Is parking free?", app.Screen);
 
+                // The photo goes once; an empty send posts nothing.
+                app.Do("type \"Type a message\" Thanks!", "tap TapGestureRecognizer_SendTapped", "tap TapGestureRecognizer_SendTapped");
+                Assert.Equal(new[] { "Is parking free?", "Thanks!" }, app.Portal.Data.ChatMessages.SkipWhile(m => m != sent).Select(m => m.Message));
+                Assert.True(string.IsNullOrEmpty(app.Portal.Data.ChatMessages.Last().Image));
+
                 app.Do("tap TapGestureRecognizerImage_Tapped");
                 Assert.Contains("-- popup ChatImagePopup", app.Screen);
             }

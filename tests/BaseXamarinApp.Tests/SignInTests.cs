@@ -124,11 +124,12 @@ namespace BaseXamarinApp.Tests
             using (var app = new AppSession())
             {
                 app.Do("tap Sign Up", "type firstName Ann", "type lastName Lee", "type email ann@example.com",
-                    "type password abc123", "type confirmpassword abc123", "type mobile 5551234567", "tap \u2610", "tap REGISTER");
+                    "type password abc123", "type confirmpassword abc123", "type mobile 5551234567", "pick dobDate 1990-05-01", "tap \u2610", "tap REGISTER");
                 Assert.Contains("!! alert: Success: Registraion successfull. Login with your email and password.", app.Screen);
                 var ann = app.Portal.Data.Customers.Single(c => c.Email == "ann@example.com");
                 Assert.Equal("Lee", ann.LastName);
                 Assert.Equal("5551234567", ann.MobilePhone);
+                Assert.Equal("1990-05-01", ann.Birthday);
                 app.Do("answer OK", "type txtCustomerName ann@example.com", "type txtPassword abc123", "tap LOGIN");
                 Assert.Contains("== ConfirmPinPage", app.Screen);
             }
