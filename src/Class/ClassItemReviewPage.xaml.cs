@@ -240,17 +240,42 @@ namespace BaseXamarinApp.Views.Class
                     model.PackageEnrollmentId = packageModel.PackageEnrollmentId.ToString();
                     model.PackageItemId = packageModel.PackageItemId.ToString();
                 }
-                // One round per chosen session, or a single round with the class's own session ids
-                // and dates when none were chosen; each round saves one cart line per member, with
-                // that member's add-ons. A failed save only breaks out of the member loop, so the
-                // next session is still tried.
-                var sessions = _classItemModel.SelectedSessionModel != null && _classItemModel.SelectedSessionModel.Count() > 0
-                    ? _classItemModel.SelectedSessionModel.Select(sessionItem => (Id: sessionItem.Id.ToString(), Dates: sessionItem.SlotDate + "  " + sessionItem.SlotTime)).ToList()
-                    : new[] { (Id: _classItemModel.Sessions, Dates: _classItemModel.SessionDates) }.ToList();
-                foreach (var session in sessions)
+                // Per-session path: one save per session and member, from the second chosen session
+                // on. A failed save only breaks out of the member loop, so the next session is still
+                // tried. No add-ons are saved on this path; the first chosen session goes by the path
+                // below, so each member's add-ons go with that member's first session line only.
+                if (_classItemModel.SelectedSessionModel != null && _classItemModel.SelectedSessionModel.Count() > 0)
                 {
-                    model.ClassSessionId = session.Id;
-                    model.ClassSessionDates = session.Dates;
+                    foreach (var sessionItem in _classItemModel.SelectedSessionModel.ToList().Skip(1))
+                    {
+                        model.ClassSessionId = sessionItem.Id.ToString();
+                        model.ClassSessionDates = sessionItem.SlotDate + "  " + sessionItem.SlotTime;
+                        // With no members selected, nothing is saved and isSuccess stays false, so
+                        // no success or error popup appears.
+                        if (_classItemModel.SelectedPersonModel != null && _classItemModel.SelectedPersonModel.Count() > 0)
+                        {
+                            foreach (var personItem in _classItemModel.SelectedPersonModel.ToList())
+                            {
+                                model.MemberId = personItem.Id;
+                                var response = await _cartBusiness.SavetoCart(_username, _apiKey, model);
+                                message = response.message;
+                                if (response.message.Trim().ToUpper() == "CART ADDED")
+                                {
+                                    isSuccess = true;
+                                }
+                                else
+                                {
+                                    break;
+                                }
+                            }
+                        }
+                    }
+                }
+                {
+                    // The first chosen session, or with none chosen the class's own session ids and
+                    // dates, go in one cart line per member, with that member's add-ons.
+                    model.ClassSessionId = _classItemModel.SelectedSessionModel?.Count > 0 ? _classItemModel.SelectedSessionModel[0].Id.ToString() : _classItemModel.Sessions;
+                    model.ClassSessionDates = _classItemModel.SelectedSessionModel?.Count > 0 ? _classItemModel.SelectedSessionModel[0].SlotDate + "  " + _classItemModel.SelectedSessionModel[0].SlotTime : _classItemModel.SessionDates;
                     if (_classItemModel.SelectedPersonModel != null && _classItemModel.SelectedPersonModel.Count() > 0)
                     {
                         foreach (var personItem in _classItemModel.SelectedPersonModel.ToList())

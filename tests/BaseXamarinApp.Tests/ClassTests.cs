@@ -33,17 +33,19 @@ namespace BaseXamarinApp.Tests
         {
             using (var app = new AppSession())
             {
-                OpenVinyasa(app, "PAY IN FULL", "Session 1", "Session 3");
-                Assert.Contains("== ClassAddOnsListPage", app.Screen);
-                app.Do("tap NEXT STEP", "select Self", "select John", "tap NEXT", "type signature Jane Doe", "tap Submit");
-                Assert.Contains("== ClassItemReviewPage", app.Screen);
-                Assert.Contains("Self,  John Doe", app.Screen);
-                app.Do("tap Add to Cart", "tap Don't Redeem");
-                Assert.Contains("Your Class has been added to cart successfully!", app.Screen);
-                Assert.Equal(new[] { "4011/0", "4011/2001", "4013/0", "4013/2001" }, SessionsAndMembers(app));
-                Assert.All(Lines(app, "class"), m => Assert.Equal("1", (string)m["ClassPaymentOptionModel"]["Id"]));
-                Assert.Empty(Lines(app, "product"));
-                Assert.Contains("== CartPage", app.Do("tap CHECKOUT"));
+                app.SignIn();
+                app.Do("tap GO TO BOOKING", "tap Classes", "tap Yoga", "tap Restorative Yoga", "tap GO TO PICK SESSION",
+                    "select Session 1", "tap GO TO FAMILY MEMBER", "select Self", "tap NEXT", "tap Add to Cart");
+                Assert.Equal(new[] { "4031/0" }, SessionsAndMembers(app));
+                // No payment option: the cart skips billing and the order is placed unpaid.
+                app.Do("tap CHECKOUT", "tap CHECKOUT", "tap OK");
+                Assert.Contains("Your transaction id is", app.Screen);
+                var seat = app.Portal.Data.ClassEnrollments.Single(e => e.CustomerId == Jane && e.SessionId == 4031);
+                var invoice = app.Portal.Customer(Jane).Invoices.Single(i => i.Id == seat.InvoiceId);
+                Assert.Equal((18.0, 0.0, "Unpaid"), (invoice.Amount, invoice.PaidAmount, invoice.Status));
+                app.Do("tap CONTINUE SHOPPING", "tap Classes", "tap Yoga", "tap Restorative Yoga", "tap GO TO PICK SESSION");
+                Assert.Contains("Session 1 |", app.Screen.Split('\n').Single(l => l.EndsWith("| Enrolled")));
+                Assert.Contains("Restorative Yoga - ", app.Do("tap menu", "select My Account", "tap My Purchases"));
             }
         }
 
@@ -52,22 +54,24 @@ namespace BaseXamarinApp.Tests
         {
             using (var app = new AppSession())
             {
-                OpenVinyasa(app, "PAY IN FULL", "Session 1");
+                OpenVinyasa(app, "PAY IN FULL", "Session 1", "Session 3");
                 app.Do("select Eco Yoga Mat", "tap Apply");
                 Assert.Contains("Please select Color", app.Screen);
                 app.Do("pick Color Plum", "tap Apply");
                 Assert.Contains("Out of Stock", app.Screen);
-                app.Do("pick Color Ocean Blue", "tap Apply", "tap NEXT STEP", "select Self", "tap NEXT", "type signature Jane Doe", "tap Submit");
+                app.Do("pick Color Ocean Blue", "tap Apply", "tap NEXT STEP", "select Self", "select John", "tap NEXT", "type signature Jane Doe", "tap Submit");
                 Assert.Contains("Eco Yoga Mat (product)", app.Screen);
                 app.Do("tap Add to Cart", "tap Don't Redeem");
                 Assert.Contains("has been added to cart", app.Screen);
-                var line = Lines(app, "class").Single();
-                var mat = Lines(app, "product").Single();
-                Assert.Equal(302, (int)mat["ItemId"]);
-                Assert.True((bool)mat["IsAddOn"]);
-                Assert.Equal((string)line["Id"], (string)mat["ParentCartId"]);
-                Assert.Equal(30202, (int)mat["InventoryId"]);
-                Assert.Equal("Ocean Blue", (string)mat["Options"][0]["OptionName"]);
+                Assert.Equal(new[] { "4011/0", "4011/2001", "4013/0", "4013/2001" }, SessionsAndMembers(app));
+                // Each member's mat goes with that member's first session line only.
+                var firstLines = Lines(app, "class").Where(m => (string)m["ClassSessionId"] == "4011").Select(m => (string)m["Id"]);
+                var mats = Lines(app, "product");
+                Assert.Equal(firstLines.OrderBy(x => x), mats.Select(m => (string)m["ParentCartId"]).OrderBy(x => x));
+                Assert.All(mats, m => Assert.Equal((302, true, 30202, "Ocean Blue"), ((int)m["ItemId"], (bool)m["IsAddOn"], (int)m["InventoryId"], (string)m["Options"][0]["OptionName"])));
+                app.Do("tap CHECKOUT", "tap CHECKOUT", "tap PROCEED", "tap PROCEED", "tap PAY", "tap CONFIRM & PAY");
+                Assert.Contains("Your payment was successful", app.Screen);
+                Assert.Equal(6, app.Portal.Data.Orders.Last().Lines.Count);
             }
         }
 

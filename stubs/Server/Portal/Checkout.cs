@@ -21,7 +21,9 @@ public static class Checkout
         var lines = state.Cart(customer.Id);
         if (lines.Count == 0)
             return "";
-        var payLater = r.Flag("payLater");
+        // A cart of classes only, one with no payment option ("0"), is not paid in the app
+        // (its cart page skips billing): it is placed as for pay later.
+        var payLater = r.Flag("payLater") || (lines.All(l => ItemType(l.Model) == "class") && lines.Any(l => S(l.Model, "PaymentOption") == "0"));
         var codes = r.Token("couponcodes") as JObject;
         var coupon = codes == null || string.IsNullOrWhiteSpace(S(codes, "code")) ? null : Evaluate(state, customer, S(codes, "code"), S(codes, "type"), lines);
         if (coupon != null && coupon.Amount <= 0)
