@@ -136,10 +136,6 @@ namespace BaseXamarinApp.Views
                             giftCardBtn.BackgroundColor = (Color)buttonDisableColor;
                             giftCardBtn.TextColor = (Color)buttonDisableTextColor;
                             giftCardShow.IsVisible = true;
-                            // This replaces productwiseDisc rather than adding to it, so the
-                            // discount label shows the gift card amount until it is recomputed
-                            // below.
-                            productwiseDisc = giftCardCouponModel.Amount;
                             discountAmount.Text = string.Format("Discount:   {0:C2}", productwiseDisc);
                             var cart = new CartModel();
                             couponCodes = new CouponCodes();

@@ -14,16 +14,22 @@ namespace BaseXamarinApp.Views
     public partial class CartPage : ContentPage
     {
         /// <summary>
-        /// Removes the gift card, then rebuilds the total from the group totals with tax, shipping
+        /// Removes the gift card, or the referral code when ReferralCodeRemove_Tapped passes its
+        /// panel as the sender, then rebuilds the total from the group totals with tax, shipping
         /// and all discounts, and re-enables the discount buttons.
         /// </summary>
         private void GiftcardCodeRemove_Tapped(object sender, EventArgs e)
         {
             try
             {
-                giftCardAmount = 0;
-                giftCardAppliedText.Text = "";
-                giftCardShow.IsVisible = false;
+                bool referral = sender == referralCodeShow;
+                if (!referral)
+                {
+                    giftCardAmount = 0;
+                    giftCardAppliedText.Text = "";
+                    giftCardShow.IsVisible = false;
+                }
+                couponCodes = new CouponCodes();
                 // Fees are reset before the total is built; advanceBookingFee is added below and
                 // would otherwise be carried over from the earlier calculation.
                 advanceBookingFee = 0;
@@ -72,7 +78,7 @@ namespace BaseXamarinApp.Views
                 totalCartPrice.Text = string.Format(" {0:C2}", _totalCartAmount);
                 // The notice is shown before the button colours are restored; a failure in the
                 // restore step below still leaves the notice shown.
-                var fun = new AlertPopup("A", "Giftcard has been removed.", true, 50, 30);
+                var fun = new AlertPopup("A", referral ? "Referral code has been removed." : "Giftcard has been removed.", true, 50, 30);
                 fun.Show();
                 object PageThemePrimaryButonColor;
                 object PageThemePrimaryButonTextColor;
@@ -116,6 +122,10 @@ namespace BaseXamarinApp.Views
         }
         private void ReferralCodeRemove_Tapped(object sender, EventArgs e)
         {
+            referralCodeAmount = 0;
+            referralCodeAppliedText.Text = "";
+            referralCodeShow.IsVisible = false;
+            GiftcardCodeRemove_Tapped(referralCodeShow, e);
         }
         /// <summary>
         /// Applies the in-store credit on top of coupon, membership and package discounts and any

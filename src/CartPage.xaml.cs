@@ -145,14 +145,16 @@ namespace BaseXamarinApp.Views
                     instoreamount.Text = "";
                 }
                 // Shipping is fetched for every group that has a product not marked for store
-                // pickup, so a later group overwrites cartshippingPrice. Any pickup item in a
-                // group shows zero for that group's label. The stored cartshippingPrice is left
-                // unchanged, though, and still feeds the total.
+                // pickup, so a later group overwrites cartshippingPrice. A group whose products
+                // are all picked up shows zero for that group's label. Shipping and its tax start
+                // at zero, so a cart left with no shipped product has none.
+                cartshippingPrice = 0.00;
+                cartshippingTax = 0.00;
                 foreach (var cart in _cartGroupModelList)
                 {
                     if (cart.Where(c => c.ItemType.ToLower() == "product").Any())
                     {
-                        if (cart.Where(c => c.IsPickUpfromStore == true).Any())
+                        if (cart.Where(c => c.ItemType.ToLower() == "product").All(c => c.IsPickUpfromStore == true))
                         {
                             shippingPrice.Text = string.Format(" {0:C2}", 0.00);
                         }
@@ -350,14 +352,12 @@ namespace BaseXamarinApp.Views
                     OutstandingBalance.IsVisible = true;
                 }
 
-                // Total = sum of group totals + advance booking fee + registration fee -
-                // product-wise discount + tax + shipping. Package and membership amounts are not
-                // subtracted here; they are subtracted later through discountAmountDouble.
-                _totalCartAmount = _cartGroupModelList.Select(c => c.GroupTotal).Sum() + advanceBookingFee + registrationFee - productwiseDisc + _totalCartTax + cartshippingPrice;
+                // Total = sum of group totals + advance booking fee + registration fee + tax +
+                // shipping. Discounts are not subtracted here; they are subtracted later through
+                // discountAmountDouble.
+                _totalCartAmount = _cartGroupModelList.Select(c => c.GroupTotal).Sum() + advanceBookingFee + registrationFee + _totalCartTax + cartshippingPrice;
                 // Package, membership, product-wise and store-credit amounts are all folded into
-                // one discount figure. productwiseDisc was already subtracted from
-                // _totalCartAmount above, so the subtraction at the discount check takes it off a
-                // second time.
+                // one discount figure, which the discount check below subtracts once.
                 discountAmountDouble = discountAmountDouble + productwiseDisc + storeCreditAppliedAmt;
                 discountAmount.Text = string.Format("Discount:   {0:C2}", discountAmountDouble);
                 shippingPrice.Text = string.Format(" {0:C2}", cartshippingPrice);

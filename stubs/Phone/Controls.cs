@@ -11,10 +11,13 @@ namespace Phone
     {
         /// <summary>
         /// The element whose name or text is what; an exact match wins over one that differs in
-        /// case, which wins over one that only contains it.
+        /// case, which wins over one that only contains it. "WHAT#N" is the N-th of them on screen.
         /// </summary>
         static Element Find(IEnumerable<Element> roots, string what, Func<Element, bool> kind)
         {
+            var hash = what.LastIndexOf('#');
+            var nth = hash > 0 && int.TryParse(what.Substring(hash + 1), out var number) && number > 0 ? number : 0;
+            what = nth > 0 ? what.Substring(0, hash) : what;
             var all = roots.SelectMany(Tree.Descendants).Where(kind).ToList();
             Func<string, bool>[] tests =
             {
@@ -24,7 +27,7 @@ namespace Phone
             };
             foreach (var test in tests)
             {
-                var found = all.FirstOrDefault(e => Names(e).Any(n => !string.IsNullOrEmpty(n) && test(n)));
+                var found = all.Where(e => Names(e).Any(n => !string.IsNullOrEmpty(n) && test(n))).Skip(Math.Max(nth, 1) - 1).FirstOrDefault();
                 if (found != null)
                     return found;
             }

@@ -111,6 +111,7 @@ namespace Phone
 
         public const string Help =
 @"tap WHAT            tap a button, a label, an image, a switch or check box (by its text or name)
+tap WHAT#N          tap the N-th WHAT on screen (tap Remove#2)
 tap WHAT in ROW     tap WHAT on the list row that shows ROW
 doubletap WHAT      tap it twice quickly
 type NAME TEXT      type TEXT into the entry NAME (its name or placeholder)

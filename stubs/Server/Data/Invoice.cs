@@ -12,6 +12,10 @@ public class Invoice
     public double Amount { get; set; }
     public double PaidAmount { get; set; }
     /// <summary>
+    /// In-store credit that paid part of the order, on top of Amount.
+    /// </summary>
+    public double InstoreCredit { get; set; }
+    /// <summary>
     /// "Paid" or "Unpaid".
     /// </summary>
     public string Status { get; set; }

@@ -29,6 +29,13 @@ public static class Checkout
         if (lines.Any(l => S(l.Model, "IsGroupOnService") == "1") && coupon?.GrouponId is null or 0)
             return "";
         var totals = Totals(state, lines, coupon);
+        // An amount sent below the total is what the cart's in-store credit leaves to pay; the
+        // credit pays the difference, and an order it does not cover is refused.
+        var details = r.Token("carddetails") as JObject;
+        var credit = details != null && double.TryParse(S(details, "amount"), System.Globalization.NumberStyles.Float, Dates.Inv, out var sent) ? Math.Round(Math.Max(0, totals.Total - sent), 2) : 0;
+        if (credit > customer.InstoreCredit)
+            return "";
+        totals = totals with { Total = Math.Round(totals.Total - credit, 2) };
         if (!StockSuffices(state, lines))
             return "";
 
@@ -55,6 +62,7 @@ public static class Checkout
             Amount = totals.Total,
             PaidAmount = payLater ? 0 : totals.Total,
             Status = payLater && totals.Total > 0 ? "Unpaid" : "Paid",
+            InstoreCredit = credit,
             Items = string.Join(", ", lines.Select(l => S(l.Model, "ItemName") + (I(l.Model, "Quantity") > 1 ? " x" + I(l.Model, "Quantity") : ""))),
         };
         customer.Invoices.Add(invoice);
@@ -84,6 +92,7 @@ public static class Checkout
             if (coupon.Coupon.Kind == "dealsite")
                 coupon.Coupon.Used = true;
         }
+        customer.InstoreCredit = Math.Round(customer.InstoreCredit - credit, 2);
         if (invoice.PaidAmount > 0 && state.Business.LoyaltyPointsPerDollar > 0)
             customer.Loyalty.Add(new LoyaltyEntry { Date = Dates.Iso(state.Today), InvoiceNumber = invoice.Number, Points = (int)Math.Floor(invoice.PaidAmount * state.Business.LoyaltyPointsPerDollar), Status = "Earned" });
         customer.EmailLog.Add(new EmailLogEntry
