@@ -62,17 +62,19 @@ namespace BaseXamarinApp.Tests
                 AddToCart(app, "\"ItemType\":\"appointments\",\"ItemId\":101,\"LocationId\":1");
                 AddToCart(app, "\"ItemType\":\"product\",\"ItemId\":301");
                 AddToCart(app, "\"ItemType\":\"giftcard\",\"ItemId\":901");
+                AddToCart(app, "\"ItemType\":\"product\",\"ItemId\":303");
                 OpenCart(app);
-                // $90 + $18 + $25, less the Gold membership's 10% on the massage, plus shipping and its tax.
+                // $90 + $18 + $25 + $22, less the Gold membership's 10% on the massage, plus the
+                // shipping of the oil (the candle is picked up) and its tax.
                 Assert.Contains("Swedish Massage", app.Screen);
                 Assert.Contains("Lavender Massage Oil", app.Screen);
                 Assert.Contains("$25 Gift Card", app.Screen);
-                Assert.Contains("Subtotal\n$133.00", app.Screen);
+                Assert.Contains("Subtotal\n$155.00", app.Screen);
                 Assert.Contains("Discount:   $9.00", app.Screen);
                 Assert.Contains("Shipping\n$9.95", app.Screen);
                 Assert.Contains("Tax\n$0.80", app.Screen);
-                Assert.Contains("Total\n$134.75", app.Screen);
-                Assert.Equal(134.75, CartPricing.Totals(app.Portal, app.Portal.Cart(Jane), null).Total);
+                Assert.Contains("Total\n$156.75", app.Screen);
+                Assert.Equal(156.75, CartPricing.Totals(app.Portal, app.Portal.Cart(Jane), null).Total);
             }
         }
 
@@ -82,21 +84,24 @@ namespace BaseXamarinApp.Tests
             using (var app = new AppSession())
             {
                 app.SignIn();
+                AddToCart(app, "\"ItemType\":\"appointments\",\"ItemId\":101,\"LocationId\":1");
                 app.Do(BuyOil);
-                app.Do("tap +");
+                app.Do("tap +#2");
                 Assert.Contains("Lavender Massage Oil | [-] | 2 | [+] | $36.00", app.Screen);
-                Assert.Contains("Total\n$52.15", app.Screen);
-                Assert.Equal(2, (int)app.Portal.Cart(Jane).Single().Model["Quantity"]);
+                Assert.Contains("Total\n$133.15", app.Screen);
+                Assert.Equal(2, (int)app.Portal.Cart(Jane).Last().Model["Quantity"]);
 
-                app.Do("tap -");
-                Assert.Contains("Total\n$28.75", app.Screen);
-                Assert.Equal(1, (int)app.Portal.Cart(Jane).Single().Model["Quantity"]);
+                app.Do("tap -#2");
+                Assert.Contains("Total\n$109.75", app.Screen);
+                Assert.Equal(1, (int)app.Portal.Cart(Jane).Last().Model["Quantity"]);
 
-                app.Do("tap Remove");
+                app.Do("tap Remove#2");
                 Assert.Contains("Are you sure do you want delete the item.", app.Screen);
                 app.Do("tap OK");
-                Assert.Contains("No Records Found.", app.Screen);
-                Assert.Empty(app.Portal.Cart(Jane));
+                // The massage is left, with no shipping.
+                Assert.Contains("Shipping\n$0.00", app.Screen);
+                Assert.Contains("Total\n$81.00", app.Screen);
+                Assert.Equal(81, CartPricing.Totals(app.Portal, app.Portal.Cart(Jane), null).Total);
             }
         }
 
@@ -111,6 +116,8 @@ namespace BaseXamarinApp.Tests
                 Assert.Contains("Promotional Code", app.Screen);
                 app.Do("type entryCode SAVE5", "tap APPLY");
                 Assert.Contains("Promotion \"SAVE5\" applied for \"Lavender Massage Oil\". Amount Deducted - $5.00", app.Screen);
+                Assert.Contains("Total\n$23.75", app.Screen);
+                app.Do("tap Shipping Policy", "back");
                 Assert.Contains("Total\n$23.75", app.Screen);
 
                 app.Do("tap CHECKOUT", "tap PROCEED", "tap PROCEED", "tap PAY", "tap CONFIRM & PAY");
@@ -153,19 +160,20 @@ namespace BaseXamarinApp.Tests
             {
                 app.SignIn();
                 app.Do(BuyOil);
-                app.Do("tap GIFT CARD", "type entryCode GC-2024-5000", "tap APPLY");
-                Assert.Contains("Gift card code \"GC-2024-5000\" applied successfully. Amount Deducted - $28.75", app.Screen);
-                Assert.Contains("Total\n$0.00", app.Screen);
+                app.Do("tap +", "tap GIFT CARD", "type entryCode GC-2024-5000", "tap APPLY");
+                Assert.Contains("Gift card code \"GC-2024-5000\" applied successfully. Amount Deducted - $50.00", app.Screen);
+                Assert.Contains("Total\n$2.15", app.Screen);
+                app.Do("tap Remove#2");
+                Assert.Contains("Total\n$52.15", app.Screen);
 
-                // Nothing left to pay: the shipping address, then the order with no card.
-                app.Do("tap CONFIRM BOOKING", "tap PROCEED");
-                Assert.Contains("== ConfirmPage", app.Screen);
-                Assert.Contains("Total:\n$0.00", app.Screen);
+                app.Do("wait 0.1", "tap GIFT CARD", "type entryCode GC-2024-5000", "tap APPLY");
+                app.Do("tap CHECKOUT", "tap PROCEED", "tap PROCEED", "tap PAY");
+                Assert.Contains("Total:\n$2.15", app.Screen);
                 app.Do("tap CONFIRM & PAY");
                 Assert.Contains("Your payment was successful", app.Screen);
                 Assert.Equal("GC-2024-5000", LastOrder(app).CouponCode);
-                Assert.Equal(0, LastOrder(app).Total);
-                Assert.Equal(21.25, app.Portal.Data.Coupons.First(c => c.Code == "GC-2024-5000").Balance);
+                Assert.Equal(2.15, LastOrder(app).Total);
+                Assert.Equal(0, app.Portal.Data.Coupons.First(c => c.Code == "GC-2024-5000").Balance);
                 Assert.Empty(app.Portal.Cart(Jane));
             }
         }
@@ -180,11 +188,14 @@ namespace BaseXamarinApp.Tests
                 app.Do("tap REFERRAL CODE", "type entryCode FRIEND-ALEX", "tap APPLY");
                 Assert.Contains("Referral code \"FRIEND-ALEX\" applied successfully. Amount Deducted - $15.00", app.Screen);
                 Assert.Contains("Total\n$10.00", app.Screen);
+                app.Do("tap Remove#2");
+                Assert.Contains("Referral code has been removed.", app.Screen);
+                Assert.Contains("Total\n$25.00", app.Screen);
 
-                app.Do("tap CHECKOUT", "tap PROCEED", "tap PAY", "tap CONFIRM & PAY");
+                app.Do("wait 0.1", "tap CHECKOUT", "tap PROCEED", "tap PAY", "tap CONFIRM & PAY");
                 Assert.Contains("Your payment was successful", app.Screen);
-                Assert.Equal("FRIEND-ALEX", LastOrder(app).CouponCode);
-                Assert.Equal(10, LastOrder(app).Total);
+                Assert.Null(LastOrder(app).CouponCode);
+                Assert.Equal(25, LastOrder(app).Total);
             }
         }
 
@@ -199,8 +210,14 @@ namespace BaseXamarinApp.Tests
                 app.Do("tap APPLY IN-STORE CREDIT");
                 Assert.Contains("In-store credit of $20 applied. Remaining in-store credit $0.00.Remaining balance $8.75", app.Screen);
                 Assert.Contains("Total\n$8.75", app.Screen);
-                // Applying is the cart page's own sum; the portal's balance is untouched.
-                Assert.Equal(20, Customer(app).InstoreCredit);
+
+                // The portal takes the rest of the order from the credit.
+                app.Do("tap CHECKOUT", "tap PROCEED", "tap PROCEED", "tap PAY");
+                Assert.Contains("Total:\n$8.75", app.Screen);
+                app.Do("tap CONFIRM & PAY");
+                var invoice = Customer(app).Invoices.First(i => i.Id == LastOrder(app).InvoiceId);
+                Assert.Equal((8.75, 20.0), (invoice.Amount, invoice.InstoreCredit));
+                Assert.Equal(0, Customer(app).InstoreCredit);
             }
         }
 
