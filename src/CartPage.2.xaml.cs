@@ -96,8 +96,8 @@ namespace BaseXamarinApp.Views
                         {
                             // A positive id marks an accepted deal-site code. The amount is added
                             // to the coupon total, so it stacks with any promotion already
-                            // applied, and, as a gift card or referral code does, it becomes the
-                            // discount taken off the total below.
+                            // applied, and, as a referral code does, it becomes the discount taken
+                            // off the total below.
                             if (grouponCouponModel.GrouponId > 0)
                             {
                                 _totalCouponAmount += grouponCouponModel.Amount;
@@ -162,8 +162,8 @@ namespace BaseXamarinApp.Views
                             referalCodeBtn.BackgroundColor = (Color)buttonDisableColor;
                             referalCodeBtn.TextColor = (Color)buttonDisableTextColor;
                             referralCodeShow.IsVisible = true;
-                            // A referral code also replaces productwiseDisc. Applying it after a
-                            // gift card overwrites the discount value the gift card set.
+                            // A referral code replaces productwiseDisc, so it comes off the items as
+                            // a promotion does.
                             productwiseDisc = refferalCodeCouponModel.Amount;
                             discountAmount.Text = string.Format("Discount:   {0:C2}", productwiseDisc);
                             var cart = new CartModel();
