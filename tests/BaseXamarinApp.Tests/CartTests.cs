@@ -192,10 +192,11 @@ namespace BaseXamarinApp.Tests
                 Assert.Contains("Referral code has been removed.", app.Screen);
                 Assert.Contains("Total\n$25.00", app.Screen);
 
-                app.Do("wait 0.1", "tap CHECKOUT", "tap PROCEED", "tap PAY", "tap CONFIRM & PAY");
+                app.Do("wait 0.1", "tap REFERRAL CODE", "type entryCode FRIEND-ALEX", "tap APPLY");
+                app.Do("tap CHECKOUT", "tap PROCEED", "tap PAY", "tap CONFIRM & PAY");
                 Assert.Contains("Your payment was successful", app.Screen);
-                Assert.Null(LastOrder(app).CouponCode);
-                Assert.Equal(25, LastOrder(app).Total);
+                Assert.Equal("FRIEND-ALEX", LastOrder(app).CouponCode);
+                Assert.Equal(10, LastOrder(app).Total);
             }
         }
 
