@@ -10,7 +10,7 @@ namespace BaseXamarinApp.Views.Appointment
         /// Builds the group-header row in code; the factory runs once per header cell, so each
         /// header gets its own name scope, tap handler and chevron label.
         /// </summary>
-        object LoadDataTemplate()
+        object LoadGroupHeaderTemplate()
         {
             return
                 new DataTemplate(

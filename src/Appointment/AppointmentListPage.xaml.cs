@@ -53,6 +53,7 @@ namespace BaseXamarinApp.Views.Appointment
                 _expandedgroupId = 0;
                 _searchString = "";
                 InitializeComponent();
+                AppointmentList.GroupHeaderTemplate = (DataTemplate)LoadGroupHeaderTemplate();
                 AppointmentList.ItemTemplate = LoadDataTemplate();
                 // The static field exposes the latest instance to other pages; each new page
                 // replaces it.
