@@ -38,7 +38,9 @@ namespace BaseXamarinApp.Views.Class
                 // Clearing the selection lets the same agreement be chosen again; the handler
                 // re-enters with a null item, which the check above ignores.
                 AgreementList.SelectedItem = null;
-                await Navigation.PushModalAsync(new ClassItemAgreementListPage(_cartBusiness));
+                // The cast yields null for a non-AgreementModel item, and model.Name would then
+                // throw.
+                await Navigation.PushModalAsync(new ClassAgreementListItemPage(model.Name));
             }
         }
 
