@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Net.Http;
 using BaseXamarinApp.Business;
-using BaseXamarinApp.CustomControls;
 using BaseXamarinApp.Model;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Essentials;

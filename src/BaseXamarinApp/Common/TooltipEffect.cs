@@ -33,24 +33,9 @@ namespace BaseXamarinApp.Common
             view.SetValue(HasTooltipProperty, value);
         }
 
-        public static string GetText(BindableObject view)
-        {
-            return (string)view.GetValue(TextProperty);
-        }
-
-        public static void SetText(BindableObject view, string value)
-        {
-            view.SetValue(TextProperty, value);
-        }
-
         public static TooltipPosition GetPosition(BindableObject view)
         {
             return (TooltipPosition)view.GetValue(PositionProperty);
-        }
-
-        public static void SetPosition(BindableObject view, TooltipPosition value)
-        {
-            view.SetValue(PositionProperty, value);
         }
 
         public static Color GetBackgroundColor(BindableObject view)
@@ -58,19 +43,9 @@ namespace BaseXamarinApp.Common
             return (Color)view.GetValue(BackgroundColorProperty);
         }
 
-        public static void SetBackgroundColor(BindableObject view, Color value)
-        {
-            view.SetValue(BackgroundColorProperty, value);
-        }
-
         public static Color GetTextColor(BindableObject view)
         {
             return (Color)view.GetValue(TextColorProperty);
-        }
-
-        public static void SetTextColor(BindableObject view, Color value)
-        {
-            view.SetValue(TextColorProperty, value);
         }
     }
 }

@@ -39,8 +39,6 @@ namespace BaseXamarinApp.Model
         /// </summary>
         public bool IsOpenforChat { get; set; }
 
-        public string ADUserName { get; set; }
-        public string ADOfficeEmail { get; set; }
         public Color ItemCellBakgroundColor { get; set; }
         public Color CellItemTextColor { get; set; }
     }

@@ -7,9 +7,7 @@ namespace BaseXamarinApp.Model
     {
         public string ItemName { get; set; }
         public string Description { get; set; }
-        public string AmountType { get; set; }
         public string ServiceType { get; set; }
-        public double UnitPrice { get; set; }
         public string PlanCode { get; set; }
         public double PlanCost { get; set; }
         public int PlanDurationDays { get; set; }

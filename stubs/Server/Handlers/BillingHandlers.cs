@@ -75,9 +75,7 @@ public static class BillingHandlers
                 {
                     ItemName = x.plan.Name,
                     Description = x.plan.Details,
-                    AmountType = recurring ? (fee.Plan ?? "Monthly") : "One time",
                     ServiceType = "Membership",
-                    UnitPrice = fee?.Amount ?? x.plan.Price,
                     PlanCode = "MEM-" + x.plan.Id,
                     PlanCost = fee?.Amount ?? x.plan.Price,
                     PlanDurationDays = 0,

@@ -97,8 +97,6 @@ public static class NotificationHandlers
                 LastMessageDate = last == null ? "" : Dates.Display(Dates.Moment(last.SentAt)),
                 IsLastMessageVisible = last != null,
                 IsOpenforChat = false,
-                ADUserName = s.Name,
-                ADOfficeEmail = s.Email,
             };
         }).ToList();
     }
