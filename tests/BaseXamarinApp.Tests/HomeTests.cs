@@ -47,18 +47,18 @@ namespace BaseXamarinApp.Tests
         }
 
         /// <summary>
-        /// Location preference is a feature of business 2669's app: the phone here is set to that
-        /// business (what the portal address page stores) after the PIN is made.
+        /// Location preference is a feature of business 2669's app: the phone's stored ProviderId,
+        /// which stands for the settings file, is set to that business before anything is done,
+        /// and the login sends the password as that business's app does (Base64).
         /// </summary>
         [Fact]
         public void J14_ChooseLocation()
         {
             using (var app = new AppSession())
             {
-                app.SignIn();
                 app.Phone.App.Properties["ProviderId"] = "2669";
                 app.Restart();
-                app.Do("type pinOne 1", "type pinTwo 2", "type pinThree 3", "type pinFour 4");
+                app.SignIn();
                 Assert.Contains("SET YOUR LOCATION PREFERENCE", app.Screen);
                 app.Do("select Wisconsin", "select Lakeside Studio");
                 Assert.Contains("Location: Lakeside Studio", app.Screen);

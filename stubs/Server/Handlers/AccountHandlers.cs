@@ -1,6 +1,7 @@
 // Part of the stand-in portal (stubs/Server): the customer's own record: sign-up, profile,
 // password, carriers, preferred location, message preferences and loyalty points.
 using System.Globalization;
+using System.Text;
 using StandInPortal.Data;
 using StandInPortal.Portal;
 
@@ -162,6 +163,12 @@ public static class AccountHandlers
         var c = r.Customer;
         var old = r.Str("oldPassword") ?? "";
         var fresh = r.Str("newPassword") ?? "";
+        if (old == LoginHandlers.Base64(c.Password))
+        {
+            // Business 2669's app sends both passwords Base64-encoded; the portal keeps the text.
+            old = c.Password;
+            fresh = Encoding.UTF8.GetString(Convert.FromBase64String(fresh));
+        }
         if (old != c.Password)
             return "Old password is incorrect.";
         if (fresh.Length < 6 || !fresh.Any(char.IsLetter) || !fresh.Any(char.IsDigit))

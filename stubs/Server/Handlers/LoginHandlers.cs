@@ -1,5 +1,6 @@
 // Part of the stand-in portal (stubs/Server): sign-in and what the app reads before and right
 // after it (styles, terms, privacy, sign-up settings, modules, banners, device report).
+using System.Text;
 using Newtonsoft.Json.Linq;
 using StandInPortal.Data;
 using StandInPortal.Portal;
@@ -58,7 +59,7 @@ public static class LoginHandlers
         var user = (r.Str("userName") ?? "").Trim();
         var password = r.Str("password") ?? "";
         var customer = r.Data.Customers.FirstOrDefault(c => string.Equals(c.UserName, user, StringComparison.OrdinalIgnoreCase) || string.Equals(c.Email, user, StringComparison.OrdinalIgnoreCase));
-        if (customer == null || customer.Password != password || user.Length == 0)
+        if (customer == null || (customer.Password != password && Base64(customer.Password) != password) || user.Length == 0)
             return null;
         var key = Guid.NewGuid().ToString("N");
         customer.ApiKeys.Add(key);
@@ -74,6 +75,12 @@ public static class LoginHandlers
             CustomerDisableChat = customer.DisableChat,
         };
     }
+
+    /// <summary>
+    /// A password as business 2669's app sends it, on login and on a password change: Base64 of
+    /// its UTF-8 text (the other businesses send it as typed).
+    /// </summary>
+    public static string Base64(string password) => Convert.ToBase64String(Encoding.UTF8.GetBytes(password));
 
     /// <summary>
     /// Sets a new password and "mails" it (the e-mail log shows it). The popup shows the answer
