@@ -274,8 +274,9 @@ namespace BaseXamarinApp.Views.Class
                 {
                     // The first chosen session, or with none chosen the class's own session ids and
                     // dates, go in one cart line per member, with that member's add-ons.
-                    model.ClassSessionId = _classItemModel.SelectedSessionModel?.Count > 0 ? _classItemModel.SelectedSessionModel[0].Id.ToString() : _classItemModel.Sessions;
-                    model.ClassSessionDates = _classItemModel.SelectedSessionModel?.Count > 0 ? _classItemModel.SelectedSessionModel[0].SlotDate + "  " + _classItemModel.SelectedSessionModel[0].SlotTime : _classItemModel.SessionDates;
+                    var firstSession = _classItemModel.SelectedSessionModel?.FirstOrDefault();
+                    model.ClassSessionId = firstSession != null ? firstSession.Id.ToString() : _classItemModel.Sessions;
+                    model.ClassSessionDates = firstSession != null ? firstSession.SlotDate + "  " + firstSession.SlotTime : _classItemModel.SessionDates;
                     if (_classItemModel.SelectedPersonModel != null && _classItemModel.SelectedPersonModel.Count() > 0)
                     {
                         foreach (var personItem in _classItemModel.SelectedPersonModel.ToList())
