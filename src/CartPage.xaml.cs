@@ -331,6 +331,8 @@ namespace BaseXamarinApp.Views
                 // This must run before the tax and total lines, because it sets productwiseTaxAmt
                 // and productwiseDisc, which both are read from.
                 calculateProductWiseDisc();
+                // An applied referral code stays the product-wise discount, as CallbackMethod sets it.
+                productwiseDisc = referralCodeAmount > 0 ? referralCodeAmount : productwiseDisc;
                 taxPrice.Text = string.Format(" {0:C2}", productwiseTaxAmt);
                 _totalCartTax = productwiseTaxAmt;
                 // Subtotal = group totals plus booking and registration fees, before discount, tax
@@ -380,6 +382,8 @@ namespace BaseXamarinApp.Views
                     discountAmount.Text = string.Format("Discount:   {0:C2}", _totalDiscountAmount);
                     discountAmount.IsVisible = true;
                 }
+                // An applied gift card comes off last, clamped at zero, as in CallbackMethod.
+                _totalCartAmount = giftCardAmount > _totalCartAmount ? 0.00 : _totalCartAmount - giftCardAmount;
                 totalCartPrice.Text = string.Format(" {0:C2}", _totalCartAmount);
                 if (totalCartPrice.Text != null)
                 {

@@ -167,6 +167,9 @@ namespace BaseXamarinApp.Tests
                 Assert.Contains("Total\n$52.15", app.Screen);
 
                 app.Do("wait 0.1", "tap GIFT CARD", "type entryCode GC-2024-5000", "tap APPLY");
+                // The cart refreshed keeps the card off its total.
+                app.Do("tap Shipping Policy", "back");
+                Assert.Contains("Total\n$2.15", app.Screen);
                 app.Do("tap CHECKOUT", "tap PROCEED", "tap PROCEED", "tap PAY");
                 Assert.Contains("Total:\n$2.15", app.Screen);
                 app.Do("tap CONFIRM & PAY");
@@ -193,6 +196,8 @@ namespace BaseXamarinApp.Tests
                 Assert.Contains("Total\n$25.00", app.Screen);
 
                 app.Do("wait 0.1", "tap REFERRAL CODE", "type entryCode FRIEND-ALEX", "tap APPLY");
+                app.Do("tap Shipping Policy", "back");
+                Assert.Contains("Total\n$10.00", app.Screen);
                 app.Do("tap CHECKOUT", "tap PROCEED", "tap PAY", "tap CONFIRM & PAY");
                 Assert.Contains("Your payment was successful", app.Screen);
                 Assert.Equal("FRIEND-ALEX", LastOrder(app).CouponCode);
