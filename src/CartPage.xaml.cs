@@ -95,11 +95,13 @@ namespace BaseXamarinApp.Views
         }
 
         /// <summary>
-        /// The product-wise discount is the promotion applied; the tax is the shipping tax.
+        /// The product-wise discount is the applied referral code, as CallbackMethod sets it, or
+        /// else the promotion applied; the tax is the shipping tax.
         /// </summary>
         private void calculateProductWiseDisc()
         {
             productwiseDisc = promoCodeCouponModel != null && promoCodeCouponModel.Amount > 0 ? promoCodeCouponModel.Amount : 0.0;
+            productwiseDisc = referralCodeAmount > 0 ? referralCodeAmount : productwiseDisc;
             productwiseTaxAmt = cartshippingTax;
         }
 
@@ -331,8 +333,6 @@ namespace BaseXamarinApp.Views
                 // This must run before the tax and total lines, because it sets productwiseTaxAmt
                 // and productwiseDisc, which both are read from.
                 calculateProductWiseDisc();
-                // An applied referral code stays the product-wise discount, as CallbackMethod sets it.
-                productwiseDisc = referralCodeAmount > 0 ? referralCodeAmount : productwiseDisc;
                 taxPrice.Text = string.Format(" {0:C2}", productwiseTaxAmt);
                 _totalCartTax = productwiseTaxAmt;
                 // Subtotal = group totals plus booking and registration fees, before discount, tax
