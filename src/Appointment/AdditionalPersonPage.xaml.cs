@@ -111,6 +111,7 @@ namespace BaseXamarinApp.Views.Appointment
             catch (Exception ex)
             {
                 var err = ex.Message;
+                await DisplayAlert("Error", err, "OK");
             }
         }
         #endregion
