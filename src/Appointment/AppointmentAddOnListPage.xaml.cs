@@ -136,9 +136,10 @@ namespace BaseXamarinApp.Views.Appointment
                     {
                         noRecordsMessage.IsVisible = false;
                     }
-                    // The refreshed list is shown, but the toggle handlers later rebind from
-                    // _appointmentAddOnItemList. After the next tap the display goes back to that
-                    // list.
+                    // The refreshed list becomes the list that the toggle handlers and the search
+                    // work from.
+                    _appointmentAddOnItemList = _appointmentAddOnItemModelListSource;
+                    _appointmentAddOnItemModelList = _appointmentAddOnItemModelListSource;
                     AddOnList.ItemsSource = _appointmentAddOnItemModelListSource;
                     AppointmentAddonLoader.IsRunning = false;
                     AddOnList.IsRefreshing = false;
@@ -219,8 +220,7 @@ namespace BaseXamarinApp.Views.Appointment
                             // Binding a new list instance makes the ListView redraw rows with
                             // their new icons and state.
                             AddOnList.ItemsSource = _appointmentAddOnItemList.ToList();
-                            // isSlected holds only the state of the item last touched, and Next
-                            // reads it to decide whether to collect add-ons.
+                            // isSlected holds only the state of the item last touched.
                             isSlected = selectedItem.IsSelected;
                             if (isSlected)
                             {
@@ -336,9 +336,10 @@ namespace BaseXamarinApp.Views.Appointment
                    AddonProductModel.AddonId = AddonProductItemId;
                    AddonProductModel.Image = productImage;
                    AddonProductModel.Surcharge = AppointmentsAddOnsPopup.objAppointmentsAddOnsPopup.surCharge;
-                   // Each confirmation appends to this list. Choosing the same product twice adds
-                   // two entries.
-                   listProductOptionAddon.Add(AddonProductModel);
+                   // Each confirmation replaces any earlier entry for the same product.
+                   listProductOptionAddon.RemoveAll(p => p.AddonId == AddonProductModel.AddonId);
+                   if (isSlected)
+                       listProductOptionAddon.Add(AddonProductModel);
 
                 }
             }
@@ -568,11 +569,13 @@ namespace BaseXamarinApp.Views.Appointment
                 }
                 else
                 {
-                    // Add-ons are collected only when the item last toggled ended up selected.
+                    // Add-ons are collected from every item that is currently selected, and
+                    // isSlected tells the later pages whether there is any.
+                    selectedAppointmentsAddOnsModelList = new List<AppointmentAddOnItemModel>();
+                    isSlected = _appointmentAddOnItemList.Any(w => w.IsSelected);
                     if (isSlected)
                     {
 
-                        selectedAppointmentsAddOnsModelList = new List<AppointmentAddOnItemModel>();
                         objAppointmentAddOnItemModel = new AppointmentAddOnItemModel();
                         foreach (var addonItem in _appointmentAddOnItemList.Where(w => w.IsSelected).ToList())
                         {
@@ -589,15 +592,14 @@ namespace BaseXamarinApp.Views.Appointment
                                 serviceaddon.AddonType = addonItem.AddonType;
                                 serviceaddon.AddonItemId = addonItem.AddonItemId;
                                 serviceaddon.AddonName = addonItem.AddonName;
-                                // Every service entry gets serviceAddonPrice, which is the price
-                                // of the service add-on touched last, not the item's own
-                                // AddonPrice.
-                                serviceaddon.AddonPrice = serviceAddonPrice;
+                                // Every service entry gets the item's own AddonPrice.
+                                serviceaddon.AddonPrice = addonItem.AddonPrice;
                                 serviceaddon.Image = addonItem.Image;
                                 selectedAppointmentsAddOnsModelList.Add(serviceaddon);
                             }
                         }
                     }
+                    listProductOptionAddon.RemoveAll(p => !_appointmentAddOnItemList.Any(w => w.IsSelected && w.AddonItemId == p.AddonId));
                     // Services that need no slot selection go to the purchase quantity page. All
                     // other services go to slot selection.
                     if (_selectedAppoinmentItemModel.NoSlotSelection)
