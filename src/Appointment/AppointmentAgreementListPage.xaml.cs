@@ -337,6 +337,11 @@ namespace BaseXamarinApp.Views.Appointment
                     obj.Quantity = 1;
                     obj.ImageName = AppointmentListPage.objAppointmentListPage.imageUrl;
                     obj.MemberId = int.Parse(AppointmentPersonListPage.objAppointmentPersonListPage.memberId.ToString());
+                    if (PackagesListPopupView.objPackagesListPopupView != null && PackagesListPopupView.objPackagesListPopupView.dontReedem == "Reedem")
+                    {
+                        obj.PackageEnrollmentId = PackagesListPopupView.objPackagesListPopupView.packageEnrollmentId;
+                        obj.PackageItemId = PackagesListPopupView.objPackagesListPopupView.packageItemId;
+                    }
                     // Each entry of distinct is split on "$": part 0 is the slot shown to the user
                     // and part 1 is the slot name sent to the API. Each slot is saved as its own
                     // service row, followed by its add-ons.
