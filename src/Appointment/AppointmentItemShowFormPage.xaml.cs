@@ -84,10 +84,9 @@ namespace BaseXamarinApp.Views.Appointment
                     // caught here, so it propagates out of the constructor.
                     _uri = new Uri(_appointmentFormsAgreementsModel.FormsList.Where(c => c.IsSubmitted == false).FirstOrDefault().WebVwURLSource);
                     wvUrl.Source = _uri.ToString();
-                    // This is true when any form in the list has CanSkip equal to "YES", not only
-                    // the form being shown. OnNavigated reads the flag to show or hide the SKIP
-                    // button.
-                    isSkipvisible = _appointmentFormsAgreementsModel.FormsList.Where(c => c.CanSkip == "YES").Any();
+                    // This is true when the form being shown has CanSkip equal to "YES".
+                    // OnNavigated reads the flag to show or hide the SKIP button.
+                    isSkipvisible = _formsModel.CanSkip == "YES";
                     return;
                 }
             }
@@ -101,7 +100,7 @@ namespace BaseXamarinApp.Views.Appointment
                     _uri = new Uri(_appointmentFormsAgreementsModel.AgreementsList.Where(c => c.IsSubmitted == false).FirstOrDefault().WebVwURLSource);
                     wvUrl.Source = _uri.ToString();
                     // Agreements use the boolean SkipForm rather than the CanSkip string that
-                    // forms use. Like the form check, it looks at the whole list.
+                    // forms use. It looks at the whole list.
                     isSkipvisible = _appointmentFormsAgreementsModel.AgreementsList.Where(c => c.SkipForm == true).Any();
                     return;
                 }
@@ -165,7 +164,7 @@ namespace BaseXamarinApp.Views.Appointment
                 // pushed with the same shared model. Its constructor then picks the next
                 // unsubmitted item, forms before agreements. The two counts are passed back as
                 // strings because the constructor parses them with Int32.Parse.
-                if (_appointmentFormsAgreementsModel.FormsList.Where(c => c.IsSubmitted == false).Any() || _appointmentFormsAgreementsModel.AgreementsList.Where(c => c.IsSubmitted == false).Any())
+                if ((_appointmentFormsAgreementsModel.FormsList != null && _appointmentFormsAgreementsModel.FormsList.Where(c => c.IsSubmitted == false).Any()) || (_appointmentFormsAgreementsModel.AgreementsList != null && _appointmentFormsAgreementsModel.AgreementsList.Where(c => c.IsSubmitted == false).Any()))
                 {
                     await Navigation.PushAsync(new AppointmentItemShowFormPage(App.Resolve<ICartBusiness>(), _appointmentFormsAgreementsModel, _myAdditionalPeopleList, _selectedAppoinmentItemModel, _appointmentsPurchase.ToString(), _maxallowSelected.ToString()));
                 }
@@ -306,9 +305,12 @@ namespace BaseXamarinApp.Views.Appointment
                     cartModel.IsService = true;
                     cartModel.IsGroupOnService = AppointmentListItemPage.objAppointmentListItemPage._isGroupOn ? "1" : "0";
                     cartModel.ImageName = AppointmentListPage.objAppointmentListPage.imageUrl;
-                    // MemberId is read through the person list page instance here, before the null
-                    // check on that same page a few lines below.
-                    cartModel.MemberId = int.Parse(AppointmentPersonListPage.objAppointmentPersonListPage.memberId.ToString());
+                    // MemberId is read through the person list page instance only when that page
+                    // exists.
+                    if (AppointmentPersonListPage.objAppointmentPersonListPage != null)
+                    {
+                        cartModel.MemberId = int.Parse(AppointmentPersonListPage.objAppointmentPersonListPage.memberId.ToString());
+                    }
                     cartModel.AdditionalPrice = _selectedAppoinmentItemModel.AdditionalPersonPrice;
                     cartModel.AdditionalPersonBeNamed = _selectedAppoinmentItemModel.AdditionalPersonBeNamed;
                     // The maximum number of additional people comes from the person list page when
@@ -558,7 +560,10 @@ namespace BaseXamarinApp.Views.Appointment
                     cartModel.IsService = true;
                     cartModel.IsGroupOnService = AppointmentListItemPage.objAppointmentListItemPage._isGroupOn ? "1" : "0";
                     cartModel.ImageName = AppointmentListPage.objAppointmentListPage.imageUrl;
-                    cartModel.MemberId = int.Parse(AppointmentPersonListPage.objAppointmentPersonListPage.memberId.ToString());
+                    if (AppointmentPersonListPage.objAppointmentPersonListPage != null)
+                    {
+                        cartModel.MemberId = int.Parse(AppointmentPersonListPage.objAppointmentPersonListPage.memberId.ToString());
+                    }
                     cartModel.AdditionalPrice = _selectedAppoinmentItemModel.AdditionalPersonPrice;
                     cartModel.AdditionalPersonBeNamed = _selectedAppoinmentItemModel.AdditionalPersonBeNamed;
                     if (AppointmentPersonListPage.objAppointmentPersonListPage != null)
@@ -657,8 +662,8 @@ namespace BaseXamarinApp.Views.Appointment
                                         cartModel1.LocationId = int.Parse(AppointmentListItemPage.objAppointmentListItemPage.locationId);
                                         cartModel1.LocationName = AppointmentListItemPage.objAppointmentListItemPage.locationName.ToString();
                                         cartModel1.Quantity = 1;
-                                        cartModel1.ResourceId = string.IsNullOrEmpty(AppointmentSlotListNewPage.objAppointmentSlotListNewPage.resourceId.ToString()) ? AppointmentProviderListPage.objAppointmentProviderListPage.providerId : AppointmentSlotListNewPage.objAppointmentSlotListNewPage.resourceId.ToString();
-                                        cartModel1.ResourceName = string.IsNullOrEmpty(AppointmentSlotListNewPage.objAppointmentSlotListNewPage.resourceName.ToString()) ? AppointmentProviderListPage.objAppointmentProviderListPage.providerName.ToString() : AppointmentSlotListNewPage.objAppointmentSlotListNewPage.resourceName.ToString();
+                                        cartModel1.ResourceId = cartModel.ResourceId;
+                                        cartModel1.ResourceName = cartModel.ResourceName;
 
                                         if (additionalService != null)
                                         {
