@@ -96,9 +96,8 @@ namespace BaseXamarinApp.Views.Appointment
                 }
                 else
                 {
-                    // A cost of exactly four spaces hides the price block; any other value must
-                    // parse as a double or the exception is swallowed by the catch below and the
-                    // rest of the page setup is skipped.
+                    // A cost of exactly four spaces hides the price block; a value that does not
+                    // parse as a double is shown as it is.
                     if (_cost == "    ")
                     {
                         slPriceVisible.IsVisible = false;
@@ -106,7 +105,7 @@ namespace BaseXamarinApp.Views.Appointment
                     else
                     {
                         slPriceVisible.IsVisible = true;
-                        lblCost.Text = string.Format("{0:C2}",double.Parse(_cost));
+                        lblCost.Text = double.TryParse(_cost, out double costValue) ? string.Format("{0:C2}", costValue) : _cost;
                     }
                     lblDuration.Text = _duration.ToString() + " Mins";
 
@@ -165,6 +164,8 @@ namespace BaseXamarinApp.Views.Appointment
             catch (Exception ex)
             {
                 string err = ex.Message;
+                AppointmentLocationLoader.IsRunning = false;
+                AppointmentLocationLoader.IsVisible = false;
             }
 
         }
@@ -296,7 +297,8 @@ namespace BaseXamarinApp.Views.Appointment
         {
             // Re-entry guard: while a selection is being handled, further taps and selections are
             // ignored. In the NewBookingProcess branch the flag is set but never cleared here, so
-            // later selections on this page stay blocked until OnAppearing resets it.
+            // later selections on this page stay blocked until OnAppearing resets it or the
+            // follow-up request fails.
             if (_userTapped)
                 return;
             try
@@ -368,6 +370,7 @@ namespace BaseXamarinApp.Views.Appointment
             catch (Exception ex)
             {
                 string err = ex.Message;
+                _userTapped = false;
             }
         }
         private async void TapGestureRecognizernext_TappedNext(object sender, EventArgs e)
@@ -449,6 +452,7 @@ namespace BaseXamarinApp.Views.Appointment
             catch (Exception ex)
             {
                 string err = ex.Message;
+                _userTapped = false;
             }
         }
         /// <summary>
@@ -487,6 +491,7 @@ namespace BaseXamarinApp.Views.Appointment
             catch (Exception ex)
             {
                 string err = ex.Message;
+                _userTapped = false;
             }
         }
         /// <summary>
