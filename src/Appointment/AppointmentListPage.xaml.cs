@@ -153,6 +153,9 @@ namespace BaseXamarinApp.Views.Appointment
             catch (Exception ex)
             {
                 var message = ex.Message;
+                AppointmentListLoader.IsRunning = false;
+                AppointmentListLoader.IsVisible = false;
+                AppointmentList.IsRefreshing = false;
             }
         }
         private void UpdateListContentList(bool islocalback)
@@ -416,7 +419,7 @@ namespace BaseXamarinApp.Views.Appointment
                             ShowMembershipPopup();
                         }
                     }
-                    else if (!string.IsNullOrEmpty(selectedAppointmentItem.AccessCode.ToString()))
+                    else if (!string.IsNullOrEmpty(selectedAppointmentItem.AccessCode))
                     {
                         ShowAccessPopup(selectedAppointmentItem);
                     }
@@ -432,6 +435,7 @@ namespace BaseXamarinApp.Views.Appointment
             catch (Exception ex)
             {
                 var message = ex.Message;
+                _userTapped = false;
             }
         }
         private void slectedItem_Clicked(object sender, EventArgs e)
