@@ -60,8 +60,8 @@ namespace BaseXamarinApp.Views.Appointment
 
                 var strParameters = "&serviceId=" + serviceId.ToString();
                 // Requires "CustomerName" and "apiKey" in Application.Current.Properties; if
-                // either is missing the lookup throws, the catch swallows it and the loader keeps
-                // spinning.
+                // either is missing the lookup throws and the catch stops the loader and shows
+                // an error.
                 _appointmentLocationItemModelList = (await _appointmentBusiness.GetAppointmentLocationList(Application.Current.Properties["CustomerName"].ToString(), Application.Current.Properties["apiKey"].ToString(), strParameters)).ToList();
 
                 LocationList.ItemsSource = _appointmentLocationItemModelList;
@@ -74,13 +74,15 @@ namespace BaseXamarinApp.Views.Appointment
                 {
                     noRecordsMessage.IsVisible = false;
                 }
-                // The loader starts running in XAML and is stopped only here, so any failure above
-                // leaves it visible.
+                // The loader starts running in XAML and is stopped here, or in the catch below
+                // when loading fails.
                 AppointmentLocationLoader.IsRunning = false;
             }
             catch (Exception ex)
             {
                 string exMessage = ex.Message;
+                AppointmentLocationLoader.IsRunning = false;
+                await DisplayAlert("Error", "Unable to load locations.", "OK");
             }
         }
 
