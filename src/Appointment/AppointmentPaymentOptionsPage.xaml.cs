@@ -121,8 +121,7 @@ namespace BaseXamarinApp.Views.Appointment
         {
 
             // _userTapped blocks re-entry while a selection is handled. saveCartDetails is async
-            // void and is not awaited, so the flag is cleared as soon as the first await inside it
-            // yields, not when the cart work finishes.
+            // void and is not awaited, so it clears the flag itself when the cart work finishes.
             if (_userTapped == true)
                 return;
             if (e.SelectedItem != null)
@@ -143,8 +142,6 @@ namespace BaseXamarinApp.Views.Appointment
                 Option = objAppointmentPaymentOptionModel.Option.ToString();
                 Price = objAppointmentPaymentOptionModel.Price;
                 saveCartDetails();
-               
-                _userTapped = false;
             }
         }
 
@@ -323,8 +320,8 @@ namespace BaseXamarinApp.Views.Appointment
                                     cartmodel.PaymentOption = Option;
                                     cartmodel.LocationId = Int32.Parse(AppointmentListItemPage.objAppointmentListItemPage.locationId);
                                     cartmodel.LocationName = AppointmentListItemPage.objAppointmentListItemPage.locationName.ToString();
-                                    cartmodel.ResourceId = string.IsNullOrEmpty(AppointmentSlotListNewPage.objAppointmentSlotListNewPage.resourceId.ToString()) ? AppointmentProviderListPage.objAppointmentProviderListPage.providerId : AppointmentSlotListNewPage.objAppointmentSlotListNewPage.resourceId.ToString();
-                                    cartmodel.ResourceName = string.IsNullOrEmpty(AppointmentSlotListNewPage.objAppointmentSlotListNewPage.resourceName.ToString()) ? AppointmentProviderListPage.objAppointmentProviderListPage.providerName.ToString() : AppointmentSlotListNewPage.objAppointmentSlotListNewPage.resourceName.ToString();
+                                    cartmodel.ResourceId = AppointmentSlotListNewPage.objAppointmentSlotListNewPage == null || string.IsNullOrEmpty(AppointmentSlotListNewPage.objAppointmentSlotListNewPage.resourceId.ToString()) ? AppointmentProviderListPage.objAppointmentProviderListPage.providerId : AppointmentSlotListNewPage.objAppointmentSlotListNewPage.resourceId.ToString();
+                                    cartmodel.ResourceName = AppointmentSlotListNewPage.objAppointmentSlotListNewPage == null || string.IsNullOrEmpty(AppointmentSlotListNewPage.objAppointmentSlotListNewPage.resourceName.ToString()) ? AppointmentProviderListPage.objAppointmentProviderListPage.providerName.ToString() : AppointmentSlotListNewPage.objAppointmentSlotListNewPage.resourceName.ToString();
 
                                     if (objAppointmentGroupModel != null)
                                         cartmodel.ImageName = objAppointmentGroupModel.Image;
@@ -335,14 +332,13 @@ namespace BaseXamarinApp.Views.Appointment
                                                                      Application.Current.Properties["apiKey"].ToString(), cartmodel);
 
 
-                                    message = saveCartResponseModel.message;
+                                    message = rs.message;
 
-                                    // A failed add-on stops the remaining add-ons, but product
-                                    // add-ons are still tried after this loop. The result stays
-                                    // whatever earlier saves set.
+                                    // A failed add-on stops the remaining add-ons and the product
+                                    // add-ons after this loop, and marks the result as failed.
                                     if (rs.message.Trim().ToUpper() != "CART ADDED")
                                     {
-
+                                        isSuccess = false;
                                         break;
                                     }
                                     else
@@ -352,7 +348,7 @@ namespace BaseXamarinApp.Views.Appointment
 
                                 }
                             }
-                            if (AppointmentAddOnListPage.objAppointmentAddOnListPage.listProductOptionAddon.Count > 0)
+                            if (isSuccess && AppointmentAddOnListPage.objAppointmentAddOnListPage.listProductOptionAddon.Count > 0)
                             {
                                 // One CartModel is reused for every product. Id is reset to 0 on
                                 // each pass. AddressDetailsModel is only set when the review page
@@ -398,11 +394,11 @@ namespace BaseXamarinApp.Views.Appointment
 
                                     var rs = await _cartBusiness.SavetoCart(Application.Current.Properties["CustomerName"].ToString(),
                                                                 Application.Current.Properties["apiKey"].ToString(), cartModel);
-                                    message = saveCartResponseModel.message;
+                                    message = rs.message;
 
                                     if (rs.message.Trim().ToUpper() != "CART ADDED")
                                     {
-
+                                        isSuccess = false;
                                         break;
                                     }
                                     else
@@ -803,6 +799,12 @@ namespace BaseXamarinApp.Views.Appointment
             catch (Exception ex)
             {
                 string errorMessage = ex.Message;
+                var popup = new AlertPopup("A", "Something went wrong while adding to cart. Please try again.", false, 140, 100);
+                popup.Show();
+            }
+            finally
+            {
+                _userTapped = false;
             }
 
         }
