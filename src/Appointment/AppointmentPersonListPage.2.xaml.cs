@@ -73,13 +73,18 @@ namespace BaseXamarinApp.Views.Appointment
                 _appointmentPersonItemModelList = new List<FamilyMembersModel>();
                 this.AppointmentPersonListLoader.IsRunning = true;
                 this.AppointmentPersonListLoader.IsVisible = true;
-                // The loader is turned on here, but nothing in this handler turns it off.
+                // The loader is turned off in the finally block below once the reload ends.
                 _appointmentPersonItemModelList = (await _appointmentBusiness.GetFamilyMembersList(_username, _apiKey, "&customerId=" + _customerId)).ToList();
                 BindFilterResultstoAppointmentList(searchText);
             }
             catch (Exception exception)
             {
                 var message = exception.Message;
+            }
+            finally
+            {
+                this.AppointmentPersonListLoader.IsRunning = false;
+                this.AppointmentPersonListLoader.IsVisible = false;
             }
         }
 
@@ -98,11 +103,12 @@ namespace BaseXamarinApp.Views.Appointment
             // Select is used only for its assignment side effect; ToList forces the lazy query to
             // run, and without it no flag would change. Every selected member is cleared first so
             // that at most one stays selected.
+            bool wasSelected = item.IsSelected;
             _appointmentPersonItemModelList.Where(w => w.IsSelected == true).Select(w => w.IsSelected = false).ToList();
             // Flips the tapped member's flag, so tapping an already selected member leaves nobody
-            // selected. This runs after the clear above, so it reads the flag on the tapped item
-            // itself.
-            _appointmentPersonItemModelList.Where(w => w.Id == item.Id).Select(w => w.IsSelected = (item.IsSelected == true ? false : true)).ToList();
+            // selected. This runs after the clear above, so it reads the flag saved before the
+            // clear.
+            _appointmentPersonItemModelList.Where(w => w.Id == item.Id).Select(w => w.IsSelected = (wasSelected == true ? false : true)).ToList();
             // A new sorted list is assigned so the ListView rebinds and shows the changed flags;
             // the order comes from Sequence, not from the search filter.
             PersonList.ItemsSource = _appointmentPersonItemModelList.OrderBy(c => c.Sequence).ToList();
@@ -316,10 +322,10 @@ namespace BaseXamarinApp.Views.Appointment
                                 message = saveResult.message;
                                 // The first reply that is not "CART ADDED" stops the loop, and its
                                 // message decides which alert is shown. Slots saved before it stay
-                                // in the cart, and isSuccess keeps any true value it got from an
-                                // earlier slot.
+                                // in the cart, and isSuccess is set back to false.
                                 if (saveResult.message.Trim().ToUpper() != "CART ADDED")
                                 {
+                                    isSuccess = false;
                                     break;
                                 }
                                 else
@@ -351,6 +357,7 @@ namespace BaseXamarinApp.Views.Appointment
                                 message = saveResult.message;
                                 if (saveResult.message.Trim().ToUpper() != "CART ADDED")
                                 {
+                                    isSuccess = false;
                                     break;
                                 }
                                 else
