@@ -173,12 +173,11 @@ namespace BaseXamarinApp.Views.Appointment
                                         cartAddOnModel.InventoryId = int.Parse(objAppointmentAddOnItemModel.Id);
                                         cartAddOnModel.LocationId = int.Parse(AppointmentListItemPage.objAppointmentListItemPage.locationId);
                                         cartAddOnModel.LocationName = AppointmentListItemPage.objAppointmentListItemPage.locationName.ToString();
-                                        // This reads AppointmentSlotListNewPage without a null
-                                        // check, unlike the service entry above. If that page was
-                                        // never opened, the NullReferenceException is caught and
-                                        // every remaining add-on is skipped.
-                                        cartAddOnModel.ResourceId = string.IsNullOrEmpty(AppointmentSlotListNewPage.objAppointmentSlotListNewPage.resourceId.ToString()) ? AppointmentProviderListPage.objAppointmentProviderListPage.providerId : AppointmentSlotListNewPage.objAppointmentSlotListNewPage.resourceId.ToString();
-                                        cartAddOnModel.ResourceName = string.IsNullOrEmpty(AppointmentSlotListNewPage.objAppointmentSlotListNewPage.resourceName.ToString()) ? AppointmentProviderListPage.objAppointmentProviderListPage.providerName.ToString() : AppointmentSlotListNewPage.objAppointmentSlotListNewPage.resourceName.ToString();
+                                        // Like the service entry above, the provider list values
+                                        // are used when AppointmentSlotListNewPage was never
+                                        // opened.
+                                        cartAddOnModel.ResourceId = AppointmentSlotListNewPage.objAppointmentSlotListNewPage == null ? AppointmentProviderListPage.objAppointmentProviderListPage.providerId : (string.IsNullOrEmpty(AppointmentSlotListNewPage.objAppointmentSlotListNewPage.resourceId.ToString()) ? AppointmentProviderListPage.objAppointmentProviderListPage.providerId : AppointmentSlotListNewPage.objAppointmentSlotListNewPage.resourceId.ToString());
+                                        cartAddOnModel.ResourceName = AppointmentSlotListNewPage.objAppointmentSlotListNewPage == null ? AppointmentProviderListPage.objAppointmentProviderListPage.providerName.ToString() : (string.IsNullOrEmpty(AppointmentSlotListNewPage.objAppointmentSlotListNewPage.resourceName.ToString()) ? AppointmentProviderListPage.objAppointmentProviderListPage.providerName.ToString() : AppointmentSlotListNewPage.objAppointmentSlotListNewPage.resourceName.ToString());
 
                                         if (_imageSelected != null)
                                         {
@@ -380,11 +379,10 @@ namespace BaseXamarinApp.Views.Appointment
                                                 cartAddOnModel.InventoryId = int.Parse(objAppointmentAddOnItemModel.Id);
                                                 cartAddOnModel.LocationId = int.Parse(AppointmentListItemPage.objAppointmentListItemPage.locationId);
                                                 cartAddOnModel.LocationName = AppointmentListItemPage.objAppointmentListItemPage.locationName.ToString();
-                                                // Here the resource comes from the slots page as a
-                                                // whole, not from the per-slot ResourceId set on the
-                                                // service entry above.
-                                                cartAddOnModel.ResourceId = AppointmentProviderSlotsListPage.objAppointmentProviderSlotsListPage.resourceId.ToString();
-                                                cartAddOnModel.ResourceName = AppointmentProviderSlotsListPage.objAppointmentProviderSlotsListPage.resourceName.ToString();
+                                                // Here the resource comes from the same selected
+                                                // slot as the service entry above.
+                                                cartAddOnModel.ResourceId = AppointmentProviderSlotsListPage.objAppointmentProviderSlotsListPage.objuserSelectedSlots[i].ResourceId;
+                                                cartAddOnModel.ResourceName = AppointmentProviderSlotsListPage.objAppointmentProviderSlotsListPage.objuserSelectedSlots[i].ResourceName.ToString();
 
 
                                                 if (_imageSelected != null)
