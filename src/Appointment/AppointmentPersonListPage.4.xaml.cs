@@ -175,7 +175,7 @@ namespace BaseXamarinApp.Views.Appointment {
                                 // Both lists must be non-null to enter this branch; the NoOnline
                                 // checks further in dereference both lists, so a model with only
                                 // one list set would throw and be swallowed by the catch below.
-                                if (_appointmentFormsAgreementsModel.FormsList != null && _appointmentFormsAgreementsModel.AgreementsList != null)
+                                if (_appointmentFormsAgreementsModel != null && _appointmentFormsAgreementsModel.FormsList != null && _appointmentFormsAgreementsModel.AgreementsList != null)
                                 {
                                     if (AppointmentAddOnListPage.objAppointmentAddOnListPage != null)
                                     {
@@ -427,7 +427,7 @@ namespace BaseXamarinApp.Views.Appointment {
                                             {
                                                 if (_appointmentFormsAgreementsModel.FormsList != null || _appointmentFormsAgreementsModel.AgreementsList != null)
                                                 {
-                                                    if (_appointmentFormsAgreementsModel.FormsList.Where(c => c.NoOnline == true).Any() || _appointmentFormsAgreementsModel.AgreementsList.Where(c => c.NoOnline == true).Any())
+                                                    if ((_appointmentFormsAgreementsModel.FormsList != null && _appointmentFormsAgreementsModel.FormsList.Where(c => c.NoOnline == true).Any()) || (_appointmentFormsAgreementsModel.AgreementsList != null && _appointmentFormsAgreementsModel.AgreementsList.Where(c => c.NoOnline == true).Any()))
                                                     {
                                                         saveCartDetails();
                                                     }
