@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 using BaseXamarinApp.Common;
 using BaseXamarinApp.Business;
 using BaseXamarinApp.Model;
@@ -116,9 +117,12 @@ namespace BaseXamarinApp.Views.Appointment
                                 }
                                 else
                                 {
-                                    // The entry is still added after this page is pushed, with
-                                    // guestEmail left unset.
-                                    await Navigation.PushAsync(new AddFamilyMember(App.Resolve<IFamilyMembersBusiness>(), _selectedAppoinmentItemModel, null, null, null, true, familyItem, null));
+                                    // The entry is not added; the member's details are
+                                    // completed on this page first, and its save reloads the
+                                    // member picker here.
+                                    await Navigation.PushAsync(new AddFamilyMember(App.Resolve<IFamilyMembersBusiness>(), _selectedAppoinmentItemModel, null, null, null, true, familyItem, this));
+                                    familymember.SelectedIndex = -1;
+                                    return;
                                 }
                                 if (familyItem.Dob != "")
                                 {
@@ -126,9 +130,11 @@ namespace BaseXamarinApp.Views.Appointment
                                 }
                                 else
                                 {
-                                    // As with email, the entry is still added, with guestDob left
-                                    // unset.
-                                    await Navigation.PushAsync(new AddFamilyMember(App.Resolve<IFamilyMembersBusiness>(), _selectedAppoinmentItemModel, null, null, null, true, familyItem, null));
+                                    // As with email, the entry is not added while guestDob is
+                                    // missing.
+                                    await Navigation.PushAsync(new AddFamilyMember(App.Resolve<IFamilyMembersBusiness>(), _selectedAppoinmentItemModel, null, null, null, true, familyItem, this));
+                                    familymember.SelectedIndex = -1;
+                                    return;
                                 }
                                 objAdditionalPeopleModel.guestfullName = familyItem.FirstName + " " + familyItem.LastName;
                                 myAdditionalPeopleList.Add(objAdditionalPeopleModel);
@@ -211,10 +217,10 @@ namespace BaseXamarinApp.Views.Appointment
                         // Age is the difference of calendar years only. Someone born in December
                         // 2013 counts as 12 anywhere in 2025, so they pass this check.
                         int currentYear = Convert.ToDateTime(DateTime.Now).Year;
-                        // The text is parsed with the device culture, while guestdob is filled as
-                        // MM/dd/yyyy. A parse failure throws into the catch below and stops the
+                        // The text is parsed back with the same MM/dd/yyyy pattern it is filled
+                        // with. A parse failure throws into the catch below and stops the
                         // save.
-                        int guestDOBYear = Convert.ToDateTime(guestdob.Text).Year;
+                        int guestDOBYear = DateTime.ParseExact(guestdob.Text, "MM/dd/yyyy", CultureInfo.CurrentCulture).Year;
                         int finanl = currentYear - guestDOBYear;
                         if (finanl < 12)
                         {
@@ -226,6 +232,11 @@ namespace BaseXamarinApp.Views.Appointment
                 }
                 if (flag)
                 {
+                    if (maxallowedList.SelectedIndex != 0 && maxallowedList.SelectedIndex < (myAdditionalPeopleList.Count + 1))
+                    {
+                        await DisplayAlert("Warning", "Maximum limit reached.", "OK");
+                        return;
+                    }
                     string isformatted = JsonConvert.SerializeObject(new AppointmentGuestPersonItemModel()
                     {
                         requestType = "saveGuestMember",
@@ -238,8 +249,7 @@ namespace BaseXamarinApp.Views.Appointment
                         guestEmail = guestemail.Text,
                         guestDob = string.IsNullOrEmpty(guestdob.Text) ? "" : guestdob.Text
                     });
-                    // The guest is saved on the server before the capacity check below, so a guest
-                    // refused for the limit has already been stored.
+                    // The capacity is checked above before the guest is saved on the server.
                     string newid = await _appointmentBusiness.SaveAppointmentGuestMember(isformatted);
                     // The server reports a duplicate email with this exact sentinel string instead
                     // of an id, so the comparison must match it character for character.
