@@ -304,7 +304,7 @@ namespace BaseXamarinApp.Views.Appointment
                                         // (NoOnline), the booking goes straight to the cart and
                                         // the forms page is skipped. The forms page opens only
                                         // when every item can be filled online.
-                                        if (_appointmentFormsAgreementsModel.FormsList.Where(c => c.NoOnline == true).Any() || _appointmentFormsAgreementsModel.AgreementsList.Where(c => c.NoOnline == true).Any())
+                                        if ((_appointmentFormsAgreementsModel.FormsList?.Where(c => c.NoOnline == true).Any() ?? false) || (_appointmentFormsAgreementsModel.AgreementsList?.Where(c => c.NoOnline == true).Any() ?? false))
                                         {
                                             saveCartDetails();
                                         }
@@ -333,7 +333,7 @@ namespace BaseXamarinApp.Views.Appointment
                                 {
                                     if (_appointmentFormsAgreementsModel.FormsList != null || _appointmentFormsAgreementsModel.AgreementsList != null)
                                     {
-                                        if (_appointmentFormsAgreementsModel.FormsList.Where(c => c.NoOnline == true).Any() || _appointmentFormsAgreementsModel.AgreementsList.Where(c => c.NoOnline == true).Any())
+                                        if ((_appointmentFormsAgreementsModel.FormsList?.Where(c => c.NoOnline == true).Any() ?? false) || (_appointmentFormsAgreementsModel.AgreementsList?.Where(c => c.NoOnline == true).Any() ?? false))
                                         {
                                             saveCartDetailsPackage();
                                         }
@@ -369,7 +369,7 @@ namespace BaseXamarinApp.Views.Appointment
                             {
                                 if (_appointmentFormsAgreementsModel.FormsList != null || _appointmentFormsAgreementsModel.AgreementsList != null)
                                 {
-                                    if (_appointmentFormsAgreementsModel.FormsList.Where(c => c.NoOnline == true).Any() || _appointmentFormsAgreementsModel.AgreementsList.Where(c => c.NoOnline == true).Any())
+                                    if ((_appointmentFormsAgreementsModel.FormsList?.Where(c => c.NoOnline == true).Any() ?? false) || (_appointmentFormsAgreementsModel.AgreementsList?.Where(c => c.NoOnline == true).Any() ?? false))
                                     {
                                         saveCartDetails();
                                     }
@@ -396,7 +396,7 @@ namespace BaseXamarinApp.Views.Appointment
                             {
                                 if (_appointmentFormsAgreementsModel.FormsList != null || _appointmentFormsAgreementsModel.AgreementsList != null)
                                 {
-                                    if (_appointmentFormsAgreementsModel.FormsList.Where(c => c.NoOnline == true).Any() || _appointmentFormsAgreementsModel.AgreementsList.Where(c => c.NoOnline == true).Any())
+                                    if ((_appointmentFormsAgreementsModel.FormsList?.Where(c => c.NoOnline == true).Any() ?? false) || (_appointmentFormsAgreementsModel.AgreementsList?.Where(c => c.NoOnline == true).Any() ?? false))
                                     {
                                         saveCartDetailsPackage();
                                     }
