@@ -97,7 +97,7 @@ namespace BaseXamarinApp.Views.Appointment
                     noRecordsMessage.IsVisible = false;
                 }
                 // Stops both the loader and the pull-to-refresh spinner. If an exception is thrown
-                // before this point, both are left running.
+                // before this point, the catch below stops them.
                 AppointmentProviderListLoader.IsRunning = false;
                 ProviderList.IsRefreshing = false;
 
@@ -105,6 +105,9 @@ namespace BaseXamarinApp.Views.Appointment
             catch (Exception ex)
             {
                 var exMessage = ex.Message;
+                _appointmentProviderItemModelList = null;
+                AppointmentProviderListLoader.IsRunning = false;
+                ProviderList.IsRefreshing = false;
 
             }
 
@@ -154,8 +157,9 @@ namespace BaseXamarinApp.Views.Appointment
                 // providerId must already be set by ItemSelected before this runs.
                 var _queryParameter = "&providerId=" + providerId.ToString() + "&serviceId=" + _serviceId.ToString();
                 _MaximumallowedpersonsModelList = (await _appointmentBusiness.GetMaxAllowedPersonsList(Application.Current.Properties["CustomerName"].ToString(), Application.Current.Properties["apiKey"].ToString(), _queryParameter)).ToList();
-                // Only the last item's flag survives the loop. An empty list leaves the value from
-                // the previous selection in place.
+                // Only the last item's flag survives the loop. An empty list leaves the value
+                // false.
+                _AdditionalPersonsAllowed = false;
                 foreach (var item in _MaximumallowedpersonsModelList)
                 {
                     _AdditionalPersonsAllowed = item.AdditionalPersonsAllowed;
