@@ -79,8 +79,8 @@ namespace BaseXamarinApp.Views.Appointment
         }
 
         /// <summary>
-        /// Runs each time the page appears; the group views are added to slproviderSlots without
-        /// clearing it first.
+        /// Runs each time the page appears; slproviderSlots is cleared before the group views are
+        /// added.
         /// </summary>
         protected override void OnAppearing()
         {
@@ -103,6 +103,8 @@ namespace BaseXamarinApp.Views.Appointment
                     _appointmentProviderItemModelList = appproviderReader.ToList();
                     _providergroupModel = appproviderReader.FirstOrDefault();
                 }
+                selectedIndex = -1;
+                slproviderSlots.Children.Clear();
                 foreach (var item in _appointmentProviderItemModelList)
                 {
                     // selectedIndex starts at -1, so on the first load the first group gets index
@@ -135,6 +137,8 @@ namespace BaseXamarinApp.Views.Appointment
             catch (Exception ex)
             {
                 var a = ex.Message;
+                appintmentProviderSlotsLoader.IsRunning = false;
+                await DisplayAlert("Warning", "Unable to load providers.", "OK");
             }
         }
 
@@ -189,9 +193,8 @@ namespace BaseXamarinApp.Views.Appointment
                 {
                     CommonSlotModelList = new List<CommonSlotModel>();
                 }
-                // Writes the accumulated list of every slot fetched so far on this page, not just
-                // this call's slots, to the group at selectedIndex.
-                _appointmentProviderItemModelList[selectedIndex].CommonSlotModelList = CommonSlotModelAllList;
+                // Writes this call's slots to the group at selectedIndex.
+                _appointmentProviderItemModelList[selectedIndex].CommonSlotModelList = CommonSlotModelList;
             }
             catch (Exception ex)
             {
@@ -237,13 +240,13 @@ namespace BaseXamarinApp.Views.Appointment
                     await DisplayAlert("Warning", "Select Slot..", "OK");
 
                 }
-                // Reset only on the paths that finish without an exception; if navigation throws,
-                // the flag stays true and later taps return at once.
+                // Reset once the tap has been handled; the catch below resets it as well.
                 _userTapped = false;
             }
             catch (Exception ex)
             {
                 var a = ex.Message;
+                _userTapped = false;
             }
         }
 
@@ -276,9 +279,9 @@ namespace BaseXamarinApp.Views.Appointment
                 slproviderSlots.Children.Clear();
                 foreach (var itemGList in listItem)
                 {
-                    // Not reset before filtering, so indexes keep growing across searches and no
-                    // longer match positions in _appointmentProviderItemModelList.
-                    selectedIndex = selectedIndex + 1;
+                    // Uses the group's position in _appointmentProviderItemModelList, which
+                    // getSlotsList indexes into.
+                    selectedIndex = _appointmentProviderItemModelList.IndexOf(itemGList);
                     objAppointmentProviderGroupModels.Add(itemGList);
                     AppontmentProviderGroupContentView objAppontmentGroups = new AppontmentProviderGroupContentView();
                     objAppontmentGroups.GroupName = itemGList.GroupName;
