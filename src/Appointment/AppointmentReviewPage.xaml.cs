@@ -127,7 +127,7 @@ namespace BaseXamarinApp.Views.Appointment
                     else
                     {
                         // Falls back to the provider name when the slot page has no resource name.
-                        lblResource.Text = string.IsNullOrEmpty(AppointmentSlotListNewPage.objAppointmentSlotListNewPage.resourceName.ToString()) ? AppointmentProviderListPage.objAppointmentProviderListPage.providerName.ToString() : AppointmentSlotListNewPage.objAppointmentSlotListNewPage.resourceName.ToString();
+                        lblResource.Text = string.IsNullOrEmpty(AppointmentSlotListNewPage.objAppointmentSlotListNewPage.resourceName?.ToString()) ? AppointmentProviderListPage.objAppointmentProviderListPage.providerName.ToString() : AppointmentSlotListNewPage.objAppointmentSlotListNewPage.resourceName.ToString();
                         lblSlots.Text = AppointmentSlotListNewPage.objAppointmentSlotListNewPage.slotTime.ToString();
                     }
 
