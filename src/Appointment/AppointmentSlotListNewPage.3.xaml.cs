@@ -53,8 +53,8 @@ namespace BaseXamarinApp.Views.Appointment
                 + "&timezoneId=" + timeZoneId
                 + "&customerTimezone=" + gmtTime
                 + "&dst=" + dayLightSaving;
-                // Throws if CustomerName or apiKey is not in Application properties; the empty
-                // catch swallows that too.
+                // Throws if CustomerName or apiKey is not in Application properties; the catch
+                // reports that too.
                 var data = await _appointmentBusiness.GetAppointmentUnAvailableSlots(Application.Current.Properties["CustomerName"].ToString(), Application.Current.Properties["apiKey"].ToString(), apiSearchString);
                 // A null or empty result leaves the calendar unchanged.
                 if (data != null && data.Count > 0)
@@ -64,8 +64,9 @@ namespace BaseXamarinApp.Views.Appointment
             }
             catch (Exception)
             {
+                await DisplayAlert("Error", "Unable to load unavailable slots. Please try again.", "OK");
             }
-            // Runs after success or a swallowed exception, so the loader is always hidden.
+            // Runs after success or a handled exception, so the loader is always hidden.
             AppointmentSlotListLoader.IsRunning = false;
             AppointmentSlotListLoader.IsVisible = false;
         }
