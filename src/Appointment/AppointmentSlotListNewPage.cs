@@ -142,6 +142,14 @@ namespace BaseXamarinApp.Views.Appointment
             catch (Exception ex)
             {
                 var error = ex.Message;
+                AppointmentSlotListLoader.IsRunning = false;
+                AppointmentSlotListLoader.IsVisible = false;
+                slNext.IsVisible = false;
+                _lastSlot = "";
+                _userSelectedSlots?.Clear();
+                objSlots?.Clear();
+                await DisplayAlert("Warning", "Unable to select this slot. Please try again.", "OK");
+                GetDataHandler(timeZoneId, dst, gmtTime);
             }
         }
         private async void TapGestureRecognizernext_TappedNext(object sender, EventArgs e)
@@ -206,13 +214,14 @@ namespace BaseXamarinApp.Views.Appointment
                         await DisplayAlert("Warning", "Select Slot..", "OK");
                     }
                 }
-                // This reset is skipped if an exception is thrown after the flag is set, which
-                // would leave Next blocked.
+                // The catch below also clears the flag, so an exception does not leave Next
+                // blocked.
                 _userTapped = false;
             }
             catch (Exception ex)
             {
                 var error = ex.Message;
+                _userTapped = false;
             }
         }
         private void startDate_LeftArrowClicked(object sender, XamForms.Controls.DateTimeEventArgs e)
