@@ -127,6 +127,7 @@ namespace BaseXamarinApp.Views.Appointment
                     // default(DateTime) when the list is empty.
                     var firstDayofselectedmonth = userSelectedDates.OrderBy(c => c.Date).LastOrDefault();
                     startDate.Selecteddatetime = firstDayofselectedmonth;
+                    _lastSlot = "";
                     GetDataHandler(timeZoneId, dst, gmtTime);
                 }
             }
@@ -412,6 +413,9 @@ namespace BaseXamarinApp.Views.Appointment
             catch (Exception fufd)
             {
                 string ssff= fufd.Message;
+                AppointmentSlotListLoader.IsRunning = false;
+                AppointmentSlotListLoader.IsVisible = false;
+                await DisplayAlert("Error", ssff, "OK");
             }
             // This sits outside the try, so the "more" label is re-enabled whether the fetch
             // succeeded or threw.
@@ -495,8 +499,11 @@ namespace BaseXamarinApp.Views.Appointment
             try
             {
 
-                slNext.IsVisible = true;
-                noRecordsMessage.IsVisible = false;
+                if ((CommonSlotModelList != null && CommonSlotModelList.Count > 0) || !string.IsNullOrEmpty(_lastSlot))
+                {
+                    slNext.IsVisible = true;
+                    noRecordsMessage.IsVisible = false;
+                }
 
                 // An empty _lastSlot marks the first page for this date or zone, so the existing
                 // buttons are cleared. Otherwise the new page is appended below the buttons
