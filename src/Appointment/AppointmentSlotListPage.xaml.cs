@@ -53,10 +53,10 @@ namespace BaseXamarinApp.Views.Appointment
                 _appointmentSlotItemModelList = new List<AppointmentSlotItemModel>();
                 // The date goes out as yyyy-MM-dd, so the query is independent of the device
                 // culture.
-                string url = "&serviceId=" + _serviceId + "&locationId=" + _locationId.ToString() + "&resourceId=" + (_resourceId) + "&startDate=" + startDate.Date.ToString("yyyy-MM-dd") + "&timezon = 5.30 & dst = 0 & resultType = getSlots";
+                string url = "&serviceId=" + _serviceId + "&locationId=" + _locationId.ToString() + "&resourceId=" + (_resourceId) + "&startDate=" + startDate.Date.ToString("yyyy-MM-dd") + "&timezon=5.30&dst=0&resultType=getSlots";
                 AppointmentSlotListLoader.IsRunning = true;
                 // Both keys must already be in Application.Current.Properties; a missing key
-                // throws, and the catch below swallows it.
+                // throws, and the catch below reports it.
                 var items = await _appointmentBusiness.GetAppointmentSlotList(Application.Current.Properties["CustomerName"].ToString(), Application.Current.Properties["apiKey"].ToString(), url);
                 _appointmentSlotItemModelList = items.ToList();
                 // Each load replaces ItemsSource entirely, so slots from the previous date never
@@ -73,6 +73,8 @@ namespace BaseXamarinApp.Views.Appointment
             catch (Exception ex)
             {
                 var msg = ex.Message;
+                AppointmentSlotListLoader.IsRunning = false;
+                await DisplayAlert("Error", "Unable to load slots.", "OK");
             }
 
         }
@@ -103,8 +105,8 @@ namespace BaseXamarinApp.Views.Appointment
                     if (currentItem.Slot != "Not Available")
                     {
                         var stdSlotDate = Convert.ToDateTime(currentItem.Slot.ToString());
-                        // The time is appended, not assigned, so every selection adds to slotTime.
-                        slotTime += stdSlotDate.ToString("ddd, dd MMM yyyy hh:mm tt");
+                        // The time is assigned, so slotTime holds only the latest selection.
+                        slotTime = stdSlotDate.ToString("ddd, dd MMM yyyy hh:mm tt");
                         await Navigation.PushAsync(new AppointmentReviewPage(App.Resolve<IAppointmentBusiness>(), App.Resolve<ICartBusiness>(), App.Resolve<IAddressBusiness>(), null, null, null, null));
                     }
                 }
