@@ -61,6 +61,7 @@ namespace BaseXamarinApp.Views.Appointment
 
         public ProductItemModel _productItemModel;
         internal String selectedQty;
+        private readonly Dictionary<AppointmentProductOptionsItemModel, String> _rowSelectedQty = new Dictionary<AppointmentProductOptionsItemModel, String>();
         internal String addonSize;
         internal String addonColor;
         internal String addonSample;
@@ -95,9 +96,8 @@ namespace BaseXamarinApp.Views.Appointment
                 // item.
                 var AddonProductItem = (AppointmentProductOptionsItemModel)((Picker)sender).BindingContext;
                 var picker = (Picker)sender;
-                // Only the last picker changed, in any row, is kept, and it need not be the row
-                // later selected.
-                selectedQty = "Quantity: "+AddonProductItem.stockList[picker.SelectedIndex].isStock.ToString();
+                // The quantity is kept per row, so Select reads the picker of its own row.
+                _rowSelectedQty[AddonProductItem] = "Quantity: "+AddonProductItem.stockList[picker.SelectedIndex].isStock.ToString();
             }
             catch (Exception ex)
             {
@@ -119,6 +119,7 @@ namespace BaseXamarinApp.Views.Appointment
                 addonInventoryId = AddonProductItem.InventoryId;
                 addonBarCode = AddonProductItem.BarCode;
                 surCharge = AddonProductItem.Surcharge;
+                selectedQty = _rowSelectedQty.TryGetValue(AddonProductItem, out var rowQty) ? rowQty : null;
                 // Set before PopAsync so OnDisappearing, raised by the pop, already sees true.
                 _isPopupDone = true;
 
