@@ -30,9 +30,8 @@ namespace BaseXamarinApp.Views
                     giftCardShow.IsVisible = false;
                 }
                 couponCodes = new CouponCodes();
-                // Fees are reset before the total is built; advanceBookingFee is added below and
-                // would otherwise be carried over from the earlier calculation.
-                advanceBookingFee = 0;
+                // The registration fee is reset before the total is built; advanceBookingFee is
+                // kept and added below.
                 registrationFee=0;
                 _totalCartAmount = _cartGroupModelList.Select(c => c.GroupTotal).Sum();
                 double totalMembershipdisc = 0;
@@ -239,7 +238,6 @@ namespace BaseXamarinApp.Views
                 lblReaminingInsAmt.Text = "";
                 slRemainigIstAmt.IsVisible = false;
                 slInstoreCredit.IsVisible = true;
-                advanceBookingFee = 0;
                 registrationFee=0;
                 double totalMembershipdisc = 0;
                 foreach (CartGroupModel item in _cartGroupModelList)
@@ -256,7 +254,7 @@ namespace BaseXamarinApp.Views
                     }
                 }
                 calculateProductWiseDisc();
-                // The booking fee was zeroed just above, so it adds nothing here.
+                // The booking fee is kept, so it is included here.
                 _totalCartAmount = _cartGroupModelList.Select(c => c.GroupTotal).Sum() + advanceBookingFee;
                 totalMembershipdisc += productwiseDisc;
                 _totalCartAmount = _totalCartAmount > 0 ? _totalCartAmount + productwiseTaxAmt + cartshippingPrice : 0;
@@ -277,6 +275,7 @@ namespace BaseXamarinApp.Views
                     discountAmount.IsVisible = false;
                 }
 
+                _totalCartAmount = _totalCartAmount > giftCardAmount ? _totalCartAmount - giftCardAmount : 0;
                 totalCartPrice.Text = string.Format(" {0:C2}", _totalCartAmount);
                 var fun = new AlertPopup("A", "Instore amount has been removed.", true, 50, 30);
                 fun.Show();
