@@ -69,12 +69,14 @@ namespace BaseXamarinApp.Views.Class
                         var selectedAddOns = _classItemModel.SelectedAddOnsModelList.Where(w => w.IsSelected == true).ToList();
                         foreach (var selectedClassAddOnsModel in selectedAddOns)
                         {
-                            // Select is used only for its side effect of setting IsSelected.
+                            // Select is used only for its side effect of setting IsSelected, the
+                            // inventory id and the options.
                             // ToList forces it to run, because without it the deferred query would
                             // never touch the items.
-                            classAddOnsModel.Where(w => w.Id == selectedClassAddOnsModel.Id).Select(w => w.IsSelected = true).ToList();
+                            classAddOnsModel.Where(w => w.Id == selectedClassAddOnsModel.Id).Select(w => { w.IsSelected = true; w.InventoryId = selectedClassAddOnsModel.InventoryId; w.Options = selectedClassAddOnsModel.Options; return w; }).ToList();
                         }
                         _classAddOnsModelList = classAddOnsModel.ToList();
+                        _selectedClassAddOnsProductItemModelList = _classItemModel.SelectedAddOnsProductItemModel?.ToList();
                     }
                     else
                     {
@@ -90,8 +92,9 @@ namespace BaseXamarinApp.Views.Class
                         foreach (var selectedClassAddOnsModel in selectedAddOns)
                         {
                             // Same forced Select as above: each fresh add-on whose Id matches an
-                            // item ticked before is marked as selected again.
-                            classAddOnsModel.Where(w => w.Id == selectedClassAddOnsModel.Id).Select(w => w.IsSelected = true).ToList();
+                            // item ticked before is marked as selected again, with its inventory id
+                            // and options.
+                            classAddOnsModel.Where(w => w.Id == selectedClassAddOnsModel.Id).Select(w => { w.IsSelected = true; w.InventoryId = selectedClassAddOnsModel.InventoryId; w.Options = selectedClassAddOnsModel.Options; return w; }).ToList();
                         }
                         _classAddOnsModelList = classAddOnsModel.ToList();
                     }
@@ -126,7 +129,8 @@ namespace BaseXamarinApp.Views.Class
             _classAddOnsModelList.Where(w => w.Id == selectedItem.Id).Select(w => w.IsSelected = false).ToList();
             ClassAddOnsList.ItemsSource = _classAddOnsModelList.OrderBy(c => c.AddOnName).ToList();
             // Uses the null-conditional call because no product list exists until a popup has been
-            // confirmed. Product entries are matched by AddOnItemId, not by the add-on's own Id.
+            // confirmed or saved product items are restored. Product entries are matched by
+            // AddOnItemId, not by the add-on's own Id.
             _selectedClassAddOnsProductItemModelList?.RemoveAll(c => c.Id == selectedItem.AddOnItemId);
         }
         private void addBtn_Clicked(object sender, EventArgs e)
@@ -202,7 +206,7 @@ namespace BaseXamarinApp.Views.Class
                 if (_selectedClassAddOnsProductItemModelList == null)
                     _selectedClassAddOnsProductItemModelList = new List<ProductItemModel>();
                 // This list is created lazily, so it stays null until a popup is confirmed for the
-                // first time.
+                // first time, unless saved product items were restored.
                 _selectedClassAddOnsProductItemModelList.Add(popupcode._productItemModel);
             }
             
@@ -226,12 +230,12 @@ namespace BaseXamarinApp.Views.Class
         private async void NextButton_Clicked(object sender, EventArgs e)
         {
             var selectedAddOnsModel = new List<ClassAddOnsModel>();
-            var inventoryCheckOptionModelList = new List<InventoryCheckOptionModel>();
             // Only ticked add-ons are copied into new models, so the class item does not share
             // instances with this page's list.
-            var selectedModel = _classAddOnsModelList.Where(c => c.IsSelected).ToList();
-            foreach (var item in _classAddOnsModelList.Where(c => c.IsSelected).ToList())
+            var selectedModel = (_classAddOnsModelList ?? Enumerable.Empty<ClassAddOnsModel>()).Where(c => c.IsSelected).ToList();
+            foreach (var item in selectedModel)
             {
+                var inventoryCheckOptionModelList = new List<InventoryCheckOptionModel>();
                 var classAddOnsModel = new ClassAddOnsModel();
                 classAddOnsModel.Id = item.Id;
                 classAddOnsModel.AddOnType = item.AddOnType;
@@ -247,7 +251,7 @@ namespace BaseXamarinApp.Views.Class
                 selectedAddOnsModel.Add(classAddOnsModel);
             }
             _classItemModel.SelectedAddOnsModelList = selectedAddOnsModel;
-            // This stays null when no popup was confirmed during this visit.
+            // This stays null when no popup was confirmed and no product items were saved earlier.
             _classItemModel.SelectedAddOnsProductItemModel = _selectedClassAddOnsProductItemModelList;
             if (_classItemModel.AllowMemberRegistration)
             {
