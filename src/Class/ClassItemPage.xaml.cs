@@ -49,17 +49,15 @@ namespace BaseXamarinApp.Views.Class
         {
             ClassItemLoader.IsVisible = true;
             ClassItemLoader.IsRunning = true;
-            // This call reads _classItemModel.Id, so the page needs a class model passed to the
-            // constructor before it appears.
-            var classFormsAgreementsModel = await _classBusiness.GetFromsAgreementsByItemId(_username, _apiKey,
-                $"&customerId={_customerId}&itemId={_classItemModel.Id}&itemType=class");
             if (_classItemModel == null)
             {
                 var url = $"&classId={_classId}";
-                // The result of this call is not stored, so _classItemModel is still null
-                // afterwards.
-                await _classBusiness.GetClassList(_username, _apiKey, url);
+                // The first class returned for the id becomes the page's class model.
+                _classItemModel = (await _classBusiness.GetClassList(_username, _apiKey, url))?.SelectMany(g => g).FirstOrDefault();
             }
+            // This call reads _classItemModel.Id, so it runs after the class model is loaded.
+            var classFormsAgreementsModel = await _classBusiness.GetFromsAgreementsByItemId(_username, _apiKey,
+                $"&customerId={_customerId}&itemId={_classItemModel.Id}&itemType=class");
             // Any exception while filling the labels is swallowed, and the spinner is hidden below
             // either way.
             try
@@ -73,7 +71,7 @@ namespace BaseXamarinApp.Views.Class
                 details.LineBreakMode = LineBreakMode.TailTruncation;
                 // Past 95 characters the description is cut to three lines with an ellipsis, and
                 // the "more" label opens the full text in a popup.
-                if (_classItemModel.Description.Length > 95)
+                if (_classItemModel.Description?.Length > 95)
                 {
                     details.MaxLines = 3;
                     lblmore.IsVisible = true;
