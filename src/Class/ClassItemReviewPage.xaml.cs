@@ -51,10 +51,9 @@ namespace BaseXamarinApp.Views.Class
             slots.Text = "";
             details.Text = _classItemModel.Description;
             details.IsVisible = !string.IsNullOrEmpty(_classItemModel.Description);
-            // Description is dereferenced without a null check, unlike the IsNullOrEmpty call
-            // above, so a null Description throws here. More than 140 characters clips the text to
+            // A null Description is treated as short. More than 140 characters clips the text to
             // three lines and shows the "more" link.
-            if (_classItemModel.Description.Length > 140)
+            if (_classItemModel.Description != null && _classItemModel.Description.Length > 140)
             {
                 details.MaxLines = 3;
                 lblmore.IsVisible = true;
@@ -298,8 +297,7 @@ namespace BaseXamarinApp.Views.Class
 
                             // Add-ons are saved again for every member, each linked to that
                             // member's class line. Every add-on reuses the single addOnsCartModel,
-                            // so fields set only in branches (such as Options) can carry over from
-                            // the previous add-on.
+                            // and Options is reset for add-ons that have none.
                             if (isSuccess && _classItemModel.SelectedAddOnsProductItemModel != null && _classItemModel.SelectedAddOnsProductItemModel.Count() > 0)
                             {
                                 CartModel addOnsCartModel = new CartModel();
@@ -346,20 +344,24 @@ namespace BaseXamarinApp.Views.Class
                                             }
                                             addOnsCartModel.Price = addOnsProductItem.AddOnPrice + optionSurChargePrice;
                                         }
+                                        else
+                                        {
+                                            addOnsCartModel.Options = null;
+                                        }
                                         
                                         var cartAddOnsResponse = await _cartBusiness.SavetoCart(_username, _apiKey, addOnsCartModel);
-                                        // message comes from the class line's response, not the
-                                        // add-on's. The second condition therefore tests the class
-                                        // response text.
-                                        message = response.message;
+                                        // message comes from the add-on's response.
+                                        message = cartAddOnsResponse.message;
                                         if (cartAddOnsResponse.message.Trim().ToUpper() == "CART ADDED" || message.Trim().ToUpper() == "CART ITEM UPDATED")
                                         {
                                             isSuccess = true;
                                         }
+                                        else
+                                        {
+                                            isSuccess = false;
+                                        }
 
-                                        // isSuccess is already true from the class save, so this
-                                        // alert is reached only if it was false, which the check
-                                        // above rules out here.
+                                        // This alert is shown when the add-on save fails.
                                         if (!isSuccess)
                                         {
                                             var btn = new AlertPopup("A", "You cannot have two different payment types (Full, Installment or Recurring) in the same cart for checkout.", false, 140, 100);
