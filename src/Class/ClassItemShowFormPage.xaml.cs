@@ -42,9 +42,8 @@ namespace BaseXamarinApp.Views.Class
                 // on the following sequence. For example, formSequence 1 shows form 1 and hands on
                 // 2.
                 _fromSequenceNext = _fromSequenceNext + 1;
-                // The skip button is offered if any item in the list can be skipped, not only the
-                // current one.
-                isSkipvisible = _classItemModel.FormsAgreements.FormsList.Where(c => c.CanSkip == "YES").Any();
+                // The skip button is offered only when the current item can be skipped.
+                isSkipvisible = _formsModel.CanSkip == "YES";
             }
             else if (_classItemModel.FormsAgreements.AgreementsList != null && _classItemModel.FormsAgreements.AgreementsList.Where(c => c.Sequence == _agreementSequenceNext).Any())
             {
@@ -53,7 +52,7 @@ namespace BaseXamarinApp.Views.Class
                 _uri = new Uri(_classItemModel.FormsAgreements.AgreementsList.Where(c => c.Sequence == _agreementSequenceNext).FirstOrDefault().WebVwURLSource);
                 wvUrl.Source = _uri.ToString();
                 _agreementSequenceNext = _agreementSequenceNext + 1;
-                isSkipvisible = _classItemModel.FormsAgreements.AgreementsList.Where(c => c.CanSkip == "YES").Any();
+                isSkipvisible = _formsModel.CanSkip == "YES";
             }
 
         }
@@ -86,8 +85,8 @@ namespace BaseXamarinApp.Views.Class
                     }
                     // The next page is pushed rather than replacing this one, so each finished
                     // item stays on the navigation stack.
-                    if (_classItemModel.FormsAgreements.FormsList.Where(c => c.Sequence == _fromSequenceNext).Any() ||
-                             _classItemModel.FormsAgreements.AgreementsList.Where(c => c.Sequence == _agreementSequenceNext).Any()  // awaiting another form
+                    if ((_classItemModel.FormsAgreements.FormsList != null && _classItemModel.FormsAgreements.FormsList.Where(c => c.Sequence == _fromSequenceNext).Any()) ||
+                             (_classItemModel.FormsAgreements.AgreementsList != null && _classItemModel.FormsAgreements.AgreementsList.Where(c => c.Sequence == _agreementSequenceNext).Any())  // awaiting another form
                         )
                     {
                         // go agin
@@ -140,22 +139,22 @@ namespace BaseXamarinApp.Views.Class
         {
             try
             {
-                if (_classItemModel.FormsAgreements.FormsList != null && _classItemModel.FormsAgreements.FormsList.Where(c => c.Sequence == _fromSequenceNext).Any())
+                if (_formsModel != null && _formsModel.Type == "form")
                 {
-                    // The item is looked up with the sequence counters as they stand after the
-                    // constructor.
+                    // The item is looked up with the sequence it was shown with, one before the
+                    // counter as it stands after the constructor.
                     title.Text = title.Text + "form";
-                    _formsModel = _classItemModel.FormsAgreements.FormsList.Where(c => c.Sequence == _fromSequenceNext).FirstOrDefault();
-                    _uri = new Uri(_classItemModel.FormsAgreements.FormsList.Where(c => c.Sequence == _fromSequenceNext).FirstOrDefault().WebVwURLSource);
+                    _formsModel = _classItemModel.FormsAgreements.FormsList.Where(c => c.Sequence == _fromSequenceNext - 1).FirstOrDefault();
+                    _uri = new Uri(_classItemModel.FormsAgreements.FormsList.Where(c => c.Sequence == _fromSequenceNext - 1).FirstOrDefault().WebVwURLSource);
                     // The skipped item counts as done, the same as one the embedded page reports
                     // complete.
                     _formsModel.IsSubmitted = true;
                 }
-                else if (_classItemModel.FormsAgreements.AgreementsList != null && _classItemModel.FormsAgreements.AgreementsList.Where(c => c.Sequence == _agreementSequenceNext).Any())
+                else if (_formsModel != null && _formsModel.Type == "agreement")
                 {
                     title.Text = title.Text + "agreement";
-                    _formsModel = _classItemModel.FormsAgreements.AgreementsList.Where(c => c.Sequence == _agreementSequenceNext).FirstOrDefault();
-                    _uri = new Uri(_classItemModel.FormsAgreements.AgreementsList.Where(c => c.Sequence == _agreementSequenceNext).FirstOrDefault().WebVwURLSource);
+                    _formsModel = _classItemModel.FormsAgreements.AgreementsList.Where(c => c.Sequence == _agreementSequenceNext - 1).FirstOrDefault();
+                    _uri = new Uri(_classItemModel.FormsAgreements.AgreementsList.Where(c => c.Sequence == _agreementSequenceNext - 1).FirstOrDefault().WebVwURLSource);
                     _formsModel.IsSubmitted = true;
                 }
                 // first set submitted models to true
@@ -167,8 +166,8 @@ namespace BaseXamarinApp.Views.Class
                 {
                     _classItemModel.FormsAgreements.AgreementsList.Where(c => c.Id == _formsModel.Id).Select(s => s.IsSubmitted = true).ToList();
                 }
-                if (_classItemModel.FormsAgreements.FormsList.Where(c => c.Sequence == _fromSequenceNext).Any() ||
-                         _classItemModel.FormsAgreements.AgreementsList.Where(c => c.Sequence == _agreementSequenceNext).Any()  // awaiting another form
+                if ((_classItemModel.FormsAgreements.FormsList != null && _classItemModel.FormsAgreements.FormsList.Where(c => c.Sequence == _fromSequenceNext).Any()) ||
+                         (_classItemModel.FormsAgreements.AgreementsList != null && _classItemModel.FormsAgreements.AgreementsList.Where(c => c.Sequence == _agreementSequenceNext).Any())  // awaiting another form
                     )
                 {
                     // go agin
