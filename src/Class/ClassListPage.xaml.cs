@@ -191,7 +191,8 @@ namespace BaseXamarinApp.Views.Class
             {
                 ismemberId = false;
                 // This guard stops a second tap from starting another popup or navigation while
-                // one is in progress. It is reset only after the awaited navigation returns.
+                // one is in progress. It is reset after the awaited navigation returns, or when an
+                // exception is caught.
                 if (_userTapped) return;
 
                 if (e.SelectedItem != null)
@@ -286,6 +287,7 @@ namespace BaseXamarinApp.Views.Class
             catch (Exception ex)
             {
                 string msg = ex.Message;
+                _userTapped = false;
             }
         }
 
