@@ -50,7 +50,19 @@ namespace BaseXamarinApp.Views.Class
             classSessionListLoader.IsVisible = true;
 
             string paramslist = "&classId=" + classId;
-            var payList = await _classBusiness.GetClassSessionList(_username, _apiKey, paramslist);
+            var payListTask = _classBusiness.GetClassSessionList(_username, _apiKey, paramslist);
+            try
+            {
+                await payListTask;
+            }
+            catch (Exception)
+            {
+                classSessionListLoader.IsRunning = false;
+                classSessionListLoader.IsVisible = false;
+                SessionList.IsRefreshing = false;
+                return;
+            }
+            var payList = payListTask.Result;
             // When no sessions come back, only the message is shown; the list and button text are
             // left as they were.
             if (payList.Count() == 0)
@@ -91,17 +103,16 @@ namespace BaseXamarinApp.Views.Class
                 else
                 {
                     // On a later load, such as a pull-to-refresh or coming back to this page,
-                    // selections are carried over by Id only when at least one exists. Otherwise
-                    // the list from the previous load stays in place.
+                    // selections are carried over by Id only when at least one exists. Either way
+                    // the freshly loaded list replaces the previous one.
                     if (_classSessionModelList.Where(w => w.IsSelected).ToList().Count() > 0)
                     {
                         foreach (ClassSessionModel selectedClassSessionModel in _classSessionModelList.Where(w => w.IsSelected).ToList())
                         {
                             payList.Where(w => w.Id == selectedClassSessionModel.Id).Select(w => w.IsSelected = true).ToList();
                         }
-                        _classSessionModelList = payList.ToList();
                     }
-
+                    _classSessionModelList = payList.ToList();
                 }
 
 
