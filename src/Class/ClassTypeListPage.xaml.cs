@@ -13,6 +13,7 @@ namespace BaseXamarinApp.Views.Class
     {
         private readonly IClassBusiness _classBusiness;
         IEnumerable<ClassTypeModel> _classTypeModelList;
+        private int _classTypeRequestId;
         private readonly ICartBusiness _cartBusiness;
         public string _username;
         public string _apiKey;
@@ -48,7 +49,27 @@ namespace BaseXamarinApp.Views.Class
 
             // Fetches the full list on every call. The search filter is applied locally
             // afterwards.
-            _classTypeModelList = (await _classBusiness.GetClassType(_username, _apiKey)).ToList();
+            var requestId = ++_classTypeRequestId;
+            IEnumerable<ClassTypeModel> result;
+            try
+            {
+                result = (await _classBusiness.GetClassType(_username, _apiKey)).ToList();
+            }
+            catch (Exception)
+            {
+                if (requestId == _classTypeRequestId)
+                {
+                    classTypeLoader.IsVisible = false;
+                    classTypeLoader.IsRunning = false;
+                    classTypeList.IsRefreshing = false;
+                }
+                return;
+            }
+            if (requestId != _classTypeRequestId)
+            {
+                return;
+            }
+            _classTypeModelList = result;
             if (!string.IsNullOrEmpty(searchText))
             {
                 // Matches case-insensitively anywhere in Name, so "yo" matches "Power Yoga".
