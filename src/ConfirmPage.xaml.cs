@@ -126,12 +126,15 @@ namespace BaseXamarinApp.Views
         private async void Button_Clicked(object sender, EventArgs e)
         {
             bool isSuccess = false;
+            var enabledFrameColor = Buttonframe.BackgroundColor;
+            var enabledPayColor = btnPay.BackgroundColor;
+            var enabledPayTextColor = btnPay.TextColor;
             try
             {
                 string invoicenumber = "";
                 // The enabled flag doubles as a re-entry guard: a second tap while the order is
-                // being placed does nothing, so the order is sent once per page instance. The
-                // button is never re-enabled on this page, even after a failure.
+                // being placed does nothing. The button is re-enabled only when an exception
+                // ends the handler before an order id is received.
                 if (Buttonframe.IsEnabled == true)
                 {
                     Buttonframe.IsEnabled = false;
@@ -154,7 +157,7 @@ namespace BaseXamarinApp.Views
                     model.payLater = "0";
                     var code = new CouponCodes();
                     // This dereferences _checkoutDetailsModel before the null check that follows,
-                    // so a page built without a details model throws here and the catch swallows
+                    // so a page built without a details model throws here and the catch reports
                     // it.
                     if (_checkoutDetailsModel.couponCodes != null)
                     {
@@ -275,9 +278,18 @@ namespace BaseXamarinApp.Views
             }
             catch (Exception ex)
             {
-                // Every failure, including those before the order is sent, is swallowed here with
-                // no message to the user.
+                // A failure before an order id is received is reported to the user and the
+                // button is enabled again; later failures are not reported.
                 _ = ex.Message;
+                if (!isSuccess)
+                {
+                    Buttonframe.IsEnabled = true;
+                    Buttonframe.BackgroundColor = enabledFrameColor;
+                    btnPay.BackgroundColor = enabledPayColor;
+                    btnPay.TextColor = enabledPayTextColor;
+                    var errorPopup = new AlertPopup("A", "Your order could not be placed. Please try again.", false, 140, 100);
+                    errorPopup.Show();
+                }
             }
         }
         private async void CallbackMethod(object sender, bool isPopupdone)
