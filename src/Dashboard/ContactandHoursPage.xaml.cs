@@ -111,6 +111,10 @@ namespace BaseXamarinApp.Views.Dashboard
                     if (newLocationDet != null)
                     {
                         //contact
+                        contactNumber.Text = "";
+                        extNumber.Text = "";
+                        stkExtNumber.IsVisible = false;
+                        contactEmail.Text = "";
                         if (!string.IsNullOrEmpty(newLocationDet.WorkPhone))
                         {
                             contactNumber.Text = newLocationDet.WorkPhone;
@@ -118,8 +122,8 @@ namespace BaseXamarinApp.Views.Dashboard
                         if (!string.IsNullOrEmpty(newLocationDet.Extension))
                         {
                             extNumber.Text = newLocationDet.Extension;
-                            // Nothing here hides the extension row again when a later location has
-                            // no extension.
+                            // The extension row is hidden above and shown again only when the
+                            // location has an extension.
                             stkExtNumber.IsVisible = true;
                         }
                         if (!string.IsNullOrEmpty(newLocationDet.WorkingEmail))
