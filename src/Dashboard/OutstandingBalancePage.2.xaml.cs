@@ -103,6 +103,8 @@ namespace BaseXamarinApp.Views.Dashboard
                 catch (Exception ex)
                 {
                     var error = ex.Message;
+                    System.Diagnostics.Debug.WriteLine(ex);
+                    await DisplayAlert("Payment failed", error, "OK");
                 }
             }
         }
