@@ -27,6 +27,7 @@ namespace BaseXamarinApp.Views.Dashboard
         private readonly IPaymentBusiness _paymentBusiness;
         private System.Collections.Generic.List<CustomerInvoicesModel> _customerInvoicesModelList;
         private GateWayModel _gatewayModel;
+        private bool _isFirstLoad = true;
 
         #endregion                   
         #region ** Constructors and destructors **
@@ -46,7 +47,7 @@ namespace BaseXamarinApp.Views.Dashboard
             _apiKey = Application.Current.Properties["apiKey"].ToString();
             _customerId = Application.Current.Properties["customerId"].ToString();
             _providerId = Application.Current.Properties["ProviderId"].ToString();
-            // An empty _invoiceList marks the first load; OnAppearing then selects every invoice
+            // _isFirstLoad marks the first load; OnAppearing then selects every invoice
             // instead of restoring a saved selection.
             _invoiceList = "";
             _invoiceIds = "";
@@ -98,9 +99,9 @@ namespace BaseXamarinApp.Views.Dashboard
 
                 // OnAppearing runs again when returning from the PDF or payment page, so the
                 // previous selection is restored from the invoice numbers saved in _invoiceList.
-                if (!string.IsNullOrEmpty(_invoiceList)) // in case of uncheck another requirement
+                if (!_isFirstLoad) // in case of uncheck another requirement
                 {
-                    var invoiceArray = _invoiceList.Split(',').Select(x => x).ToList();
+                    var invoiceArray = _invoiceList.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(x => x).ToList();
                     // checkAll is shown only when every invoice is selected; tapping it clears
                     // them all. Counts are compared, so duplicate invoice numbers in the saved
                     // list would still count separately.
@@ -123,6 +124,9 @@ namespace BaseXamarinApp.Views.Dashboard
                 else // first default time
                 {
                     _customerInvoicesModelList.Select(w => w.IsSelected = true).ToList();
+                    unCheckAll.IsVisible = false;
+                    _invoiceList = String.Join(",", _customerInvoicesModelList.Where(w => w.IsSelected).Select(c => c.InvoiceNumber).ToList());
+                    _isFirstLoad = false;
                 }
 
                 outstanding.ItemsSource = _customerInvoicesModelList;
@@ -258,8 +262,8 @@ namespace BaseXamarinApp.Views.Dashboard
         /// <param name="e">The event</param>
         private async void TapGestureRecognizerPay_Tapped(object sender, EventArgs e)
         {
-            // Disabled at once so repeated taps cannot push several payment pages; only
-            // OnAppearing enables it again, and only when a gateway model is returned.
+            // Disabled at once so repeated taps cannot push several payment pages; OnAppearing
+            // enables it again when a gateway model is returned, and a zero total re-enables it.
             frmPaybtn.IsEnabled = false;
             var checkOutDetailsPage = new CheckoutDetailsModel();
             checkOutDetailsPage.CartTotal = _customerInvoicesModelList.Where(w => w.IsSelected).Select(c => c.Amount).Sum();
@@ -287,6 +291,7 @@ namespace BaseXamarinApp.Views.Dashboard
             {                
                 var popUp = new AlertPopup("A", "No amount to proceed.", true, 50, 30);
                 popUp.Show();
+                frmPaybtn.IsEnabled = true;
                 return;
             }
         }
