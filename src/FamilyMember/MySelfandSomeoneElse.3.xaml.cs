@@ -173,13 +173,13 @@ namespace BaseXamarinApp.Views.FamilyMember
                                         cartModeAppointment.LocationName =
                                             AppointmentListItemPage.objAppointmentListItemPage.locationName.ToString();
                                         cartModeAppointment.ResourceId =
-                                            string.IsNullOrEmpty(AppointmentSlotListNewPage
+                                            AppointmentSlotListNewPage.objAppointmentSlotListNewPage == null || string.IsNullOrEmpty(AppointmentSlotListNewPage
                                                 .objAppointmentSlotListNewPage.resourceId.ToString()) == true
                                                 ? AppointmentProviderListPage.objAppointmentProviderListPage.providerId
                                                 : AppointmentSlotListNewPage.objAppointmentSlotListNewPage.resourceId
                                                     .ToString();
                                         cartModeAppointment.ResourceName =
-                                            string.IsNullOrEmpty(AppointmentSlotListNewPage
+                                            AppointmentSlotListNewPage.objAppointmentSlotListNewPage == null || string.IsNullOrEmpty(AppointmentSlotListNewPage
                                                 .objAppointmentSlotListNewPage.resourceName.ToString()) == true
                                                 ? AppointmentProviderListPage.objAppointmentProviderListPage.providerName
                                                     .ToString()
