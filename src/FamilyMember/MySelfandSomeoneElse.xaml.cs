@@ -189,6 +189,10 @@ namespace BaseXamarinApp.Views.FamilyMember
             catch (Exception ex)
             {
                 var errr = ex.Message;
+                AppointmentPersonListLoader.IsRunning = false;
+                AppointmentPersonListLoader.IsVisible = false;
+                PersonList.IsRefreshing = false;
+                await DisplayAlert("Error", "Unable to load family members.", "OK");
             }
         }
 
@@ -243,7 +247,6 @@ namespace BaseXamarinApp.Views.FamilyMember
             try
             {
                 string searchText = ((SearchBar)sender).Text;
-                _familyMembersModels = new List<FamilyMembersModel>();
                 AppointmentPersonListLoader.IsRunning = true;
                 AppointmentPersonListLoader.IsVisible = true;
                 // Every text change reloads the full member list from the service before
@@ -256,6 +259,9 @@ namespace BaseXamarinApp.Views.FamilyMember
             catch (Exception ex)
             {
                 var err = ex.Message;
+                AppointmentPersonListLoader.IsRunning = false;
+                AppointmentPersonListLoader.IsVisible = false;
+                await DisplayAlert("Error", "Unable to load family members.", "OK");
             }
         }
 
@@ -270,8 +276,9 @@ namespace BaseXamarinApp.Views.FamilyMember
             // Both queries run only through ToList. The first clears every selection, and the
             // second sets the tapped member's flag to the opposite of its value as read from the
             // event. The result is that at most one member stays selected.
+            bool wasSelected = selectedMember.IsSelected;
             _familyMembersModels.Where(w => w.IsSelected == true).Select(w => w.IsSelected = false).ToList();
-            _familyMembersModels.Where(w => w.Id == selectedMember.Id).Select(w => w.IsSelected = !selectedMember.IsSelected).ToList();
+            _familyMembersModels.Where(w => w.Id == selectedMember.Id).Select(w => w.IsSelected = !wasSelected).ToList();
             // A fresh ordered List is assigned so the ListView rebinds and redraws the changed
             // IsSelected values. A plain List raises no change notifications of its own.
             PersonList.ItemsSource = _familyMembersModels.OrderBy(c => c.Sequence).ToList();
