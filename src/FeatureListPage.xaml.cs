@@ -51,7 +51,7 @@ namespace BaseXamarinApp.Views
                 bgImage.Source = Application.Current.Properties["backgroundImageSource"].ToString();
             }
             // Fire-and-forget: the constructor returns before modules load, and errors are
-            // swallowed inside GetDataHandler.
+            // handled inside GetDataHandler.
             GetDataHandler();
         }
 
@@ -243,14 +243,17 @@ namespace BaseXamarinApp.Views
                 {
                     Application.Current.Properties["GiftcardName"] = textInfo.ToTitleCase(result.Where(t => t.Type.ToLower() == "giftcard").FirstOrDefault().SingularName);
                 }
-                // The loader is hidden only on success; if the fetch or a lookup throws, it stays
-                // visible and spinning.
+                // The loader is hidden here on success; if the fetch or a lookup throws, the
+                // catch hides it and shows a message.
                 FeatureListLoader.IsRunning = false;
                 FeatureListLoader.IsVisible = false;
             }
             catch(Exception ex)
             {
                 var message = ex.Message;
+                FeatureListLoader.IsRunning = false;
+                FeatureListLoader.IsVisible = false;
+                await DisplayAlert("Error", "Unable to load modules. Please try again.", "OK");
             }
            
         }
