@@ -92,6 +92,10 @@ namespace BaseXamarinApp.Views.GiftCard
 
         private void BindFilterResultstoGiftCardList(string searchText = "")
         {
+            if (_giftCardItemModelList == null)
+            {
+                return;
+            }
             giftCartListLoader.IsRunning = true;
             giftCartListLoader.IsVisible = true;
             List<GiftCardItemModel> giftCardItemModel = null;
@@ -133,7 +137,7 @@ namespace BaseXamarinApp.Views.GiftCard
         {
             var searchBar = (SearchBar)sender;
             var searchText = searchBar.Text;
-            _searchString = searchText.ToString();
+            _searchString = searchText ?? "";
             BindFilterResultstoGiftCardList(searchText);
         }
 
