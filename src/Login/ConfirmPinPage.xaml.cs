@@ -74,6 +74,8 @@ namespace BaseXamarinApp.Views.Login
 
         async void GetModules()
         {
+            try
+            {
             var items = await _featureListBusiness.GetModulesList(Application.Current.Properties["CustomerName"].ToString(), Application.Current.Properties["apiKey"].ToString(), "");
             var myTI = new CultureInfo("en-US", false).TextInfo;
 
@@ -100,6 +102,11 @@ namespace BaseXamarinApp.Views.Login
             if (items.Where(t => t.Type.ToLower() == "giftcard").Any())
             {
                 App.Current.Properties["GiftcardName"] = myTI.ToTitleCase(items.Where(t => t.Type.ToLower() == "giftcard").FirstOrDefault().SingularName);
+            }
+            }
+            catch (Exception ex)
+            {
+                string err = ex.Message;
             }
         }
         void PinTwo_OnBackspace(object sender, EventArgs e)
