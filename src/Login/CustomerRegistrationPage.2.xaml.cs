@@ -38,7 +38,7 @@ namespace BaseXamarinApp.Views.Login
                         // this label also carries the length message whenever it was already
                         // non-empty.
                         valdiationMsgPassword1.Text = valdiationMsgPassword.Text + "\n" + "Your password must have at least 1 letter.";
-                        valdiationMsgPassword1.TextColor = Color.Green;
+                        valdiationMsgPassword1.TextColor = Color.Red;
                     }
                 }
 
@@ -52,7 +52,7 @@ namespace BaseXamarinApp.Views.Login
                     else
                     {
                         valdiationMsgPassword2.Text = valdiationMsgPassword.Text + "\n" + "Your password must have at least 1 number.";
-                        valdiationMsgPassword2.TextColor = Color.Green;
+                        valdiationMsgPassword2.TextColor = Color.Red;
                     }
                 }
 
