@@ -129,6 +129,10 @@ namespace BaseXamarinApp.Views.Login
             catch (Exception ex)
             {
                 var test = ex.Message;
+                pinLoader.IsVisible = false;
+                pinLoader.IsRunning = false;
+                BtnOK.IsEnabled = true;
+                await DisplayAlert("Error", "Something went wrong. Please try again.", "OK");
             }
         }
         #endregion PrivateMethods
