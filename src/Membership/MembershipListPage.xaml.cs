@@ -98,8 +98,8 @@ namespace BaseXamarinApp.Views.Membership
                     // loop above reads them from the old list.
                     _membershipGroupModelList = MembershipResults.ToList();
                 }
-                UpdateMembershipContentList(false);
                 noRecordsMessage.IsVisible = false;
+                BindFilterResultstoMembershipList(_searchString);
             }
             membershipLoader.IsRunning = false;
             membershipLoader.IsVisible = false;
@@ -269,7 +269,7 @@ namespace BaseXamarinApp.Views.Membership
         {
             string text = ((SearchBar)sender).Text;
             // The current text is kept so OnAppearing can reapply the same filter.
-            _searchString = text.ToString();
+            _searchString = text ?? "";
             BindFilterResultstoMembershipList(text);
         }
 
