@@ -177,7 +177,7 @@ namespace BaseXamarinApp.Views.Membership
                             _familyMembersModelList = familyMembersList.Where(c => !string.IsNullOrEmpty(c.FullName)).OrderBy(c => c.DisplayOrder).ToList();
                         }
                     }
-                    else if (_familyMembersModelList.Where(w => w.IsSelected == true).ToList().Count() > 0)
+                    else
                     {
                         foreach (var selectedFamilyMembersModel in _familyMembersModelList.Where(w => w.IsSelected == true).ToList())
                         {
@@ -286,12 +286,33 @@ namespace BaseXamarinApp.Views.Membership
                 _familyMembersModelList.Where(w => w.IsSelected == true).Select(w => w.IsSelected = false).ToList();
             }
             // The new value comes from the tapped item's own IsSelected read inside the lambda.
-            // For a single matching Id it simply flips that one entry.
-            _familyMembersModelList.Where(w => w.Id == selectedItem.Id).Select(w => w.IsSelected = !selectedItem.IsSelected).ToList();
+            // For a single matching Id it flips that one entry; Self stays ticked on family plans.
+            _familyMembersModelList.Where(w => w.Id == selectedItem.Id).Select(w => w.IsSelected = !selectedItem.IsSelected || (w.IsPrimary && _membershipItemModel.SignupType.ToLower() != "individual")).ToList();
             // ItemsSource is reassigned with a new ordered list so the ListView rebinds; the row
             // visuals depend on bindings that may not raise change notifications.
             PersonList.ItemsSource = _familyMembersModelList.OrderBy(c => c.DisplayOrder).ToList();
             ((ListView)sender).SelectedItem = null;
+            UpdateAdditionalMembersButton();
+        }
+
+        private void UpdateAdditionalMembersButton()
+        {
+            if (_membershipItemModel.NoOfAdditionalMembers > 0 && _membershipItemModel.SignupType.ToLower() != "individual")
+            {
+                bool enable = _familyMembersModelList.Where(w => w.IsSelected == true).ToList().Count() >= _membershipItemModel.NoOfMembers;
+                Buttonframe.IsEnabled = enable;
+                if (enable)
+                {
+                    stcAdditionalMembers.IsVisible = true;
+                }
+                object buttonColor;
+                Application.Current.Resources.TryGetValue(enable ? "PageThemePrimaryButonColor" : "DisabledButtonColor", out buttonColor);
+                object buttonTextColor;
+                Application.Current.Resources.TryGetValue(enable ? "PageThemePrimaryButonTextColor" : "DisabledButtonTextColor", out buttonTextColor);
+                Buttonframe.BackgroundColor = (Color)buttonColor;
+                btnName.BackgroundColor = (Color)buttonColor;
+                btnName.TextColor = (Color)buttonTextColor;
+            }
         }
 
         private void checkBtn_Clicked(object sender, EventArgs e)
