@@ -54,15 +54,11 @@ namespace BaseXamarinApp.Views.MyAccount
             try
             {
                 // Years are listed newest first, so index 0 selects the most recent one.
-                List<AccountSummaryYearModel> Acctsummary = new List<AccountSummaryYearModel>
+                List<AccountSummaryYearModel> Acctsummary = new List<AccountSummaryYearModel>();
+                for (int year = DateTime.Now.Year, id = 1; year >= 2016; year--, id++)
                 {
-                    new AccountSummaryYearModel {  Name = "2021",          Id=1  },
-                    new AccountSummaryYearModel {  Name = "2020",          Id=2  },
-                    new AccountSummaryYearModel {  Name = "2019",          Id=3  },
-                    new AccountSummaryYearModel {  Name = "2018",          Id=4  },
-                    new AccountSummaryYearModel {  Name = "2017",          Id=5  },
-                    new AccountSummaryYearModel {  Name = "2016",          Id=6  }
-                };
+                    Acctsummary.Add(new AccountSummaryYearModel { Name = year.ToString(), Id = id });
+                }
 
 
                 acctSummary.ItemsSource = Acctsummary;
@@ -124,8 +120,10 @@ namespace BaseXamarinApp.Views.MyAccount
             }
             catch (Exception ex)
             {
-
+                AccountSummaryLoader.IsRunning = false;
+                AccountSummaryLoader.IsVisible = false;
                 var Exception = ex.Message;
+                await DisplayAlert("Error", Exception, "OK");
             }
         }
 

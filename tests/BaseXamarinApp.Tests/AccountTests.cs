@@ -225,7 +225,8 @@ namespace BaseXamarinApp.Tests
             {
                 app.SignIn();
                 app.Do("tap menu", "select My Account", "tap My Billings", "tap Account Summary");
-                Assert.Contains("acctSummary: <2021>", app.Screen);
+                Assert.Contains("acctSummary: <" + System.DateTime.Now.Year + ">", app.Screen);
+                app.Do("pick acctSummary 2021");
                 Assert.Contains("- Invoice #: | INV-0612 | 03/18/2021 | Amount Due: | $120.00 | Amount Paid: | $120.00 | Balance: | $0.00", app.Screen);
                 Assert.Contains("Total:\n$215.00", app.Screen);
                 app.Do("pick acctSummary 2020");
