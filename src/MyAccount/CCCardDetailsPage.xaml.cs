@@ -56,9 +56,17 @@ namespace BaseXamarinApp.Views.MyAccount
             catch (Exception ex)
             {
                 // Any failure ends up here, and the steps after the throwing line are skipped. If
-                // the fetch throws, the spinner lines below it never run, so it keeps spinning and
-                // the list stays unset.
+                // the fetch throws, the spinner is stopped here and the list is set to empty.
                 var message = ex.Message;
+                ccCardDetailsLoader.IsRunning = false;
+                ccCardDetailsLoader.IsVisible = false;
+                if (_CCCardDetailsModelList == null)
+                {
+                    _CCCardDetailsModelList = new List<CCCardDetailsModel>();
+                    this.ccCardDetailsList.ItemsSource = _CCCardDetailsModelList;
+                    noRecordsMessage.IsVisible = true;
+                }
+                await DisplayAlert("Error", message, "OK");
             }
         }
 
