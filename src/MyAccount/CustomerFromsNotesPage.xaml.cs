@@ -155,6 +155,10 @@ namespace BaseXamarinApp.Views.MyAccount
             catch (Exception exception)
             {
                 var exceptionError = exception.Message;
+                FormsNotesList.IsRefreshing = false;
+                MyFormsNotesListLoader.IsRunning = false;
+                MyFormsNotesListLoader.IsVisible = false;
+                await DisplayAlert("Error", exceptionError, "OK");
             }
         }
 
@@ -179,6 +183,7 @@ namespace BaseXamarinApp.Views.MyAccount
                 lblForms.TextColor = (Color)selectedTabTextColor;
 
                 _typevalue = lblForms.Text;
+                _pageNo = 1;
 
                 GetFormsNotesList();
             }
@@ -209,6 +214,7 @@ namespace BaseXamarinApp.Views.MyAccount
                 lblAgreements.TextColor = (Color)selectedTabTextColor;
 
                 _typevalue = lblAgreements.Text;
+                _pageNo = 1;
 
                 GetFormsNotesList();
             }
@@ -433,6 +439,10 @@ namespace BaseXamarinApp.Views.MyAccount
             catch (Exception exception)
             {
                 var exceptionError = exception.Message;
+                FormsNotesList.IsRefreshing = false;
+                MyFormsNotesListLoader.IsRunning = false;
+                MyFormsNotesListLoader.IsVisible = false;
+                await DisplayAlert("Error", exceptionError, "OK");
             }
         }
 
