@@ -46,7 +46,17 @@ namespace BaseXamarinApp.Views.MyAccount
         {
             // Runs on every appearance, so returning to this page reloads carriers and resets all
             // fields from the model, discarding unsaved edits.
-            var carrierdetails = await _customerBusiness.GetCarrier(_username, _apiKey);
+            IEnumerable<CarrierModel> carrierdetails;
+            try
+            {
+                carrierdetails = await _customerBusiness.GetCarrier(_username, _apiKey);
+            }
+            catch (Exception)
+            {
+                AlertPopup loadAlert = new AlertPopup("A", "Error while loading details...", true, 50, 30);
+                loadAlert.Show();
+                return;
+            }
             carrier.ItemsSource = carrierdetails.ToList();
 
             List<GenderModel> gendertDetails = new List<GenderModel> { new GenderModel { Name = "Male", Id = 1 },
@@ -83,8 +93,8 @@ namespace BaseXamarinApp.Views.MyAccount
                 mobile.Text = string.IsNullOrEmpty(_myProfileModel.MobilePhone) ? "" : _myProfileModel.MobilePhone;
                 fax.Text = string.IsNullOrEmpty(_myProfileModel.Fax) ? "" : _myProfileModel.Fax;
                 website.Text = string.IsNullOrEmpty(_myProfileModel.Website) ? "" : _myProfileModel.Website;
-                // The "Not a member" placeholder lives in the field itself, so on save it is sent
-                // as the memberId unless the field is changed.
+                // The "Not a member" placeholder lives in the field itself; on save it is sent
+                // as an empty memberId.
                 memberId.Text = string.IsNullOrEmpty(_myProfileModel.MemberId) ? "Not a member" : _myProfileModel.MemberId;
                 _memberId = _myProfileModel.MemberId;
             }
@@ -228,7 +238,7 @@ namespace BaseXamarinApp.Views.MyAccount
                         phone = string.IsNullOrEmpty(homePhone.Text) ? "" : homePhone.Text.Trim(),
                         mobile = string.IsNullOrEmpty(mobile.Text) ? "" : mobile.Text.Trim(),
                         dateOfBirth = string.IsNullOrEmpty(dob.Text) ? "" : dob.Text,
-                        memberId = string.IsNullOrEmpty(memberId.Text) ? "" : memberId.Text.Trim(),
+                        memberId = (string.IsNullOrEmpty(memberId.Text) || memberId.Text.Trim() == "Not a member") ? "" : memberId.Text.Trim(),
                         carrier = _carrier,
                         businessPhone = string.IsNullOrEmpty(businessPhone.Text) ? "" : businessPhone.Text.Trim(),
                         businessName = string.IsNullOrEmpty(businessName.Text) ? "" : businessName.Text.Trim(),
