@@ -158,6 +158,8 @@ namespace BaseXamarinApp.Views.MyAccount
             catch (Exception ex)
             {
                 _ = ex.Message;
+                SetBusyIndicator(false);
+                await DisplayAlert("Error sharing PDF", "Computer says no", "OK");
             }
         }
         private async void Back_Clicked(object sender, EventArgs e)
