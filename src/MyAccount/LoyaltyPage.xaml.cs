@@ -75,8 +75,8 @@ namespace BaseXamarinApp.Views.MyAccount
                     noRecordsMessage.IsVisible = false;
                 }
                 loyaltyList.ItemsSource = _loyaltyPointsModelList;
-                // Ends the pull-to-refresh spinner. If the call above throws, this line is never
-                // reached and the spinner keeps running.
+                // Ends the pull-to-refresh spinner. If the call above throws, the catch below
+                // ends it instead.
                 loyaltyList.IsRefreshing = false;
                 LoyaltyListLoader.IsRunning = false;
                 LoyaltyListLoader.IsVisible = false;
@@ -84,6 +84,10 @@ namespace BaseXamarinApp.Views.MyAccount
             catch (Exception ex)
             {
                 var message = ex.Message;
+                loyaltyList.IsRefreshing = false;
+                LoyaltyListLoader.IsRunning = false;
+                LoyaltyListLoader.IsVisible = false;
+                await DisplayAlert("Error", "Unable to load loyalty points.", "OK");
             }
         }
 
