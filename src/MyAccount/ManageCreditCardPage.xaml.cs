@@ -111,10 +111,12 @@ namespace BaseXamarinApp.Views.MyAccount
       if (!string.IsNullOrEmpty(this.txtExpiration.Text) && this.txtExpiration.Text.ToString().Trim().Length == 5)
       {
         string[] strArray = this.txtExpiration.Text.ToString().Split("/");
+        if (strArray.Length != 2 || !int.TryParse(strArray[0], NumberStyles.None, CultureInfo.InvariantCulture, out int parsedMonth) || !int.TryParse(strArray[1], NumberStyles.None, CultureInfo.InvariantCulture, out int parsedYear))
+          return;
         this._month = strArray[0].ToString();
         // A two-digit year such as "27" is widened through the current calendar's two-digit-year
         // window, giving 2027 under the usual settings.
-        this._year = CultureInfo.CurrentCulture.Calendar.ToFourDigitYear(int.Parse(strArray[1].ToString()));
+        this._year = CultureInfo.CurrentCulture.Calendar.ToFourDigitYear(parsedYear);
         if (int.Parse(this._month) > 12)
         {
           this.DisplayAlert("Warning", "Enter valid month.", "OK");
