@@ -28,6 +28,8 @@ namespace BaseXamarinApp.Views.MyAccount
         private StackLayout stkOutStanding;
         private Label outstandingAmount;
         private Label payAmount;
+        private Label outstandingLabel;
+        private Label payLabel;
         private ActivityIndicator MyInvoiceListLoader;
         private Frame frmPay;
 
@@ -201,7 +203,7 @@ namespace BaseXamarinApp.Views.MyAccount
                 Children = { noRecordsMessage, Invoicelist }
             };
 
-            Label outstandingLabel = new Label
+            outstandingLabel = new Label
             {
                 Text = "Total Outstanding: ",
                 FontAttributes = FontAttributes.None,
@@ -279,7 +281,7 @@ namespace BaseXamarinApp.Views.MyAccount
             };
             MyInvoiceListLoader.SetDynamicResource(VisualElement.StyleProperty, "ActivityIndicatorStyle");
 
-            Label payLabel = new Label
+            payLabel = new Label
             {
                 Text = "PAY AMOUNT",
                 HeightRequest = 43,
@@ -346,10 +348,9 @@ namespace BaseXamarinApp.Views.MyAccount
                 paidnonpaid.Title = definedInvoice.SelectPaymentStatus;
                
                 noRecordsMessage.Text = definedInvoice.NoRecordsFound;
-                // The amount labels get localized placeholder text here. A later language change
-                // overwrites whatever they show.
-                outstandingAmount.Text = definedInvoice.TotalOutstanding;
-                payAmount.Text = definedInvoice.PayAmount;
+                // The caption labels get localized text here. The amount labels keep what they show.
+                outstandingLabel.Text = definedInvoice.TotalOutstanding;
+                payLabel.Text = definedInvoice.PayAmount;
 
                 // Later calls reuse the grid built the first time. Its header, description,
                 // checkbox and button texts keep the language that was active then.
