@@ -74,9 +74,12 @@ namespace BaseXamarinApp.Views.MyAccount
               { "Unpaid", "Unpaid" }
             };
 
-            foreach (var item in genderPickerSource.Values)
+            if (paidnonpaid.Items.Count == 0)
             {
-                paidnonpaid.Items.Add(item);
+                foreach (var item in genderPickerSource.Values)
+                {
+                    paidnonpaid.Items.Add(item);
+                }
             }
 
             if (invoicelist.Any())
