@@ -3,6 +3,7 @@ using BaseXamarinApp.Model;
 using BaseXamarinApp.Views.PopUp;
 using Newtonsoft.Json;
 using System;
+using System.Globalization;
 using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -49,7 +50,7 @@ namespace BaseXamarinApp.Views.MyAccount
 
         private async void pay_Clicked(object sender, EventArgs e)
         {
-            frmPay.IsEnabled = true;
+            frmPay.IsEnabled = false;
             var checkoutDetailsModel = new CheckoutDetailsModel();
             // If nothing is selected, the sum is 0 and the flow falls through to the "No amount"
             // alert below.
@@ -76,6 +77,7 @@ namespace BaseXamarinApp.Views.MyAccount
                 AlertPopup alertPopup = new AlertPopup("A", "No amount to proceed.", true, 50, 30);
                 alertPopup.Show();
             }
+            frmPay.IsEnabled = true;
         }
 
         private async void CheckOutNow(CheckoutDetailsModel checkoutDetailsModel)
@@ -105,9 +107,9 @@ namespace BaseXamarinApp.Views.MyAccount
                     if (checkoutDetailsModel.GateWayModel.GateWay == "No Result")
                     {
                         carddetails.gateway = checkoutDetailsModel.GateWayModel.GateWay;
-                        // ToString follows the current culture, so the decimal separator may be a
-                        // comma on some devices.
-                        carddetails.amount = checkoutDetailsModel.CartTotal.ToString();
+                        // ToString uses the invariant culture, so the decimal separator is always
+                        // a period.
+                        carddetails.amount = checkoutDetailsModel.CartTotal.ToString(CultureInfo.InvariantCulture);
                         carddetails.selectedBillingAddress = "0";
                         carddetails.exitingcardid = "0";
                         carddetails.cardholdername = "";
@@ -124,7 +126,7 @@ namespace BaseXamarinApp.Views.MyAccount
                         if (checkoutDetailsModel.CardDetails != null)
                         {
                             carddetails.gateway = checkoutDetailsModel.GateWayModel.GateWay;
-                            carddetails.amount = checkoutDetailsModel.CartTotal.ToString();
+                            carddetails.amount = checkoutDetailsModel.CartTotal.ToString(CultureInfo.InvariantCulture);
                             carddetails.selectedBillingAddress = "0";
                             // An empty CardId or "0" means a newly entered card, so the full card
                             // data is sent. Any other id refers to a saved card, and only that id
@@ -169,6 +171,8 @@ namespace BaseXamarinApp.Views.MyAccount
                 catch (Exception ex)
                 {
                     string ss = ex.Message;
+                    AlertPopup alertPopup = new AlertPopup("A", "Payment could not be completed. Please try again.", true, 50, 30);
+                    alertPopup.Show();
                 }
             }
         }
