@@ -36,12 +36,19 @@ namespace BaseXamarinApp.Views.MyAccount
         protected override async void OnAppearing()
         {
             // Runs on every appearance, so the list reloads after returning from the edit screen.
-            IEnumerable<CustomerModel> myProfileDetails = await _myAccountBusiness.GetMyProfileDetails(_username, _apiKey,
-                $"&customerId=" + _customerId);
-            _myProfileModelList = myProfileDetails.ToList();
-            // Null when the result is empty, and the edit screen then receives null.
-            _myProfileModel = myProfileDetails.FirstOrDefault();
-            profilelistview.ItemsSource = _myProfileModelList;
+            try
+            {
+                IEnumerable<CustomerModel> myProfileDetails = await _myAccountBusiness.GetMyProfileDetails(_username, _apiKey,
+                    $"&customerId=" + _customerId);
+                _myProfileModelList = myProfileDetails.ToList();
+                // Null when the result is empty, and the edit screen then receives null.
+                _myProfileModel = myProfileDetails.FirstOrDefault();
+                profilelistview.ItemsSource = _myProfileModelList;
+            }
+            catch (Exception)
+            {
+                await DisplayAlert("Error", "Unable to load profile details.", "OK");
+            }
         }
 
         private void profilelistview_ItemTapped(object sender, ItemTappedEventArgs e)
@@ -56,7 +63,6 @@ namespace BaseXamarinApp.Views.MyAccount
         protected override bool OnBackButtonPressed()
         {
             //To navigate back
-            Navigation.PushAsync(new MyAccountPage());
             return base.OnBackButtonPressed();
         }
 
