@@ -329,8 +329,11 @@ namespace BaseXamarinApp.Views.MyAccount
                     string penalty = await _myAccountBusiness.GetAppointmentPenalityDetails(_username, _apiKey, pbalityurl);
                     if (!string.IsNullOrEmpty(penalty))
                     {
-                        AlertPopup popupCancel = new AlertPopup("A", "Applicable cancellation penalty will be" + string.Format(" {0:C2}", penalty) + ".", false, 140, 100);
-                        popupCancel.Show();
+                        ConfirmPopup popupCancel = new ConfirmPopup("Confirm", "Applicable cancellation penalty will be" + string.Format(" {0:C2}", penalty) + ".", "OK", "Cancel");
+                        if (!await popupCancel.Show())
+                        {
+                            return;
+                        }
                     }
                     // The penalty that was shown is sent with the cancel request, even when it is
                     // empty.
