@@ -63,14 +63,17 @@ namespace BaseXamarinApp.Views.MyAccount
                     //Calculate sum of amount.
                     lblTotal.Text = string.Format("{0:C2}", _OutstandingPaymentModelList.Where(w => w.IsSelected == true).Select(c => c.Amount).Sum());
                 }
-                // The loader is hidden only on success; if the fetch throws, the catch leaves the
-                // spinner running.
+                // The loader is hidden here on success; if the fetch throws, the catch hides the
+                // spinner instead.
                 outStandingLoader.IsRunning = false;
                 outStandingLoader.IsVisible = false;
             }
             catch (Exception ex)
             {
                 var exception = ex.Message;
+                outStandingLoader.IsRunning = false;
+                outStandingLoader.IsVisible = false;
+                await DisplayAlert("Error", exception, "OK");
             }
 
         }
