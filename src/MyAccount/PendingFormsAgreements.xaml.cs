@@ -36,8 +36,8 @@ namespace BaseXamarinApp.Views.MyAccount
 
         /// <summary>
         /// This runs every time the page appears, including on return from a form page, so the list
-        /// is reloaded after each visit. If the service call throws, the lines after it are skipped
-        /// and the loader stays visible.
+        /// is reloaded after each visit. If the service call throws, an alert is shown and the
+        /// loader is hidden.
         /// </summary>
         protected async override void OnAppearing()
         {
@@ -46,10 +46,20 @@ namespace BaseXamarinApp.Views.MyAccount
             // Both pairs begin with "&", so the service call adds them to a query string that
             // already has parameters.
             var parameters = "&providerId=" + _providerId + "&customerId=" + _customerId;
-            var customerPendingForms = await _dashboardBusiness.GetCustomerPendingForms(_username, _apiKey, parameters);
-            pendinglistview.ItemsSource = customerPendingForms;
-            pendingformsandagreementsLoader.IsRunning = false;
-            pendingformsandagreementsLoader.IsVisible = false;
+            try
+            {
+                var customerPendingForms = await _dashboardBusiness.GetCustomerPendingForms(_username, _apiKey, parameters);
+                pendinglistview.ItemsSource = customerPendingForms;
+            }
+            catch (Exception ex)
+            {
+                await DisplayAlert("Error", ex.Message, "OK");
+            }
+            finally
+            {
+                pendingformsandagreementsLoader.IsRunning = false;
+                pendingformsandagreementsLoader.IsVisible = false;
+            }
 
         }
         private void TapGestureRecognizerSign_Tapped(object sender, EventArgs e)
