@@ -349,8 +349,10 @@ namespace BaseXamarinApp.Views.MyAccount
             }
             catch (Exception ex)
             {
-                // A failed save is swallowed. No message is shown and the page stays open.
+                // A failed save shows a message and the page stays open, so the user can save again.
                 string message = ex.Message;
+                _userTapped = false;
+                await DisplayAlert("Error", "Preferences could not be saved. Please try again.", "OK");
             }
         }
 
