@@ -48,6 +48,7 @@ namespace BaseXamarinApp.Views.MyAccount
         public List<CommonSlotModel> CommonSlotModelAllList;
 
         string _lastSlot;
+        private string _moreText;
         private string Format { get; set; }
 
         public RescheduleAppointmentPage(IMyAccountBusiness myAccountBusiness, IAppointmentBusiness appointmentBusiness, string serviceName, string locationName, string resourceName, string serviceId, string locationId, string resourceId, string enrollId, string penality)
@@ -68,6 +69,7 @@ namespace BaseXamarinApp.Views.MyAccount
             _penality = penality;
             _lastSlot = "";
             InitializeComponent();
+            _moreText = lblmore.Text;
             if(Application.Current.Properties.ContainsKey("backgroundImageSource"))
             {
                 bgImage.Source = (ImageSource)Application.Current.Properties["backgroundImageSource"].ToString();
@@ -109,7 +111,7 @@ namespace BaseXamarinApp.Views.MyAccount
                     // The key is built from the device's base offset without zero padding. For
                     // example, 5 h 30 min gives "+5:30" and 1 h 0 min gives "+1:0". It must equal
                     // GmtTime exactly to match.
-                    _timezone = "+" + TimeZoneInfo.Local.BaseUtcOffset.Hours.ToString() + ":" + TimeZoneInfo.Local.BaseUtcOffset.Minutes.ToString();
+                    _timezone = (TimeZoneInfo.Local.BaseUtcOffset < TimeSpan.Zero ? "-" : "+") + Math.Abs(TimeZoneInfo.Local.BaseUtcOffset.Hours).ToString() + ":" + Math.Abs(TimeZoneInfo.Local.BaseUtcOffset.Minutes).ToString();
                     // The Select is run for its side effect: setting orderBy to 0 on the matching
                     // zones, which the OrderBy below uses to sort them to the top. ToList forces
                     // it to run, and the result itself is unused.
@@ -210,6 +212,7 @@ namespace BaseXamarinApp.Views.MyAccount
                     {
                         listScrollView.ScrollToAsync(lblmore, ScrollToPosition.End, true);
                     }
+                    lblmore.Text = _moreText;
                     lblmore.IsVisible = true;
                 }
                 else
@@ -396,13 +399,16 @@ namespace BaseXamarinApp.Views.MyAccount
                 {
                     noRecordsMessage.IsVisible = true;
                 }
-                // The loader is hidden only on the success path. An exception leaves it running.
+                // The loader is hidden here on the success path and in the catch on failure.
                 SlotListLoader.IsRunning = false;
                 SlotListLoader.IsVisible = false;
             }
             catch (Exception ef)
             {
                 var v = ef.Message;
+                SlotListLoader.IsRunning = false;
+                SlotListLoader.IsVisible = false;
+                await DisplayAlert("Error", "Unable to load slots.", "OK");
             }
             // Runs even after an exception. It enables the "more" label again after
             // TapGestureRecognizermore_TappedNext disabled it, so only one batch request runs at a
