@@ -88,6 +88,13 @@ namespace BaseXamarinApp.Views.MyAccount
                 valdiationMsgPassword.IsVisible = true;
                 _isValid = false;
             }
+            else if (password.Text.Length < 6 || !hasLowerChar.IsMatch(password.Text) || !hasNumber.IsMatch(password.Text))
+            {
+                valdiationMsgPassword.IsVisible = true;
+                valdiationMsgPassword1.IsVisible = true;
+                valdiationMsgPassword2.IsVisible = true;
+                _isValid = false;
+            }
     
 
             if (string.IsNullOrEmpty(confirmpassword.Text))
