@@ -124,6 +124,7 @@ namespace BaseXamarinApp.Views.MyAccount {
             header.SetDynamicResource(VisualElement.BackgroundColorProperty, "PageHeaderSectionColor");
 
             oldPassword = new Entry {
+                IsPassword = true,
                 Placeholder = "Old Password",
                 HeightRequest = 40,
                 FontSize = 16,
