@@ -72,10 +72,12 @@ namespace BaseXamarinApp.Views.Notification
             try
             {
                 // The whole load runs on the main thread so the awaited result can touch the
-                // controls; the outer try only covers scheduling, so an exception inside the
-                // lambda is not caught here.
+                // controls; the outer try only covers scheduling, so the lambda catches its own
+                // exceptions.
                 Device.BeginInvokeOnMainThread(async () =>
                 {
+                    try
+                    {
                     chatListLoader.IsVisible = true;
                     chatListLoader.IsRunning = true;
                     _chatContactListModelList = (await _chatBusiness.GetContactList(_username, _apiKey, "&customerId=" + _customerId)).ToList();
@@ -85,10 +87,10 @@ namespace BaseXamarinApp.Views.Notification
                     {
                         contactmessage.IsVisible = true;
                         contactus.IsVisible = true;
-                        // Here ChatTimingsText is read without a key check, so an empty contact
-                        // list with no stored timings throws. Punctuation is turned into spaces,
+                        // The timings come from the label, which holds the default sentence when
+                        // none are stored. Punctuation is turned into spaces,
                         // e.g. "Mon-Fri, 9:00am." becomes "Mon-Fri  9:00am" after trimming.
-                        string newTextAfterRemovingSpecialChars = Regex.Replace(Xamarin.Forms.Application.Current.Properties["ChatTimingsText"].ToString(), @"[!@#$%^&*()}{|""?><\[\]\;'/.,~]", " ");
+                        string newTextAfterRemovingSpecialChars = Regex.Replace(lblChatResourceTimings.Text ?? string.Empty, @"[!@#$%^&*()}{|""?><\[\]\;'/.,~]", " ");
                         hoursList.Text = newTextAfterRemovingSpecialChars.Trim();
                         // "(555) 123-4567" becomes "555-123-4567"; an empty result is shown as
                         // "NA".
@@ -110,6 +112,13 @@ namespace BaseXamarinApp.Views.Notification
                     }
                     chatListLoader.IsVisible = false;
                     chatListLoader.IsRunning = false;
+                    }
+                    catch (Exception loadException)
+                    {
+                        var message = loadException.Message;
+                        chatListLoader.IsVisible = false;
+                        chatListLoader.IsRunning = false;
+                    }
                 });
 
             }
