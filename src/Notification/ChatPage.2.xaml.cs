@@ -23,8 +23,8 @@ namespace BaseXamarinApp.Views.Notification
         /// <summary>
         /// Send handler. The flow is: work out today's office window, gate the send on office
         /// hours, update the waiting notice, post the message, then merge the reply into the
-        /// grouped list. Any exception is caught and dropped, so a failed send leaves the screen as
-        /// it was.
+        /// grouped list. Any exception is caught and reported, and the send frame is enabled again
+        /// for another try.
         /// </summary>
         private async void TapGestureRecognizer_SendTapped(object sender, EventArgs e)
         {
@@ -41,7 +41,7 @@ namespace BaseXamarinApp.Views.Notification
                 var OfficeEnd = DateTime.Now.Date;
                 // ChatTimeZone is trimmed before matching against TimeZoneCode. If no entry
                 // matches, the id "Asia/Kolkata" is used. FindSystemTimeZoneById throws if the
-                // platform does not know the id, and the catch below swallows that, so nothing is
+                // platform does not know the id, and the catch below reports that, so nothing is
                 // sent.
                 var tcode = _timezoneModel.Find(x => x.TimeZoneCode == _stylesModel.ChatTimeZone.Trim());
                 var timeZone = TimeZoneInfo.FindSystemTimeZoneById(tcode != null ? tcode.TimeZoneName : "Asia/Kolkata");
@@ -50,8 +50,8 @@ namespace BaseXamarinApp.Views.Notification
                 {
                     case "MONDAY":
                         // DateTime.Parse throws on an empty or unparsable check-in/out string,
-                        // which aborts the send silently. Only TimeOfDay is kept, e.g. "09:30 AM"
-                        // gives 09:30 added to today's date.
+                        // which aborts the send with an alert. Only TimeOfDay is kept, e.g.
+                        // "09:30 AM" gives 09:30 added to today's date.
                         OfficeStart = OfficeStart.Add(DateTime.Parse(_stylesModel.CheckInMon).TimeOfDay); OfficeEnd = OfficeEnd.Add(DateTime.Parse(_stylesModel.CheckOutMon).TimeOfDay); break;
                     case "TUESDAY":
                         OfficeStart = OfficeStart.Add(DateTime.Parse(_stylesModel.CheckInTue).TimeOfDay); OfficeEnd = OfficeEnd.Add(DateTime.Parse(_stylesModel.CheckOutTue).TimeOfDay); break;
@@ -156,7 +156,7 @@ namespace BaseXamarinApp.Views.Notification
                     var obj = "+" + TimeZoneInfo.Local.BaseUtcOffset.Hours.ToString() + ":" + TimeZoneInfo.Local.BaseUtcOffset.Minutes.ToString();
                     var image = (Frame)sender;
                     // The frame is disabled during the await to stop double sends. It is
-                    // re-enabled at the end, but not if an exception is thrown after disabling.
+                    // re-enabled at the end, or in the catch if an exception is thrown.
                     if (image.IsEnabled)
                     {
                         // A message needs text, a picked image, or both.
@@ -258,6 +258,11 @@ namespace BaseXamarinApp.Views.Notification
             catch (Exception ex)
             {
                 string s = ex.Message;
+                if (sender is Frame frame)
+                {
+                    frame.IsEnabled = true;
+                }
+                await DisplayAlert("Error", "The message could not be sent.", "OK");
             }
         }
         /// <summary>
