@@ -54,7 +54,7 @@ namespace BaseXamarinApp.Views.Notification
         public string onlinestatus { get; set; }
 
         /// <summary>
-        /// Builds the chat page for one receiver and loads its history before returning.
+        /// Builds the chat page for one receiver and queues loading its history on the main thread.
         /// onlinestatus2 set to "OFFLINE" switches the page into leave-a-message mode.
         /// </summary>
         public ChatPage(IChatBusiness chatBusiness, ChatContactListModel chatContactListModel = null, string receiverId = null, string onlinestatus2 = null)
@@ -156,9 +156,9 @@ namespace BaseXamarinApp.Views.Notification
 
             };
 
-            // The constructor blocks on this task, so the page is not returned until the styles
-            // and history calls finish and the initial scroll is queued on the main thread.
-            Task.Run(async () =>
+            // The styles and history calls are queued on the main thread, and the initial scroll
+            // is queued there once they finish.
+            Device.BeginInvokeOnMainThread(async () =>
             {
                 await getAppStyles();
                 await GetHistoryByCustomerId();
@@ -184,7 +184,7 @@ namespace BaseXamarinApp.Views.Notification
 
 
                 });
-            }).Wait();
+            });
         }
         protected override async void OnAppearing()
         {
@@ -259,7 +259,7 @@ namespace BaseXamarinApp.Views.Notification
                     imagewaiting.IsVisible = false;
                     notResponse.IsVisible = false;
                     CustomerChatHistoryList.ItemsSource = ChatsGrouped;
-                    resourceName.Text = _chatContactListModel.FullName + " temporary unavilable, Please leave your message here..";
+                    resourceName.Text = _chatContactListModel?.FullName + " temporary unavilable, Please leave your message here..";
                 }
                 // This runs on the offline path as well, so the status text ends as "online"
                 // either way.
@@ -269,7 +269,7 @@ namespace BaseXamarinApp.Views.Notification
 
                 // The offset text is built from the hours and the minutes separately, with no zero
                 // padding. An offset of 5h30m gives "+5:30", and an offset of 1h gives "+1:0".
-                string timeZaone_Hours = "+" + TimeZoneInfo.Local.BaseUtcOffset.Hours.ToString() + ":" + TimeZoneInfo.Local.BaseUtcOffset.Minutes.ToString();
+                string timeZaone_Hours = (TimeZoneInfo.Local.BaseUtcOffset < TimeSpan.Zero ? "-" : "+") + Math.Abs(TimeZoneInfo.Local.BaseUtcOffset.Hours).ToString() + ":" + Math.Abs(TimeZoneInfo.Local.BaseUtcOffset.Minutes).ToString();
                 // Sends "1" when the current local time is in daylight saving time, otherwise "0".
                 string timeZone_dst = (DateTime.Now.IsDaylightSavingTime() == true ? 1 : 0).ToString();
                 var extraParameters = "&customerId=" + _customerId + "&receiverId=" + _receiverId + "&maxId=" + this._lastMsgId + "&customerDeviceTimeZone=" + timeZaone_Hours + "&dst=" + timeZone_dst;
@@ -313,7 +313,7 @@ namespace BaseXamarinApp.Views.Notification
         {
             Device.BeginInvokeOnMainThread(async () =>
             {
-                string timeZaone_Hours = "+" + TimeZoneInfo.Local.BaseUtcOffset.Hours.ToString() + ":" + TimeZoneInfo.Local.BaseUtcOffset.Minutes.ToString();
+                string timeZaone_Hours = (TimeZoneInfo.Local.BaseUtcOffset < TimeSpan.Zero ? "-" : "+") + Math.Abs(TimeZoneInfo.Local.BaseUtcOffset.Hours).ToString() + ":" + Math.Abs(TimeZoneInfo.Local.BaseUtcOffset.Minutes).ToString();
                 string timeZone_dst = (DateTime.Now.IsDaylightSavingTime() == true ? 1 : 0).ToString();
                 var extraParameters = "&customerId=" + _customerId + "&receiverId=" + _receiverId + "&maxId=" + this._lastMsgId + "&customerDeviceTimeZone=" + timeZaone_Hours + "&dst=" + timeZone_dst;
 
