@@ -275,7 +275,7 @@ namespace BaseXamarinApp.Views.Notification
                     // when it carries a URL.
                     IEnumerable<NotificationListModel> guide = await _chatBusiness.GetNotificationList(_username, _apiKey, "&customerId=" + _customerId);
                     this._notificationListModel = guide.ToList();
-                    Application.Current.Properties["NotificationCount"] = this._NotifiationModelList.Where(p => p.IsNew).Count();
+                    Application.Current.Properties["NotificationCount"] = this._notificationListModel.Where(p => p.IsNew).Count();
                     this.MyNotificationList.ItemsSource = this._notificationListModel.OrderByDescending(c => c.MessageDateTime);
                 }
             });
