@@ -231,6 +231,10 @@ namespace BaseXamarinApp.Views.Package
             packageListLoader.IsVisible = true;
 
             List<PackageGroupModel> filteredList = new List<PackageGroupModel>();
+            if (_packageGroupModelList == null)
+            {
+                return;
+            }
             if (!string.IsNullOrEmpty(searchText))
             {
 
@@ -286,7 +290,7 @@ namespace BaseXamarinApp.Views.Package
 
         private void SearchBar_TextChanged(object sender, TextChangedEventArgs e)
         {
-            string search = ((SearchBar)sender).Text;
+            string search = ((SearchBar)sender).Text ?? "";
             _searchString = search.ToString();
             BindFilterResultstoPackageList(search);
         }
