@@ -177,6 +177,12 @@ namespace BaseXamarinApp.Views.Package
 
         private async void TapGestureRecognizernext_TappedNext(object sender, EventArgs e)
         {
+            if (_packageItemModel.AssociatedItemList.Where(w=>w.QuantityNotAvailable==true).ToList().Count()>0)
+            {
+                AlertPopup customAlert = new AlertPopup("A", "No stock avialable for included product(s).", true, 50, 40);
+                customAlert.Show();
+                return;
+            }
             // The Next button is shown only when there is exactly one option, so marking every
             // unselected entry and taking the first selects that single option.
             _packagePaymentModelList.Where(w => w.IsSelected==false).ToList().ForEach(w => w.IsSelected = true);
