@@ -120,6 +120,10 @@ namespace BaseXamarinApp.Views.Package
                     _familyMembersModelList = familyMemberList.Where(c => !String.IsNullOrEmpty(c.FullName)).OrderBy(c => c.DisplayOrder).ToList();
 
                 }
+                else
+                {
+                    _familyMembersModelList = familyMemberList.Where(c => !String.IsNullOrEmpty(c.FullName)).OrderBy(c => c.DisplayOrder).ToList();
+                }
                 noRecordsMessage.IsVisible = false;
             }
             
