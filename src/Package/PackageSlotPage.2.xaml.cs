@@ -366,13 +366,14 @@ namespace BaseXamarinApp.Views.Package
                     await DisplayAlert("Warning", "Select Slot..", "OK");
                 }
 
-                // Reset only on the normal path. If an exception is thrown above, _userTapped
-                // stays true and later taps return early.
+                // Reset on the normal path. If an exception is thrown above, the catch below
+                // resets _userTapped so later taps still work.
                 _userTapped = false;
             }
             catch (Exception exe)
             {
                 var msg = exe.Message;
+                _userTapped = false;
             }
         }
 
