@@ -147,10 +147,10 @@ namespace BaseXamarinApp.Views.Package
                 //Customer timezone based
                 if (timezoneViewName == "customer")
                 {
-                    // Builds the local base offset as "+H:M", for example 5 h 30 min gives
+                    // Builds the local base offset as "+H:M" or "-H:M", for example 5 h 30 min gives
                     // "+5:30". Matching is by exact string equality with GmtTime, so a zone is
                     // preferred only when its GmtTime is written in this same form.
-                    _timezone = "+" + TimeZoneInfo.Local.BaseUtcOffset.Hours + ":" + TimeZoneInfo.Local.BaseUtcOffset.Minutes;
+                    _timezone = (TimeZoneInfo.Local.BaseUtcOffset < TimeSpan.Zero ? "-" : "+") + Math.Abs(TimeZoneInfo.Local.BaseUtcOffset.Hours) + ":" + Math.Abs(TimeZoneInfo.Local.BaseUtcOffset.Minutes);
                     // Select is used only for its side effect of setting orderBy to 0 on matching
                     // zones. ToList forces the query to run; without it nothing would be assigned.
                     _appointmentTimeZoneItemModelList.Where(x => x.GmtTime == _timezone)
@@ -293,9 +293,13 @@ namespace BaseXamarinApp.Views.Package
                 }
                 else
                 {
-                    // MorningSlotList, AfternoonSlotList and EveningSlotList are not reassigned on
-                    // this path, so the rebuild below draws whatever lists were last assigned.
+                    // No entry for this day, so the lists are emptied and the rebuild below draws
+                    // no buttons.
                     noRecordsMessage.IsVisible = true;
+                    slNext.IsVisible = false;
+                    MorningSlotList = new List<MorningSlotModel>();
+                    AfternoonSlotList = new List<AfternoonSlotModel>();
+                    EveningSlotList = new List<EveningSlotModel>();
                 }
 
                 // Each builder clears its own layout first, so calling them again replaces the
@@ -309,6 +313,13 @@ namespace BaseXamarinApp.Views.Package
             catch (Exception exception)
             {
                 var ss = exception.Message;
+                morningslotlayout.Children.Clear();
+                afternoonslotlayout.Children.Clear();
+                eveningslotlayout.Children.Clear();
+                noRecordsMessage.IsVisible = true;
+                slNext.IsVisible = false;
+                AppointmentSlotListLoader.IsRunning = false;
+                AppointmentSlotListLoader.IsVisible = false;
             }
         }
 
