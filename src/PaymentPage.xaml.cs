@@ -104,8 +104,8 @@ namespace BaseXamarinApp.Views
 
             var PaymentCardList = await _paymentBusiness.GetCustomerCardDetails(_username, _apiKey, "&customerId=" + _customerId);
 
-            // _paymentCardList is first assigned here, after an await. Handlers that call Where on
-            // it before the load finishes throw a NullReferenceException.
+            // _paymentCardList is first assigned here, after an await, so handlers that run before
+            // the load finishes find it null.
             _paymentCardList = PaymentCardList.ToList();
             SavedCardList.ItemsSource = PaymentCardList;
             if (PaymentCardList.Count() == 0)
@@ -130,7 +130,7 @@ namespace BaseXamarinApp.Views
         {
             // Typing a new card number drops any saved-card selection. Otherwise ButtonPay_Clicked
             // would pick up the saved card instead of the typed one.
-            _paymentCardList.Where(w => w.IsSelected == true).ToList().ForEach(w => { w.IsSelected = false; });
+            _paymentCardList?.Where(w => w.IsSelected == true).ToList().ForEach(w => { w.IsSelected = false; });
             _selectedCardDetailsModel = null;
         }
         void txtCardNo_Unfocused(object sender, FocusEventArgs e)
@@ -161,15 +161,22 @@ namespace BaseXamarinApp.Views
             {
                 if (txtExpiration.Text.ToString().Trim().Length == (5))
                 {
-                    // This assumes the 5-character text is "MM/YY". With no slash, str has one
-                    // element and str[1] throws.
+                    // This expects the 5-character text to be "MM/YY". Any other shape is
+                    // reported as an invalid expiration.
                     string[] str = txtExpiration.Text.ToString().Split("/");
+                    if (str.Length != 2
+                        || !Int32.TryParse(str[0].Trim(), NumberStyles.None, CultureInfo.InvariantCulture, out int monthValue)
+                        || !Int32.TryParse(str[1].Trim(), NumberStyles.None, CultureInfo.InvariantCulture, out int yearValue))
+                    {
+                        DisplayAlert("Warning", "Invalid Expiration.", "OK");
+                        txtExpiration.Focus();
+                        return;
+                    }
 
-                    _month = str[0].ToString();
+                    _month = str[0].Trim();
                     // ToFourDigitYear widens the two-digit year using the current calendar's
-                    // window, so "27" becomes 2027. A non-numeric part after the slash throws
-                    // FormatException here.
-                    _year = CultureInfo.CurrentCulture.Calendar.ToFourDigitYear(Int32.Parse(str[1].ToString()));
+                    // window, so "27" becomes 2027.
+                    _year = CultureInfo.CurrentCulture.Calendar.ToFourDigitYear(yearValue);
 
                     // The month check focuses the field again but does not return, so the year
                     // check below still runs and may move focus on to CVV.
@@ -214,7 +221,7 @@ namespace BaseXamarinApp.Views
                 }
                 if (length > 0)
                 {
-                    _paymentCardList.Where(w => w.IsSelected == true).ToList().ForEach(w => { w.IsSelected = false; });
+                    _paymentCardList?.Where(w => w.IsSelected == true).ToList().ForEach(w => { w.IsSelected = false; });
                 }
                 _selectedCardDetailsModel = null;
             }
@@ -473,6 +480,7 @@ namespace BaseXamarinApp.Views
                     catch (Exception ex)
                     {
                         var errorMessage = ex.Message;
+                        await DisplayAlert("Warning", "Payment could not be completed. Please try again.", "OK");
                     }
                 }
                 else
