@@ -1,5 +1,6 @@
 using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Services;
+using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -66,11 +67,10 @@ namespace BaseXamarinApp.Views.PopUp
         {
             await Task.Delay(4000);
 
-            // The guard only skips the pop when the popup stack is empty. Otherwise it closes
-            // whichever popup is on top after the four seconds, which may not be this one.
-            if (PopupNavigation.Instance.PopupStack.Count > 0)
+            // Only this popup is removed, and only if it is still on the popup stack after the four seconds.
+            if (PopupNavigation.Instance.PopupStack.Contains(this))
             {
-                await PopupNavigation.Instance.PopAsync(true);
+                await PopupNavigation.Instance.RemovePageAsync(this, true);
             }
         }
 

@@ -73,5 +73,21 @@ namespace Rg.Plugins.Popup.Services
             page.Parent = null;
             return Task.CompletedTask;
         }
+
+        // Removes the given popup wherever it stands on the stack; one no longer there is left alone.
+        public Task RemovePageAsync(PopupPage page, bool animate = true)
+        {
+            lock (_popupStack)
+            {
+                if (!_popupStack.Remove(page))
+                {
+                    return Task.CompletedTask;
+                }
+            }
+
+            ((IPageController)page).SendDisappearing();
+            page.Parent = null;
+            return Task.CompletedTask;
+        }
     }
 }
