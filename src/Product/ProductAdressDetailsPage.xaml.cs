@@ -63,13 +63,15 @@ namespace BaseXamarinApp.Views.Product
             GetAddressListData();
         }
         /// <summary>
-        /// async void: exceptions from the address calls are not observed by callers, and the try
-        /// in Handle_Refreshing does not catch them after the first await.
+        /// async void: exceptions from the address calls are caught here, because callers do not
+        /// observe them and the try in Handle_Refreshing does not catch them after the first await.
         /// </summary>
         private async void GetAddressListData(List<DisplayAddressDetailsModel> addressList = null)
         {
             addressShpListLoader.IsVisible = true;
             addressShpListLoader.IsRunning = true;
+            try
+            {
             if (_pickUpfromStore)
             {
                 PickupAddressDetailsModel pickUpStoreAddress = await _addressBusiness.GetPicUpStoreAddressListByProviderId(_username, _apiKey, "&spId=" + _providerId);
@@ -128,9 +130,17 @@ namespace BaseXamarinApp.Views.Product
                 layoutShippingAddress.IsVisible = false;
                 stkShippingAddressHeading.IsVisible = false;
             }
-            addressShpListLoader.IsVisible = false;
-            addressShpListLoader.IsRunning = false;
-            SavedAddressList.IsRefreshing = false;
+            }
+            catch (Exception ex)
+            {
+                var _ = ex.Message;
+            }
+            finally
+            {
+                addressShpListLoader.IsVisible = false;
+                addressShpListLoader.IsRunning = false;
+                SavedAddressList.IsRefreshing = false;
+            }
         }
         private void SavedAddressList_ItemSelected(object sender, SelectedItemChangedEventArgs e)
         {
