@@ -169,10 +169,10 @@ namespace BaseXamarinApp.Views.Product
                         cartModel.HasProperties = false;
                         cartModel.IsProduct = true;
                         cartModel.IsClass = false;
-                        cartModel.IsProduct = false;
+                        cartModel.IsProduct = true;
                         cartModel.IsPickUpfromStore = _productItemModel.IsPickupFromStore;
 
-                        _addressDetailsModelList.Where(x=>x.DefaultShipping).FirstOrDefault();
+                        _addressDetailsModelList?.Where(x=>x.DefaultShipping).FirstOrDefault();
                         if (_productItemModel.Productoptions != null)
                         {
                             cartModel.HasProperties = true;
@@ -240,9 +240,10 @@ namespace BaseXamarinApp.Views.Product
 
 
                 _selectedSizeId = selectedSizeVal.OptionId;
-                // Inventory is checked only once both a size and a colour are chosen. The custom
+                // Inventory is checked only once each existing option (size, colour) is chosen. The custom
                 // id is sent with the request but never triggers a check.
-                if (_selectedSizeId > 0 && _selectedColorId > 0)
+                if ((_selectedSizeId > 0 || !_productItemModel.IsSizeExist) &&
+                    (_selectedColorId > 0 || !_productItemModel.IsColorExist))
                 {
                     CheckInventory(_selectedSizeId, _selectedColorId);
                 }
@@ -317,7 +318,8 @@ namespace BaseXamarinApp.Views.Product
                 colorBox.Color = Color.FromHex(selectedColorVal.OptionName);
 
                 //Check inventory for product by size Id & colorId
-                if (_selectedSizeId > 0 && _selectedColorId > 0)
+                if ((_selectedSizeId > 0 || !_productItemModel.IsSizeExist) &&
+                    (_selectedColorId > 0 || !_productItemModel.IsColorExist))
                 {
                     CheckInventory(_selectedSizeId, _selectedColorId);
                 }
