@@ -91,12 +91,24 @@ namespace BaseXamarinApp.Views.Product
             {
                 productListLoader.IsRunning = true;
                 productListLoader.IsVisible = true;
-                // The loader is hidden only after the await returns; if the call throws, this
-                // async void method stops here, the loader keeps running and pull-to-refresh stays
-                // active.
-                _productGroupModelList = (await _productBusiness.GetProductList(_username, _apiKey)).ToList();
+                // The loader is hidden once the call completes; if the call throws, the previous
+                // list (if any) is kept.
+                try
+                {
+                    _productGroupModelList = (await _productBusiness.GetProductList(_username, _apiKey)).ToList();
+                }
+                catch (Exception ex)
+                {
+                    string error = ex.Message;
+                }
                 productListLoader.IsRunning = false;
                 productListLoader.IsVisible = false;
+            }
+
+            if (_productGroupModelList == null)
+            {
+                ProductList.IsRefreshing = false;
+                return;
             }
 
             // An empty catalogue shows the message; the list is still rebuilt (as empty) below.
@@ -261,14 +273,14 @@ namespace BaseXamarinApp.Views.Product
         private void SearchBar_SearchButtonPressed(object sender, EventArgs e)
         {
             string searchText = ((SearchBar)sender).Text;
-            _searchString = searchText.ToString();
+            _searchString = searchText ?? "";
             BindFilterResultstoProductList(searchText);
         }
 
         private void SearchBar_TextChanged(object sender, TextChangedEventArgs e)
         {
             string searchText = ((SearchBar)sender).Text;
-            _searchString = searchText.ToString();
+            _searchString = searchText ?? "";
             BindFilterResultstoProductList(searchText);
 
         }
