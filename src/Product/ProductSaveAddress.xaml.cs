@@ -234,8 +234,9 @@ namespace BaseXamarinApp.Views.Product
             try
             {
                 // Buttonframe works as a one-shot guard: it is disabled before the first await and
-                // never re-enabled here, so a second tap during or after the save does nothing. If
-                // an exception is thrown after this point, the button also stays disabled.
+                // only re-enabled here when the save fails, so a second tap during or after a
+                // successful save does nothing. If an exception is thrown after this point, the
+                // button is enabled again and an alert is shown.
                 if (Buttonframe.IsEnabled == true)
                 {
                     Buttonframe.IsEnabled = false;
@@ -252,7 +253,7 @@ namespace BaseXamarinApp.Views.Product
                     }
                     saveAddressDetailsModel.CustomerId = int.Parse(Application.Current.Properties["customerId"].ToString());
                     saveAddressDetailsModel.ProviderId = int.Parse(Application.Current.Properties["ProviderId"].ToString());
-                    // SelectedItem must be set, or this throws and the save is silently dropped.
+                    // SelectedItem must be set, or this throws and the save is not sent.
                     // OnAppearing selects index 0 for a new address; for an edit it is set from
                     // the loaded Type.
                     saveAddressDetailsModel.LocationName = txtlocationName.SelectedItem.ToString();
@@ -287,6 +288,8 @@ namespace BaseXamarinApp.Views.Product
             catch (Exception e)
             {
                 var err = e.Message;
+                Buttonframe.IsEnabled = true;
+                await DisplayAlert("Error", "Address could not be saved. Please try again.", "OK");
             }
         }
         /// <summary>
