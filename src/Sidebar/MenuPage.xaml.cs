@@ -163,7 +163,7 @@ namespace BaseXamarinApp.Views.Sidebar
                         App.Current.Properties.Remove("UserLoggedIn");
                         await Xamarin.Forms.Application.Current.SavePropertiesAsync();
                         // The cart is cleared on the server before navigating, so a failure here
-                        // aborts the exit and leaves _userTapped set to true.
+                        // aborts the exit and is reported to the user.
                         await _cartBusiness.DeleteAllCartItems(_username, _apiKey, "&customerId=" + _customerId);
                         rootPage.Detail = new NavigationPage((Page)Activator.CreateInstance(page, item.args));
                         rootPage.IsPresented = false;//close side menu
@@ -249,6 +249,8 @@ namespace BaseXamarinApp.Views.Sidebar
             catch (Exception ex)
             {
                 var s = ex.Message;
+                _userTapped = false;
+                await DisplayAlert("Error", s, "OK");
             }
         }
 
