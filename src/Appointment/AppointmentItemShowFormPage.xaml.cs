@@ -1193,7 +1193,7 @@ namespace BaseXamarinApp.Views.Appointment
                 // If anything is still unsubmitted, the next instance of this page is shown.
                 // Otherwise the flow goes to payment options or the cart, exactly as after a
                 // submit.
-                if (_appointmentFormsAgreementsModel.FormsList.Where(c => c.IsSubmitted == false).Any() || _appointmentFormsAgreementsModel.AgreementsList.Where(c => c.IsSubmitted == false).Any())
+                if ((_appointmentFormsAgreementsModel.FormsList != null && _appointmentFormsAgreementsModel.FormsList.Where(c => c.IsSubmitted == false).Any()) || (_appointmentFormsAgreementsModel.AgreementsList != null && _appointmentFormsAgreementsModel.AgreementsList.Where(c => c.IsSubmitted == false).Any()))
                 {
                     await Navigation.PushAsync(new AppointmentItemShowFormPage(App.Resolve<ICartBusiness>(), _appointmentFormsAgreementsModel, _myAdditionalPeopleList, _selectedAppoinmentItemModel, _appointmentsPurchase.ToString(), _maxallowSelected.ToString()));
                 }
