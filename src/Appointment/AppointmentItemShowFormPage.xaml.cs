@@ -99,9 +99,9 @@ namespace BaseXamarinApp.Views.Appointment
                     _formsModel = _appointmentFormsAgreementsModel.AgreementsList.Where(c => c.IsSubmitted == false).FirstOrDefault();
                     _uri = new Uri(_appointmentFormsAgreementsModel.AgreementsList.Where(c => c.IsSubmitted == false).FirstOrDefault().WebVwURLSource);
                     wvUrl.Source = _uri.ToString();
-                    // Agreements use the boolean SkipForm rather than the CanSkip string that
-                    // forms use. It looks at the whole list.
-                    isSkipvisible = _appointmentFormsAgreementsModel.AgreementsList.Where(c => c.SkipForm == true).Any();
+                    // Agreements use the boolean SkipForm of the agreement being shown rather
+                    // than the CanSkip string that forms use.
+                    isSkipvisible = _formsModel.SkipForm == true;
                     return;
                 }
             }
