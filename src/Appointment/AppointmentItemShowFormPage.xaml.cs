@@ -781,6 +781,12 @@ namespace BaseXamarinApp.Views.Appointment
                         }
 
                         cartModel.Quantity = 1;
+                        if (PackagesListPopupView.objPackagesListPopupView != null
+                            && PackagesListPopupView.objPackagesListPopupView.dontReedem == "Reedem")
+                        {
+                            cartModel.PackageEnrollmentId = PackagesListPopupView.objPackagesListPopupView.packageEnrollmentId;
+                            cartModel.PackageItemId = PackagesListPopupView.objPackagesListPopupView.packageItemId;
+                        }
 
                         if (_selectedAppoinmentItemModel.NewBookingProcess)
                         {
