@@ -842,11 +842,10 @@ namespace BaseXamarinApp.Views.Appointment
                                                     cartModel1.InventoryId = int.Parse(objAppointmentAddOnItemModel.Id);
                                                     cartModel1.LocationId = int.Parse(AppointmentListItemPage.objAppointmentListItemPage.locationId);
                                                     cartModel1.LocationName = AppointmentListItemPage.objAppointmentListItemPage.locationName.ToString();
-                                                    // In the new booking process, add-ons take their
-                                                    // resource from the provider slots page itself
-                                                    // rather than from the slot that was selected.
-                                                    cartModel1.ResourceId = AppointmentProviderSlotsListPage.objAppointmentProviderSlotsListPage.resourceId.ToString();
-                                                    cartModel1.ResourceName = AppointmentProviderSlotsListPage.objAppointmentProviderSlotsListPage.resourceName.ToString();
+                                                    // In the new booking process, add-ons take the
+                                                    // resource of the slot they were saved with.
+                                                    cartModel1.ResourceId = cartModel.ResourceId;
+                                                    cartModel1.ResourceName = cartModel.ResourceName;
                                                     if (additionalService != null)
                                                     {
                                                         cartModel1.ImageName = additionalService.Image;
