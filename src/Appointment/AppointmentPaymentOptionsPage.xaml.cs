@@ -542,8 +542,8 @@ namespace BaseXamarinApp.Views.Appointment
                                                 cartmodel.PaymentOption = Option;
                                                 cartmodel.LocationId = Int32.Parse(AppointmentListItemPage.objAppointmentListItemPage.locationId);
                                                 cartmodel.LocationName = AppointmentListItemPage.objAppointmentListItemPage.locationName.ToString();
-                                                cartmodel.ResourceId = AppointmentProviderSlotsListPage.objAppointmentProviderSlotsListPage.resourceId.ToString();
-                                                cartmodel.ResourceName = AppointmentProviderSlotsListPage.objAppointmentProviderSlotsListPage.resourceName.ToString();
+                                                cartmodel.ResourceId = objCartModel.ResourceId;
+                                                cartmodel.ResourceName = objCartModel.ResourceName;
 
                                                 if (objAppointmentGroupModel != null)
                                                     cartmodel.ImageName = objAppointmentGroupModel.Image;
