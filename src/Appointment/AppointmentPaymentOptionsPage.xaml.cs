@@ -554,11 +554,11 @@ namespace BaseXamarinApp.Views.Appointment
                                                                                  Application.Current.Properties["apiKey"].ToString(), cartmodel);
 
 
-                                                message = saveCartResponseModel.message;
+                                                message = rs.message;
 
                                                 if (rs.message.Trim().ToUpper() != "CART ADDED")
                                                 {
-
+                                                    isSuccess = false;
                                                     break;
                                                 }
                                                 else
@@ -568,7 +568,7 @@ namespace BaseXamarinApp.Views.Appointment
 
                                             }
                                         }
-                                        if (AppointmentAddOnListPage.objAppointmentAddOnListPage.listProductOptionAddon.Count > 0)
+                                        if (isSuccess && AppointmentAddOnListPage.objAppointmentAddOnListPage.listProductOptionAddon.Count > 0)
                                         {
                                             CartModel cartModel = new CartModel();
                                             foreach (var objAppointmentProductListPage in AppointmentAddOnListPage.objAppointmentAddOnListPage.listProductOptionAddon)
@@ -604,11 +604,11 @@ namespace BaseXamarinApp.Views.Appointment
 
                                                 var rs = await _cartBusiness.SavetoCart(Application.Current.Properties["CustomerName"].ToString(),
                                                                             Application.Current.Properties["apiKey"].ToString(), cartModel);
-                                                message = saveCartResponseModel.message;
+                                                message = rs.message;
 
                                                 if (rs.message.Trim().ToUpper() != "CART ADDED")
                                                 {
-
+                                                    isSuccess = false;
                                                     break;
                                                 }
                                                 else
@@ -697,11 +697,11 @@ namespace BaseXamarinApp.Views.Appointment
                                                                                  Application.Current.Properties["apiKey"].ToString(), cartmodel);
 
 
-                                                message = saveCartResponseModel.message;
+                                                message = rs.message;
 
                                                 if (rs.message.Trim().ToUpper() != "CART ADDED")
                                                 {
-
+                                                    isSuccess = false;
                                                     break;
                                                 }
                                                 else
@@ -711,7 +711,7 @@ namespace BaseXamarinApp.Views.Appointment
 
                                             }
                                         }
-                                        if (AppointmentAddOnListPage.objAppointmentAddOnListPage.listProductOptionAddon.Count > 0)
+                                        if (isSuccess && AppointmentAddOnListPage.objAppointmentAddOnListPage.listProductOptionAddon.Count > 0)
                                         {
                                             CartModel cartModel = new CartModel();
                                             foreach (var objAppointmentProductListPage in AppointmentAddOnListPage.objAppointmentAddOnListPage.listProductOptionAddon)
@@ -742,11 +742,11 @@ namespace BaseXamarinApp.Views.Appointment
 
                                                 var rs = await _cartBusiness.SavetoCart(Application.Current.Properties["CustomerName"].ToString(),
                                                                             Application.Current.Properties["apiKey"].ToString(), cartModel);
-                                                message = saveCartResponseModel.message;
+                                                message = rs.message;
 
                                                 if (rs.message.Trim().ToUpper() != "CART ADDED")
                                                 {
-
+                                                    isSuccess = false;
                                                     break;
                                                 }
                                                 else
