@@ -626,9 +626,10 @@ namespace BaseXamarinApp.Views.Appointment
                             if (AppointmentAddOnListPage.objAppointmentAddOnListPage.selectedAppointmentsAddOnsModelList != null
                                 && AppointmentAddOnListPage.objAppointmentAddOnListPage.selectedAppointmentsAddOnsModelList.Count > 0)
                             {
-                                // A failure inside the add-on loop is only written to the debug
-                                // output. The main appointment line stays in the cart, and the
-                                // method goes on to products and then to the popup decision.
+                                // An exception inside the add-on loop is only written to the
+                                // debug output. The main appointment line stays in the cart, and
+                                // the method goes on to products and then to the popup decision.
+                                // A rejected add-on marks the result failed and skips products.
                                 try
                                 {
                                     var cartModel1 = new CartModel();
@@ -682,6 +683,7 @@ namespace BaseXamarinApp.Views.Appointment
                                         }
                                         else
                                         {
+                                            isSuccess = false;
                                             break;
                                         }
                                     }
@@ -692,7 +694,7 @@ namespace BaseXamarinApp.Views.Appointment
                                 }
                             }
 
-                            if (AppointmentAddOnListPage.objAppointmentAddOnListPage.listProductOptionAddon != null
+                            if (isSuccess && AppointmentAddOnListPage.objAppointmentAddOnListPage.listProductOptionAddon != null
                                 && AppointmentAddOnListPage.objAppointmentAddOnListPage.listProductOptionAddon.Count > 0)
                             {
                                 try
@@ -742,6 +744,7 @@ namespace BaseXamarinApp.Views.Appointment
                                         }
                                         else
                                         {
+                                            isSuccess = false;
                                             break;
                                         }
                                     }
@@ -865,6 +868,7 @@ namespace BaseXamarinApp.Views.Appointment
                                                     }
                                                     else
                                                     {
+                                                        isSuccess = false;
                                                         break;
                                                     }
                                                 }
@@ -875,7 +879,7 @@ namespace BaseXamarinApp.Views.Appointment
                                             }
                                         }
 
-                                        if (AppointmentAddOnListPage.objAppointmentAddOnListPage.listProductOptionAddon != null
+                                        if (isSuccess && AppointmentAddOnListPage.objAppointmentAddOnListPage.listProductOptionAddon != null
                                             && AppointmentAddOnListPage.objAppointmentAddOnListPage.listProductOptionAddon.Count > 0)
                                         {
                                             try
@@ -909,13 +913,14 @@ namespace BaseXamarinApp.Views.Appointment
                                                         cartModel1.AddressDetailsModel = AppointmentReviewPage.objAppointmentReviewPage._addressDetailsModelList.Where(x => x.DefaultShipping == true).FirstOrDefault();
                                                     }
                                                     var result1 = await _cartBusiness.SavetoCart(Xamarin.Forms.Application.Current.Properties["CustomerName"].ToString(), Xamarin.Forms.Application.Current.Properties["apiKey"].ToString(), cartModel1);
-                                                    responseMsg = result.message;
+                                                    responseMsg = result1.message;
                                                     if (result1.message.Trim().ToUpper() == "CART ADDED")
                                                     {
                                                         isSuccess = true;
                                                     }
                                                     else
                                                     {
+                                                        isSuccess = false;
                                                         break;
                                                     }
                                                 }
@@ -1003,6 +1008,7 @@ namespace BaseXamarinApp.Views.Appointment
                                                     }
                                                     else
                                                     {
+                                                        isSuccess = false;
                                                         break;
                                                     }
                                                 }
@@ -1013,7 +1019,7 @@ namespace BaseXamarinApp.Views.Appointment
                                             }
                                         }
 
-                                        if (AppointmentAddOnListPage.objAppointmentAddOnListPage.listProductOptionAddon != null
+                                        if (isSuccess && AppointmentAddOnListPage.objAppointmentAddOnListPage.listProductOptionAddon != null
                                             && AppointmentAddOnListPage.objAppointmentAddOnListPage.listProductOptionAddon.Count > 0)
                                         {
                                             try
@@ -1054,6 +1060,7 @@ namespace BaseXamarinApp.Views.Appointment
                                                     }
                                                     else
                                                     {
+                                                        isSuccess = false;
                                                         break;
                                                     }
                                                 }
