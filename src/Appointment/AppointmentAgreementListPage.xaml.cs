@@ -422,16 +422,16 @@ namespace BaseXamarinApp.Views.Appointment
 
                                         objCartModel.ParentCartId = Parentcartid;
                                         SaveCartResponseModel objSaveToCart1 = await _cartBusiness.SavetoCart(Application.Current.Properties["CustomerName"].ToString(), Application.Current.Properties["apiKey"].ToString(), objCartModel);
-                                        responseMsg = objSaveToCart.message;
+                                        responseMsg = objSaveToCart1.message;
                                         if (objSaveToCart1.message.Trim().ToUpper() == "CART ADDED")
                                         {
                                             isSuccess = true;
                                         }
                                         else
                                         {
-                                            // This break leaves only the add-on loop. The slot
-                                            // loop goes on, and isSuccess stays true from the
-                                            // saved service row.
+                                            // This break leaves only the add-on loop, with the
+                                            // result marked failed. The slot loop goes on.
+                                            isSuccess = false;
                                             break;
                                         }
                                     }
@@ -441,7 +441,7 @@ namespace BaseXamarinApp.Views.Appointment
                                     string s = ex.Message;
                                 }
                             }
-                            if (AppointmentAddOnListPage.objAppointmentAddOnListPage.listProductOptionAddon != null && AppointmentAddOnListPage.objAppointmentAddOnListPage.listProductOptionAddon.Count > 0)
+                            if (isSuccess && AppointmentAddOnListPage.objAppointmentAddOnListPage.listProductOptionAddon != null && AppointmentAddOnListPage.objAppointmentAddOnListPage.listProductOptionAddon.Count > 0)
                             {
                                 try
                                 {
@@ -479,13 +479,14 @@ namespace BaseXamarinApp.Views.Appointment
                                         objCartModel.AddressDetailsModel.AddressId = 0;
 
                                         SaveCartResponseModel objSaveToCart3 = await _cartBusiness.SavetoCart(Application.Current.Properties["CustomerName"].ToString(), Application.Current.Properties["apiKey"].ToString(), objCartModel);
-                                        responseMsg = objSaveToCart.message;
+                                        responseMsg = objSaveToCart3.message;
                                         if (objSaveToCart3.message.Trim().ToUpper() == "CART ADDED")
                                         {
                                             isSuccess = true;
                                         }
                                         else
                                         {
+                                            isSuccess = false;
                                             break;
                                         }
                                     }
