@@ -291,6 +291,20 @@ namespace BaseXamarinApp.Tests
         }
 
         [Fact]
+        public void AddOns_StaySelectedWhenAnotherIsTakenOff()
+        {
+            using (var app = new AppSession())
+            {
+                OpenSwedish(app);
+                app.Do("select Hot Stone Upgrade", "select Lavender Massage Oil", "tap Select", "select Lavender Massage Oil", "tap GO TO NEXT");
+                SlotAndSelf(app, Day(Weekdays));
+                Assert.Contains("has been added to cart", app.Screen);
+                Assert.Equal(new[] { 101, 104 }, Lines(app, "appointments").Select(m => (int)m["ItemId"]).OrderBy(id => id));
+                Assert.Empty(Lines(app, "product"));
+            }
+        }
+
+        [Fact]
         public void SlotPage_NeedsASlot_AndRefusesOneTakenMeanwhile()
         {
             using (var app = new AppSession())
