@@ -359,5 +359,23 @@ namespace BaseXamarinApp.Tests
                 Assert.Contains("VIP Facial", app.Screen);
             }
         }
+
+        [Fact]
+        public void FormsPage_OffersSkipOnlyForASkippableForm()
+        {
+            using (var app = new AppSession())
+            {
+                app.Portal.Service(104).FormIds = new System.Collections.Generic.List<int> { 1, 4 };
+                app.Portal.Customer(Jane).Forms.RemoveAll(f => f.FormId == 1);
+                app.SignIn();
+                app.Do("tap GO TO BOOKING", "tap Appointments", "tap Massage", "tap Hot Stone Therapy", "select Downtown Studio", "select Priya Nair");
+                SlotAndSelf(app, Day(DayOfWeek.Tuesday, DayOfWeek.Wednesday, DayOfWeek.Thursday, DayOfWeek.Friday));
+                Assert.Contains("Health Intake Form", app.Screen);
+                Assert.DoesNotContain("[SKIP]", app.Screen);
+                app.Do("type answer None", "type signature Jane Doe", "tap Submit");
+                Assert.Contains("Wellness Screening", app.Screen);
+                Assert.Contains("[SKIP]", app.Screen);
+            }
+        }
     }
 }
