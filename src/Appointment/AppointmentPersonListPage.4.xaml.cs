@@ -310,7 +310,7 @@ namespace BaseXamarinApp.Views.Appointment {
                                                     {
                                                         if (_appointmentFormsAgreementsModel.FormsList != null || _appointmentFormsAgreementsModel.AgreementsList != null)
                                                         {
-                                                            if (_appointmentFormsAgreementsModel.FormsList.Where(c => c.NoOnline == true).Any() || _appointmentFormsAgreementsModel.AgreementsList.Where(c => c.NoOnline == true).Any())
+                                                            if ((_appointmentFormsAgreementsModel.FormsList != null && _appointmentFormsAgreementsModel.FormsList.Where(c => c.NoOnline == true).Any()) || (_appointmentFormsAgreementsModel.AgreementsList != null && _appointmentFormsAgreementsModel.AgreementsList.Where(c => c.NoOnline == true).Any()))
                                                             {
                                                                 saveCartDetailsPackage();
                                                             }
@@ -335,7 +335,7 @@ namespace BaseXamarinApp.Views.Appointment {
                                                     {
                                                         if (_appointmentFormsAgreementsModel.FormsList != null || _appointmentFormsAgreementsModel.AgreementsList != null)
                                                         {
-                                                            if (_appointmentFormsAgreementsModel.FormsList.Where(c => c.NoOnline == true).Any() || _appointmentFormsAgreementsModel.AgreementsList.Where(c => c.NoOnline == true).Any())
+                                                            if ((_appointmentFormsAgreementsModel.FormsList != null && _appointmentFormsAgreementsModel.FormsList.Where(c => c.NoOnline == true).Any()) || (_appointmentFormsAgreementsModel.AgreementsList != null && _appointmentFormsAgreementsModel.AgreementsList.Where(c => c.NoOnline == true).Any()))
                                                             {
                                                                 saveCartDetails();
                                                             }
@@ -364,7 +364,7 @@ namespace BaseXamarinApp.Views.Appointment {
                                                 {
                                                     if (_appointmentFormsAgreementsModel.FormsList != null || _appointmentFormsAgreementsModel.AgreementsList != null)
                                                     {
-                                                        if (_appointmentFormsAgreementsModel.FormsList.Where(c => c.NoOnline == true).Any() || _appointmentFormsAgreementsModel.AgreementsList.Where(c => c.NoOnline == true).Any())
+                                                        if ((_appointmentFormsAgreementsModel.FormsList != null && _appointmentFormsAgreementsModel.FormsList.Where(c => c.NoOnline == true).Any()) || (_appointmentFormsAgreementsModel.AgreementsList != null && _appointmentFormsAgreementsModel.AgreementsList.Where(c => c.NoOnline == true).Any()))
                                                         {
                                                             saveCartDetailsPackage();
                                                         }
@@ -452,7 +452,7 @@ namespace BaseXamarinApp.Views.Appointment {
                                             {
                                                 if (_appointmentFormsAgreementsModel.FormsList != null || _appointmentFormsAgreementsModel.AgreementsList != null)
                                                 {
-                                                    if (_appointmentFormsAgreementsModel.FormsList.Where(c => c.NoOnline == true).Any() || _appointmentFormsAgreementsModel.AgreementsList.Where(c => c.NoOnline == true).Any())
+                                                    if ((_appointmentFormsAgreementsModel.FormsList != null && _appointmentFormsAgreementsModel.FormsList.Where(c => c.NoOnline == true).Any()) || (_appointmentFormsAgreementsModel.AgreementsList != null && _appointmentFormsAgreementsModel.AgreementsList.Where(c => c.NoOnline == true).Any()))
                                                     {
                                                         saveCartDetailsPackage();
                                                     }
@@ -478,7 +478,7 @@ namespace BaseXamarinApp.Views.Appointment {
                                         {
                                             if (_appointmentFormsAgreementsModel.FormsList != null || _appointmentFormsAgreementsModel.AgreementsList != null)
                                             {
-                                                if (_appointmentFormsAgreementsModel.FormsList.Where(c => c.NoOnline == true).Any() || _appointmentFormsAgreementsModel.AgreementsList.Where(c => c.NoOnline == true).Any())
+                                                if ((_appointmentFormsAgreementsModel.FormsList != null && _appointmentFormsAgreementsModel.FormsList.Where(c => c.NoOnline == true).Any()) || (_appointmentFormsAgreementsModel.AgreementsList != null && _appointmentFormsAgreementsModel.AgreementsList.Where(c => c.NoOnline == true).Any()))
                                                 {
                                                     saveCartDetails();
                                                 }
@@ -524,7 +524,7 @@ namespace BaseXamarinApp.Views.Appointment {
                                             {
                                                 if (_appointmentFormsAgreementsModel.FormsList != null || _appointmentFormsAgreementsModel.AgreementsList != null)
                                                 {
-                                                    if (_appointmentFormsAgreementsModel.FormsList.Where(c => c.NoOnline == true).Any() || _appointmentFormsAgreementsModel.AgreementsList.Where(c => c.NoOnline == true).Any())
+                                                    if ((_appointmentFormsAgreementsModel.FormsList != null && _appointmentFormsAgreementsModel.FormsList.Where(c => c.NoOnline == true).Any()) || (_appointmentFormsAgreementsModel.AgreementsList != null && _appointmentFormsAgreementsModel.AgreementsList.Where(c => c.NoOnline == true).Any()))
                                                     {
                                                         saveCartDetails();
                                                     }
@@ -549,7 +549,7 @@ namespace BaseXamarinApp.Views.Appointment {
                                             {
                                                 if (_appointmentFormsAgreementsModel.FormsList != null || _appointmentFormsAgreementsModel.AgreementsList != null)
                                                 {
-                                                    if (_appointmentFormsAgreementsModel.FormsList.Where(c => c.NoOnline == true).Any() || _appointmentFormsAgreementsModel.AgreementsList.Where(c => c.NoOnline == true).Any())
+                                                    if ((_appointmentFormsAgreementsModel.FormsList != null && _appointmentFormsAgreementsModel.FormsList.Where(c => c.NoOnline == true).Any()) || (_appointmentFormsAgreementsModel.AgreementsList != null && _appointmentFormsAgreementsModel.AgreementsList.Where(c => c.NoOnline == true).Any()))
                                                     {
                                                         saveCartDetailsPackage();
                                                     }
@@ -575,7 +575,7 @@ namespace BaseXamarinApp.Views.Appointment {
                                         {
                                             if (_appointmentFormsAgreementsModel.FormsList != null || _appointmentFormsAgreementsModel.AgreementsList != null)
                                             {
-                                                if (_appointmentFormsAgreementsModel.FormsList.Where(c => c.NoOnline == true).Any() || _appointmentFormsAgreementsModel.AgreementsList.Where(c => c.NoOnline == true).Any())
+                                                if ((_appointmentFormsAgreementsModel.FormsList != null && _appointmentFormsAgreementsModel.FormsList.Where(c => c.NoOnline == true).Any()) || (_appointmentFormsAgreementsModel.AgreementsList != null && _appointmentFormsAgreementsModel.AgreementsList.Where(c => c.NoOnline == true).Any()))
                                                 {
                                                     saveCartDetailsPackage();
                                                 }
