@@ -340,10 +340,13 @@ namespace BaseXamarinApp.Views.Appointment
 
                                 responseMsg = resposeData.message;
                                 // A rejected slot stops the remaining slots. Slots that were
-                                // already added stay in the cart, and _isSuccess may already be
-                                // true from an earlier slot.
+                                // already added stay in the cart, and _isSuccess is set back to
+                                // false.
                                 if (resposeData.message.Trim().ToUpper() != "CART ADDED")
+                                {
+                                    _isSuccess = false;
                                     break;
+                                }
                                 // Each later add-on links to the cart entry of this slot.
                                 parentCartId = resposeData.cartId;
                                 _isSuccess = true;
@@ -495,7 +498,10 @@ namespace BaseXamarinApp.Views.Appointment
 
                                 responseMsg = resposeData.message;
                                 if (resposeData.message.Trim().ToUpper() != "CART ADDED")
+                                {
+                                    _isSuccess = false;
                                     break;
+                                }
                                 parentCartId = resposeData.cartId;
                                 _isSuccess = true;
 
@@ -614,8 +620,7 @@ namespace BaseXamarinApp.Views.Appointment
                         }                       
                     }
 
-                    // Succeeds when at least one service entry was accepted, even if a later slot
-                    // or add-on failed.
+                    // Succeeds when every service entry was accepted, even if an add-on failed.
                     if (_isSuccess)
                     {
                         ShowCheckOutPopup();
