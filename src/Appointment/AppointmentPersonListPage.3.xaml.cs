@@ -62,9 +62,9 @@ namespace BaseXamarinApp.Views.Appointment
                         {
                             // The slot page's resource is preferred, and the provider list values
                             // are the fallback when it is empty. Calling ToString on resourceId
-                            // and resourceName throws if either one is null.
+                            // throws if it is null.
                             cartSummaryModel.ResourceId = string.IsNullOrEmpty(AppointmentSlotListNewPage.objAppointmentSlotListNewPage.resourceId.ToString()) ? AppointmentProviderListPage.objAppointmentProviderListPage.providerId : AppointmentSlotListNewPage.objAppointmentSlotListNewPage.resourceId.ToString();
-                            cartSummaryModel.ResourceName = string.IsNullOrEmpty(AppointmentSlotListNewPage.objAppointmentSlotListNewPage.resourceName.ToString()) ? AppointmentProviderListPage.objAppointmentProviderListPage.providerName.ToString() : AppointmentSlotListNewPage.objAppointmentSlotListNewPage.resourceName.ToString();
+                            cartSummaryModel.ResourceName = string.IsNullOrEmpty(AppointmentSlotListNewPage.objAppointmentSlotListNewPage.resourceName?.ToString()) ? AppointmentProviderListPage.objAppointmentProviderListPage.providerName.ToString() : AppointmentSlotListNewPage.objAppointmentSlotListNewPage.resourceName.ToString();
 
                         }
                     }
@@ -177,7 +177,7 @@ namespace BaseXamarinApp.Views.Appointment
                                         // are used when AppointmentSlotListNewPage was never
                                         // opened.
                                         cartAddOnModel.ResourceId = AppointmentSlotListNewPage.objAppointmentSlotListNewPage == null ? AppointmentProviderListPage.objAppointmentProviderListPage.providerId : (string.IsNullOrEmpty(AppointmentSlotListNewPage.objAppointmentSlotListNewPage.resourceId.ToString()) ? AppointmentProviderListPage.objAppointmentProviderListPage.providerId : AppointmentSlotListNewPage.objAppointmentSlotListNewPage.resourceId.ToString());
-                                        cartAddOnModel.ResourceName = AppointmentSlotListNewPage.objAppointmentSlotListNewPage == null ? AppointmentProviderListPage.objAppointmentProviderListPage.providerName.ToString() : (string.IsNullOrEmpty(AppointmentSlotListNewPage.objAppointmentSlotListNewPage.resourceName.ToString()) ? AppointmentProviderListPage.objAppointmentProviderListPage.providerName.ToString() : AppointmentSlotListNewPage.objAppointmentSlotListNewPage.resourceName.ToString());
+                                        cartAddOnModel.ResourceName = AppointmentSlotListNewPage.objAppointmentSlotListNewPage == null ? AppointmentProviderListPage.objAppointmentProviderListPage.providerName.ToString() : (string.IsNullOrEmpty(AppointmentSlotListNewPage.objAppointmentSlotListNewPage.resourceName?.ToString()) ? AppointmentProviderListPage.objAppointmentProviderListPage.providerName.ToString() : AppointmentSlotListNewPage.objAppointmentSlotListNewPage.resourceName.ToString());
 
                                         if (_imageSelected != null)
                                         {
@@ -534,7 +534,7 @@ namespace BaseXamarinApp.Views.Appointment
                                                 cartAddOnModel.LocationId = int.Parse(AppointmentListItemPage.objAppointmentListItemPage.locationId);
                                                 cartAddOnModel.LocationName = AppointmentListItemPage.objAppointmentListItemPage.locationName.ToString();
                                                 cartAddOnModel.ResourceId = string.IsNullOrEmpty(AppointmentSlotListNewPage.objAppointmentSlotListNewPage.resourceId.ToString()) ? AppointmentProviderListPage.objAppointmentProviderListPage.providerId : AppointmentSlotListNewPage.objAppointmentSlotListNewPage.resourceId.ToString();
-                                                cartAddOnModel.ResourceName = string.IsNullOrEmpty(AppointmentSlotListNewPage.objAppointmentSlotListNewPage.resourceName.ToString()) ? AppointmentProviderListPage.objAppointmentProviderListPage.providerName.ToString() : AppointmentSlotListNewPage.objAppointmentSlotListNewPage.resourceName.ToString();
+                                                cartAddOnModel.ResourceName = string.IsNullOrEmpty(AppointmentSlotListNewPage.objAppointmentSlotListNewPage.resourceName?.ToString()) ? AppointmentProviderListPage.objAppointmentProviderListPage.providerName.ToString() : AppointmentSlotListNewPage.objAppointmentSlotListNewPage.resourceName.ToString();
 
 
                                                 if (_imageSelected != null)
