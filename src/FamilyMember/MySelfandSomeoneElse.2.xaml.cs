@@ -171,8 +171,8 @@ namespace BaseXamarinApp.Views.FamilyMember
                                 if (rep.message.Trim().ToUpper() != "CART ADDED")
                                 {
                                     // The first refusal stops the remaining slots. Slots already
-                                    // added stay in the cart, and isSuccess stays true if any
-                                    // earlier slot succeeded, so checkout still opens.
+                                    // added stay in the cart, and isSuccess is set back to false.
+                                    isSuccess = false;
                                     break;
                                 }
                                 else
@@ -205,6 +205,7 @@ namespace BaseXamarinApp.Views.FamilyMember
                                 msg = rep.message;
                                 if (rep.message.Trim().ToUpper() != "CART ADDED")
                                 {
+                                    isSuccess = false;
                                     break;
                                 }
                                 else
