@@ -245,7 +245,9 @@ namespace BaseXamarinApp.Tests
                 app.Do("tap 02:30 PM", "tap PROCEED");
                 Assert.Contains(day.ToString("ddd, dd MMM yyyy", CultureInfo.InvariantCulture) + " 02:30 PM", app.Screen);
                 Assert.Contains("Daniel Kim", app.Screen);
-                app.Do("tap PROCEED", "tap PROCEED");
+                app.Do("back");
+                Assert.Single(app.Screen.Split('\n'), l => l == "Daniel Kim");
+                app.Do("tap PROCEED", "tap PROCEED", "tap PROCEED");
                 Assert.Contains("has been added to cart", app.Screen);
                 var line = Lines(app, "appointments").Single();
                 Assert.Equal((301, "5", day.ToString("MMM dd yyyy", CultureInfo.InvariantCulture) + " 02:30 PM"), ((int)line["ItemId"], (string)line["ResourceId"], (string)line["Slot"]));
