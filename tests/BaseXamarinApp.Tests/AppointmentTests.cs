@@ -326,6 +326,23 @@ namespace BaseXamarinApp.Tests
         }
 
         [Fact]
+        public void MultipleBooking_ASlotTakenMeanwhile_IsNotReportedAsAdded()
+        {
+            using (var app = new AppSession())
+            {
+                var day = Day(Weekdays);
+                app.Portal.Service(302).MultipleBooking = true;
+                app.SignIn();
+                app.Do("tap GO TO BOOKING", "tap Appointments", "tap Hair", "tap Blowout", "tap PROCEED", "select Sofia Rossi",
+                    "pick calendar " + Iso(day), "tap 09:00 AM", "tap 11:00 AM");
+                app.Portal.Data.Appointments.Add(new StandInPortal.Data.Appointment { Id = 9901, ServiceId = 302, LocationId = 1, StaffId = 4, Date = Iso(day), Time = "11:00", Duration = 60 });
+                app.Do("tap PROCEED", "tap PROCEED", "tap PROCEED");
+                Assert.DoesNotContain("has been added to cart", app.Screen);
+                Assert.Single(Lines(app, "appointments"));
+            }
+        }
+
+        [Fact]
         public void AdditionalPersons_MustBeNamed_AndGuestsMustBeAdults()
         {
             using (var app = new AppSession())
