@@ -228,6 +228,19 @@ namespace BaseXamarinApp.Tests
         }
 
         [Fact]
+        public void K7_RemovingTheCredit_KeepsTheGiftCard()
+        {
+            using (var app = new AppSession())
+            {
+                app.SignIn();
+                app.Do(BuyOil);
+                app.Do("tap +", "tap GIFT CARD", "type entryCode GC-2024-5000", "tap APPLY", "tap APPLY IN-STORE CREDIT", "tap Remove#3");
+                Assert.Contains("Instore amount has been removed.", app.Screen);
+                Assert.Contains("Total\n$2.15", app.Screen);
+            }
+        }
+
+        [Fact]
         public void K8_ReadThePolicies()
         {
             using (var app = new AppSession())
