@@ -76,6 +76,20 @@ namespace BaseXamarinApp.Tests
         }
 
         [Fact]
+        public void C2_AddOnKeepsItsOptionsWhenComingBack()
+        {
+            using (var app = new AppSession())
+            {
+                OpenVinyasa(app, "PAY IN FULL", "Session 1");
+                app.Do("select Eco Yoga Mat", "pick Color Ocean Blue", "tap Apply", "tap NEXT STEP", "back", "tap NEXT STEP",
+                    "select Self", "tap NEXT", "type signature Jane Doe", "tap Submit", "tap Add to Cart", "tap Don't Redeem");
+                Assert.Contains("has been added to cart", app.Screen);
+                var mat = Lines(app, "product").Single();
+                Assert.Equal((30202, "Ocean Blue"), ((int)mat["InventoryId"], (string)mat["Options"][0]["OptionName"]));
+            }
+        }
+
+        [Fact]
         public void C3_ClassFormsAndAgreements()
         {
             using (var app = new AppSession())
