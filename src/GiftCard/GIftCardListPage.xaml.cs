@@ -129,7 +129,7 @@ namespace BaseXamarinApp.Views.GiftCard
         {
             var searchBar = (SearchBar)sender;
             var searchText = searchBar.Text;
-            _searchString = searchText.ToString();
+            _searchString = searchText ?? "";
             BindFilterResultstoGiftCardList(searchText);
         }
 
