@@ -276,7 +276,7 @@ namespace BaseXamarinApp.Views.Membership
         private void SearchBar_TextChanged(object sender, TextChangedEventArgs e)
         {
             string text = ((SearchBar)sender).Text;
-            _searchString = text.ToString();
+            _searchString = text ?? "";
             BindFilterResultstoMembershipList(text);
         }
 
