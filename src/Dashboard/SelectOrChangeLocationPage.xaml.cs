@@ -134,7 +134,7 @@ namespace BaseXamarinApp.Views.Dashboard
         private void SearchBar_TextChanged(object sender, TextChangedEventArgs e)
         {
             var keyword = ((SearchBar)sender).Text;
-            _locationSearchString = keyword.ToString();
+            _locationSearchString = keyword ?? "";
 
             BindFilterResultstoLocationList(keyword);
         }
@@ -142,7 +142,7 @@ namespace BaseXamarinApp.Views.Dashboard
         private void SearchBar_SearchButtonPressed(object sender, EventArgs e)
         {
             var keyword = ((SearchBar)sender).Text;
-            _locationSearchString = keyword.ToString();
+            _locationSearchString = keyword ?? "";
             BindFilterResultstoLocationList(keyword);
         }
 
