@@ -242,7 +242,7 @@ namespace BaseXamarinApp.Views.MyAccount
             var keyword = ((SearchBar)sender).Text;
             // Page 1 is set before filtering so that Next/Prev after a search start from the
             // beginning of the filtered results.
-            _searchString = keyword.ToString();
+            _searchString = keyword ?? "";
             _pageNo = 1;
             // Filters only the rows already loaded for the current page, not the whole result set.
             // The server sees the same text on the next page fetch through _searchString.
@@ -294,7 +294,7 @@ namespace BaseXamarinApp.Views.MyAccount
         private void SearchBar_TextChanged(object sender, TextChangedEventArgs e)
         {
             var keyword = ((SearchBar)sender).Text;            
-            _searchString = keyword.ToString();
+            _searchString = keyword ?? "";
             _pageNo = 1;
             BindFilterResultstoFormsNotesList(_searchString);
         }
