@@ -238,10 +238,11 @@ namespace BaseXamarinApp.Views.Login
         /// </summary>
         private async void SaveNotification()
         {
+            try
+            {
             var customerId = Application.Current.Properties["customerId"].ToString();
             var providerId = (string)Application.Current.Properties["ProviderId"].ToString();
-            // An exception or a null result here escapes an async void method, so it is raised on
-            // the synchronization context and is not caught locally.
+            // An exception or a null result here ends in the catch below.
             IEnumerable<NotificationListModel> notifications = await _loginBusiness.GetNotificationList(Application.Current.Properties["CustomerName"].ToString(), Application.Current.Properties["apiKey"].ToString(), "&customerId=" + customerId);
             if (notifications.Count() > 0)
             {
@@ -250,6 +251,11 @@ namespace BaseXamarinApp.Views.Login
             else
             {
                 Application.Current.Properties["NotificationCount"] = "0";
+            }
+            }
+            catch (Exception ex)
+            {
+                var message = ex.Message;
             }
         }
 
@@ -260,6 +266,8 @@ namespace BaseXamarinApp.Views.Login
         /// </summary>
         private async void GetModules()
         {
+            try
+            {
             var username = Application.Current.Properties["CustomerName"].ToString();
             var apiKey = Application.Current.Properties["apiKey"].ToString();
             IEnumerable<FeatureListItemModel> featureList = await _featureListBusiness.GetModulesList(username, apiKey, "");
@@ -300,6 +308,11 @@ namespace BaseXamarinApp.Views.Login
             {
                 var dataGiftcard = featureList.Where(t => t.Type.ToLower() == "giftcard").FirstOrDefault();
                 Application.Current.Properties["GiftcardName"] = myTIInfo.ToTitleCase(dataGiftcard.SingularName);
+            }
+            }
+            catch (Exception ex)
+            {
+                var message = ex.Message;
             }
         }
     }
