@@ -56,6 +56,21 @@ namespace BaseXamarinApp.Tests
         }
 
         [Fact]
+        public void M2_RowTapsKeepSelfAndOpenAdditionalMembers()
+        {
+            using (var app = new AppSession())
+            {
+                app.SignIn();
+                // Self stays ticked; John is the second member the plan includes.
+                app.Do("tap menu", "select Booking", "tap Memberships", "tap Family", "select Family Wellness Plan", "select Downtown Studio",
+                    "select Self", "select John Doe", "tap SELECT ADDITIONAL MEMBERS");
+                Assert.Contains("== IncludeAdditionalFamilyMemberPage", app.Screen);
+                app.Do("tap ADD TO CART");
+                Assert.Equal("0,2001", (string)Cart(app)[0]["IncludedmemberIds"]);
+            }
+        }
+
+        [Fact]
         public void M3_BuyCorporateMembership()
         {
             using (var app = new AppSession())
