@@ -328,6 +328,21 @@ namespace BaseXamarinApp.Tests
         }
 
         [Fact]
+        public void ProfileSaveKeepsNoMemberId()
+        {
+            using (var app = new AppSession())
+            {
+                Jane(app).MemberId = "";
+                app.SignIn();
+                app.Do("tap menu", "select My Account", "tap My Profile", "tap EDIT PROFILE");
+                Assert.Contains("Not a member", app.Screen);
+                app.Do("tap SAVE");
+                Assert.Contains("Details saved successfully.", app.Screen);
+                Assert.Equal("", Jane(app).MemberId);
+            }
+        }
+
+        [Fact]
         public void PasswordChangeChecksAndRefusals()
         {
             using (var app = new AppSession())
