@@ -62,6 +62,8 @@ namespace BaseXamarinApp.Views.GiftCard
         }
         private async void GetGiftcardListData(bool isRefresh)
         {
+            try
+            {
             giftCartListLoader.IsRunning = true;
             giftCartListLoader.IsVisible = true;
             // Fetches only on first load or pull-to-refresh; otherwise the cached list is rebound.
@@ -88,6 +90,15 @@ namespace BaseXamarinApp.Views.GiftCard
             // Ends the pull-to-refresh spinner; it is only set after the await completes, so it
             // stays visible during the fetch.
             GiftCardList.IsRefreshing = false;
+            }
+            catch (Exception ex)
+            {
+                var exc = ex.Message;
+                giftCartListLoader.IsRunning = false;
+                giftCartListLoader.IsVisible = false;
+                GiftCardList.IsRefreshing = false;
+                await DisplayAlert("Error", exc, "OK");
+            }
         }
 
         private void BindFilterResultstoGiftCardList(string searchText = "")
