@@ -56,6 +56,8 @@ namespace BaseXamarinApp.Views.Membership
 
         private async void GetMembershipListData()
         {
+            try
+            {
             membershipLoader.IsRunning = true;
             membershipLoader.IsVisible = true;
             // Runs on every refresh as well as on first load. The loader and the refresh indicator
@@ -104,6 +106,15 @@ namespace BaseXamarinApp.Views.Membership
             membershipLoader.IsRunning = false;
             membershipLoader.IsVisible = false;
             MembershipList.IsRefreshing = false;
+            }
+            catch (Exception ex)
+            {
+                var message = ex.Message;
+                membershipLoader.IsRunning = false;
+                membershipLoader.IsVisible = false;
+                MembershipList.IsRefreshing = false;
+                await DisplayAlert("Error", message, "OK");
+            }
         }
 
         private void TapGestureRecognizer_Tapped_GroupHeader(object sender, EventArgs e)
