@@ -101,6 +101,8 @@ namespace BaseXamarinApp.Views.Membership
 
         private async void GetFamilyMembersList()
         {
+            try
+            {
             membershipPersonListLoader.IsVisible = true;
             membershipPersonListLoader.IsRunning = true;
             // The lookup is passed as a ready-made query fragment, so the leading "&customerId="
@@ -197,6 +199,15 @@ namespace BaseXamarinApp.Views.Membership
             membershipPersonListLoader.IsVisible = false;
             membershipPersonListLoader.IsRunning = false;
             PersonList.IsRefreshing = false;
+            }
+            catch (Exception ex)
+            {
+                string msg = ex.Message;
+                membershipPersonListLoader.IsVisible = false;
+                membershipPersonListLoader.IsRunning = false;
+                PersonList.IsRefreshing = false;
+                await DisplayAlert("Error", msg, "OK");
+            }
         }
 
         private async void Button_Clicked(object sender, EventArgs e)
