@@ -225,10 +225,10 @@ namespace BaseXamarinApp.Tests
                 booked.Time = soon.ToString("HH:mm");
                 app.SignIn();
                 app.Do("tap menu", "select My Account", "tap My Purchases", "pick \"Select Type\" Appointments", "tap ...", "tap Cancel", "tap OK");
+                Assert.Contains("Applicable cancellation penalty will be 45.00.", app.Screen);
+                app.Do("tap OK");
                 Assert.Contains("Purchased item has been cancelled.", app.Screen);
                 Assert.DoesNotContain("Swedish Massage", app.Screen);
-                app.Do("back");
-                Assert.Contains("Applicable cancellation penalty will be 45.00.", app.Screen);
                 Assert.Equal("cancelled", booked.Status);
                 Assert.Contains(app.Portal.Customer(Jane).Invoices, i => i.Amount == 45 && i.Status == "Unpaid");
             }
