@@ -233,6 +233,22 @@ namespace BaseXamarinApp.Tests
                 Assert.Contains(app.Portal.Customer(Jane).Invoices, i => i.Amount == 45 && i.Status == "Unpaid");
             }
         }
+
+        [Fact]
+        public void J27_DecliningThePenaltyKeepsTheAppointment()
+        {
+            using (var app = new AppSession())
+            {
+                var soon = DateTime.Now.AddHours(3);
+                var booked = app.Portal.Data.Appointments.Single(a => a.Id == 6001);
+                booked.Date = Iso(soon);
+                booked.Time = soon.ToString("HH:mm");
+                app.SignIn();
+                app.Do("tap menu", "select My Account", "tap My Purchases", "pick \"Select Type\" Appointments", "tap ...", "tap Cancel", "tap OK", "tap Cancel");
+                Assert.Equal("booked", booked.Status);
+                Assert.DoesNotContain(app.Portal.Customer(Jane).Invoices, i => i.Amount == 45);
+            }
+        }
         [Fact]
         public void NewBookingProcess_ReviewsAndSavesTheSlotOfTheChosenDayAndStylist()
         {
