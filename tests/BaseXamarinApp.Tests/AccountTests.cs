@@ -354,6 +354,7 @@ namespace BaseXamarinApp.Tests
                 Assert.Contains("Your password must have at least 6 chars.", app.Screen);
                 app.Do("type Old Secret1!", "type Must NewPass1", "type Should NewPass2", "tap RESET");
                 Assert.Contains("Password and confirm password shoud match.", app.Screen);
+                Assert.DoesNotContain("Secret1!", app.Screen);
                 app.Do("type Old wrong1", "type Should NewPass1", "tap RESET");
                 Assert.Contains("Old password is incorrect.", app.Screen);
                 Assert.Contains("== ResetPasswordPage", app.Screen);
