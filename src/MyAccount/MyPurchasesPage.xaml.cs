@@ -193,9 +193,6 @@ namespace BaseXamarinApp.Views.MyAccount
 
         protected override bool OnBackButtonPressed()
         {
-            // Back always opens MyAccountPage as a new page rather than going back through the
-            // navigation stack.
-            Navigation.PushAsync(new MyAccountPage());
             return base.OnBackButtonPressed();
         }
 
