@@ -92,9 +92,9 @@ namespace BaseXamarinApp.Views.Notification
                         // e.g. "Mon-Fri, 9:00am." becomes "Mon-Fri  9:00am" after trimming.
                         string newTextAfterRemovingSpecialChars = Regex.Replace(lblChatResourceTimings.Text ?? string.Empty, @"[!@#$%^&*()}{|""?><\[\]\;'/.,~]", " ");
                         hoursList.Text = newTextAfterRemovingSpecialChars.Trim();
-                        // "(555) 123-4567" becomes "555-123-4567"; an empty result is shown as
-                        // "NA".
-                        contactNumber.Text = string.IsNullOrEmpty(Xamarin.Forms.Application.Current.Properties["ChatPhoneNumber"].ToString().Replace("(", "").Replace(") ", "-")) ? "NA" : Xamarin.Forms.Application.Current.Properties["ChatPhoneNumber"].ToString().Replace("(", "").Replace(") ", "-");
+                        // "(555) 123-4567" becomes "555-123-4567"; a number that is not stored or
+                        // comes out empty is shown as "NA".
+                        contactNumber.Text = !Xamarin.Forms.Application.Current.Properties.ContainsKey("ChatPhoneNumber") || string.IsNullOrEmpty(Xamarin.Forms.Application.Current.Properties["ChatPhoneNumber"].ToString().Replace("(", "").Replace(") ", "-")) ? "NA" : Xamarin.Forms.Application.Current.Properties["ChatPhoneNumber"].ToString().Replace("(", "").Replace(") ", "-");
                         talktous.IsVisible = false;
                         frmTimings.IsVisible = false;
                         frmSearchbar.IsVisible = false;
