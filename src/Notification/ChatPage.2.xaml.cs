@@ -149,11 +149,10 @@ namespace BaseXamarinApp.Views.Notification
                         allow = false;
                     }
 
-                    // This builds the device offset as "+H:M" from the base offset, ignoring DST;
-                    // dst below carries that separately. For UTC+5:30 it gives "+5:30". For UTC-4
-                    // it gives "+-4:0", because the sign is always prefixed and the minutes are
-                    // not padded.
-                    var obj = "+" + TimeZoneInfo.Local.BaseUtcOffset.Hours.ToString() + ":" + TimeZoneInfo.Local.BaseUtcOffset.Minutes.ToString();
+                    // This builds the device offset as "+H:M" or "-H:M" from the base offset,
+                    // ignoring DST; dst below carries that separately. For UTC+5:30 it gives
+                    // "+5:30". For UTC-4 it gives "-4:0", because the minutes are not padded.
+                    var obj = (TimeZoneInfo.Local.BaseUtcOffset < TimeSpan.Zero ? "-" : "+") + Math.Abs(TimeZoneInfo.Local.BaseUtcOffset.Hours).ToString() + ":" + Math.Abs(TimeZoneInfo.Local.BaseUtcOffset.Minutes).ToString();
                     var image = (Frame)sender;
                     // The frame is disabled during the await to stop double sends. It is
                     // re-enabled at the end, or in the catch if an exception is thrown.
