@@ -283,7 +283,7 @@ namespace BaseXamarinApp.Views.Package
 
         private void SearchBar_SearchButtonPressed(object sender, EventArgs e)
         {
-            string search = ((SearchBar)sender).Text;
+            string search = ((SearchBar)sender).Text ?? "";
             _searchString = search.ToString();
             BindFilterResultstoPackageList(search);
         }
