@@ -201,7 +201,7 @@ namespace BaseXamarinApp.Views.MyAccount
         private void SearchBar_SearchButtonPressed(object sender, EventArgs e)
         {
             var value = ((SearchBar)sender).Text;
-            _searchString = value.ToString();
+            _searchString = value ?? "";
             _loadMore = false;
             _pageNo = 1;
             GetPurchaseList();
@@ -211,7 +211,7 @@ namespace BaseXamarinApp.Views.MyAccount
             var value = ((SearchBar)sender).Text;
             // Each keystroke resets paging and starts a new request. Replies can arrive out of
             // order, and the last one to finish decides what is shown.
-            _searchString = value.ToString();
+            _searchString = value ?? "";
             _loadMore = false;
             _pageNo = 1;
             GetPurchaseList();
