@@ -397,6 +397,19 @@ namespace BaseXamarinApp.Tests
         }
 
         [Fact]
+        public void K14_ExpiryTypedWithADash()
+        {
+            using (var app = new AppSession())
+            {
+                app.SignIn();
+                app.Do(BuyGiftCard);
+                app.Do("tap CHECKOUT", "tap PROCEED", "tap ADD NEW CARD", "type txtCardNo 4242 4242 4242 4242", "type MM/YY 12-29", "type CVV 123");
+                Assert.DoesNotContain("crashed", app.Screen);
+                Assert.Contains("Invalid Expiration.", app.Screen);
+            }
+        }
+
+        [Fact]
         public void K15_PayOutstandingInvoices()
         {
             using (var app = new AppSession())
