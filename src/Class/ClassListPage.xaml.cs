@@ -296,7 +296,7 @@ namespace BaseXamarinApp.Views.Class
             SearchBar searchBar = (SearchBar)sender;
             string searchText = searchBar.Text;
             // The search text is kept so that returning to the page can reapply the same filter.
-            _searchString = searchText.ToString();
+            _searchString = searchText ?? "";
             BindFilterResultstoClassList(searchText);
         }
 
@@ -368,7 +368,7 @@ namespace BaseXamarinApp.Views.Class
         {
             SearchBar searchBar = (SearchBar)sender;
             string searchText = searchBar.Text;
-            _searchString = searchText.ToString();
+            _searchString = searchText ?? "";
             BindFilterResultstoClassList(searchText);
         }
 
