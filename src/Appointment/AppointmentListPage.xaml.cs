@@ -455,7 +455,7 @@ namespace BaseXamarinApp.Views.Appointment
             string searchString = ((SearchBar)sender).Text;
             // The text is kept so OnAppearing can reapply the same filter when the user comes
             // back.
-            _searchString = searchString.ToString();
+            _searchString = searchString ?? "";
             BindFilterResultstoAppointmentList(searchString);
         }
         private void BindFilterResultstoAppointmentList(string searchText = "")
@@ -518,7 +518,7 @@ namespace BaseXamarinApp.Views.Appointment
         private void SearchBar_TextChanged(object sender, TextChangedEventArgs e)
         {
             string searchString = ((SearchBar)sender).Text;
-            _searchString = searchString.ToString();
+            _searchString = searchString ?? "";
             BindFilterResultstoAppointmentList(searchString);
         }
         private void Handle_Refreshing(object sender, EventArgs e)
