@@ -340,7 +340,7 @@ namespace BaseXamarinApp.Views.MyAccount
         private void SearchBar_SearchButtonPressed(object sender, EventArgs e)
         {
             var text = ((SearchBar)sender).Text;
-            _searchString = text.ToString();
+            _searchString = text ?? "";
             GetInvoiceList();
         }
 
@@ -349,7 +349,7 @@ namespace BaseXamarinApp.Views.MyAccount
             var text = ((SearchBar)sender).Text;
             // Runs a fresh fetch on every keystroke, because _allInvoicesModelList has already
             // been used up.
-            _searchString = text.ToString();
+            _searchString = text ?? "";
             GetInvoiceList();
         }
     }
