@@ -209,7 +209,7 @@ namespace BaseXamarinApp.Views.MyAccount
         private void SearchBar_SearchButtonPressed(object sender, EventArgs e)
         {
             var phoneNumber = ((SearchBar)sender).Text;
-            _searchString = phoneNumber.ToString();
+            _searchString = phoneNumber ?? "";
             _pageNo = 1;
             GetPurchaseList();
         }
@@ -221,7 +221,7 @@ namespace BaseXamarinApp.Views.MyAccount
         private void SearchBar_TextChanged(object sender, TextChangedEventArgs e)
         {
             var phoneNumber = ((SearchBar)sender).Text;
-            _searchString = phoneNumber.ToString();
+            _searchString = phoneNumber ?? "";
             _pageNo = 1;
 
             GetPurchaseList();
