@@ -331,7 +331,7 @@ namespace BaseXamarinApp.Views.MyAccount
                     else
                     {
                         valdiationMsgPassword1.Text = valdiationMsgPassword.Text + "\nYour password must have at least 1 letter.";
-                        valdiationMsgPassword1.TextColor = Color.Green;
+                        valdiationMsgPassword1.TextColor = Color.Red;
                     }
                 }
 
@@ -345,7 +345,7 @@ namespace BaseXamarinApp.Views.MyAccount
                     else
                     {
                         valdiationMsgPassword2.Text = valdiationMsgPassword.Text + "\nYour password must have at least 1 number.";
-                        valdiationMsgPassword2.TextColor = Color.Green;
+                        valdiationMsgPassword2.TextColor = Color.Red;
                     }
                 }
                 if (!string.IsNullOrEmpty(valdiationMsgPassword.Text))
