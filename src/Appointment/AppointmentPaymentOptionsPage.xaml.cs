@@ -191,7 +191,7 @@ namespace BaseXamarinApp.Views.Appointment
                             // to the provider only applies when resourceId is an empty string, not
                             // when it is null.
                             objCartModel.ResourceId = (string.IsNullOrEmpty(AppointmentSlotListNewPage.objAppointmentSlotListNewPage.resourceId.ToString())) ? AppointmentProviderListPage.objAppointmentProviderListPage.providerId : AppointmentSlotListNewPage.objAppointmentSlotListNewPage.resourceId.ToString();
-                            objCartModel.ResourceName = (string.IsNullOrEmpty(AppointmentSlotListNewPage.objAppointmentSlotListNewPage.resourceName.ToString()) ? AppointmentProviderListPage.objAppointmentProviderListPage.providerName.ToString() : AppointmentSlotListNewPage.objAppointmentSlotListNewPage.resourceName.ToString());
+                            objCartModel.ResourceName = (string.IsNullOrEmpty(AppointmentSlotListNewPage.objAppointmentSlotListNewPage.resourceName?.ToString()) ? AppointmentProviderListPage.objAppointmentProviderListPage.providerName.ToString() : AppointmentSlotListNewPage.objAppointmentSlotListNewPage.resourceName.ToString());
                         }
 
                     }
@@ -321,7 +321,7 @@ namespace BaseXamarinApp.Views.Appointment
                                     cartmodel.LocationId = Int32.Parse(AppointmentListItemPage.objAppointmentListItemPage.locationId);
                                     cartmodel.LocationName = AppointmentListItemPage.objAppointmentListItemPage.locationName.ToString();
                                     cartmodel.ResourceId = AppointmentSlotListNewPage.objAppointmentSlotListNewPage == null || string.IsNullOrEmpty(AppointmentSlotListNewPage.objAppointmentSlotListNewPage.resourceId.ToString()) ? AppointmentProviderListPage.objAppointmentProviderListPage.providerId : AppointmentSlotListNewPage.objAppointmentSlotListNewPage.resourceId.ToString();
-                                    cartmodel.ResourceName = AppointmentSlotListNewPage.objAppointmentSlotListNewPage == null || string.IsNullOrEmpty(AppointmentSlotListNewPage.objAppointmentSlotListNewPage.resourceName.ToString()) ? AppointmentProviderListPage.objAppointmentProviderListPage.providerName.ToString() : AppointmentSlotListNewPage.objAppointmentSlotListNewPage.resourceName.ToString();
+                                    cartmodel.ResourceName = AppointmentSlotListNewPage.objAppointmentSlotListNewPage == null || string.IsNullOrEmpty(AppointmentSlotListNewPage.objAppointmentSlotListNewPage.resourceName?.ToString()) ? AppointmentProviderListPage.objAppointmentProviderListPage.providerName.ToString() : AppointmentSlotListNewPage.objAppointmentSlotListNewPage.resourceName.ToString();
 
                                     if (objAppointmentGroupModel != null)
                                         cartmodel.ImageName = objAppointmentGroupModel.Image;
@@ -686,7 +686,7 @@ namespace BaseXamarinApp.Views.Appointment
                                                 cartmodel.LocationId = Int32.Parse(AppointmentListItemPage.objAppointmentListItemPage.locationId);
                                                 cartmodel.LocationName = AppointmentListItemPage.objAppointmentListItemPage.locationName.ToString();
                                                 cartmodel.ResourceId = string.IsNullOrEmpty(AppointmentSlotListNewPage.objAppointmentSlotListNewPage.resourceId.ToString()) ? AppointmentProviderListPage.objAppointmentProviderListPage.providerId : AppointmentSlotListNewPage.objAppointmentSlotListNewPage.resourceId.ToString();
-                                                cartmodel.ResourceName = string.IsNullOrEmpty(AppointmentSlotListNewPage.objAppointmentSlotListNewPage.resourceName.ToString()) ? AppointmentProviderListPage.objAppointmentProviderListPage.providerName.ToString() : AppointmentSlotListNewPage.objAppointmentSlotListNewPage.resourceName.ToString();
+                                                cartmodel.ResourceName = string.IsNullOrEmpty(AppointmentSlotListNewPage.objAppointmentSlotListNewPage.resourceName?.ToString()) ? AppointmentProviderListPage.objAppointmentProviderListPage.providerName.ToString() : AppointmentSlotListNewPage.objAppointmentSlotListNewPage.resourceName.ToString();
 
                                                 if (objAppointmentGroupModel != null)
                                                     cartmodel.ImageName = objAppointmentGroupModel.Image;
