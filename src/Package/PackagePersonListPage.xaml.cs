@@ -151,10 +151,11 @@ namespace BaseXamarinApp.Views.Package
         {
             if (e.SelectedItem == null) return;
             var selectedItem = e.SelectedItem as FamilyMembersModel;
+            bool wasSelected = selectedItem.IsSelected;
             _familyMembersModelList.Where(w => w.IsSelected = true).Select(w=>w.IsSelected=false).ToList();
             // The tapped row is matched by Id because SelectedItem may be a different instance
             // from the one in the list.
-            _familyMembersModelList.Where(w => w.Id == selectedItem.Id).Select(w => w.IsSelected = !selectedItem.IsSelected).ToList();
+            _familyMembersModelList.Where(w => w.Id == selectedItem.Id).Select(w => w.IsSelected = !wasSelected).ToList();
             // A new list instance is assigned so the ListView rebinds and redraws the check and
             // add icons.
             PersonList.ItemsSource= _familyMembersModelList.OrderBy(c => c.DisplayOrder).ToList();
