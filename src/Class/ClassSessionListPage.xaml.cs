@@ -149,6 +149,7 @@ namespace BaseXamarinApp.Views.Class
         {
             if (e.SelectedItem == null) return;
             var selectedItem = e.SelectedItem as ClassSessionModel;
+            bool wasSelected = selectedItem.IsSelected;
             // When SignupRequirementId is 3, every session is left unselected before the tapped
             // one is set, so at most one stays selected.
             if (_classItemModel.SignupRequirementId == 3)
@@ -156,7 +157,7 @@ namespace BaseXamarinApp.Views.Class
                 _classSessionModelList.Where(w => w.IsSelected = true).Select(w => w.IsSelected = false).ToList();
             }
             // Toggles the tapped session, so a second tap on a selected row deselects it.
-            _classSessionModelList.Where(w => w.Id == selectedItem.Id).Select(w => w.IsSelected = !selectedItem.IsSelected).ToList();
+            _classSessionModelList.Where(w => w.Id == selectedItem.Id).Select(w => w.IsSelected = !wasSelected).ToList();
             // Reassigning ItemsSource, sorted by Name, redraws the rows so the check and add icons
             // follow the changed flags.
             SessionList.ItemsSource = _classSessionModelList.OrderBy(c => c.Name).ToList();
