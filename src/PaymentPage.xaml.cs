@@ -437,7 +437,7 @@ namespace BaseXamarinApp.Views
                         {
                             CheckoutCardDetails cardDetails = new CheckoutCardDetails();
                             cardDetails.gateway = _paymentgateway;
-                            cardDetails.amount = _checkoutDetailsModel.CartTotal.ToString();
+                            cardDetails.amount = _checkoutDetailsModel.CartTotal.ToString(CultureInfo.InvariantCulture);
                             cardDetails.selectedBillingAddress = "0";
 
                             // A CardId that is empty or "0" marks a newly typed card, so the full
