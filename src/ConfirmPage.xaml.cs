@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Net;
 using System.Net.NetworkInformation;
@@ -175,7 +176,7 @@ namespace BaseXamarinApp.Views
                         if (_checkoutDetailsModel.GateWayModel.GateWay == "No Result")
                         {
                             card.gateway = _checkoutDetailsModel.GateWayModel.GateWay;
-                            card.amount = _checkoutDetailsModel.CartTotal.ToString();
+                            card.amount = _checkoutDetailsModel.CartTotal.ToString(CultureInfo.InvariantCulture);
 
                             // BillingAddressDetails must be set whenever a details model is given;
                             // OnAppearing tolerates it being null but this line does not.
@@ -193,7 +194,7 @@ namespace BaseXamarinApp.Views
                             if (_checkoutDetailsModel.CardDetails != null)
                             {
                                 card.gateway = _checkoutDetailsModel.CardDetails.Gateway;
-                            card.amount = _checkoutDetailsModel.CartTotal.ToString();
+                            card.amount = _checkoutDetailsModel.CartTotal.ToString(CultureInfo.InvariantCulture);
 
                             card.selectedBillingAddress = _checkoutDetailsModel.BillingAddressDetails.AddressId.ToString();
                                 // An empty or "0" CardId means a newly entered card whose full
