@@ -36,6 +36,7 @@ namespace BaseXamarinApp.Views.MyAccount
         public string _invoiceList;
         private readonly IPaymentBusiness _paymentBusiness;
         GateWayModel _gatewayModel;
+        private bool _isFirstLoad = true;
 
         public MyInvoicePage(IMyAccountBusiness myAccountBusiness, IPaymentBusiness paymentBusiness, bool showOnlyNotPaid = false)
         {
@@ -84,7 +85,7 @@ namespace BaseXamarinApp.Views.MyAccount
 
             if (invoicelist.Any())
             {
-                if (string.IsNullOrEmpty(_invoiceList))
+                if (_isFirstLoad)
                 {
                     if (invoicelist.Any())
                     {
@@ -104,11 +105,12 @@ namespace BaseXamarinApp.Views.MyAccount
                     {
                         paidnonpaid.SelectedItem = genderPickerSource["All"];
                     }
+                    _isFirstLoad = false;
                 }
                 else
                 {
-                    // Only reached once invoices have been ticked, so the filter returns to the
-                    // last chosen type instead of the default.
+                    // Only reached after the first load, so the filter returns to the last
+                    // chosen type instead of the default.
                     paidnonpaid.SelectedItem = genderPickerSource[_typevalue];
                 }
             }
