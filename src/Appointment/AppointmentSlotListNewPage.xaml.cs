@@ -410,12 +410,12 @@ namespace BaseXamarinApp.Views.Appointment
                     AppointmentSlotListLoader.IsVisible = false;
                 }
             }
-            catch (Exception fufd)
+            catch (Exception ex)
             {
-                string ssff= fufd.Message;
+                string message= ex.Message;
                 AppointmentSlotListLoader.IsRunning = false;
                 AppointmentSlotListLoader.IsVisible = false;
-                await DisplayAlert("Error", ssff, "OK");
+                await DisplayAlert("Error", message, "OK");
             }
             // This sits outside the try, so the "more" label is re-enabled whether the fetch
             // succeeded or threw.
@@ -459,11 +459,11 @@ namespace BaseXamarinApp.Views.Appointment
             // Clearing first and then assigning a new list means each call replaces the marked
             // dates rather than adding to them.
             startDate.SpecialDates.Clear();
-            foreach (var itemsd in list)
+            foreach (var date in list)
             {
                 // Each list entry must be a date string that DateTime.Parse accepts. Any other
                 // element type makes the cast throw.
-                XamForms.Controls.SpecialDate specialDatesNew = new XamForms.Controls.SpecialDate(DateTime.Parse(((string)itemsd)))
+                XamForms.Controls.SpecialDate specialDatesNew = new XamForms.Controls.SpecialDate(DateTime.Parse(((string)date)))
                {
                     // Unavailable dates cannot be clicked and are labelled "NA", in the NA colours
                     // taken from the application resources.
