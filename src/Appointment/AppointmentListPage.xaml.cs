@@ -189,9 +189,9 @@ namespace BaseXamarinApp.Views.Appointment
                     item.FoodCount = group.Count;
                     if (group.Expanded)
                     {
-                        foreach (AppointmentItemModel food in group)
+                        foreach (AppointmentItemModel service in group)
                         {
-                            item.Add(food);
+                            item.Add(service);
                         }
                     }
                     _expandedGroups.Add(item);
@@ -472,9 +472,9 @@ namespace BaseXamarinApp.Views.Appointment
                         var item = new AppointmentGroupModel(group.GroupId, group.GroupName, group.Image, false);// expanded = false
                         // Matching is a case-insensitive substring test on the service name; "cut"
                         // matches "Haircut".
-                        foreach (var food in group.Where(i => i.Name.ToLower().Contains(searchText.ToLower())))
+                        foreach (var service in group.Where(i => i.Name.ToLower().Contains(searchText.ToLower())))
                         {
-                            item.Add(food);
+                            item.Add(service);
                         }
                         // Groups with no matching service are left out of the results.
                         if (item.Count > 0)
