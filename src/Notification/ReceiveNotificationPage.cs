@@ -102,8 +102,8 @@ namespace BaseXamarinApp.Views.Notification
                     { 
                         _NotifiationModelList = await GetItemsAsync();
                     }
-                    IEnumerable<NotificationListModel> guide = await _chatBusiness.GetNotificationList(_username, _apiKey, "&customerId=" + _customerId);
-                    this._notificationListModel = guide.ToList();
+                    IEnumerable<NotificationListModel> notifications = await _chatBusiness.GetNotificationList(_username, _apiKey, "&customerId=" + _customerId);
+                    this._notificationListModel = notifications.ToList();
                     // The list is shown newest first by MessageDateTime.
                     this.MyNotificationList.ItemsSource = this._notificationListModel.OrderByDescending(c => c.MessageDateTime);
                     // The unread count comes from the server list's IsNew flags, but only once the
@@ -257,11 +257,11 @@ namespace BaseXamarinApp.Views.Notification
         {
             // Dates are compared as "yyyy-MM-dd" strings. Only rows stamped exactly 120 days
             // before today match.
-            var dates = DateTime.Now.AddDays(-120).ToString("yyyy-MM-dd");
-            var todoItem = await _connection.Table<NotificationModel>().Where(i => i.MessageDate == dates).ToListAsync();
-            if (todoItem.Count() > 0)
+            var cutoffDate = DateTime.Now.AddDays(-120).ToString("yyyy-MM-dd");
+            var oldNotifications = await _connection.Table<NotificationModel>().Where(i => i.MessageDate == cutoffDate).ToListAsync();
+            if (oldNotifications.Count() > 0)
                 {
-                    await _connection.Table<NotificationModel>().Where(i => i.MessageDate == dates).DeleteAsync();
+                    await _connection.Table<NotificationModel>().Where(i => i.MessageDate == cutoffDate).DeleteAsync();
                 }
         }
         public async void AddMessage(NotificationListModel newNotification)
@@ -273,8 +273,8 @@ namespace BaseXamarinApp.Views.Notification
                 {
                     // A pushed notification refreshes the whole list from the server, but only
                     // when it carries a URL.
-                    IEnumerable<NotificationListModel> guide = await _chatBusiness.GetNotificationList(_username, _apiKey, "&customerId=" + _customerId);
-                    this._notificationListModel = guide.ToList();
+                    IEnumerable<NotificationListModel> notifications = await _chatBusiness.GetNotificationList(_username, _apiKey, "&customerId=" + _customerId);
+                    this._notificationListModel = notifications.ToList();
                     Application.Current.Properties["NotificationCount"] = this._notificationListModel.Where(p => p.IsNew).Count();
                     this.MyNotificationList.ItemsSource = this._notificationListModel.OrderByDescending(c => c.MessageDateTime);
                 }
