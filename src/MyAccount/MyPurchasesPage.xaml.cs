@@ -99,11 +99,11 @@ namespace BaseXamarinApp.Views.MyAccount
             // list, which keeps the chosen filter.
             if (_featureListItemModel == null)
             {
-                var series = await _featureListBusiness.GetModulesList(Application.Current.Properties["CustomerName"].ToString(), Application.Current.Properties["apiKey"].ToString(), "");
+                var modules = await _featureListBusiness.GetModulesList(Application.Current.Properties["CustomerName"].ToString(), Application.Current.Properties["apiKey"].ToString(), "");
 
-                _featureListItemModel = series.ToList();
+                _featureListItemModel = modules.ToList();
 
-                var itemSource = series.Select(item => new PurchasePickerItemTypeModel { Name = item.Name,Type = item.Type }).ToList();
+                var itemSource = modules.Select(item => new PurchasePickerItemTypeModel { Name = item.Name,Type = item.Type }).ToList();
 
                 // "All" has an empty Type so that it sorts first under OrderBy. That puts it at
                 // index 0, and the picker handler treats index 0 as "no filter".
@@ -140,11 +140,11 @@ namespace BaseXamarinApp.Views.MyAccount
             // The filter values are joined into the query unencoded. An empty _purchase sends an
             // empty searchItemType, which matches the "All" picker entry.
             var queryString = "&customerId=" + _customerId + "&limit=" + _pageLimit + "&page=" + _pageNo + "&searchName=" + _searchString + "&searchItemType=" + _purchase;
-            var series = await _myAccountBusiness.GetCustomerPurchaseslList(_username, _apiKey, queryString);
+            var purchases = await _myAccountBusiness.GetCustomerPurchaseslList(_username, _apiKey, queryString);
 
             // Only the latest page is kept here. The ItemAppearing handler depends on this list to
             // find the last row of the current page.
-            _customerPurchasesModelList = series.ToList();
+            _customerPurchasesModelList = purchases.ToList();
 
             // A fresh query replaces what is shown, while later pages add to it. Without the
             // clear, rows from an earlier search would stay on screen.
@@ -153,14 +153,14 @@ namespace BaseXamarinApp.Views.MyAccount
                 Items.Clear();
             }
 
-            if (series.Count() == 0)
+            if (purchases.Count() == 0)
             {
                 noMoreMessage.IsVisible = true;
                 this.loadMore.IsVisible = false;  //to remove paging
             }
             else
             {
-                if (series.Count() >= _pageLimit)
+                if (purchases.Count() >= _pageLimit)
                 {
                     this.loadMore.IsVisible = true; // to show paging
                 }
@@ -286,10 +286,10 @@ namespace BaseXamarinApp.Views.MyAccount
             // returns an empty result, nothing opens and no message is shown.
             if (!string.IsNullOrEmpty(bindingContext.InvoiceId))
             {
-                var pdfficationList = await _myAccountBusiness.GetInvoicePdf(_username, _apiKey, "&customerId=" + _customerId + "&invoiceId=" + bindingContext.InvoiceId);
-                if (!string.IsNullOrEmpty(pdfficationList))
+                var invoicePdfUrl = await _myAccountBusiness.GetInvoicePdf(_username, _apiKey, "&customerId=" + _customerId + "&invoiceId=" + bindingContext.InvoiceId);
+                if (!string.IsNullOrEmpty(invoicePdfUrl))
                 {
-                    await Navigation.PushAsync(new InvoicePDFPage(pdfficationList,null));
+                    await Navigation.PushAsync(new InvoicePDFPage(invoicePdfUrl,null));
                 }
             }
             else
@@ -307,10 +307,10 @@ namespace BaseXamarinApp.Views.MyAccount
             // The page size here is fixed at 10 rather than taken from _pageLimit, and _pageNo is
             // used without being moved on.
             var queryString = "&customerId=" + _customerId + "&limit=10" + "&page=" + _pageNo + "&searchName=" + _searchString + "&searchItemType=" + _purchase;
-            var series = await _myAccountBusiness.GetCustomerPurchaseslList(_username, _apiKey, queryString);
-            if (series.Count() > 0)
+            var purchases = await _myAccountBusiness.GetCustomerPurchaseslList(_username, _apiKey, queryString);
+            if (purchases.Count() > 0)
             {
-                List<CustomerPurchasesModel> list = series.ToList();
+                List<CustomerPurchasesModel> list = purchases.ToList();
                 foreach (var item in list)
                 {
                     if (!_customerPurchasesModelList.Contains(item))
