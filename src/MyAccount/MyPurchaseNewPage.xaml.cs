@@ -69,8 +69,8 @@ namespace BaseXamarinApp.Views.MyAccount
                 // the filter or reload the list.
                 if (_featureListItemModel == null)
                 {
-                    var FLIMList = await _featureListBusiness.GetModulesList(Application.Current.Properties["CustomerName"].ToString(), Application.Current.Properties["apiKey"].ToString(), "");
-                    _featureListItemModel = FLIMList.ToList();
+                    var modules = await _featureListBusiness.GetModulesList(Application.Current.Properties["CustomerName"].ToString(), Application.Current.Properties["apiKey"].ToString(), "");
+                    _featureListItemModel = modules.ToList();
 
                     // pageType is read only on the first appearance, so it must be set before the
                     // page is shown. This branch indexes module entries 0 and 1 directly and needs
@@ -106,7 +106,7 @@ namespace BaseXamarinApp.Views.MyAccount
                     }
                     else
                     {
-                        var purchaseListType = FLIMList.Select(item => new PurchasePickerItemTypeModel
+                        var purchaseListType = modules.Select(item => new PurchasePickerItemTypeModel
                         {
                             Name = item.Name,
                             Type = item.Type
@@ -291,8 +291,8 @@ namespace BaseXamarinApp.Views.MyAccount
             // Only appointments can be rescheduled. For other item types, confirming does nothing.
             if (response && selectedItem.ItemType == "appointment")
             {
-                string pbalityurl = "&customerId=" + _customerId + "&appointmentId=" + selectedItem.EnrollmentId + "&type=reschedule";
-                string penalty = await _myAccountBusiness.GetAppointmentPenalityDetails(_username, _apiKey, pbalityurl);
+                string penaltyQuery = "&customerId=" + _customerId + "&appointmentId=" + selectedItem.EnrollmentId + "&type=reschedule";
+                string penalty = await _myAccountBusiness.GetAppointmentPenalityDetails(_username, _apiKey, penaltyQuery);
                 if (!string.IsNullOrEmpty(penalty))
                 {
                     // The penalty is a string, so the C2 format does not apply and it is shown as
@@ -325,8 +325,8 @@ namespace BaseXamarinApp.Views.MyAccount
                 // false and no message is shown.
                 if (selectedItem.ItemType == "appointment")
                 {
-                    string pbalityurl = "&customerId=" + _customerId + "&appointmentId=" + selectedItem.EnrollmentId + "&type=cancel";
-                    string penalty = await _myAccountBusiness.GetAppointmentPenalityDetails(_username, _apiKey, pbalityurl);
+                    string penaltyQuery = "&customerId=" + _customerId + "&appointmentId=" + selectedItem.EnrollmentId + "&type=cancel";
+                    string penalty = await _myAccountBusiness.GetAppointmentPenalityDetails(_username, _apiKey, penaltyQuery);
                     if (!string.IsNullOrEmpty(penalty))
                     {
                         ConfirmPopup popupCancel = new ConfirmPopup("Confirm", "Applicable cancellation penalty will be" + string.Format(" {0:C2}", penalty) + ".", "OK", "Cancel");
