@@ -93,8 +93,8 @@ namespace BaseXamarinApp.Views.MyAccount
 
                 // The year comes from the picker item's Name, giving for example
                 // "&providerId=7&customerId=12&year=2021".
-                string Ending = "&providerId=" + _providerId + "&customerId=" + _customerId.ToString() + "&year=" + _acctSummary.ToString();
-                _accountSummaryModelList = (await _myAccountBusiness.GetAccountSummaryDetails(_username, _apiKey, Ending)).ToList();
+                string queryParameter = "&providerId=" + _providerId + "&customerId=" + _customerId.ToString() + "&year=" + _acctSummary.ToString();
+                _accountSummaryModelList = (await _myAccountBusiness.GetAccountSummaryDetails(_username, _apiKey, queryParameter)).ToList();
                 AccountSummary.ItemsSource = _accountSummaryModelList;
 
                 if (_accountSummaryModelList.Count() == 0)
