@@ -112,10 +112,10 @@ namespace BaseXamarinApp.Views.MyAccount
         private async void DeleteAddress(int id)
         {
             List<DisplayAddressDetailsModel> addresslist = new List<DisplayAddressDetailsModel>();
-            var add = await _addressBusiness.DeleteAddress(_username, _apiKey, ("&customerId=" + _customerId + "&addressId=" + id));
+            var deleted = await _addressBusiness.DeleteAddress(_username, _apiKey, ("&customerId=" + _customerId + "&addressId=" + id));
             // The list and notice change only when the service reports success; on false the page
             // stays as it was.
-            if (add)
+            if (deleted)
             {
                 var removeresult = _manageaddressModelList.Where(i => i.AddressId == id).FirstOrDefault();
                 addresslist.Remove(removeresult);
