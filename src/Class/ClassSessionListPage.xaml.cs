@@ -50,10 +50,10 @@ namespace BaseXamarinApp.Views.Class
             classSessionListLoader.IsVisible = true;
 
             string paramslist = "&classId=" + classId;
-            var payListTask = _classBusiness.GetClassSessionList(_username, _apiKey, paramslist);
+            var sessionsTask = _classBusiness.GetClassSessionList(_username, _apiKey, paramslist);
             try
             {
-                await payListTask;
+                await sessionsTask;
             }
             catch (Exception)
             {
@@ -62,22 +62,22 @@ namespace BaseXamarinApp.Views.Class
                 SessionList.IsRefreshing = false;
                 return;
             }
-            var payList = payListTask.Result;
+            var sessions = sessionsTask.Result;
             // When no sessions come back, only the message is shown; the list and button text are
             // left as they were.
-            if (payList.Count() == 0)
+            if (sessions.Count() == 0)
             {
                 noRecordsMessage.IsVisible = true;
             }
             else
             {
                 // A single available session is selected by default.
-                if (payList.Count() == 1)
+                if (sessions.Count() == 1)
                 {
                     // With one session, ordering has no effect; this just picks that single item
                     // and marks it selected.
-                    payList.OrderBy(c => c.Name).ToList().FirstOrDefault().IsSelected = true;
-                    _classSessionModelList = payList.ToList();
+                    sessions.OrderBy(c => c.Name).ToList().FirstOrDefault().IsSelected = true;
+                    _classSessionModelList = sessions.ToList();
                 }
                 // A null list means this is the first load on this page instance. Earlier choices
                 // are then restored from the class model, which Button_Clicked fills before
@@ -91,13 +91,13 @@ namespace BaseXamarinApp.Views.Class
                             // ToList forces the Select to run, since the selection flag is set
                             // inside the lambda. Matching is by session Id, because the reloaded
                             // items are new objects.
-                            payList.Where(w => w.Id == selectedClassSessionModel.Id).Select(w => w.IsSelected = true).ToList();
+                            sessions.Where(w => w.Id == selectedClassSessionModel.Id).Select(w => w.IsSelected = true).ToList();
                         }
-                        _classSessionModelList = payList.ToList();
+                        _classSessionModelList = sessions.ToList();
                     }
                     else
                     {
-                        _classSessionModelList = payList.ToList();
+                        _classSessionModelList = sessions.ToList();
                     }
                 }
                 else
@@ -109,10 +109,10 @@ namespace BaseXamarinApp.Views.Class
                     {
                         foreach (ClassSessionModel selectedClassSessionModel in _classSessionModelList.Where(w => w.IsSelected).ToList())
                         {
-                            payList.Where(w => w.Id == selectedClassSessionModel.Id).Select(w => w.IsSelected = true).ToList();
+                            sessions.Where(w => w.Id == selectedClassSessionModel.Id).Select(w => w.IsSelected = true).ToList();
                         }
                     }
-                    _classSessionModelList = payList.ToList();
+                    _classSessionModelList = sessions.ToList();
                 }
 
 
