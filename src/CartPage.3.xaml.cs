@@ -77,8 +77,8 @@ namespace BaseXamarinApp.Views
                 totalCartPrice.Text = string.Format(" {0:C2}", _totalCartAmount);
                 // The notice is shown before the button colours are restored; a failure in the
                 // restore step below still leaves the notice shown.
-                var fun = new AlertPopup("A", referral ? "Referral code has been removed." : "Giftcard has been removed.", true, 50, 30);
-                fun.Show();
+                var alertPopup = new AlertPopup("A", referral ? "Referral code has been removed." : "Giftcard has been removed.", true, 50, 30);
+                alertPopup.Show();
                 object PageThemePrimaryButonColor;
                 object PageThemePrimaryButonTextColor;
 
@@ -277,8 +277,8 @@ namespace BaseXamarinApp.Views
 
                 _totalCartAmount = _totalCartAmount > giftCardAmount ? _totalCartAmount - giftCardAmount : 0;
                 totalCartPrice.Text = string.Format(" {0:C2}", _totalCartAmount);
-                var fun = new AlertPopup("A", "Instore amount has been removed.", true, 50, 30);
-                fun.Show();
+                var alertPopup = new AlertPopup("A", "Instore amount has been removed.", true, 50, 30);
+                alertPopup.Show();
                 object PageThemePrimaryButonColor;
                 object PageThemePrimaryButonTextColor;
 
