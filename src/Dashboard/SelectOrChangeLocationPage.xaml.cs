@@ -231,9 +231,9 @@ namespace BaseXamarinApp.Views.Dashboard
                     obj.GroupCount = item.Count;
                     if (item.Expanded)
                     {
-                        foreach (var obite in item)
+                        foreach (var location in item)
                         {
-                            obj.Add(obite);
+                            obj.Add(location);
 
                         }
                     }
@@ -315,21 +315,21 @@ namespace BaseXamarinApp.Views.Dashboard
                 // The header's position in the displayed list is used as an index into the source
                 // list. This works because UpdateListContentList builds exactly one wrapper per
                 // source group, in the same order.
-                var itemside = _expandedLocationGroupModelList.IndexOf(((StackLayout)sender).BindingContext as LocationsGroupModel);
-                if (itemside != -1)
+                var groupIndex = _expandedLocationGroupModelList.IndexOf(((StackLayout)sender).BindingContext as LocationsGroupModel);
+                if (groupIndex != -1)
                 {
                     // Expanding a group first collapses every other one, so at most one group is
                     // open. Tapping an open group only toggles it closed.
-                    if (_locationsGroupModelList[itemside].Expanded == false)
+                    if (_locationsGroupModelList[groupIndex].Expanded == false)
                     {
-                        foreach (var itemm in _locationsGroupModelList)
+                        foreach (var group in _locationsGroupModelList)
                         {
-                            itemm.Expanded = false;
+                            group.Expanded = false;
                         }
                     }
-                    _locationsGroupModelList[itemside].Expanded = !_locationsGroupModelList[itemside].Expanded;
+                    _locationsGroupModelList[groupIndex].Expanded = !_locationsGroupModelList[groupIndex].Expanded;
 
-                    _expandedgroupCode = _locationsGroupModelList[itemside].GroupId;
+                    _expandedgroupCode = _locationsGroupModelList[groupIndex].GroupId;
 
                     UpdateListContentList(true);
                 }
