@@ -132,9 +132,9 @@ namespace BaseXamarinApp.Views.Membership
                     // Tapping the open group only closes it.
                     if (!_membershipGroupModelList[MembershipHeaderTapped].Expanded)
                     {
-                        foreach (MembershipGroupModel grouclosingitem in _membershipGroupModelList)
+                        foreach (MembershipGroupModel group in _membershipGroupModelList)
                         {
-                            grouclosingitem.Expanded = false;
+                            group.Expanded = false;
                         }
                     }
                     _membershipGroupModelList[MembershipHeaderTapped].Expanded = (!_membershipGroupModelList[MembershipHeaderTapped].Expanded);
