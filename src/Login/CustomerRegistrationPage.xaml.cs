@@ -573,8 +573,8 @@ namespace BaseXamarinApp.Views.Login
                 {
                     valdiationMsggender.IsVisible = false;
                     var strString = gender.Items[gender.SelectedIndex];
-                    var gendelectd = (GenderModel)gender.SelectedItem;
-                    _gender = gendelectd.Name;
+                    var selectedGender = (GenderModel)gender.SelectedItem;
+                    _gender = selectedGender.Name;
                 }
 
             }
