@@ -221,9 +221,9 @@ namespace BaseXamarinApp.Views.FamilyMember
             {
                 valdiationMsgrelationship.IsVisible = false;
                 var item = relationship.Items[relationship.SelectedIndex];
-                var di = (RelationshipModel)relationship.SelectedItem;
+                var selectedRelationship = (RelationshipModel)relationship.SelectedItem;
                
-                _relation = di.Id;
+                _relation = selectedRelationship.Id;
             }
 
         }
@@ -240,8 +240,8 @@ namespace BaseXamarinApp.Views.FamilyMember
             {
                 valdiationMsgrelationship.IsVisible = false;
                 var item = contactrelationship.Items[contactrelationship.SelectedIndex];
-                var di = (RelationshipModel)contactrelationship.SelectedItem;
-                _emergencyrelation = di.Id;
+                var selectedRelationship = (RelationshipModel)contactrelationship.SelectedItem;
+                _emergencyrelation = selectedRelationship.Id;
             }
 
         }
@@ -251,8 +251,8 @@ namespace BaseXamarinApp.Views.FamilyMember
             if (gender.SelectedIndex != -1)
             {
                 var item = gender.Items[gender.SelectedIndex];
-                var di = (GenderModel)gender.SelectedItem;
-                _gender = di.Name;
+                var selectedGender = (GenderModel)gender.SelectedItem;
+                _gender = selectedGender.Name;
             }
 
         }
