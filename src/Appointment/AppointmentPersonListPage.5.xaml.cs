@@ -221,8 +221,8 @@ namespace BaseXamarinApp.Views.Appointment
                         // with. A parse failure throws into the catch below and stops the
                         // save.
                         int guestDOBYear = DateTime.ParseExact(guestdob.Text, "MM/dd/yyyy", CultureInfo.CurrentCulture).Year;
-                        int finanl = currentYear - guestDOBYear;
-                        if (finanl < 12)
+                        int guestAge = currentYear - guestDOBYear;
+                        if (guestAge < 12)
                         {
                             valdiationMsgguestdob.Text = "Cannot add minor person as guest.";
                             valdiationMsgguestdob.IsVisible = true;
@@ -297,8 +297,8 @@ namespace BaseXamarinApp.Views.Appointment
             {
                 // The bound item is the same reference held in myAdditionalPeopleList, because
                 // ItemsSource copies the list but not its items, so Remove matches by reference.
-                var _seditem = (AppointmentGuestPersonItemModel)((Label)sender).BindingContext;
-                myAdditionalPeopleList.Remove(_seditem);
+                var removedPerson = (AppointmentGuestPersonItemModel)((Label)sender).BindingContext;
+                myAdditionalPeopleList.Remove(removedPerson);
                 // When the last person is removed, the section is hidden and ItemsSource keeps its
                 // old copy, which is not visible.
                 if (myAdditionalPeopleList.Count > 0)
