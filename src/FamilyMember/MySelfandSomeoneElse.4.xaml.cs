@@ -450,9 +450,9 @@ namespace BaseXamarinApp.Views.FamilyMember
             try
             {
                 Label labelobj = (Label)sender;
-                AppointmentGuestPersonItemModel historyObj = (AppointmentGuestPersonItemModel)labelobj.BindingContext;
+                AppointmentGuestPersonItemModel removedPerson = (AppointmentGuestPersonItemModel)labelobj.BindingContext;
                 //Remove item
-                myAdditionalPeopleList.Remove(historyObj);
+                myAdditionalPeopleList.Remove(removedPerson);
                 //Update ListView with new
                 if (myAdditionalPeopleList.Count > 0)
                 {
