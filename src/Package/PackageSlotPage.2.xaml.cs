@@ -345,13 +345,13 @@ namespace BaseXamarinApp.Views.Package
                             // Only the text before "$" is used: the date plus the button's time
                             // text, which Convert.ToDateTime parses with the current culture.
                             var selectedslot = distinct[i].ToString().Split("$").ToList()[0].ToString();
-                            var slototime = Convert.ToDateTime(selectedslot);
+                            var slotDateTime = Convert.ToDateTime(selectedslot);
                             // The first slot starts the string and each later one is added on a
                             // new line. Each line carries the customer's time zone name in
                             // brackets.
                             slotTime = string.IsNullOrEmpty(slotTime)
-                                ? slototime.ToString("ddd, dd MMM yyyy hh:mm tt")+"  ("+ timeZoneName.ToString()+")"
-                                : slotTime + "\n" + slototime.ToString("ddd, dd MMM yyyy hh:mm tt")+"  (" + timeZoneName.ToString()+")";
+                                ? slotDateTime.ToString("ddd, dd MMM yyyy hh:mm tt")+"  ("+ timeZoneName.ToString()+")"
+                                : slotTime + "\n" + slotDateTime.ToString("ddd, dd MMM yyyy hh:mm tt")+"  (" + timeZoneName.ToString()+")";
                         }
 
                         await Navigation.PushAsync(new PackageQuantityPage(_packageItemModel));
