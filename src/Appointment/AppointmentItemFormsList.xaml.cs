@@ -93,7 +93,7 @@ namespace BaseXamarinApp.Views.Appointment
             if (e.SelectedItem == null)
                 return;
 
-            var cotent = (e.SelectedItem as FormsAgreementModel).WebViewUrl.ToString();
+            var formUrl = (e.SelectedItem as FormsAgreementModel).WebViewUrl.ToString();
 
             //Deselect Item
             ((ListView)sender).SelectedItem = null;
