@@ -152,14 +152,14 @@ namespace BaseXamarinApp.Views.Appointment
                 Application.Current.Resources.TryGetValue("SlotButtonTextColor", out slotButtonTextColor);
                 AppointmentSlotListLoader.IsRunning = true;
                 AppointmentSlotListLoader.IsVisible = true;
-                SelectedSlotsModel obj_spltslots = new SelectedSlotsModel();
+                SelectedSlotsModel selectedSlot = new SelectedSlotsModel();
                 // This is the key for this selection: "<startDate> , <button text>$<startDate> ,
                 // <slot name>". Deselecting relies on it: the selected list is searched with
                 // Contains on this key and the entry is removed by an exact match on it.
                 Slots = objAppointmentProviderSlotsListPage._startDate + " , " + button.Text.ToString() + "$" + objAppointmentProviderSlotsListPage._startDate + " , " + button.AutomationId.ToString();
-                obj_spltslots.SelectedDate = DateTime.Parse(objAppointmentProviderSlotsListPage._startDate);
-                obj_spltslots.SelectedSlot = button.Text.ToString();
-                obj_spltslots.SelectedDateSlot = Slots;
+                selectedSlot.SelectedDate = DateTime.Parse(objAppointmentProviderSlotsListPage._startDate);
+                selectedSlot.SelectedSlot = button.Text.ToString();
+                selectedSlot.SelectedDateSlot = Slots;
                 if (objAppointmentProviderSlotsListPage.CommonSlotModelAllList != null)
                 {
                     // AutomationId holds SlotName. It is used to copy the resource and ActualSlot
@@ -168,9 +168,9 @@ namespace BaseXamarinApp.Views.Appointment
                     CommonSlotModel commSlotModel = objAppointmentProviderSlotsListPage.CommonSlotModelAllList.Where(c => c.SlotName == selectedSlotName).FirstOrDefault();
                     if (commSlotModel != null)
                     {
-                        obj_spltslots.ResourceId = commSlotModel.ResourceId;
-                        obj_spltslots.ResourceName = commSlotModel.ResourceName;
-                        obj_spltslots.ActualSlot = commSlotModel.ActualSlot;
+                        selectedSlot.ResourceId = commSlotModel.ResourceId;
+                        selectedSlot.ResourceName = commSlotModel.ResourceName;
+                        selectedSlot.ActualSlot = commSlotModel.ActualSlot;
                     }
                 }
                 // Without multiple booking, every button goes back to default colours and the list
@@ -220,13 +220,13 @@ namespace BaseXamarinApp.Views.Appointment
                     button.TextColor = (Color)selectedSlotButtonTextColor;
                     button.BorderWidth = 1;
                     button.BorderColor = (Color)defaultOutlineColor;
-                    objAppointmentProviderSlotsListPage.objuserSelectedSlots.Add(obj_spltslots);
+                    objAppointmentProviderSlotsListPage.objuserSelectedSlots.Add(selectedSlot);
                 }
                 // The server check runs only when the service is not MultiTasking. The check sends
                 // the date and the slot's ActualSlot joined by a space.
                 if (!objAppointmentProviderSlotsListPage._selectedAppoinmentItemModel.MultiTasking)
                 {
-                    string body = "&customerId=" + objAppointmentProviderSlotsListPage._customerId + "&serviceId=" + objAppointmentProviderSlotsListPage._selectedAppoinmentItemModel.Id.ToString() + "&locationId=" + objAppointmentProviderSlotsListPage._locationId.ToString() + "&resourceId=" + obj_spltslots.ResourceId + "&customerTimezoneId=" + objAppointmentProviderSlotsListPage._timeZoneId + "&requestedSlot=" + objAppointmentProviderSlotsListPage._startDate + " " + obj_spltslots.ActualSlot.ToString();
+                    string body = "&customerId=" + objAppointmentProviderSlotsListPage._customerId + "&serviceId=" + objAppointmentProviderSlotsListPage._selectedAppoinmentItemModel.Id.ToString() + "&locationId=" + objAppointmentProviderSlotsListPage._locationId.ToString() + "&resourceId=" + selectedSlot.ResourceId + "&customerTimezoneId=" + objAppointmentProviderSlotsListPage._timeZoneId + "&requestedSlot=" + objAppointmentProviderSlotsListPage._startDate + " " + selectedSlot.ActualSlot.ToString();
                     string result = await objAppointmentProviderSlotsListPage._appointmentBusiness.CheckSelectedSlot(objAppointmentProviderSlotsListPage._username, objAppointmentProviderSlotsListPage._apiKey, body);
                     // An empty result counts as a pass. Any other text except "success", in any
                     // letter case, is shown as the warning.
