@@ -21,8 +21,8 @@ namespace BaseXamarinApp.Views.Appointment
                 slNext.IsVisible = true;
                 noRecordsMessage.IsVisible = false;
                 string Slots = "";
-                var dataData = sender as Button;
-                string selectedSlotName = dataData.AutomationId.ToString();
+                var slotButton = sender as Button;
+                string selectedSlotName = slotButton.AutomationId.ToString();
                 Application.Current.Resources.TryGetValue("SelectedSlotButtonBackgroundColor", out var SelectedSlotButtonBackgroundColor);
                 Application.Current.Resources.TryGetValue("SelectedSlotButtonTextColor", out var SelectedSlotButtonTextColor);
                 Application.Current.Resources.TryGetValue("DefaultOutlineColor", out var DefaultOutlineColor);
@@ -37,9 +37,9 @@ namespace BaseXamarinApp.Views.Appointment
                 // AutomationId. It is stored in both objSlots and _userSelectedSlots, so both
                 // lists must always be built from the same string for the toggle below to find an
                 // entry.
-                Slots = startDate.Selecteddatetime.Value.ToString("ddd, dd MMM yyyy") + " , " + dataData.Text.ToString() + "$" + startDate.Selecteddatetime.Value.ToString("ddd, dd MMM yyyy") + " , " + dataData.AutomationId.ToString();
+                Slots = startDate.Selecteddatetime.Value.ToString("ddd, dd MMM yyyy") + " , " + slotButton.Text.ToString() + "$" + startDate.Selecteddatetime.Value.ToString("ddd, dd MMM yyyy") + " , " + slotButton.AutomationId.ToString();
                 sel_slot.SelectedDate = startDate.Selecteddatetime.Value;
-                sel_slot.SelectedSlot = dataData.Text.ToString();
+                sel_slot.SelectedSlot = slotButton.Text.ToString();
                 sel_slot.SelectedDateSlot = Slots;
 
                 if (CommonSlotModelAllList != null)
@@ -83,10 +83,10 @@ namespace BaseXamarinApp.Views.Appointment
                 // the removal uses exact equality on the same key.
                 if (_userSelectedSlots != null && _userSelectedSlots.Count > 0 && _userSelectedSlots.Where(c => c.SelectedDateSlot.Contains(Slots)).Any())
                 {
-                    dataData.BackgroundColor = (Color)SlotButtonBackgroundColor;
-                    dataData.TextColor = (Color)SlotButtonTextColor;
-                    dataData.BorderWidth = 1;
-                    dataData.BorderColor = (Color)DefaultOutlineColor;
+                    slotButton.BackgroundColor = (Color)SlotButtonBackgroundColor;
+                    slotButton.TextColor = (Color)SlotButtonTextColor;
+                    slotButton.BorderWidth = 1;
+                    slotButton.BorderColor = (Color)DefaultOutlineColor;
                     var slot = _userSelectedSlots.Where(i => i.SelectedDateSlot == Slots).FirstOrDefault();
                     _userSelectedSlots.Remove(slot);
                     objSlots.Remove(Slots);
@@ -98,10 +98,10 @@ namespace BaseXamarinApp.Views.Appointment
                     if (_userSelectedSlots == null)
                         _userSelectedSlots = new List<SelectedSlotsModel>();
 
-                    dataData.BackgroundColor = (Color)SelectedSlotButtonBackgroundColor;
-                    dataData.TextColor = (Color)SelectedSlotButtonTextColor;
-                    dataData.BorderWidth = 1;
-                    dataData.BorderColor = (Color)DefaultOutlineColor;
+                    slotButton.BackgroundColor = (Color)SelectedSlotButtonBackgroundColor;
+                    slotButton.TextColor = (Color)SelectedSlotButtonTextColor;
+                    slotButton.BorderWidth = 1;
+                    slotButton.BorderColor = (Color)DefaultOutlineColor;
                     _userSelectedSlots.Add(sel_slot);
                     objSlots.Add(Slots);
                 }
