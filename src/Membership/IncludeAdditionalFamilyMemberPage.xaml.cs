@@ -245,7 +245,7 @@ namespace BaseXamarinApp.Views.Membership
             // the latest choice even if saving fails.
             _membershipItemModel.SelectedAdditionalPersonModel = _familyMembersModelList != null ? _familyMembersModelList.Where(w => w.IsSelected).ToList() : null;
             bool iscartsaved = false;
-            var _alrthead = string.Empty;
+            var cartMessage = string.Empty;
             CartModel _cart = new CartModel();
             if (_membershipItemModel != null && _membershipItemModel.Id > 0)
             {
@@ -290,7 +290,7 @@ namespace BaseXamarinApp.Views.Membership
                         _cart.IncludedmemberIds = includedmemberIds;
                         _cart.IncludedmemberNames = includedmemberNames;
                         var result = await _cartBusiness.SavetoCart(_username, _apiKey, _cart);
-                        _alrthead = result.message;
+                        cartMessage = result.message;
                         // Success is recognised only by the message text "CART ADDED", compared
                         // without regard to case or surrounding spaces. Any other message counts
                         // as failure.
@@ -317,7 +317,7 @@ namespace BaseXamarinApp.Views.Membership
                         _cart.IncludedmemberIds = "";
                         _cart.IncludedmemberNames = "";
                         var result = await _cartBusiness.SavetoCart(_username, _apiKey, _cart);
-                        _alrthead = result.message;
+                        cartMessage = result.message;
                         if (result.message.Trim().ToUpper() == "CART ADDED")
                         {
                             iscartsaved = true;
@@ -336,17 +336,17 @@ namespace BaseXamarinApp.Views.Membership
                         // popup call starts, without waiting for it.
                         Application.Current.Properties["IsCountDownTimerStart"] = "True";
                     }
-                    else if (_alrthead.ToUpper().Contains("DUPLICATE"))
+                    else if (cartMessage.ToUpper().Contains("DUPLICATE"))
                     {
                         AlertPopup _alertPopup = new AlertPopup("A", "Same record already there in cart for same membership.", false, 140, 100);
                         _alertPopup.Show();
                     }
-                    else if (_alrthead.ToUpper().Contains("PAYMENT"))
+                    else if (cartMessage.ToUpper().Contains("PAYMENT"))
                     {
                         AlertPopup _alertPopup = new AlertPopup("A", "You cannot have two different payment types (Full, Installment or Recurring) in the same cart for checkout.", false, 140, 100);
                         _alertPopup.Show();
                     }
-                    else if (_alrthead.ToUpper().Contains("GROUPON SERVICE ITEM CANNOT BE ADDED TO CART"))
+                    else if (cartMessage.ToUpper().Contains("GROUPON SERVICE ITEM CANNOT BE ADDED TO CART"))
                     {
                         AlertPopup _alertPopup = new AlertPopup("A", "Groupon Service item can't be added to cart.", false, 140, 100);
                         _alertPopup.Show();
