@@ -76,8 +76,8 @@ namespace BaseXamarinApp.Views.FamilyMember
                     {
                         if (AppointmentListPage.objAppointmentListPage != null && AppointmentListPage.objAppointmentListPage.displayPrice > 0)
                         {
-                            double dis = double.Parse(AppointmentListPage.objAppointmentListPage.serviceCost.ToString());
-                            cartModel.Price = dis;
+                            double serviceCost = double.Parse(AppointmentListPage.objAppointmentListPage.serviceCost.ToString());
+                            cartModel.Price = serviceCost;
                             // When both full payment and initial deposit are enabled, full payment
                             // wins. The deposit flag is set only when the deposit option alone is
                             // enabled; if neither is, the model default stays.
@@ -150,11 +150,11 @@ namespace BaseXamarinApp.Views.FamilyMember
                                 // Each selected slot is one string holding two date texts joined
                                 // by '$'. The first part becomes Slot and the second becomes
                                 // APISlotName, both reformatted as "MMM dd yyyy hh:mm tt". A
-                                // string without '$' throws at arrr[1].
-                                List<string> arrr = AppointmentProviderSlotsListPage.objAppointmentProviderSlotsListPage.objuserSelectedSlots[i].SelectedDateSlot.ToString().Split("$").ToList();
-                                DateTime dd = Convert.ToDateTime(arrr[0].ToString());
-                                cartModel.Slot = dd.ToString("MMM dd yyyy hh:mm tt");
-                                SlotNameInput = Convert.ToDateTime(arrr[1].ToString());
+                                // string without '$' throws at slotParts[1].
+                                List<string> slotParts = AppointmentProviderSlotsListPage.objAppointmentProviderSlotsListPage.objuserSelectedSlots[i].SelectedDateSlot.ToString().Split("$").ToList();
+                                DateTime slotStart = Convert.ToDateTime(slotParts[0].ToString());
+                                cartModel.Slot = slotStart.ToString("MMM dd yyyy hh:mm tt");
+                                SlotNameInput = Convert.ToDateTime(slotParts[1].ToString());
                                 cartModel.APISlotName = SlotNameInput.ToString("MMM dd yyyy hh:mm tt");
                                 cartModel.TimeZoneName = AppointmentProviderSlotsListPage.objAppointmentProviderSlotsListPage._timeZoneName;
                                 cartModel.ResourceId = AppointmentProviderSlotsListPage.objAppointmentProviderSlotsListPage.objuserSelectedSlots[i].ResourceId;
@@ -166,9 +166,9 @@ namespace BaseXamarinApp.Views.FamilyMember
                                     cartModel.AdditionalAppointments = myAdditionalPeopleList;
                                 }
 
-                                SaveCartResponseModel rep = await _cartBusiness.SavetoCart(Application.Current.Properties["CustomerName"].ToString(), Application.Current.Properties["apiKey"].ToString(), cartModel);
-                                msg = rep.message;
-                                if (rep.message.Trim().ToUpper() != "CART ADDED")
+                                SaveCartResponseModel cartResponse = await _cartBusiness.SavetoCart(Application.Current.Properties["CustomerName"].ToString(), Application.Current.Properties["apiKey"].ToString(), cartModel);
+                                msg = cartResponse.message;
+                                if (cartResponse.message.Trim().ToUpper() != "CART ADDED")
                                 {
                                     // The first refusal stops the remaining slots. Slots already
                                     // added stay in the cart, and isSuccess is set back to false.
@@ -190,20 +190,20 @@ namespace BaseXamarinApp.Views.FamilyMember
                             for (int i = 0; i < AppointmentSlotListNewPage.objAppointmentSlotListNewPage.distinct.Count; i++)
                             {
 
-                                List<string> arr = AppointmentSlotListNewPage.objAppointmentSlotListNewPage.distinct[i].ToString().Split("$").ToList();
-                                DateTime dd = Convert.ToDateTime(arr[0].ToString());
-                                cartModel.Slot = dd.ToString("MMM dd yyyy hh:mm tt");
-                                DateTime da = Convert.ToDateTime(arr[1].ToString());
-                                cartModel.APISlotName = da.ToString("MMM dd yyyy hh:mm tt");
+                                List<string> slotParts = AppointmentSlotListNewPage.objAppointmentSlotListNewPage.distinct[i].ToString().Split("$").ToList();
+                                DateTime slotStart = Convert.ToDateTime(slotParts[0].ToString());
+                                cartModel.Slot = slotStart.ToString("MMM dd yyyy hh:mm tt");
+                                DateTime apiSlot = Convert.ToDateTime(slotParts[1].ToString());
+                                cartModel.APISlotName = apiSlot.ToString("MMM dd yyyy hh:mm tt");
                                 cartModel.TimeZoneName = AppointmentSlotListNewPage.objAppointmentSlotListNewPage.timeZoneName;
                                 if (myAdditionalPeopleList != null && myAdditionalPeopleList.Count > 0)
                                 {
                                     cartModel.AdditionalAppointments = myAdditionalPeopleList;
                                 }
 
-                                SaveCartResponseModel rep = await _cartBusiness.SavetoCart(Application.Current.Properties["CustomerName"].ToString(), Application.Current.Properties["apiKey"].ToString(), cartModel);
-                                msg = rep.message;
-                                if (rep.message.Trim().ToUpper() != "CART ADDED")
+                                SaveCartResponseModel cartResponse = await _cartBusiness.SavetoCart(Application.Current.Properties["CustomerName"].ToString(), Application.Current.Properties["apiKey"].ToString(), cartModel);
+                                msg = cartResponse.message;
+                                if (cartResponse.message.Trim().ToUpper() != "CART ADDED")
                                 {
                                     isSuccess = false;
                                     break;
