@@ -240,13 +240,13 @@ namespace BaseXamarinApp.Views.Appointment
                     // earlier slot was added, isSuccess stays true.
                     for (int i = 0; i < AppointmentSlotListNewPage.objAppointmentSlotListNewPage.distinct.Count; i++)
                     {
-                        var ss = AppointmentSlotListNewPage.objAppointmentSlotListNewPage.distinct[i].ToString().Split("$").ToList();
+                        var slotParts = AppointmentSlotListNewPage.objAppointmentSlotListNewPage.distinct[i].ToString().Split("$").ToList();
 
-                        var date = Convert.ToDateTime(ss[0].ToString());
+                        var date = Convert.ToDateTime(slotParts[0].ToString());
                         obj.Slot = date.ToString("MMM dd yyyy hh:mm tt");
 
-                        var dated = Convert.ToDateTime(ss[1].ToString());
-                        obj.APISlotName = dated.ToString("MMM dd yyyy hh:mm tt");
+                        var apiSlot = Convert.ToDateTime(slotParts[1].ToString());
+                        obj.APISlotName = apiSlot.ToString("MMM dd yyyy hh:mm tt");
 
 
                         SaveCartResponseModel objSaveToCart = await _cartBusiness.SavetoCart(Application.Current.Properties["CustomerName"].ToString(), Application.Current.Properties["apiKey"].ToString(), obj);
@@ -347,11 +347,11 @@ namespace BaseXamarinApp.Views.Appointment
                     // service row, followed by its add-ons.
                     for (int i = 0; i < AppointmentSlotListNewPage.objAppointmentSlotListNewPage.distinct.Count; i++)
                     {
-                        var ss = AppointmentSlotListNewPage.objAppointmentSlotListNewPage.distinct[i].ToString().Split("$").ToList();
+                        var slotParts = AppointmentSlotListNewPage.objAppointmentSlotListNewPage.distinct[i].ToString().Split("$").ToList();
 
-                        var date = Convert.ToDateTime(ss[0].ToString());
+                        var date = Convert.ToDateTime(slotParts[0].ToString());
                         obj.Slot = date.ToString("MMM dd yyyy hh:mm tt");
-                        var SlotNameInput = Convert.ToDateTime(ss[1].ToString());
+                        var SlotNameInput = Convert.ToDateTime(slotParts[1].ToString());
                         obj.APISlotName = SlotNameInput.ToString("MMM dd yyyy hh:mm tt");
 
                         SaveCartResponseModel objSaveToCart = await _cartBusiness.SavetoCart(Application.Current.Properties["CustomerName"].ToString(), Application.Current.Properties["apiKey"].ToString(), obj);
