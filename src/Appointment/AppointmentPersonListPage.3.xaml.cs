@@ -311,16 +311,16 @@ namespace BaseXamarinApp.Views.Appointment
 
                                 // SelectedDateSlot holds two dates joined by "$". The part before
                                 // is the display slot and the part after is the API slot. A value
-                                // without "$" makes item[1] throw, and the outer catch swallows
+                                // without "$" makes slotParts[1] throw, and the outer catch swallows
                                 // it.
-                                var item = AppointmentProviderSlotsListPage.objAppointmentProviderSlotsListPage.objuserSelectedSlots[i].SelectedDateSlot.ToString().Split("$").ToList();
+                                var slotParts = AppointmentProviderSlotsListPage.objAppointmentProviderSlotsListPage.objuserSelectedSlots[i].SelectedDateSlot.ToString().Split("$").ToList();
 
                                 // Convert.ToDateTime parses with the current culture, so the
                                 // stored slot text has to match the device's date format.
-                                var sd = Convert.ToDateTime(item[0].ToString());
+                                var sd = Convert.ToDateTime(slotParts[0].ToString());
 
                                 cartSummaryModel.Slot = sd.ToString("MMM dd yyyy hh:mm tt");
-                                var sdApi = Convert.ToDateTime(item[1].ToString());
+                                var sdApi = Convert.ToDateTime(slotParts[1].ToString());
 
                                 cartSummaryModel.APISlotName = sdApi.ToString("MMM dd yyyy hh:mm tt");
                                 cartSummaryModel.TimeZoneName = AppointmentProviderSlotsListPage.objAppointmentProviderSlotsListPage._timeZoneName;
@@ -479,12 +479,12 @@ namespace BaseXamarinApp.Views.Appointment
                             for (var i = 0; i < AppointmentSlotListNewPage.objAppointmentSlotListNewPage.distinct.Count; i++)
                             {
 
-                                var item = AppointmentSlotListNewPage.objAppointmentSlotListNewPage.distinct[i].ToString().Split("$").ToList();
+                                var slotParts = AppointmentSlotListNewPage.objAppointmentSlotListNewPage.distinct[i].ToString().Split("$").ToList();
 
-                                var sd = Convert.ToDateTime(item[0].ToString());
+                                var sd = Convert.ToDateTime(slotParts[0].ToString());
 
                                 cartSummaryModel.Slot = sd.ToString("MMM dd yyyy hh:mm tt");
-                                var sdApi = Convert.ToDateTime(item[1].ToString());
+                                var sdApi = Convert.ToDateTime(slotParts[1].ToString());
 
                                 cartSummaryModel.APISlotName = sdApi.ToString("MMM dd yyyy hh:mm tt");
                                 cartSummaryModel.TimeZoneName = AppointmentSlotListNewPage.objAppointmentSlotListNewPage.timeZoneName;
