@@ -300,12 +300,12 @@ namespace BaseXamarinApp.Views.Appointment
                                 // the first becomes the shown slot and the second the slot name
                                 // sent to the API. Both are written back in the "MMM dd yyyy hh:mm
                                 // tt" form, for example "Mar 05 2024 02:30 PM".
-                                List<string> arraylist = AppointmentProviderSlotsListPage.objAppointmentProviderSlotsListPage.objuserSelectedSlots[i].SelectedDateSlot.ToString().Split("$").ToList();
+                                List<string> slotParts = AppointmentProviderSlotsListPage.objAppointmentProviderSlotsListPage.objuserSelectedSlots[i].SelectedDateSlot.ToString().Split("$").ToList();
 
-                                SlotNameInput = Convert.ToDateTime(arraylist[0].ToString());
+                                SlotNameInput = Convert.ToDateTime(slotParts[0].ToString());
                                 _cartModel.Slot = SlotNameInput.ToString("MMM dd yyyy hh:mm tt");
 
-                                SlotNameInput = Convert.ToDateTime(arraylist[1].ToString());
+                                SlotNameInput = Convert.ToDateTime(slotParts[1].ToString());
                                 _cartModel.APISlotName = SlotNameInput.ToString("MMM dd yyyy hh:mm tt");
                                 _cartModel.TimeZoneName = AppointmentProviderSlotsListPage.objAppointmentProviderSlotsListPage._timeZoneName;
 
@@ -340,12 +340,12 @@ namespace BaseXamarinApp.Views.Appointment
                             // on the slot page, and the resource was already set before the loop.
                             for (int i = 0; i < AppointmentSlotListNewPage.objAppointmentSlotListNewPage.distinct.Count; i++)
                             {
-                                List<string> arraylist = AppointmentSlotListNewPage.objAppointmentSlotListNewPage.distinct[i].ToString().Split("$").ToList();
+                                List<string> slotParts = AppointmentSlotListNewPage.objAppointmentSlotListNewPage.distinct[i].ToString().Split("$").ToList();
 
-                                DateTime slotStart = Convert.ToDateTime(arraylist[0].ToString());
+                                DateTime slotStart = Convert.ToDateTime(slotParts[0].ToString());
                                 _cartModel.Slot = slotStart.ToString("MMM dd yyyy hh:mm tt");
 
-                                DateTime apiSlot = Convert.ToDateTime(arraylist[1].ToString());
+                                DateTime apiSlot = Convert.ToDateTime(slotParts[1].ToString());
                                 _cartModel.APISlotName = apiSlot.ToString("MMM dd yyyy hh:mm tt");
                                 _cartModel.TimeZoneName = AppointmentSlotListNewPage.objAppointmentSlotListNewPage.timeZoneName;
 
