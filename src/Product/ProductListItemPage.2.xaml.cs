@@ -12,13 +12,13 @@ namespace BaseXamarinApp.Views.Product
     public partial class ProductListItemPage : ContentPage
     {
         /// <summary>
-        /// Shows custom row icount (1 to 5), sets its title when one is given and rebuilds its
+        /// Shows custom row optionGroup (1 to 5), sets its title when one is given and rebuilds its
         /// buttons from _morecustomList. Values outside 1 to 5 change no row and add no buttons.
         /// </summary>
-        public void GetMoreCustomList(int icount, string title)
+        public void GetMoreCustomList(int optionGroup, string title)
         {
 
-            if (icount == 1)
+            if (optionGroup == 1)
             {
                 
                 if (!string.IsNullOrEmpty(title))
@@ -30,7 +30,7 @@ namespace BaseXamarinApp.Views.Product
                 custom1Layout.Children.Clear();
             }
 
-            else if (icount == 2)
+            else if (optionGroup == 2)
             {
                 if (!string.IsNullOrEmpty(title))
                 {
@@ -40,7 +40,7 @@ namespace BaseXamarinApp.Views.Product
                 custom2Layout.Children.Clear();
             }
 
-            else if (icount == 3)
+            else if (optionGroup == 3)
             {
                 if (!string.IsNullOrEmpty(title))
                 {
@@ -49,7 +49,7 @@ namespace BaseXamarinApp.Views.Product
                 custom3Row.IsVisible = true;
                 custom3Layout.Children.Clear();
             }
-            else if (icount == 4)
+            else if (optionGroup == 4)
             {
                 if (!string.IsNullOrEmpty(title))
                 {
@@ -58,7 +58,7 @@ namespace BaseXamarinApp.Views.Product
                 custom4Row.IsVisible = true;
                 custom4Layout.Children.Clear();
             }
-            else if (icount == 5)
+            else if (optionGroup == 5)
             {
                 if (!string.IsNullOrEmpty(title))
                 {
@@ -68,7 +68,7 @@ namespace BaseXamarinApp.Views.Product
                 custom5Layout.Children.Clear();
             }
             
-            if (_morecustomList != null && icount <= 5)
+            if (_morecustomList != null && optionGroup <= 5)
             {
                 
                 foreach (var c in _morecustomList)
@@ -112,31 +112,31 @@ namespace BaseXamarinApp.Views.Product
                     };
 
                     // Only row 1 attaches a click handler here.
-                    if (icount == 1)
+                    if (optionGroup == 1)
                     {
                         btn.Clicked += this.buttonSelectCustom1_Clicked;
                         custom1Layout.Children.Add(btn);
                         
                     }
 
-                    if (icount == 2)
+                    if (optionGroup == 2)
                     {
                         
                         custom2Layout.Children.Add(btn);
                     }
 
-                    if (icount == 3)
+                    if (optionGroup == 3)
                     {
                         
                         custom3Layout.Children.Add(btn);
                     }
 
-                    if (icount == 4)
+                    if (optionGroup == 4)
                     {
                         custom4Layout.Children.Add(btn);
                     }
 
-                    if (icount == 5)
+                    if (optionGroup == 5)
                     {
                         custom5Layout.Children.Add(btn);
                     }
@@ -404,8 +404,8 @@ namespace BaseXamarinApp.Views.Product
             }
             else
             {
-                ProductInventoryModel pim = new ProductInventoryModel() { ProductId = _productItemModel.Id, requestType = "getInventoryByOption", apiUsername = _username, apiKey = _apiKey, customerId = _customerId, providerId = _providerId, Options = inventoryCheckOptionModelList };
-                var inventoryStockModel = await _productBusiness.GetInventoryByOption(pim);
+                ProductInventoryModel inventoryRequest = new ProductInventoryModel() { ProductId = _productItemModel.Id, requestType = "getInventoryByOption", apiUsername = _username, apiKey = _apiKey, customerId = _customerId, providerId = _providerId, Options = inventoryCheckOptionModelList };
+                var inventoryStockModel = await _productBusiness.GetInventoryByOption(inventoryRequest);
                 // Stock counts only apply when the product manages inventory; otherwise the
                 // quantity stays -1 (unlimited) but the inventory id is still kept for the cart
                 // line.
