@@ -212,11 +212,11 @@ namespace BaseXamarinApp.Views.Notification
                                     CustomerChatHistoryList.ItemsSource = ChatsGrouped;
                                     Device.BeginInvokeOnMainThread(async () =>
                                     {
-                                        var ended = CustomerChatHistoryList.ItemsSource.Cast<object>().LastOrDefault();
+                                        var lastGroup = CustomerChatHistoryList.ItemsSource.Cast<object>().LastOrDefault();
                                         var gt = ChatsGrouped.LastOrDefault();
                                         // Auto-scroll only happens once there are more than 6
                                         // messages. Shorter histories fit without it.
-                                        if (ended != null && _chatDataModelList.Count() > 6)
+                                        if (lastGroup != null && _chatDataModelList.Count() > 6)
                                         {
                                             if (ChatsGrouped.Count > 0)
                                             {
