@@ -15,10 +15,10 @@ namespace BaseXamarinApp.Views.MyAccount
         public FormSubmitPage(object form)
         {
             InitializeComponent();
-            var formulario = form.ToString();
+            var formUrl = form.ToString();
             // String assignment relies on the implicit string-to-UrlWebViewSource conversion; form
             // must be non-null or ToString throws.
-            wvUrl.Source = formulario;
+            wvUrl.Source = formUrl;
         }
 
         protected async override void OnAppearing()
