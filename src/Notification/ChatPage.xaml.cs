@@ -55,11 +55,11 @@ namespace BaseXamarinApp.Views.Notification
 
         /// <summary>
         /// Builds the chat page for one receiver and queues loading its history on the main thread.
-        /// onlinestatus2 set to "OFFLINE" switches the page into leave-a-message mode.
+        /// onlineStatus set to "OFFLINE" switches the page into leave-a-message mode.
         /// </summary>
-        public ChatPage(IChatBusiness chatBusiness, ChatContactListModel chatContactListModel = null, string receiverId = null, string onlinestatus2 = null)
+        public ChatPage(IChatBusiness chatBusiness, ChatContactListModel chatContactListModel = null, string receiverId = null, string onlineStatus = null)
         {
-            onlinestatus = onlinestatus2;
+            onlinestatus = onlineStatus;
             if (onlinestatus == null)
             {
                 onlinestatus = string.Empty;
