@@ -5,7 +5,7 @@ namespace BaseXamarinApp.Views.Membership
 {
     public partial class MembershipItemPage : ContentPage
     {
-        private sealed partial class ob
+        private sealed partial class FeeCellTemplate
         {
             /// <summary>
             /// Builds one list row per item, a fixed 40-unit row with title, plan and price

@@ -25,7 +25,7 @@ namespace BaseXamarinApp.Views.Membership
         public MembershipItemPage(ICartBusiness cartBusiness, IMembershipBusiness membershipBusiness, MembershipItemModel membershipItemModel)
         {
             InitializeComponent();
-            MembershipFeeList.ItemTemplate = new DataTemplate(new ob().LoadDataTemplate);
+            MembershipFeeList.ItemTemplate = new DataTemplate(new FeeCellTemplate().LoadDataTemplate);
 
             // These application properties must already exist. The dictionary indexer throws if a
             // key is missing, which aborts page construction.
