@@ -249,7 +249,7 @@ namespace BaseXamarinApp.Views.MyAccount
             FormsNotesList.SeparatorVisibility = SeparatorVisibility.None;
             FormsNotesList.IsPullToRefreshEnabled = true;
             FormsNotesList.Refreshing += Handle_Refreshing;
-            var itemTemplateLoader = new ij();
+            var itemTemplateLoader = new FormNoteCellTemplate();
             var itemTemplate = new DataTemplate(itemTemplateLoader.LoadDataTemplate);
             itemTemplateLoader.parentValues = new object[] { itemTemplate, FormsNotesList, mainStack, contentGrid, rootLayout, this };
             itemTemplateLoader.root = this;

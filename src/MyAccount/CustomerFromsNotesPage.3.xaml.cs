@@ -2,7 +2,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 namespace BaseXamarinApp.Views.MyAccount {
 	public partial class CustomerFromsNotesPage : ContentPage {
-		private sealed partial class ij {
+		private sealed partial class FormNoteCellTemplate {
 			internal object[] parentValues;
 			internal CustomerFromsNotesPage root;
 
