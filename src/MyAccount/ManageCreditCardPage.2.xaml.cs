@@ -169,7 +169,7 @@ namespace BaseXamarinApp.Views.MyAccount
                 VerticalOptions = LayoutOptions.FillAndExpand
             };
             Cardslist.ItemSelected += Cardslist_ItemSelected;
-            Cardslist.ItemTemplate = new DataTemplate(new kh { root = this }.LoadDataTemplate);
+            Cardslist.ItemTemplate = new DataTemplate(new SavedCardCellTemplate { root = this }.LoadDataTemplate);
             stkSavedCards.Children.Add(Cardslist);
             scrollContent.Children.Add(stkSavedCards);
 

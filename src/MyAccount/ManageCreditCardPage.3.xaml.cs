@@ -6,7 +6,7 @@ using Xamarin.Forms.Internals;
 namespace BaseXamarinApp.Views.MyAccount {
 
     public partial class ManageCreditCardPage : ContentPage {
-        private sealed partial class kh {
+        private sealed partial class SavedCardCellTemplate {
             internal ManageCreditCardPage root;
 
             /// <summary>
