@@ -5,7 +5,7 @@ namespace BaseXamarinApp.Views.Notification
 
     public partial class ReceiveNotificationPage : ContentPage
     {
-        private sealed partial class hn
+        private sealed partial class EmailNotificationCellTemplate
         {
             /// <summary>
             /// Builds one list row as a ViewCell and returns it typed as object, so every call

@@ -194,7 +194,7 @@ namespace BaseXamarinApp.Views.Notification
             };
             EmailNotificationList.ItemSelected += EmailNotificationList_ItemSelected;
             EmailNotificationList.SeparatorVisibility = SeparatorVisibility.None;
-            EmailNotificationList.ItemTemplate = new DataTemplate(new hn().LoadDataTemplate);
+            EmailNotificationList.ItemTemplate = new DataTemplate(new EmailNotificationCellTemplate().LoadDataTemplate);
             slEmailNotification.Children.Add(EmailNotificationList);
 
             // Paging bar
