@@ -125,7 +125,7 @@ namespace BaseXamarinApp.Views.Package
             };
             PackageList.ItemSelected += PackageList_ItemSelected;
             PackageList.Refreshing += Handle_Refreshing;
-            PackageList.GroupHeaderTemplate = LoadDataTemplate();
+            PackageList.GroupHeaderTemplate = LoadGroupHeaderTemplate();
             PackageList.ItemTemplate = new DataTemplate(new PackageItemTemplate { root = this }.LoadDataTemplate);
             contentStack.Children.Add(PackageList);
 

@@ -13,7 +13,7 @@ namespace BaseXamarinApp.Views.Package
 {
     public partial class PackageListPage : ContentPage
     {
-        DataTemplate LoadDataTemplate()
+        DataTemplate LoadGroupHeaderTemplate()
         {
             // The factory runs once per group header row, so each row gets its own views and its
             // own tap recognizer rather than sharing one instance.
