@@ -79,7 +79,7 @@ namespace BaseXamarinApp.Views
             {
                 HasUnevenRows = true,
                 IsGroupingEnabled = true,
-                GroupHeaderTemplate = LoadDataTemplate(),
+                GroupHeaderTemplate = LoadGroupHeaderTemplate(),
                 ItemTemplate = new DataTemplate(() =>
                 {
                     var itemName = new Label { FontAttributes = FontAttributes.Bold };

@@ -12,7 +12,7 @@ namespace BaseXamarinApp.Views
         /// Builds the header cell for each cart group; the factory runs once per cell created, so
         /// every header gets its own views and tap handler.
         /// </summary>
-        DataTemplate LoadDataTemplate() => new DataTemplate(() =>
+        DataTemplate LoadGroupHeaderTemplate() => new DataTemplate(() =>
         {
             Frame cellFrame = new Frame();
             StackLayout mainCategories = new StackLayout();
