@@ -159,21 +159,21 @@ namespace BaseXamarinApp.Views.MyAccount
         {
             var keyword = (sender as SearchBar).Text;
 
-            BindFilterResultstoAppointmentList(keyword);
+            BindFilterResultstoAccountSummaryList(keyword);
         }
 
         private void SearchBar_SearchButtonPressed(object sender, EventArgs e)
         {
             var keyword = (sender as SearchBar).Text;
 
-            BindFilterResultstoAppointmentList(keyword);
+            BindFilterResultstoAccountSummaryList(keyword);
 
         }
 
 
 
 
-        private void BindFilterResultstoAppointmentList(string searchText = "")
+        private void BindFilterResultstoAccountSummaryList(string searchText = "")
         {
             try
             {
