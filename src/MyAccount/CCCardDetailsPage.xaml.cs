@@ -73,16 +73,16 @@ namespace BaseXamarinApp.Views.MyAccount
         private void SearchBar_TextChanged(object sender, TextChangedEventArgs e)
         {
             var searchText = ((SearchBar)sender).Text;
-            BindFilterResultstoAppointmentList(searchText);
+            BindFilterResultstoCardList(searchText);
         }
 
         private void SearchBar_SearchButtonPressed(object sender, EventArgs e)
         {
             var searchText = ((SearchBar)sender).Text;
-            BindFilterResultstoAppointmentList(searchText);
+            BindFilterResultstoCardList(searchText);
         }
 
-        private void BindFilterResultstoAppointmentList(string searchText = "")
+        private void BindFilterResultstoCardList(string searchText = "")
         {
             List<CCCardDetailsModel> popularList = new List<CCCardDetailsModel>();
             try
