@@ -84,7 +84,7 @@ namespace BaseXamarinApp.Views.MyAccount
         private void SearchBar_TextChanged(object sender, TextChangedEventArgs e)
         {
             string searchText = ((SearchBar)sender).Text;
-            BindFilterResultstoAppointmentList(searchText);
+            BindFilterResultstoOutstandingPaymentList(searchText);
         }
 
         /// <summary>
@@ -93,14 +93,14 @@ namespace BaseXamarinApp.Views.MyAccount
         private void SearchBar_SearchButtonPressed(object sender, EventArgs e)
         {
             string searchText = ((SearchBar)sender).Text;
-            BindFilterResultstoAppointmentList(searchText);
+            BindFilterResultstoOutstandingPaymentList(searchText);
         }
 
         /// <summary>
         /// This method is used to bind the outstanding payments filtered by invoice number to the list based on search text.
         /// </summary>
         /// <param name="searchText">The search text.</param>
-        private void BindFilterResultstoAppointmentList(string searchText = "")
+        private void BindFilterResultstoOutstandingPaymentList(string searchText = "")
         {
             try
             {
