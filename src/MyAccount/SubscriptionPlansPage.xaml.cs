@@ -78,13 +78,13 @@ namespace BaseXamarinApp.Views.MyAccount
         private void SearchBar_TextChanged(object sender, TextChangedEventArgs e)
         {
             string filterString = ((SearchBar)sender).Text;
-            BindFilterResultstoAppointmentList(filterString);
+            BindFilterResultstoSubscriptionPlanList(filterString);
         }
 
         private void SearchBar_SearchButtonPressed(object sender, EventArgs e)
         {
             string filterString = ((SearchBar)sender).Text;
-            BindFilterResultstoAppointmentList(filterString);
+            BindFilterResultstoSubscriptionPlanList(filterString);
         }
         #endregion
 
@@ -93,7 +93,7 @@ namespace BaseXamarinApp.Views.MyAccount
         /// This method filters the subscription plans by the search text
         /// </summary>
         /// <param name="searchText"></param>
-        private void BindFilterResultstoAppointmentList(string searchText = "")
+        private void BindFilterResultstoSubscriptionPlanList(string searchText = "")
         {
             try
             {
