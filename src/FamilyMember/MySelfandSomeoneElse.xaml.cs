@@ -201,7 +201,7 @@ namespace BaseXamarinApp.Views.FamilyMember
             try
             {
                 string searchString = ((SearchBar)sender).Text;
-                BindFilterResultstoAppointmentList(searchString);
+                BindFilterResultstoPersonList(searchString);
             }
             catch (Exception ex)
             {
@@ -209,7 +209,7 @@ namespace BaseXamarinApp.Views.FamilyMember
             }
         }
 
-        private void BindFilterResultstoAppointmentList(string searchText = "")
+        private void BindFilterResultstoPersonList(string searchText = "")
         {
             try
             {
@@ -252,7 +252,7 @@ namespace BaseXamarinApp.Views.FamilyMember
                 // Every text change reloads the full member list from the service before
                 // filtering. This also discards any IsSelected state that was set locally.
                 _familyMembersModels = (await _familyMembersBusiness.GetFamilyMembersList(_username, _apiKey, "&customerId=" + _customerId)).ToList();
-                BindFilterResultstoAppointmentList(searchText);
+                BindFilterResultstoPersonList(searchText);
                 AppointmentPersonListLoader.IsRunning = false;
                 AppointmentPersonListLoader.IsVisible = false;
             }
