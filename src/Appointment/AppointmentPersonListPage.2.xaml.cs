@@ -17,7 +17,7 @@ namespace BaseXamarinApp.Views.Appointment
         /// Bind Results to Appoinment List
         /// </summary>
         /// <param name="searchText"></param>
-        private void BindFilterResultstoAppointmentList(string searchText = "")
+        private void BindFilterResultstoPersonList(string searchText = "")
         {
             try
             {
@@ -75,7 +75,7 @@ namespace BaseXamarinApp.Views.Appointment
                 this.AppointmentPersonListLoader.IsVisible = true;
                 // The loader is turned off in the finally block below once the reload ends.
                 _appointmentPersonItemModelList = (await _appointmentBusiness.GetFamilyMembersList(_username, _apiKey, "&customerId=" + _customerId)).ToList();
-                BindFilterResultstoAppointmentList(searchText);
+                BindFilterResultstoPersonList(searchText);
             }
             catch (Exception exception)
             {

@@ -564,7 +564,7 @@ namespace BaseXamarinApp.Views.Appointment
             {
                 string query = ((SearchBar)sender).Text;
 
-                BindFilterResultstoAppointmentList(query);
+                BindFilterResultstoPersonList(query);
 
                
             }
