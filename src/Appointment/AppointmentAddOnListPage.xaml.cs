@@ -501,13 +501,13 @@ namespace BaseXamarinApp.Views.Appointment
         void SearchBar_SearchButtonPressed(object sender, EventArgs e)
         {
             string searchText = ((SearchBar)sender).Text;
-            BindFilterResultstoAppointmentList(searchText);
+            BindFilterResultstoAddOnList(searchText);
         }
 
         private void SearchBar_TextChanged(object sender, TextChangedEventArgs e)
         {
             string searchText = ((SearchBar)sender).Text;
-            BindFilterResultstoAppointmentList(searchText);
+            BindFilterResultstoAddOnList(searchText);
         }
 
         /// <summary>
@@ -515,7 +515,7 @@ namespace BaseXamarinApp.Views.Appointment
         /// full list again. If an item has a null AddonName, an exception is thrown, it is caught,
         /// and the current list stays as it is.
         /// </summary>
-        private void BindFilterResultstoAppointmentList(string searchText = "")
+        private void BindFilterResultstoAddOnList(string searchText = "")
         {
             try
             {
