@@ -113,14 +113,14 @@ namespace BaseXamarinApp.Views.Appointment
         private void SearchBar_SearchButtonPressed(object sender, EventArgs e)
         {
             string searchText = ((SearchBar)sender).Text;
-            BindFilterResultstoAppointmentList(searchText);
+            BindFilterResultstoLocationList(searchText);
         }
 
         /// <summary>
         /// An empty or null search text restores the full server list; otherwise matching is a
         /// case-insensitive substring test on Name, e.g. "main" matches "Main Street Clinic".
         /// </summary>
-        private void BindFilterResultstoAppointmentList(string searchText = "")
+        private void BindFilterResultstoLocationList(string searchText = "")
         {
             try
             {
@@ -165,7 +165,7 @@ namespace BaseXamarinApp.Views.Appointment
         private void SearchBar_TextChanged(object sender, TextChangedEventArgs e)
         {
             string searchText = ((SearchBar)sender).Text;
-            BindFilterResultstoAppointmentList(searchText);
+            BindFilterResultstoLocationList(searchText);
         }
 
 
