@@ -229,9 +229,9 @@ namespace BaseXamarinApp.Views.Appointment
         private void SearchBar_SearchButtonPressed(object sender, EventArgs e)
         {
             var keyword = ((SearchBar)sender).Text;
-            BindFilterResultstoAppointmentList(keyword);
+            BindFilterResultstoProviderList(keyword);
         }
-        private void BindFilterResultstoAppointmentList(string searchText = "")
+        private void BindFilterResultstoProviderList(string searchText = "")
         {
             try
             {
@@ -274,7 +274,7 @@ namespace BaseXamarinApp.Views.Appointment
         private void SearchBar_TextChanged(object sender, TextChangedEventArgs e)
         {
             var keyword = ((SearchBar)sender).Text;
-            BindFilterResultstoAppointmentList(keyword);
+            BindFilterResultstoProviderList(keyword);
         }
 
         private void Button_Clicked(object sender, EventArgs e)
