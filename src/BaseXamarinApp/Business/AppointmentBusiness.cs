@@ -17,27 +17,27 @@ namespace BaseXamarinApp.Business
         /// The third argument is forwarded unchanged. The page callers build it as a query-string
         /// fragment, not a bare id.
         /// </summary>
-        public async Task<IEnumerable<AppointmentItemModel>> GetAppointmentCategoryList(string customername, string apikey, string categoryId)
+        public async Task<IEnumerable<AppointmentItemModel>> GetAppointmentCategoryList(string customername, string apikey, string queryParameter)
         {
             var getAppointmentCategoryList = RestCommonService.Current.RetrieveCategoryListAppointment(
-                   customername, apikey, categoryId);
+                   customername, apikey, queryParameter);
             return getAppointmentCategoryList;
         }
 
-        public async Task<IEnumerable<AppointmentItemModel>> GetAppointmentServiceList(string customername, string apikey, string serviceId)
+        public async Task<IEnumerable<AppointmentItemModel>> GetAppointmentServiceList(string customername, string apikey, string queryParameter)
         {
             var getAppointmentServiceList = RestCommonService.Current.RetrieveAppointmentServiceList(
-                   customername, apikey, serviceId);
+                   customername, apikey, queryParameter);
             return getAppointmentServiceList;
         }
 
         /// <summary>
         /// The provider page passes a fragment here such as "&amp;serviceId=5&amp;locationId=2".
         /// </summary>
-        public async Task<IEnumerable<AppointmentProviderItemModel>> GetAppointmentProviderList(string customername, string apikey, string serviceId)
+        public async Task<IEnumerable<AppointmentProviderItemModel>> GetAppointmentProviderList(string customername, string apikey, string queryParameter)
         {
             var getAppointmentProviderList = RestCommonService.Current.RetrieveAppointmentProviderList(
-                   customername, apikey, serviceId);
+                   customername, apikey, queryParameter);
             return getAppointmentProviderList;
         }
 
@@ -46,20 +46,20 @@ namespace BaseXamarinApp.Business
         /// The provider page passes "&amp;serviceId=5" here. An empty result makes the caller skip
         /// the add-on page.
         /// </summary>
-        public async Task<IEnumerable<AppointmentAddOnItemModel>> GetAppointmentAddOnList(string customername, string apikey, string serviceId)
+        public async Task<IEnumerable<AppointmentAddOnItemModel>> GetAppointmentAddOnList(string customername, string apikey, string queryParameter)
         {
             var getAppointmentAddOnList = RestCommonService.Current.RetrieveAppointmentAddOnList(
-                   customername, apikey, serviceId);
+                   customername, apikey, queryParameter);
             return getAppointmentAddOnList;
         }
 
         /// <summary>
-        /// Forwards the purchase-number argument as given. This layer adds no checks or defaults.
+        /// Forwards the query fragment as given. This layer adds no checks or defaults.
         /// </summary>
-        public async Task<IEnumerable<AppointmentSlotItemModel>> GetAppointmentSlotList(string customername, string apikey, string pURNumber)
+        public async Task<IEnumerable<AppointmentSlotItemModel>> GetAppointmentSlotList(string customername, string apikey, string queryParameter)
         {
             var getAppointmentSlotList = RestCommonService.Current.RetrieveAppointmentSlotList(
-                   customername, apikey, pURNumber);
+                   customername, apikey, queryParameter);
             return getAppointmentSlotList;
         }
 
@@ -94,31 +94,31 @@ namespace BaseXamarinApp.Business
         /// <summary>
         /// The customer's appointments are keyed by device id rather than by a user account.
         /// </summary>
-        public async Task<IEnumerable<CustomerAppointmentItemModel>> GetCustomerAppointments(string customername, string apikey, string devicedid)
+        public async Task<IEnumerable<CustomerAppointmentItemModel>> GetCustomerAppointments(string customername, string apikey, string queryParameter)
         {
             var getCustomerAppointments = RestCommonService.Current.RetrieveCustomerAppointments(
-                   customername, apikey, devicedid);
+                   customername, apikey, queryParameter);
             return getCustomerAppointments;
         }
 
-        public async Task<IEnumerable<HistoryAppointmentsItemModel>> GetHistoryAppointments(string customername, string apikey, string devicedid)
+        public async Task<IEnumerable<HistoryAppointmentsItemModel>> GetHistoryAppointments(string customername, string apikey, string queryParameter)
         {
             var getHistoryAppointments = RestCommonService.Current.RetrieveHistoryAppointments(
-                   customername, apikey, devicedid);
+                   customername, apikey, queryParameter);
             return getHistoryAppointments;
         }
 
-        public async Task<IEnumerable<UpcomingAppointmentsItemModel>> GetUpcomingAppointments(string customername, string apikey, string devicedid)
+        public async Task<IEnumerable<UpcomingAppointmentsItemModel>> GetUpcomingAppointments(string customername, string apikey, string queryParameter)
         {
             var getUpcomingAppointments = RestCommonService.Current.RetrieveUpcomingAppointments(
-                   customername, apikey, devicedid);
+                   customername, apikey, queryParameter);
             return getUpcomingAppointments;
         }
 
-        public async Task<IEnumerable<CustomerAppointmentPurchaseItemModel>> GetCustomerAppointmentPurchaseHistory(string customername, string apikey, string devicedid)
+        public async Task<IEnumerable<CustomerAppointmentPurchaseItemModel>> GetCustomerAppointmentPurchaseHistory(string customername, string apikey, string queryParameter)
         {
             var getCustomerAppointmentPurchaseHistory = RestCommonService.Current.RetrieveCustomerAppointmentsPurchaseHistory(
-                   customername, apikey, devicedid);
+                   customername, apikey, queryParameter);
             return getCustomerAppointmentPurchaseHistory;
         }
 

@@ -66,29 +66,29 @@ namespace BaseXamarinApp.Business.Common
         /// <summary>
         /// The third argument is the caller's query fragment, as for every read here.
         /// </summary>
-        public IEnumerable<AppointmentItemModel> RetrieveCategoryListAppointment(string customername, string apikey, string categoryId)
+        public IEnumerable<AppointmentItemModel> RetrieveCategoryListAppointment(string customername, string apikey, string queryParameter)
         {
-            return Read<IEnumerable<AppointmentItemModel>>("getAppointmentCategoryList", customername, apikey, categoryId);
+            return Read<IEnumerable<AppointmentItemModel>>("getAppointmentCategoryList", customername, apikey, queryParameter);
         }
 
-        public IEnumerable<AppointmentItemModel> RetrieveAppointmentServiceList(string customername, string apikey, string serviceId)
+        public IEnumerable<AppointmentItemModel> RetrieveAppointmentServiceList(string customername, string apikey, string queryParameter)
         {
-            return Read<IEnumerable<AppointmentItemModel>>("getAppointmentServiceList", customername, apikey, serviceId);
+            return Read<IEnumerable<AppointmentItemModel>>("getAppointmentServiceList", customername, apikey, queryParameter);
         }
 
-        public IEnumerable<AppointmentProviderItemModel> RetrieveAppointmentProviderList(string customername, string apikey, string serviceId)
+        public IEnumerable<AppointmentProviderItemModel> RetrieveAppointmentProviderList(string customername, string apikey, string queryParameter)
         {
-            return Read<IEnumerable<AppointmentProviderItemModel>>("getAppointmentProviderList", customername, apikey, serviceId);
+            return Read<IEnumerable<AppointmentProviderItemModel>>("getAppointmentProviderList", customername, apikey, queryParameter);
         }
 
-        public IEnumerable<AppointmentAddOnItemModel> RetrieveAppointmentAddOnList(string customername, string apikey, string serviceId)
+        public IEnumerable<AppointmentAddOnItemModel> RetrieveAppointmentAddOnList(string customername, string apikey, string queryParameter)
         {
-            return Read<IEnumerable<AppointmentAddOnItemModel>>("getAppointmentAddOnList", customername, apikey, serviceId);
+            return Read<IEnumerable<AppointmentAddOnItemModel>>("getAppointmentAddOnList", customername, apikey, queryParameter);
         }
 
-        public IEnumerable<AppointmentSlotItemModel> RetrieveAppointmentSlotList(string customername, string apikey, string pURNumber)
+        public IEnumerable<AppointmentSlotItemModel> RetrieveAppointmentSlotList(string customername, string apikey, string queryParameter)
         {
-            return Read<IEnumerable<AppointmentSlotItemModel>>("getAppointmentSlotList", customername, apikey, pURNumber);
+            return Read<IEnumerable<AppointmentSlotItemModel>>("getAppointmentSlotList", customername, apikey, queryParameter);
         }
 
         public IEnumerable<ScheduleAppointmentItemModel> ScheduleAppointmentPOST(string customername, string apikey, string locationId, string serviceId, string providerId, string timeZoneId, string timeZoneName, string appointmentDate,
@@ -142,24 +142,24 @@ namespace BaseXamarinApp.Business.Common
             });
         }
 
-        public IEnumerable<CustomerAppointmentItemModel> RetrieveCustomerAppointments(string customername, string apikey, string devicedid)
+        public IEnumerable<CustomerAppointmentItemModel> RetrieveCustomerAppointments(string customername, string apikey, string queryParameter)
         {
-            return Read<IEnumerable<CustomerAppointmentItemModel>>("getCustomerAppointments", customername, apikey, devicedid);
+            return Read<IEnumerable<CustomerAppointmentItemModel>>("getCustomerAppointments", customername, apikey, queryParameter);
         }
 
-        public IEnumerable<HistoryAppointmentsItemModel> RetrieveHistoryAppointments(string customername, string apikey, string devicedid)
+        public IEnumerable<HistoryAppointmentsItemModel> RetrieveHistoryAppointments(string customername, string apikey, string queryParameter)
         {
-            return Read<IEnumerable<HistoryAppointmentsItemModel>>("getHistoryAppointments", customername, apikey, devicedid);
+            return Read<IEnumerable<HistoryAppointmentsItemModel>>("getHistoryAppointments", customername, apikey, queryParameter);
         }
 
-        public IEnumerable<UpcomingAppointmentsItemModel> RetrieveUpcomingAppointments(string customername, string apikey, string devicedid)
+        public IEnumerable<UpcomingAppointmentsItemModel> RetrieveUpcomingAppointments(string customername, string apikey, string queryParameter)
         {
-            return Read<IEnumerable<UpcomingAppointmentsItemModel>>("getUpcomingAppointments", customername, apikey, devicedid);
+            return Read<IEnumerable<UpcomingAppointmentsItemModel>>("getUpcomingAppointments", customername, apikey, queryParameter);
         }
 
-        public IEnumerable<CustomerAppointmentPurchaseItemModel> RetrieveCustomerAppointmentsPurchaseHistory(string customername, string apikey, string devicedid)
+        public IEnumerable<CustomerAppointmentPurchaseItemModel> RetrieveCustomerAppointmentsPurchaseHistory(string customername, string apikey, string queryParameter)
         {
-            return Read<IEnumerable<CustomerAppointmentPurchaseItemModel>>("getCustomerAppointmentPurchaseHistory", customername, apikey, devicedid);
+            return Read<IEnumerable<CustomerAppointmentPurchaseItemModel>>("getCustomerAppointmentPurchaseHistory", customername, apikey, queryParameter);
         }
 
         public IEnumerable<MaximumallowedpersonsModel> RetrieveMaxAllowedPersonsList(string customername, string apikey, string queryParameter)
