@@ -208,7 +208,7 @@ namespace BaseXamarinApp.Views.Appointment
 
 
                     objCartModel.AdvanceBooking = _selectedAppoinmentItemModel.AdvanceBooking;
-                    objCartModel.AdvanceBookingFee = (double)_selectedAppoinmentItemModel.AdvanceBookingFee;
+                    objCartModel.AdvanceBookingFee = _selectedAppoinmentItemModel.AdvanceBookingFee;
 
                     if (_selectedAppoinmentItemModel.NoSlotSelection)
                     {

@@ -211,7 +211,7 @@ namespace BaseXamarinApp.Views.Appointment
                     _cartModel.AdditionalPersonBeNamed = _selectedAppoinmentItemModel.AdditionalPersonBeNamed;
                     _cartModel.AdditionalPersonmaxallow = _maxallowSelected;
                     _cartModel.AdvanceBooking = _selectedAppoinmentItemModel.AdvanceBooking;
-                    _cartModel.AdvanceBookingFee = (double)_selectedAppoinmentItemModel.AdvanceBookingFee;
+                    _cartModel.AdvanceBookingFee = _selectedAppoinmentItemModel.AdvanceBookingFee;
                     _cartModel.AdditionalPersonFromOnline = _selectedAppoinmentItemModel.AdditionalPersonFromOnline;
 
                     // With no slot selection the whole purchase is saved as one entry, and its

@@ -78,7 +78,7 @@ namespace BaseXamarinApp.Views.Appointment
                     cartSummaryModel.AdditionalPersonBeNamed = _selectedAppoinmentItemModel.AdditionalPersonBeNamed;
                     cartSummaryModel.AdditionalPersonmaxallow = _maxallowSelected;
                     cartSummaryModel.AdvanceBooking = _selectedAppoinmentItemModel.AdvanceBooking;
-                    cartSummaryModel.AdvanceBookingFee = (double)_selectedAppoinmentItemModel.AdvanceBookingFee;
+                    cartSummaryModel.AdvanceBookingFee = _selectedAppoinmentItemModel.AdvanceBookingFee;
                     cartSummaryModel.AdditionalPersonFromOnline = _selectedAppoinmentItemModel.AdditionalPersonFromOnline;
                     // With no slot selection, a single cart entry is posted with Quantity taken
                     // from _appointmentsPurchase. Otherwise one entry is posted per selected slot,

@@ -68,7 +68,7 @@ namespace BaseXamarinApp.Views.Appointment
                     objCartModel.AdditionalPersonmaxallow = int.Parse(_maxallowSelected != null ? _maxallowSelected : "0");
                     objCartModel.AdditionalPersonFromOnline = _selectedAppoinmentItemModel.AdditionalPersonFromOnline;
                     objCartModel.AdvanceBooking = _selectedAppoinmentItemModel.AdvanceBooking;
-                    objCartModel.AdvanceBookingFee = (double)_selectedAppoinmentItemModel.AdvanceBookingFee;
+                    objCartModel.AdvanceBookingFee = _selectedAppoinmentItemModel.AdvanceBookingFee;
                     if (_selectedAppoinmentItemModel.NoSlotSelection)
                     {
                         if (AppointmentListPage.objAppointmentListPage != null)

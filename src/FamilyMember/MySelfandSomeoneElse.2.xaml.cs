@@ -68,7 +68,7 @@ namespace BaseXamarinApp.Views.FamilyMember
                     cartModel.AdditionalPersonBeNamed = _selectedAppoinmentItemModel.AdditionalPersonBeNamed;
                     cartModel.AdditionalPersonmaxallow = _maxallowSelected;
                     cartModel.AdvanceBooking = _selectedAppoinmentItemModel.AdvanceBooking;
-                    cartModel.AdvanceBookingFee = (double)_selectedAppoinmentItemModel.AdvanceBookingFee;
+                    cartModel.AdvanceBookingFee = _selectedAppoinmentItemModel.AdvanceBookingFee;
                     cartModel.AdditionalPersonFromOnline = _selectedAppoinmentItemModel.AdditionalPersonFromOnline;
                     // With no slot selection, a single request carries the purchase count as
                     // Quantity. Otherwise one request is sent per slot, each with Quantity 1.

@@ -68,7 +68,7 @@ namespace BaseXamarinApp.Views.FamilyMember
                     cartModel.AdditionalPersonBeNamed = _selectedAppoinmentItemModel.AdditionalPersonBeNamed;
                     cartModel.AdditionalPersonmaxallow = _maxallowSelected;
                     cartModel.AdvanceBooking = _selectedAppoinmentItemModel.AdvanceBooking;
-                    cartModel.AdvanceBookingFee = (double)_selectedAppoinmentItemModel.AdvanceBookingFee;
+                    cartModel.AdvanceBookingFee = _selectedAppoinmentItemModel.AdvanceBookingFee;
                     cartModel.AdditionalPersonFromOnline = _selectedAppoinmentItemModel.AdditionalPersonFromOnline;
                     // This branch adds one entry with a chosen quantity and no time slot. The else
                     // branch adds one entry for each selected slot.

@@ -43,7 +43,7 @@ namespace BaseXamarinApp.Views.Login
 
             if (Application.Current.Properties.ContainsKey("backgroundImageSource"))
             {
-                bgImage.Source = (string)Application.Current.Properties["backgroundImageSource"].ToString();
+                bgImage.Source = Application.Current.Properties["backgroundImageSource"].ToString();
             }
 
             pinOne.TextChanged += PinOne_TextChanged;

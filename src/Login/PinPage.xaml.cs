@@ -217,8 +217,8 @@ namespace BaseXamarinApp.Views.Login
                 {
                     model1.deviceId = Application.Current.Properties["IOSId"].ToString();
                 }
-                model1.customerId = (string)Application.Current.Properties["customerId"].ToString();
-                model1.providerId = (string)Application.Current.Properties["ProviderId"].ToString();
+                model1.customerId = Application.Current.Properties["customerId"].ToString();
+                model1.providerId = Application.Current.Properties["ProviderId"].ToString();
                 model1.apiUsername = username == null ? "" : username;
                 model1.apiKey = apiKey == null ? "" : apiKey;
 
@@ -241,7 +241,7 @@ namespace BaseXamarinApp.Views.Login
             try
             {
             var customerId = Application.Current.Properties["customerId"].ToString();
-            var providerId = (string)Application.Current.Properties["ProviderId"].ToString();
+            var providerId = Application.Current.Properties["ProviderId"].ToString();
             // An exception or a null result here ends in the catch below.
             IEnumerable<NotificationListModel> notifications = await _loginBusiness.GetNotificationList(Application.Current.Properties["CustomerName"].ToString(), Application.Current.Properties["apiKey"].ToString(), "&customerId=" + customerId);
             if (notifications.Count() > 0)

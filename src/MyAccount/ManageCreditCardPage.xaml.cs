@@ -67,7 +67,7 @@ namespace BaseXamarinApp.Views.MyAccount
       if (this._paymentCardList.Count<CardDetailsModel>() > 0)
       {
         // Each card row is given 140 units plus a margin of 5, so three cards request 425.
-        this.Cardslist.HeightRequest = (double) (140 * this._paymentCardList.Count + 5);
+        this.Cardslist.HeightRequest = 140 * this._paymentCardList.Count + 5;
         this.savedCardLabel.IsVisible = true;
         this.stkSavedCards.IsVisible = true;
       }

@@ -350,7 +350,7 @@ namespace BaseXamarinApp.Views.Notification
                 using (var ms = new MemoryStream())
                 {
                     oStreamReader.CopyTo(ms);
-                    _imageStream = (byte[])ms.ToArray();
+                    _imageStream = ms.ToArray();
                 }
                 return memoryStreamInput;
             });
