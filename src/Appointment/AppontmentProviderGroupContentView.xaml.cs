@@ -182,9 +182,7 @@ namespace BaseXamarinApp.Views.Appointment
                         // The FlexLayout children are the slot buttons that bindCollection adds.
                         foreach (Button btn in slotlayout.Children)
                         {
-                            var testView = (View)btn;
-                            var myGroup = testView.GetType();
-                            if (myGroup == typeof(Button))
+                            if (btn.GetType() == typeof(Button))
                             {
                                 btn.BackgroundColor = (Color)slotButtonBackgroundColor;
                                 btn.TextColor = (Color)slotButtonTextColor;
