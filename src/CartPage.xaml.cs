@@ -392,7 +392,7 @@ namespace BaseXamarinApp.Views
                 // An exact zero total, including one produced by the clamp above, turns checkout
                 // into a free confirmation. It also disables every credit and coupon button,
                 // because nothing is left to pay.
-                if (_totalCartAmount == Convert.ToDouble(0.00))
+                if (_totalCartAmount == 0)
                 {
                     btnProceedPay.Text = "CONFIRM BOOKING";
                     // This overrides any earlier class or payment-option decision. A zero total

@@ -111,7 +111,7 @@ namespace BaseXamarinApp.Views
             // A zero or negative count shows no popup.
             if (cartCount > 0)
             {
-                PopUp.CartInfoDisplayPopup cartInfoDisplayPopup = new PopUp.CartInfoDisplayPopup(Application.Current.Properties["CustomerFullName"].ToString().ToString(), cartCount.ToString(), cartModel);
+                PopUp.CartInfoDisplayPopup cartInfoDisplayPopup = new PopUp.CartInfoDisplayPopup(Application.Current.Properties["CustomerFullName"].ToString(), cartCount.ToString(), cartModel);
 
                 // The popup reports back through this event; only a true result opens the cart
                 // page.

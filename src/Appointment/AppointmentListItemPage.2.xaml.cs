@@ -63,7 +63,7 @@ namespace BaseXamarinApp.Views.Appointment
                 // This character is a glyph code, and it only draws as an icon when the font
                 // family set below is applied.
                 locationIcon.Text = "\xE94B";
-                locationIcon.FontSize = Convert.ToDouble("24");
+                locationIcon.FontSize = 24;
                 locationIcon.SetDynamicResource(Label.FontFamilyProperty, "Fonticomoon");
                 locationIcon.SetDynamicResource(Label.TextColorProperty, "PageThemePrimaryButonTextColor");
                 // A fixed width keeps the text column starting at the same x in every row.
