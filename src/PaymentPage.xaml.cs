@@ -267,7 +267,7 @@ namespace BaseXamarinApp.Views
 
                         // A single-digit month is left-padded, so "7" becomes "07". The payment
                         // request and the save request build the month the same way.
-                        cardDetailsModel.ExpiryMonth = _month.ToString().Length == 1 ? "0" + _month.ToString() : _month.ToString();
+                        cardDetailsModel.ExpiryMonth = _month.Length == 1 ? "0" + _month : _month;
                         cardDetailsModel.ExpiryYear = _year.ToString();
                         cardDetailsModel.CVV = txtCvv.Text.ToString();
                         cardDetailsModel.Gateway = _paymentgateway.ToString();
@@ -587,7 +587,7 @@ namespace BaseXamarinApp.Views
                         gateway = _paymentgateway.ToString(),
                         cardnumber = _cardNumber,
                         expiryYear = _year.ToString(),
-                        expiryMonth = _month.ToString().Length == 1 ? "0" + _month.ToString() : _month.ToString(),
+                        expiryMonth = _month.Length == 1 ? "0" + _month : _month,
                         cvv = txtCvv.Text.ToString(),
                         cardholdername = txtCardName.Text.ToString(),
                         SaveCard = _saveCard

@@ -199,8 +199,8 @@ namespace BaseXamarinApp.Views.Login
                 DeviceInformationModel model1 = new DeviceInformationModel();
                 model1.requestType = "setCustomerAppLoggedInInfo";
                 model1.deviceName = deviceName.ToString();
-                model1.deviceType = deviceType.ToString();
-                model1.platform = platform.ToString();
+                model1.deviceType = deviceType;
+                model1.platform = platform;
                 model1.deviceVersion = versionString.ToString();
                 // appVersion carries the version the app was first installed at, not the current
                 // version. It becomes an empty string only before any version has been tracked.

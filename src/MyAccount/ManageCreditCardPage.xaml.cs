@@ -108,12 +108,12 @@ namespace BaseXamarinApp.Views.MyAccount
     {
       // Only a five-character "MM/YY" value is parsed; anything else leaves _month and _year at
       // their previous values.
-      if (!string.IsNullOrEmpty(this.txtExpiration.Text) && this.txtExpiration.Text.ToString().Trim().Length == 5)
+      if (!string.IsNullOrEmpty(this.txtExpiration.Text) && this.txtExpiration.Text.Trim().Length == 5)
       {
-        string[] strArray = this.txtExpiration.Text.ToString().Split("/");
+        string[] strArray = this.txtExpiration.Text.Split("/");
         if (strArray.Length != 2 || !int.TryParse(strArray[0], NumberStyles.None, CultureInfo.InvariantCulture, out int parsedMonth) || !int.TryParse(strArray[1], NumberStyles.None, CultureInfo.InvariantCulture, out int parsedYear))
           return;
-        this._month = strArray[0].ToString();
+        this._month = strArray[0];
         // A two-digit year such as "27" is widened through the current calendar's two-digit-year
         // window, giving 2027 under the usual settings.
         this._year = CultureInfo.CurrentCulture.Calendar.ToFourDigitYear(parsedYear);
@@ -145,7 +145,7 @@ namespace BaseXamarinApp.Views.MyAccount
 
     private void TxtExpiration_TextChanged(object sender, TextChangedEventArgs e)
     {
-      if (string.IsNullOrEmpty(this.txtExpiration.Text) || this.txtExpiration.Text.ToString().Trim().Length != 5)
+      if (string.IsNullOrEmpty(this.txtExpiration.Text) || this.txtExpiration.Text.Trim().Length != 5)
         return;
       this.txtCvv.Focus();
     }

@@ -341,7 +341,7 @@ namespace BaseXamarinApp.Views.MyAccount
                     string result = await _myAccountBusiness.CancelAppointment(_username, _apiKey, cancelurl);
                     // Only the exact reply "success" counts as cancelled. Any other reply is
                     // ignored without a message.
-                    if (!string.IsNullOrEmpty(result) && result.ToString() == "success")
+                    if (!string.IsNullOrEmpty(result) && result == "success")
                     {
                         isSucess = true;
                     }

@@ -78,7 +78,7 @@ namespace BaseXamarinApp.Views.MyAccount
 
             // The customer filter is passed as a ready-made query fragment, beginning with
             // "&customerId=".
-            var response = await _myAccountBusiness.GetCustomerPreferenceDetails(_username.ToString(), _apiKey.ToString(), "&customerId=" + _customerId);
+            var response = await _myAccountBusiness.GetCustomerPreferenceDetails(_username, _apiKey, "&customerId=" + _customerId);
             _customerPreferenceDetails = response;
 
             appointementEmailRemainder.IsToggled = response.EmailAppointmentReminder;

@@ -54,7 +54,7 @@ namespace BaseXamarinApp.Views.PopUp
                 valdiationMsg.IsVisible = string.IsNullOrEmpty(fpMsg) ? false : true;
                 // The submit button stays disabled only when the reply, lower-cased, matches this
                 // exact sentence; any other server text leaves it enabled for another try.
-                btnSubmit.IsEnabled = (fpMsg?.ToString().ToLower() == "please check your email for your new password") ? false : true;
+                btnSubmit.IsEnabled = (fpMsg?.ToLower() == "please check your email for your new password") ? false : true;
                 object colorObject;
                 // If the resource is missing, colorObject stays null and the cast below throws,
                 // but only on the success path.
