@@ -242,10 +242,10 @@ namespace BaseXamarinApp.Views.Appointment
                     {
                         var slotParts = AppointmentSlotListNewPage.objAppointmentSlotListNewPage.distinct[i].ToString().Split("$").ToList();
 
-                        var date = Convert.ToDateTime(slotParts[0].ToString());
+                        var date = Convert.ToDateTime(slotParts[0]);
                         obj.Slot = date.ToString("MMM dd yyyy hh:mm tt");
 
-                        var apiSlot = Convert.ToDateTime(slotParts[1].ToString());
+                        var apiSlot = Convert.ToDateTime(slotParts[1]);
                         obj.APISlotName = apiSlot.ToString("MMM dd yyyy hh:mm tt");
 
 
@@ -349,9 +349,9 @@ namespace BaseXamarinApp.Views.Appointment
                     {
                         var slotParts = AppointmentSlotListNewPage.objAppointmentSlotListNewPage.distinct[i].ToString().Split("$").ToList();
 
-                        var date = Convert.ToDateTime(slotParts[0].ToString());
+                        var date = Convert.ToDateTime(slotParts[0]);
                         obj.Slot = date.ToString("MMM dd yyyy hh:mm tt");
-                        var SlotNameInput = Convert.ToDateTime(slotParts[1].ToString());
+                        var SlotNameInput = Convert.ToDateTime(slotParts[1]);
                         obj.APISlotName = SlotNameInput.ToString("MMM dd yyyy hh:mm tt");
 
                         SaveCartResponseModel objSaveToCart = await _cartBusiness.SavetoCart(Application.Current.Properties["CustomerName"].ToString(), Application.Current.Properties["apiKey"].ToString(), obj);

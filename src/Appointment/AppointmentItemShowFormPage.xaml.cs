@@ -425,12 +425,12 @@ namespace BaseXamarinApp.Views.Appointment
                                 // and a string without "$" makes index 1 throw, which lands in the
                                 // outer catch.
                                 var resultFromDistinct = AppointmentProviderSlotsListPage.objAppointmentProviderSlotsListPage.objuserSelectedSlots[i].SelectedDateSlot.ToString().Split("$").ToList();
-                                DateTime dt = Convert.ToDateTime(resultFromDistinct[0].ToString());
+                                DateTime dt = Convert.ToDateTime(resultFromDistinct[0]);
                                 // The "MMM dd yyyy hh:mm tt" format gives an abbreviated month, a
                                 // zero-padded day, a four-digit year, and a 12-hour time with an
                                 // AM or PM marker.
                                 cartModel.Slot = dt.ToString("MMM dd yyyy hh:mm tt");
-                                DateTime slotName = Convert.ToDateTime(resultFromDistinct[1].ToString());
+                                DateTime slotName = Convert.ToDateTime(resultFromDistinct[1]);
                                 cartModel.APISlotName = slotName.ToString("MMM dd yyyy hh:mm tt");
                                 cartModel.TimeZoneName = AppointmentProviderSlotsListPage.objAppointmentProviderSlotsListPage._timeZoneName;
                                 cartModel.ResourceId = AppointmentProviderSlotsListPage.objAppointmentProviderSlotsListPage.objuserSelectedSlots[i].ResourceId;
@@ -463,9 +463,9 @@ namespace BaseXamarinApp.Views.Appointment
                             {
 
                                 var resultFromDistinct = AppointmentSlotListNewPage.objAppointmentSlotListNewPage.distinct[i].ToString().Split("$").ToList();
-                                DateTime dt = Convert.ToDateTime(resultFromDistinct[0].ToString());
+                                DateTime dt = Convert.ToDateTime(resultFromDistinct[0]);
                                 cartModel.Slot = dt.ToString("MMM dd yyyy hh:mm tt");
-                                DateTime slotName = Convert.ToDateTime(resultFromDistinct[1].ToString());
+                                DateTime slotName = Convert.ToDateTime(resultFromDistinct[1]);
                                 cartModel.APISlotName = slotName.ToString("MMM dd yyyy hh:mm tt");
                                 cartModel.TimeZoneName = AppointmentSlotListNewPage.objAppointmentSlotListNewPage.timeZoneName;
                                 if (_myAdditionalPeopleList != null && _myAdditionalPeopleList.Count > 0)
@@ -796,13 +796,13 @@ namespace BaseXamarinApp.Views.Appointment
                             for (int i = 0; i <= AppointmentProviderSlotsListPage.objAppointmentProviderSlotsListPage.objuserSelectedSlots.Count - 1; i++)
                             {
                                 var resultFromDistinct = AppointmentProviderSlotsListPage.objAppointmentProviderSlotsListPage.objuserSelectedSlots[i].SelectedDateSlot.ToString().Split("$").ToList();
-                                DateTime dt = Convert.ToDateTime(resultFromDistinct[0].ToString());
+                                DateTime dt = Convert.ToDateTime(resultFromDistinct[0]);
                                 cartModel.Slot = dt.ToString("MMM dd yyyy hh:mm tt");
                                 // In the package path, SlotNameInput keeps the API slot time of
                                 // the slot that was just added. The add-ons created inside this
                                 // iteration use it as their Slot, so each add-on follows its own
                                 // parent slot.
-                                SlotNameInput = Convert.ToDateTime(resultFromDistinct[1].ToString());
+                                SlotNameInput = Convert.ToDateTime(resultFromDistinct[1]);
                                 cartModel.APISlotName = SlotNameInput.ToString("MMM dd yyyy hh:mm tt");
                                 cartModel.TimeZoneName = AppointmentProviderSlotsListPage.objAppointmentProviderSlotsListPage._timeZoneName;
                                 cartModel.ResourceId = AppointmentProviderSlotsListPage.objAppointmentProviderSlotsListPage.objuserSelectedSlots[i].ResourceId;
@@ -947,9 +947,9 @@ namespace BaseXamarinApp.Views.Appointment
                             for (int i = 0; i <= AppointmentSlotListNewPage.objAppointmentSlotListNewPage.distinct.Count - 1; i++)
                             {
                                 var resultFromDistinct = AppointmentSlotListNewPage.objAppointmentSlotListNewPage.distinct[i].ToString().Split("$").ToList();
-                                DateTime dt = Convert.ToDateTime(resultFromDistinct[0].ToString());
+                                DateTime dt = Convert.ToDateTime(resultFromDistinct[0]);
                                 cartModel.Slot = dt.ToString("MMM dd yyyy hh:mm tt");
-                                SlotNameInput = Convert.ToDateTime(resultFromDistinct[1].ToString());
+                                SlotNameInput = Convert.ToDateTime(resultFromDistinct[1]);
                                 cartModel.APISlotName = SlotNameInput.ToString("MMM dd yyyy hh:mm tt");
                                 cartModel.TimeZoneName = AppointmentSlotListNewPage.objAppointmentSlotListNewPage.timeZoneName;
                                 if (_myAdditionalPeopleList != null && _myAdditionalPeopleList.Count > 0)

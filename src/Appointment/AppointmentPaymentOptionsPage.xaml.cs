@@ -477,12 +477,12 @@ namespace BaseXamarinApp.Views.Appointment
                                 // Convert.ToDateTime uses the current culture, so both parts must
                                 // parse in that culture. Both are then written as "MMM dd yyyy
                                 // hh:mm tt", for example "Mar 05 2024 02:30 PM".
-                                var date = Convert.ToDateTime(slot[0].ToString());
+                                var date = Convert.ToDateTime(slot[0]);
                                 objCartModel.Slot = date.ToString("MMM dd yyyy hh:mm tt");
                                 // The part after the "$" separator is the slot time. It is kept in
                                 // the SlotNameInput field so that the add-on entries saved after
                                 // this slot carry the same time in their Slot value.
-                                SlotNameInput = Convert.ToDateTime(slot[1].ToString());
+                                SlotNameInput = Convert.ToDateTime(slot[1]);
                                 objCartModel.APISlotName = SlotNameInput.ToString("MMM dd yyyy hh:mm tt");
                                 objCartModel.TimeZoneName = AppointmentProviderSlotsListPage.objAppointmentProviderSlotsListPage._timeZoneName;
                                 // Resource id and name are taken from each selected slot, so one
@@ -632,9 +632,9 @@ namespace BaseXamarinApp.Views.Appointment
                             for (int slotsNames = 0; slotsNames < AppointmentSlotListNewPage.objAppointmentSlotListNewPage.distinct.Count; slotsNames++)
                             {
                                 var slot = AppointmentSlotListNewPage.objAppointmentSlotListNewPage.distinct[slotsNames].ToString().Split("$").ToList();
-                                var date = Convert.ToDateTime(slot[0].ToString());
+                                var date = Convert.ToDateTime(slot[0]);
                                 objCartModel.Slot = date.ToString("MMM dd yyyy hh:mm tt");
-                                SlotNameInput = Convert.ToDateTime(slot[1].ToString());
+                                SlotNameInput = Convert.ToDateTime(slot[1]);
                                 objCartModel.APISlotName = SlotNameInput.ToString("MMM dd yyyy hh:mm tt");
                                 objCartModel.TimeZoneName = AppointmentSlotListNewPage.objAppointmentSlotListNewPage.timeZoneName;
                                 if (_myAdditionalPeopleList != null && _myAdditionalPeopleList.Count > 0)

@@ -302,10 +302,10 @@ namespace BaseXamarinApp.Views.Appointment
                                 // tt" form, for example "Mar 05 2024 02:30 PM".
                                 List<string> slotParts = AppointmentProviderSlotsListPage.objAppointmentProviderSlotsListPage.objuserSelectedSlots[i].SelectedDateSlot.ToString().Split("$").ToList();
 
-                                SlotNameInput = Convert.ToDateTime(slotParts[0].ToString());
+                                SlotNameInput = Convert.ToDateTime(slotParts[0]);
                                 _cartModel.Slot = SlotNameInput.ToString("MMM dd yyyy hh:mm tt");
 
-                                SlotNameInput = Convert.ToDateTime(slotParts[1].ToString());
+                                SlotNameInput = Convert.ToDateTime(slotParts[1]);
                                 _cartModel.APISlotName = SlotNameInput.ToString("MMM dd yyyy hh:mm tt");
                                 _cartModel.TimeZoneName = AppointmentProviderSlotsListPage.objAppointmentProviderSlotsListPage._timeZoneName;
 
@@ -342,10 +342,10 @@ namespace BaseXamarinApp.Views.Appointment
                             {
                                 List<string> slotParts = AppointmentSlotListNewPage.objAppointmentSlotListNewPage.distinct[i].ToString().Split("$").ToList();
 
-                                DateTime slotStart = Convert.ToDateTime(slotParts[0].ToString());
+                                DateTime slotStart = Convert.ToDateTime(slotParts[0]);
                                 _cartModel.Slot = slotStart.ToString("MMM dd yyyy hh:mm tt");
 
-                                DateTime apiSlot = Convert.ToDateTime(slotParts[1].ToString());
+                                DateTime apiSlot = Convert.ToDateTime(slotParts[1]);
                                 _cartModel.APISlotName = apiSlot.ToString("MMM dd yyyy hh:mm tt");
                                 _cartModel.TimeZoneName = AppointmentSlotListNewPage.objAppointmentSlotListNewPage.timeZoneName;
 

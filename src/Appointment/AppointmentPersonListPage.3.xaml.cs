@@ -317,10 +317,10 @@ namespace BaseXamarinApp.Views.Appointment
 
                                 // Convert.ToDateTime parses with the current culture, so the
                                 // stored slot text has to match the device's date format.
-                                var sd = Convert.ToDateTime(slotParts[0].ToString());
+                                var sd = Convert.ToDateTime(slotParts[0]);
 
                                 cartSummaryModel.Slot = sd.ToString("MMM dd yyyy hh:mm tt");
-                                var sdApi = Convert.ToDateTime(slotParts[1].ToString());
+                                var sdApi = Convert.ToDateTime(slotParts[1]);
 
                                 cartSummaryModel.APISlotName = sdApi.ToString("MMM dd yyyy hh:mm tt");
                                 cartSummaryModel.TimeZoneName = AppointmentProviderSlotsListPage.objAppointmentProviderSlotsListPage._timeZoneName;
@@ -481,10 +481,10 @@ namespace BaseXamarinApp.Views.Appointment
 
                                 var slotParts = AppointmentSlotListNewPage.objAppointmentSlotListNewPage.distinct[i].ToString().Split("$").ToList();
 
-                                var sd = Convert.ToDateTime(slotParts[0].ToString());
+                                var sd = Convert.ToDateTime(slotParts[0]);
 
                                 cartSummaryModel.Slot = sd.ToString("MMM dd yyyy hh:mm tt");
-                                var sdApi = Convert.ToDateTime(slotParts[1].ToString());
+                                var sdApi = Convert.ToDateTime(slotParts[1]);
 
                                 cartSummaryModel.APISlotName = sdApi.ToString("MMM dd yyyy hh:mm tt");
                                 cartSummaryModel.TimeZoneName = AppointmentSlotListNewPage.objAppointmentSlotListNewPage.timeZoneName;

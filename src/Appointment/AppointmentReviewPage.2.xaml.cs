@@ -250,12 +250,12 @@ namespace BaseXamarinApp.Views.Appointment
                                 // it becomes APISlotName; a string without "$" makes list[1] throw
                                 // and the catch below ends the whole save silently.
                                 List<string> list = AppointmentProviderSlotsListPage.objAppointmentProviderSlotsListPage.objuserSelectedSlots[i].SelectedDateSlot.ToString().Split("$").ToList<string>();
-                                var slotName = Convert.ToDateTime(list[0].ToString());
+                                var slotName = Convert.ToDateTime(list[0]);
                                 objCartModel.Slot = slotName.ToString("MMM dd yyyy hh:mm tt");
                                 // SlotNameInput is a field, so each pass overwrites it; after the
                                 // loop it holds the second part of the last slot, and the add-on
                                 // rows saved later take their Slot from that value.
-                                SlotNameInput = Convert.ToDateTime(list[1].ToString());
+                                SlotNameInput = Convert.ToDateTime(list[1]);
                                 objCartModel.APISlotName = SlotNameInput.ToString("MMM dd yyyy hh:mm tt"); ;
                                 objCartModel.TimeZoneName = AppointmentProviderSlotsListPage.objAppointmentProviderSlotsListPage._timeZoneName;
                                 objCartModel.ResourceId = AppointmentProviderSlotsListPage.objAppointmentProviderSlotsListPage.objuserSelectedSlots[i].ResourceId;
@@ -284,9 +284,9 @@ namespace BaseXamarinApp.Views.Appointment
                             for (int i = 0; i < AppointmentSlotListNewPage.objAppointmentSlotListNewPage.distinct.Count; i++)
                             {
                                 List<string> list = AppointmentSlotListNewPage.objAppointmentSlotListNewPage.distinct[i].ToString().Split("$").ToList<string>();
-                                var slotName = Convert.ToDateTime(list[0].ToString());
+                                var slotName = Convert.ToDateTime(list[0]);
                                 objCartModel.Slot = slotName.ToString("MMM dd yyyy hh:mm tt");
-                                SlotNameInput = Convert.ToDateTime(list[1].ToString());
+                                SlotNameInput = Convert.ToDateTime(list[1]);
                                 objCartModel.APISlotName = SlotNameInput.ToString("MMM dd yyyy hh:mm tt"); ;
                                 objCartModel.TimeZoneName = AppointmentSlotListNewPage.objAppointmentSlotListNewPage.timeZoneName;
 

@@ -152,9 +152,9 @@ namespace BaseXamarinApp.Views.FamilyMember
                                 // APISlotName, both reformatted as "MMM dd yyyy hh:mm tt". A
                                 // string without '$' throws at slotParts[1].
                                 List<string> slotParts = AppointmentProviderSlotsListPage.objAppointmentProviderSlotsListPage.objuserSelectedSlots[i].SelectedDateSlot.ToString().Split("$").ToList();
-                                DateTime slotStart = Convert.ToDateTime(slotParts[0].ToString());
+                                DateTime slotStart = Convert.ToDateTime(slotParts[0]);
                                 cartModel.Slot = slotStart.ToString("MMM dd yyyy hh:mm tt");
-                                SlotNameInput = Convert.ToDateTime(slotParts[1].ToString());
+                                SlotNameInput = Convert.ToDateTime(slotParts[1]);
                                 cartModel.APISlotName = SlotNameInput.ToString("MMM dd yyyy hh:mm tt");
                                 cartModel.TimeZoneName = AppointmentProviderSlotsListPage.objAppointmentProviderSlotsListPage._timeZoneName;
                                 cartModel.ResourceId = AppointmentProviderSlotsListPage.objAppointmentProviderSlotsListPage.objuserSelectedSlots[i].ResourceId;
@@ -191,9 +191,9 @@ namespace BaseXamarinApp.Views.FamilyMember
                             {
 
                                 List<string> slotParts = AppointmentSlotListNewPage.objAppointmentSlotListNewPage.distinct[i].ToString().Split("$").ToList();
-                                DateTime slotStart = Convert.ToDateTime(slotParts[0].ToString());
+                                DateTime slotStart = Convert.ToDateTime(slotParts[0]);
                                 cartModel.Slot = slotStart.ToString("MMM dd yyyy hh:mm tt");
-                                DateTime apiSlot = Convert.ToDateTime(slotParts[1].ToString());
+                                DateTime apiSlot = Convert.ToDateTime(slotParts[1]);
                                 cartModel.APISlotName = apiSlot.ToString("MMM dd yyyy hh:mm tt");
                                 cartModel.TimeZoneName = AppointmentSlotListNewPage.objAppointmentSlotListNewPage.timeZoneName;
                                 if (myAdditionalPeopleList != null && myAdditionalPeopleList.Count > 0)

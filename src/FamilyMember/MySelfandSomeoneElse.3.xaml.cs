@@ -328,11 +328,11 @@ namespace BaseXamarinApp.Views.FamilyMember
                                 // API. A value with no "$" throws on slotParts[1], and the outer
                                 // catch ends the method.
                                 List<string> slotParts = AppointmentProviderSlotsListPage.objAppointmentProviderSlotsListPage.objuserSelectedSlots[i].SelectedDateSlot.ToString().Split("$").ToList();
-                                var SlotName = Convert.ToDateTime(slotParts[0].ToString());
+                                var SlotName = Convert.ToDateTime(slotParts[0]);
                                 // Both slot texts are rewritten in one fixed format, such as "Mar
                                 // 05 2024 02:30 PM".
                                 cartModel.Slot = SlotName.ToString("MMM dd yyyy hh:mm tt");
-                                var SlotNameInput = Convert.ToDateTime(slotParts[1].ToString());
+                                var SlotNameInput = Convert.ToDateTime(slotParts[1]);
                                 cartModel.APISlotName = SlotNameInput.ToString("MMM dd yyyy hh:mm tt");
 
                                 cartModel.TimeZoneName = AppointmentProviderSlotsListPage.objAppointmentProviderSlotsListPage._timeZoneName;
@@ -498,9 +498,9 @@ namespace BaseXamarinApp.Views.FamilyMember
                             for (int i = 0; i < AppointmentSlotListNewPage.objAppointmentSlotListNewPage.distinct.Count; i++)
                             {
                                 List<string> slotParts = AppointmentSlotListNewPage.objAppointmentSlotListNewPage.distinct[i].ToString().Split("$").ToList();
-                                var SlotName = Convert.ToDateTime(slotParts[0].ToString());
+                                var SlotName = Convert.ToDateTime(slotParts[0]);
                                 cartModel.Slot = SlotName.ToString("MMM dd yyyy hh:mm tt");
-                                var SlotNameInput = Convert.ToDateTime(slotParts[1].ToString());
+                                var SlotNameInput = Convert.ToDateTime(slotParts[1]);
                                 cartModel.APISlotName = SlotNameInput.ToString("MMM dd yyyy hh:mm tt");
 
                                 // On this path every slot uses the single time zone held by the
