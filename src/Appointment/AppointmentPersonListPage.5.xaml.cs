@@ -163,7 +163,6 @@ namespace BaseXamarinApp.Views.Appointment
             {
                 // Any exception, such as int.Parse on a non-numeric customer or provider id, is
                 // swallowed here, and the page stays as it was when the throw happened.
-                Ex.Message.ToString();
             }
         }
 
@@ -287,7 +286,6 @@ namespace BaseXamarinApp.Views.Appointment
             }
             catch (Exception Ex)
             {
-                Ex.Message.ToString();
             }
         }
 
@@ -312,7 +310,6 @@ namespace BaseXamarinApp.Views.Appointment
             }
             catch (Exception Ex)
             {
-                Ex.Message.ToString();
             }
         }
         private void maxallowed_SelectedIndexChanged(object sender, EventArgs e)
@@ -331,7 +328,6 @@ namespace BaseXamarinApp.Views.Appointment
             }
             catch (Exception Ex)
             {
-                Ex.Message.ToString();
             }
         }
     }

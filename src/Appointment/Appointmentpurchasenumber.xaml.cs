@@ -62,7 +62,6 @@ namespace BaseXamarinApp.Views.Appointment
             catch (Exception ex)
             {
                 // A failure to open the review page is swallowed, and the tap does nothing.
-                ex.Message.ToString();
             }
         }
     }

@@ -172,7 +172,6 @@ namespace BaseXamarinApp.Views.Package
             }
             catch (Exception ex)
             {
-                ex.Message.ToString();
             }
         }
 
@@ -228,7 +227,6 @@ namespace BaseXamarinApp.Views.Package
             }
             catch (Exception ex)
             {
-                ex.Message.ToString();
             }
         }
     }
