@@ -213,7 +213,6 @@ namespace BaseXamarinApp.Views.Notification
                                     Device.BeginInvokeOnMainThread(async () =>
                                     {
                                         var lastGroup = CustomerChatHistoryList.ItemsSource.Cast<object>().LastOrDefault();
-                                        var gt = ChatsGrouped.LastOrDefault();
                                         // Auto-scroll only happens once there are more than 6
                                         // messages. Shorter histories fit without it.
                                         if (lastGroup != null && _chatDataModelList.Count() > 6)
