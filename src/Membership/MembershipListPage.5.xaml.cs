@@ -284,9 +284,7 @@ namespace BaseXamarinApp.Views.Membership
                horizontalLayout.Children.Add(seprator);
 
                //creat a view cell
-               ViewCell viewCell = new ViewCell { View = horizontalLayout };
-
-               return viewCell;
+               return new ViewCell { View = horizontalLayout };
            });
             return listItemTemplate;
         }

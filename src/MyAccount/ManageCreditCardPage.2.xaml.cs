@@ -501,8 +501,7 @@ namespace BaseXamarinApp.Views.MyAccount
         /// <returns>The saved cards.</returns>
         private List<string> GetSavedCards()
         {
-            List<string> Cardssource = new List<string>();
-            return Cardssource;
+            return new List<string>();
         }
         #endregion Saved Card code end
 

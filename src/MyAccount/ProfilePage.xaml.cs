@@ -190,8 +190,7 @@ namespace BaseXamarinApp.Views.MyAccount
 
 		public Stream BytesToStream(byte[] bytes)
 		{
-			Stream stream = new MemoryStream(bytes);
-			return stream;
+			return new MemoryStream(bytes);
 		}
 
 		async void edit_Clicked(object sender, EventArgs e)
