@@ -89,7 +89,7 @@ namespace BaseXamarinApp.Views
                     _addressDetailsModelList = addressList.ToList();
                     SavedAddressList.ItemsSource = _addressDetailsModelList;
                 }
-                noRecordsMessage.IsVisible = _addressDetailsModelList.Count() > 0 ? false : true;
+                noRecordsMessage.IsVisible = _addressDetailsModelList.Count() == 0;
                 addressBillingListLoader.IsVisible = false;
                 addressBillingListLoader.IsRunning = false;
             }

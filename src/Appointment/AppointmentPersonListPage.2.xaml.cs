@@ -108,7 +108,7 @@ namespace BaseXamarinApp.Views.Appointment
             // Flips the tapped member's flag, so tapping an already selected member leaves nobody
             // selected. This runs after the clear above, so it reads the flag saved before the
             // clear.
-            _appointmentPersonItemModelList.Where(w => w.Id == item.Id).Select(w => w.IsSelected = (wasSelected == true ? false : true)).ToList();
+            _appointmentPersonItemModelList.Where(w => w.Id == item.Id).Select(w => w.IsSelected = !wasSelected).ToList();
             // A new sorted list is assigned so the ListView rebinds and shows the changed flags;
             // the order comes from Sequence, not from the search filter.
             PersonList.ItemsSource = _appointmentPersonItemModelList.OrderBy(c => c.Sequence).ToList();

@@ -87,7 +87,7 @@ namespace BaseXamarinApp.Views.Appointment
                 lblDescription.Text = AppointmentListPage.objAppointmentListPage.description.ToString();
                 // A null description already throws on the line above, so this check only hides an
                 // empty one.
-                lblDescription.IsVisible = string.IsNullOrEmpty(AppointmentListPage.objAppointmentListPage.description) ? false : true;
+                lblDescription.IsVisible = !string.IsNullOrEmpty(AppointmentListPage.objAppointmentListPage.description);
                 lblDuration.Text = AppointmentListPage.objAppointmentListPage.serviceDuration.ToString() + " Mins";
 
                 // Over 140 characters the text is cut to three lines and the "more" label is

@@ -229,7 +229,7 @@ namespace BaseXamarinApp.Views.Dashboard
                     IconSize = 30,
                     DescTextFontSize = 25,
                     Sequence = _dashboardConfigurationModel.OutStandingBalanceSequence,
-                    Visible = _dashboardConfigurationModel.OutStandingBalance == true ? true : false
+                    Visible = _dashboardConfigurationModel.OutStandingBalance == true
                 });
             }
 
@@ -244,7 +244,7 @@ namespace BaseXamarinApp.Views.Dashboard
                     IconSize = 30,
                     Icon = '\ue930'.ToString(),
                     Sequence = _dashboardConfigurationModel.PendingFromsSequence,
-                    Visible = _dashboardConfigurationModel.PendingFroms == true ? true : false
+                    Visible = _dashboardConfigurationModel.PendingFroms == true
                 });
             }
 
@@ -260,7 +260,7 @@ namespace BaseXamarinApp.Views.Dashboard
                     IconSize = 30,
                     Icon = '\ue92e'.ToString(),
                     Sequence = _dashboardConfigurationModel.AnnoucementsSequence,
-                    Visible = _dashboardConfigurationModel.Annoucements == true ? true : false
+                    Visible = _dashboardConfigurationModel.Annoucements == true
                 });
             }
             if (_dashboardConfigurationModel.UpdateCreditcard == true)
@@ -275,7 +275,7 @@ namespace BaseXamarinApp.Views.Dashboard
                     IconSize = 30,
                     Icon = '\ue92f'.ToString(),
                     Sequence = _dashboardConfigurationModel.UpdateCreditcardSequence,
-                    Visible = _dashboardConfigurationModel.UpdateCreditcard == true ? true : false
+                    Visible = _dashboardConfigurationModel.UpdateCreditcard == true
                 });
             }
             if (_dashboardConfigurationModel.UpcomingSchedules == true)
@@ -289,7 +289,7 @@ namespace BaseXamarinApp.Views.Dashboard
                     IconFamily = icon4,
                     IconSize = 30,
                     Sequence = _dashboardConfigurationModel.UpcomingSchedulesSequence,
-                    Visible = _dashboardConfigurationModel.UpcomingSchedules == true ? true : false
+                    Visible = _dashboardConfigurationModel.UpcomingSchedules == true
                 });
             }
 
@@ -305,7 +305,7 @@ namespace BaseXamarinApp.Views.Dashboard
                     Tag = barCodeLabelText.ToUpper() == "OPEN TO SCAN BARCODE AND CHECKIN" ? "CLICK TO VIEW" : null,
                     Icon = '\ue92d'.ToString(),
                     Sequence = _dashboardConfigurationModel.BarcodeSequence,
-                    Visible = _dashboardConfigurationModel.Barcode == true ? true : false
+                    Visible = _dashboardConfigurationModel.Barcode == true
 
                 });
             }
@@ -320,7 +320,7 @@ namespace BaseXamarinApp.Views.Dashboard
                     IconSize = 30,
                     Sequence = _dashboardConfigurationModel.SocialMediaSequence,
                     IsSocialMedia = true,
-                    Visible = _dashboardConfigurationModel.SocialMedia == true ? true : false
+                    Visible = _dashboardConfigurationModel.SocialMedia == true
                 });
             }
             if (_dashboardConfigurationModel.ContactandHours == true)
@@ -332,10 +332,10 @@ namespace BaseXamarinApp.Views.Dashboard
                     Icon = '\ue932'.ToString(),
                     IconFamily = icon4,
                     Tag = "CLICK TO VIEW",
-                    IsTagVisible = _dashboardConfigurationModel.ContactandHoursSequence % 3 == 0 ? true : false,
+                    IsTagVisible = _dashboardConfigurationModel.ContactandHoursSequence % 3 == 0,
                     IconSize = 30,
                     Sequence = _dashboardConfigurationModel.ContactandHoursSequence,
-                    Visible = _dashboardConfigurationModel.ContactandHours == true ? true : false
+                    Visible = _dashboardConfigurationModel.ContactandHours == true
                 });
             }
 
@@ -350,7 +350,7 @@ namespace BaseXamarinApp.Views.Dashboard
                     Tag = "CLICK TO VIEW",
                     IconSize = 30,
                     Sequence = _dashboardConfigurationModel.MembershipInformationSequence,
-                    Visible = _dashboardConfigurationModel.MembershipInformation == true ? true : false
+                    Visible = _dashboardConfigurationModel.MembershipInformation == true
                 });
             }
             if (_dashboardConfigurationModel.FormsOrAgreements == true)
@@ -362,10 +362,10 @@ namespace BaseXamarinApp.Views.Dashboard
                     Icon = '\ue91e'.ToString(),
                     IconFamily = icon4,
                     Tag = "CLICK TO VIEW",
-                    IsTagVisible = _dashboardConfigurationModel.FormsOrAgreementsSequence % 3 == 0 ? true : false,
+                    IsTagVisible = _dashboardConfigurationModel.FormsOrAgreementsSequence % 3 == 0,
                     IconSize = 28,
                     Sequence = _dashboardConfigurationModel.FormsOrAgreementsSequence,
-                    Visible = _dashboardConfigurationModel.FormsOrAgreements == true ? true : false
+                    Visible = _dashboardConfigurationModel.FormsOrAgreements == true
                 });
             }
             var newDashboardList = new List<DashboardLeftRightItemModel>();

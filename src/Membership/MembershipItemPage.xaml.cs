@@ -57,7 +57,7 @@ namespace BaseXamarinApp.Views.Membership
                 image.Source = _membershipItemModel.ImageSource;
                 membershipName.Text = _membershipItemModel.Name.Trim();
                 details.Text = _membershipItemModel.Details;
-                details.IsVisible = !string.IsNullOrEmpty(_membershipItemModel.Details) ? true : false;
+                details.IsVisible = !string.IsNullOrEmpty(_membershipItemModel.Details);
 
                 // Descriptions longer than 140 characters are cut to 3 lines, and the More label
                 // opens the full text in a popup.

@@ -125,7 +125,7 @@ namespace BaseXamarinApp.Views.Membership
             // Family plans start with Self already selected because the primary always counts
             // toward the plan; individual plans start with nothing selected so the user must
             // choose one person.
-            familyMembersModel.IsSelected = _membershipItemModel.SignupType.ToLower() == "individual" ? false : true;
+            familyMembersModel.IsSelected = _membershipItemModel.SignupType.ToLower() != "individual";
             familyMembersModel.DisplayOrder = 0;
             familyMembersModel.Type = false;
             // If the fetch returns an empty sequence it is swapped for a new list so that Self can

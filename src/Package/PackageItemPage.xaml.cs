@@ -60,7 +60,7 @@ namespace BaseXamarinApp.Views.Package
                 image.Source = _packageItemModel.ImageSource;
                 packageName.Text = _packageItemModel.Name;
                 details.Text = _packageItemModel.Details;
-                details.IsVisible = string.IsNullOrEmpty(_packageItemModel.Details) ? false : true;
+                details.IsVisible = !string.IsNullOrEmpty(_packageItemModel.Details);
 
                 // Descriptions over 140 characters are limited to 3 lines. The "more" label then
                 // opens the full text in a popup.

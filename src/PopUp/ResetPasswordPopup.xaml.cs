@@ -51,10 +51,10 @@ namespace BaseXamarinApp.Views.PopUp
                 }
                 var fpMsg = await _loginBusiness.FotgotPassword(username.Text.Trim());
                 valdiationMsg.Text = string.IsNullOrEmpty(fpMsg) ? "" : fpMsg;
-                valdiationMsg.IsVisible = string.IsNullOrEmpty(fpMsg) ? false : true;
+                valdiationMsg.IsVisible = !string.IsNullOrEmpty(fpMsg);
                 // The submit button stays disabled only when the reply, lower-cased, matches this
                 // exact sentence; any other server text leaves it enabled for another try.
-                btnSubmit.IsEnabled = (fpMsg?.ToLower() == "please check your email for your new password") ? false : true;
+                btnSubmit.IsEnabled = fpMsg?.ToLower() != "please check your email for your new password";
                 object colorObject;
                 // If the resource is missing, colorObject stays null and the cast below throws,
                 // but only on the success path.

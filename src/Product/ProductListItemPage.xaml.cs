@@ -144,7 +144,7 @@ namespace BaseXamarinApp.Views.Product
             productName.Text = _productItemModel.Name;
             productPrice.Text = string.Format("{0:C2}", _productItemModel.Price);
             productDetails.Text = _productItemModel.Description;
-            productDetails.IsVisible = string.IsNullOrEmpty(_productItemModel.Description) ? false : true;
+            productDetails.IsVisible = !string.IsNullOrEmpty(_productItemModel.Description);
             if (!string.IsNullOrEmpty(_productItemModel.Description) && _productItemModel.Description.Length > 140)
             {
                 productDetails.MaxLines = 3;
@@ -160,9 +160,9 @@ namespace BaseXamarinApp.Views.Product
             customRow.IsVisible = _productItemModel.IsCustomExist;
             // Shipping option 4 hides the pickup switch, 3 forces it on, and only 2 lets the
             // customer change it; any other value shows it off and disabled.
-            stackIWillPickitFromStore.IsVisible = _productItemModel.ShippingOption == 4 ? false : true;
-            IwillPickitfromStore.IsToggled = _productItemModel.ShippingOption == 3 ? true : false;
-            IwillPickitfromStore.IsEnabled = _productItemModel.ShippingOption == 2 ? true : false;
+            stackIWillPickitFromStore.IsVisible = _productItemModel.ShippingOption != 4;
+            IwillPickitfromStore.IsToggled = _productItemModel.ShippingOption == 3;
+            IwillPickitfromStore.IsEnabled = _productItemModel.ShippingOption == 2;
             // The model is updated right away so it reflects the forced value for option 3 even if
             // the switch is never touched.
             _productItemModel.IsPickupFromStore = IwillPickitfromStore.IsToggled;
@@ -180,9 +180,9 @@ namespace BaseXamarinApp.Views.Product
             #region image control
             // A single image is shown in productImage; more than one switches to the carousel with
             // its indicators.
-            productImage.IsVisible = _productItemModel.ProductImages.Count() > 1 ? false : true;
-            productImageList.IsVisible = _productItemModel.ProductImages.Count() > 1 ? true : false;
-            imageIndicators.IsVisible = _productItemModel.ProductImages.Count() > 1 ? true : false;
+            productImage.IsVisible = _productItemModel.ProductImages.Count() <= 1;
+            productImageList.IsVisible = _productItemModel.ProductImages.Count() > 1;
+            imageIndicators.IsVisible = _productItemModel.ProductImages.Count() > 1;
             #endregion
             #region Size ,Color , more then one customize display
 
