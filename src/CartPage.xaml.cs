@@ -522,7 +522,7 @@ namespace BaseXamarinApp.Views
                                             if (isSuccess == true)
                                             {
                                                 var PopUpView = new PopUp.PaymentSuccessPopup(invoicenumber, false);
-                                                PopUpView.CallbackEvent += (c, isPopupdone) => CallbackPaymentMethod(c, isPopupdone); ;
+                                                PopUpView.CallbackEvent += (c, isPopupdone) => CallbackPaymentMethod(c, isPopupdone);
                                                 PopUpView.Show();
                                                 await PopupNavigation.Instance.PushAsync(PopUpView);
                                             }

@@ -38,7 +38,7 @@ namespace BaseXamarinApp.Views
             Application.Current.Resources.TryGetValue("PageThemeSecondaryButtonTextColor", out objBtnTextColor);
             // Both resource keys must exist and hold Color values; a missing key leaves null and
             // the unboxing cast throws.
-            myframe.BackgroundColor = (Color)objbtncolor; ;
+            myframe.BackgroundColor = (Color)objbtncolor;
             lblsavecard.TextColor = (Color)objBtnTextColor;
         }
     }

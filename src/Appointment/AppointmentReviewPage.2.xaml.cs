@@ -256,7 +256,7 @@ namespace BaseXamarinApp.Views.Appointment
                                 // loop it holds the second part of the last slot, and the add-on
                                 // rows saved later take their Slot from that value.
                                 SlotNameInput = Convert.ToDateTime(list[1]);
-                                objCartModel.APISlotName = SlotNameInput.ToString("MMM dd yyyy hh:mm tt"); ;
+                                objCartModel.APISlotName = SlotNameInput.ToString("MMM dd yyyy hh:mm tt");
                                 objCartModel.TimeZoneName = AppointmentProviderSlotsListPage.objAppointmentProviderSlotsListPage._timeZoneName;
                                 objCartModel.ResourceId = AppointmentProviderSlotsListPage.objAppointmentProviderSlotsListPage.objuserSelectedSlots[i].ResourceId;
                                 objCartModel.ResourceName = AppointmentProviderSlotsListPage.objAppointmentProviderSlotsListPage.objuserSelectedSlots[i].ResourceName.ToString();
@@ -287,7 +287,7 @@ namespace BaseXamarinApp.Views.Appointment
                                 var slotName = Convert.ToDateTime(list[0]);
                                 objCartModel.Slot = slotName.ToString("MMM dd yyyy hh:mm tt");
                                 SlotNameInput = Convert.ToDateTime(list[1]);
-                                objCartModel.APISlotName = SlotNameInput.ToString("MMM dd yyyy hh:mm tt"); ;
+                                objCartModel.APISlotName = SlotNameInput.ToString("MMM dd yyyy hh:mm tt");
                                 objCartModel.TimeZoneName = AppointmentSlotListNewPage.objAppointmentSlotListNewPage.timeZoneName;
 
                                 var saveCartResponseModel = await _cartBusiness.SavetoCart(App.Current.Properties["CustomerName"].ToString(), App.Current.Properties["apiKey"].ToString(), objCartModel);

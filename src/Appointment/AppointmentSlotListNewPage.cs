@@ -273,7 +273,7 @@ namespace BaseXamarinApp.Views.Appointment
             slNext.IsVisible = false;
             slotlayout.IsVisible = true;
             noRecordsMessage.IsVisible = false;
-            lblmore.IsEnabled = true; ;
+            lblmore.IsEnabled = true;
             var custom = sender as XamForms.Controls.CalendarButton;
             // The old slot buttons are cleared because they belong to the date that was shown
             // before the move. Next stays hidden until a new pick is made.

@@ -259,7 +259,7 @@ namespace BaseXamarinApp.Views.Class
             }
             else
             {
-                var familyMembersList = new List<FamilyMembersModel>(); ;
+                var familyMembersList = new List<FamilyMembersModel>();
                     var selfinfo = new FamilyMembersModel
                     {
                         Id = 0,

@@ -391,7 +391,7 @@ namespace BaseXamarinApp.Views.Dashboard
                         lstItem.IconFamily = item.IconFamily;
                         lstItem.Description = item.Description;
                         lstItem.IconSize = item.IconSize;
-                        lstItem.DescTextFontSize = item.DescTextFontSize; ;
+                        lstItem.DescTextFontSize = item.DescTextFontSize;
                         lstItem.Icon = item.Icon;
                         lstItem.Sequence = item.Sequence;
                         lstItem.Visible = item.Visible;
@@ -418,7 +418,7 @@ namespace BaseXamarinApp.Views.Dashboard
                         lstItem.Item2IconFamily = item.IconFamily;
                         lstItem.Item2Description = item.Description;
                         lstItem.Item2IconSize = item.IconSize;
-                        lstItem.Item2DescTextFontSize = item.DescTextFontSize; ;
+                        lstItem.Item2DescTextFontSize = item.DescTextFontSize;
                         lstItem.Item2Icon = item.Icon;
                         lstItem.Item2Sequence = item.Sequence;
                         lstItem.Item2Visible = item.Visible;
@@ -445,7 +445,7 @@ namespace BaseXamarinApp.Views.Dashboard
                     lstItem.IconFamily = item.IconFamily;
                     lstItem.Description = item.Description;
                     lstItem.IconSize = item.IconSize;
-                    lstItem.DescTextFontSize = item.DescTextFontSize; ;
+                    lstItem.DescTextFontSize = item.DescTextFontSize;
                     lstItem.Icon = item.Icon;
                     lstItem.Sequence = item.Sequence;
                     lstItem.Visible = item.Visible;

@@ -96,7 +96,7 @@ namespace BaseXamarinApp.Views.Dashboard
                     if (isSuccess)
                     {
                         var popUp = new PaymentSuccessPopup(invoicenumber, true);
-                        popUp.CallbackEvent += CallbackMethod; ;
+                        popUp.CallbackEvent += CallbackMethod;
                         popUp.Show();
                     }
                 }

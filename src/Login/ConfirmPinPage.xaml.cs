@@ -307,7 +307,7 @@ namespace BaseXamarinApp.Views.Login
                 {
                     pinCnfOne.Focus();
                 }
-                CnfPin = pinCnfOne.Text + pinCnfTwo.Text + pinCnfThree.Text + pinCnfFour.Text; ;
+                CnfPin = pinCnfOne.Text + pinCnfTwo.Text + pinCnfThree.Text + pinCnfFour.Text;
             }
             catch (Exception ex)
             {
@@ -327,7 +327,7 @@ namespace BaseXamarinApp.Views.Login
                 {
                     pinCnfTwo.Focus();
                 }
-                CnfPin = pinCnfOne.Text + pinCnfTwo.Text + pinCnfThree.Text + pinCnfFour.Text; ;
+                CnfPin = pinCnfOne.Text + pinCnfTwo.Text + pinCnfThree.Text + pinCnfFour.Text;
             }
             catch (Exception ex)
             {
@@ -342,7 +342,7 @@ namespace BaseXamarinApp.Views.Login
                 if (pinCnfFour.Text.Length > 0)
                 {
                     pinCnfFive.Focus();
-                    CnfPin = pinCnfOne.Text + pinCnfTwo.Text + pinCnfThree.Text + pinCnfFour.Text; ;
+                    CnfPin = pinCnfOne.Text + pinCnfTwo.Text + pinCnfThree.Text + pinCnfFour.Text;
                 }
                 else
                 {

@@ -198,7 +198,7 @@ namespace BaseXamarinApp.Views.Membership
             {
                 CallbackCheckOutMethod(sender, isPopupdone);
 
-            }; ;
+            };
             await PopupNavigation.Instance.PushAsync(_checkoutsuccessPopup);
         }
         /// <summary>

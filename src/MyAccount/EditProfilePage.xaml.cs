@@ -244,7 +244,7 @@ namespace BaseXamarinApp.Views.MyAccount
                         businessName = string.IsNullOrEmpty(businessName.Text) ? "" : businessName.Text.Trim(),
                         website = string.IsNullOrEmpty(website.Text) ? "" : website.Text.Trim(),
                         fax = string.IsNullOrEmpty(fax.Text) ? "" : fax.Text.Trim()
-                    }); ;
+                    });
                     var sendResult = await _customerBusiness.SaveCustomerMember(customerJson);
                     // Success is decided only by the reply text, compared case-insensitively with
                     // "customer updated"; any other reply counts as failure.

@@ -235,7 +235,7 @@ namespace BaseXamarinApp.Views.Product
                 _selectedColorSurcharge = optionItem.OptionSurcharge;
                 // The colour option name is used as a hex colour for the border; Color.FromHex
                 // needs it to be a hex string.
-                btn.BorderColor = Color.FromHex(optionItem.OptionName); ;
+                btn.BorderColor = Color.FromHex(optionItem.OptionName);
                 CheckInventory();
             }
             else
@@ -275,7 +275,7 @@ namespace BaseXamarinApp.Views.Product
                 _productItemModel.Custom = optionItem.OptionName;
                 _selectedCustomId = optionItem.OptionId;
                 _selectedCustomName = optionItem.OptionName;
-                _selectedCusomSurcharge = optionItem.OptionSurcharge; ;
+                _selectedCusomSurcharge = optionItem.OptionSurcharge;
                 CheckInventory();
             }
 
@@ -551,7 +551,7 @@ namespace BaseXamarinApp.Views.Product
                     {
                         Application.Current.Resources.TryGetValue("defaultFont", out object defaultIconColor);
                         IwillPickitfromStore.OnColor = (Color)defaultIconColor;
-                        IwillPickitfromStore.ThumbColor = (Color)onColor; ;
+                        IwillPickitfromStore.ThumbColor = (Color)onColor;
                     }
                 }
 

@@ -101,7 +101,7 @@ namespace BaseXamarinApp.Views.Product
             _productId = _productItemModel.Id;
             if (App.Current.Properties.ContainsKey("backgroundImageSource"))
             {
-                bgImage.Source = App.Current.Properties["backgroundImageSource"].ToString(); ;
+                bgImage.Source = App.Current.Properties["backgroundImageSource"].ToString();
             }
         }
         protected override void OnAppearing()
