@@ -93,7 +93,7 @@ namespace BaseXamarinApp.Views.Class
                 sessionDates.Text = _classItemModel.SessionDates.ToString().Replace("<br/>", ";\r\n");
                 // Requirement 4 hides the resource row; it still leads to session picking below,
                 // like requirement 3.
-                if (_classItemModel.SignupRequirementId == 4)
+                if (_classItemModel.SignupRequirementId == (int)SignupRequirementEnum.FullDayClass)
                 {
                     resourceStk.IsVisible = false;
                 }
@@ -124,7 +124,7 @@ namespace BaseXamarinApp.Views.Class
             ClassItemLoader.IsRunning = false;
             // Order matters: session picking takes precedence over payment options, which take
             // precedence over family member picking.
-            if (_classItemModel.SignupRequirementId == 3 || _classItemModel.SignupRequirementId == 4)
+            if (_classItemModel.SignupRequirementId == 3 || _classItemModel.SignupRequirementId == (int)SignupRequirementEnum.FullDayClass)
             {
                 buttonSession.Text = "GO TO PICK SESSION";
             }
