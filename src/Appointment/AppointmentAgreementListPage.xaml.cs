@@ -470,9 +470,9 @@ namespace BaseXamarinApp.Views.Appointment
                                         objCartModel.ParentCartId = Parentcartid;
                                         // Only shipping options 1, 2 and 3 mark the product as
                                         // shippable. Any other value keeps the "0" set above.
-                                        if (item.ShippingOption == 1
-                           || item.ShippingOption == 2
-                           || item.ShippingOption == 3)
+                                        if (item.ShippingOption == (int)ShippingTypeEnum.HOME_DELIVERY
+                           || item.ShippingOption == (int)ShippingTypeEnum.SHIP_TO_ADDRESS
+                           || item.ShippingOption == (int)ShippingTypeEnum.POINT_OF_PICKUP)
                                         {
                                             objCartModel.IsShippingProductsAvaialble = "1";
                                         }

@@ -724,7 +724,7 @@ namespace BaseXamarinApp.Views.Appointment
                                         // only when ShippingOption is 1, 2 or 3.
                                         cartModel1.IsShippingProductsAvaialble = "0";
                                         cartModel1.ParentCartId = parentCartId;
-                                        if (objAppointmentProductOptionsItemModel.ShippingOption == 1 || objAppointmentProductOptionsItemModel.ShippingOption == 2 || objAppointmentProductOptionsItemModel.ShippingOption == 3)
+                                        if (objAppointmentProductOptionsItemModel.ShippingOption == (int)ShippingTypeEnum.HOME_DELIVERY || objAppointmentProductOptionsItemModel.ShippingOption == (int)ShippingTypeEnum.SHIP_TO_ADDRESS || objAppointmentProductOptionsItemModel.ShippingOption == (int)ShippingTypeEnum.POINT_OF_PICKUP)
                                         {
                                             cartModel1.IsShippingProductsAvaialble = "1";
                                         }
@@ -904,7 +904,7 @@ namespace BaseXamarinApp.Views.Appointment
                                                     cartModel1.ImageName = objAppointmentProductOptionsItemModel.Image;
                                                     cartModel1.IsShippingProductsAvaialble = "0";
                                                     cartModel1.ParentCartId = parentCartId;
-                                                    if (objAppointmentProductOptionsItemModel.ShippingOption == 1 || objAppointmentProductOptionsItemModel.ShippingOption == 2 || objAppointmentProductOptionsItemModel.ShippingOption == 3)
+                                                    if (objAppointmentProductOptionsItemModel.ShippingOption == (int)ShippingTypeEnum.HOME_DELIVERY || objAppointmentProductOptionsItemModel.ShippingOption == (int)ShippingTypeEnum.SHIP_TO_ADDRESS || objAppointmentProductOptionsItemModel.ShippingOption == (int)ShippingTypeEnum.POINT_OF_PICKUP)
                                                     {
                                                         cartModel1.IsShippingProductsAvaialble = "1";
                                                     }
@@ -1044,7 +1044,7 @@ namespace BaseXamarinApp.Views.Appointment
                                                     cartModel1.ImageName = objAppointmentProductOptionsItemModel.Image;
                                                     cartModel1.IsShippingProductsAvaialble = "0";
                                                     cartModel1.ParentCartId = parentCartId;
-                                                    if (objAppointmentProductOptionsItemModel.ShippingOption == 1 || objAppointmentProductOptionsItemModel.ShippingOption == 2 || objAppointmentProductOptionsItemModel.ShippingOption == 3)
+                                                    if (objAppointmentProductOptionsItemModel.ShippingOption == (int)ShippingTypeEnum.HOME_DELIVERY || objAppointmentProductOptionsItemModel.ShippingOption == (int)ShippingTypeEnum.SHIP_TO_ADDRESS || objAppointmentProductOptionsItemModel.ShippingOption == (int)ShippingTypeEnum.POINT_OF_PICKUP)
                                                     {
                                                         cartModel1.IsShippingProductsAvaialble = "1";
                                                     }

@@ -380,7 +380,7 @@ namespace BaseXamarinApp.Views.Appointment
                                     // ShippingOption values 1, 2 or 3 mark the product as
                                     // shippable with "1". Any other value leaves the "0" set just
                                     // above.
-                                    if (objAppointmentProductListPage.ShippingOption == 1 || objAppointmentProductListPage.ShippingOption == 2 || objAppointmentProductListPage.ShippingOption == 3)
+                                    if (objAppointmentProductListPage.ShippingOption == (int)ShippingTypeEnum.HOME_DELIVERY || objAppointmentProductListPage.ShippingOption == (int)ShippingTypeEnum.SHIP_TO_ADDRESS || objAppointmentProductListPage.ShippingOption == (int)ShippingTypeEnum.POINT_OF_PICKUP)
                                     {
                                         cartModel.IsShippingProductsAvaialble = "1";
                                     }
@@ -592,7 +592,7 @@ namespace BaseXamarinApp.Views.Appointment
                                                 cartModel.IsShippingProductsAvaialble = "0";
                                                 cartModel.ParentCartId = parentCartId;
 
-                                                if (objAppointmentProductListPage.ShippingOption == 1 || objAppointmentProductListPage.ShippingOption == 2 || objAppointmentProductListPage.ShippingOption == 3)
+                                                if (objAppointmentProductListPage.ShippingOption == (int)ShippingTypeEnum.HOME_DELIVERY || objAppointmentProductListPage.ShippingOption == (int)ShippingTypeEnum.SHIP_TO_ADDRESS || objAppointmentProductListPage.ShippingOption == (int)ShippingTypeEnum.POINT_OF_PICKUP)
                                                 {
                                                     cartModel.IsShippingProductsAvaialble = "1";
                                                 }
@@ -735,7 +735,7 @@ namespace BaseXamarinApp.Views.Appointment
                                                 cartModel.IsShippingProductsAvaialble = "0";
                                                 cartModel.ParentCartId = parentCartId;
 
-                                                if (objAppointmentProductListPage.ShippingOption == 1 || objAppointmentProductListPage.ShippingOption == 2 || objAppointmentProductListPage.ShippingOption == 3)
+                                                if (objAppointmentProductListPage.ShippingOption == (int)ShippingTypeEnum.HOME_DELIVERY || objAppointmentProductListPage.ShippingOption == (int)ShippingTypeEnum.SHIP_TO_ADDRESS || objAppointmentProductListPage.ShippingOption == (int)ShippingTypeEnum.POINT_OF_PICKUP)
                                                 {
                                                     cartModel.IsShippingProductsAvaialble = "1";
                                                 }

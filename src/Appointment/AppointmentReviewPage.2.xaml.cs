@@ -203,7 +203,7 @@ namespace BaseXamarinApp.Views.Appointment
                                     // Shipping options 1, 2 and 3 mark the product as shippable
                                     // with "1"; every other value leaves the default "0" set just
                                     // above.
-                                    if (objFeatureonCartProductOptionList.ShippingOption == 1 || objFeatureonCartProductOptionList.ShippingOption == 2 || objFeatureonCartProductOptionList.ShippingOption == 3)
+                                    if (objFeatureonCartProductOptionList.ShippingOption == (int)ShippingTypeEnum.HOME_DELIVERY || objFeatureonCartProductOptionList.ShippingOption == (int)ShippingTypeEnum.SHIP_TO_ADDRESS || objFeatureonCartProductOptionList.ShippingOption == (int)ShippingTypeEnum.POINT_OF_PICKUP)
                                     {
                                         clsCartModel.IsShippingProductsAvaialble = "1";
                                     }
@@ -372,7 +372,7 @@ namespace BaseXamarinApp.Views.Appointment
                                         clsCartModel.ImageName = objFeatureonCartProductOptionList.Image;
                                         clsCartModel.IsShippingProductsAvaialble = "0";
                                         clsCartModel.ParentCartId = parentCartId;
-                                        if (objFeatureonCartProductOptionList.ShippingOption == 1 || objFeatureonCartProductOptionList.ShippingOption == 2 || objFeatureonCartProductOptionList.ShippingOption == 3)
+                                        if (objFeatureonCartProductOptionList.ShippingOption == (int)ShippingTypeEnum.HOME_DELIVERY || objFeatureonCartProductOptionList.ShippingOption == (int)ShippingTypeEnum.SHIP_TO_ADDRESS || objFeatureonCartProductOptionList.ShippingOption == (int)ShippingTypeEnum.POINT_OF_PICKUP)
                                         {
                                             clsCartModel.IsShippingProductsAvaialble = "1";
                                         }

@@ -261,7 +261,7 @@ namespace BaseXamarinApp.Views.FamilyMember
                                         // or 3. Any other value leaves this flag at "0".
                                         cartModeProduct.IsShippingProductsAvaialble = "0";
                                         cartModeProduct.ParentCartId = parentCartId;
-                                        if (objAppointmentAddOnItemModel.ShippingOption == 1 || objAppointmentAddOnItemModel.ShippingOption == 2 || objAppointmentAddOnItemModel.ShippingOption == 3)
+                                        if (objAppointmentAddOnItemModel.ShippingOption == (int)ShippingTypeEnum.HOME_DELIVERY || objAppointmentAddOnItemModel.ShippingOption == (int)ShippingTypeEnum.SHIP_TO_ADDRESS || objAppointmentAddOnItemModel.ShippingOption == (int)ShippingTypeEnum.POINT_OF_PICKUP)
                                         {
                                             cartModeProduct.IsShippingProductsAvaialble = "1";
                                         }
@@ -462,7 +462,7 @@ namespace BaseXamarinApp.Views.FamilyMember
                                                 cartModeProduct.ImageName = objAppointmentAddOnItemModel.Image;
                                                 cartModeProduct.IsShippingProductsAvaialble = "0";
                                                 cartModeProduct.ParentCartId = parentCartId;
-                                                if (objAppointmentAddOnItemModel.ShippingOption == 1 || objAppointmentAddOnItemModel.ShippingOption == 2 || objAppointmentAddOnItemModel.ShippingOption == 3)
+                                                if (objAppointmentAddOnItemModel.ShippingOption == (int)ShippingTypeEnum.HOME_DELIVERY || objAppointmentAddOnItemModel.ShippingOption == (int)ShippingTypeEnum.SHIP_TO_ADDRESS || objAppointmentAddOnItemModel.ShippingOption == (int)ShippingTypeEnum.POINT_OF_PICKUP)
                                                 {
                                                     cartModeProduct.IsShippingProductsAvaialble = "1";
                                                 }
@@ -628,7 +628,7 @@ namespace BaseXamarinApp.Views.FamilyMember
                                                 cartModeProduct.ImageName = objAppointmentAddOnItemModel.Image;
                                                 cartModeProduct.IsShippingProductsAvaialble = "0";
                                                 cartModeProduct.ParentCartId = parentCartId;
-                                                if (objAppointmentAddOnItemModel.ShippingOption == 1 || objAppointmentAddOnItemModel.ShippingOption == 2 || objAppointmentAddOnItemModel.ShippingOption == 3)
+                                                if (objAppointmentAddOnItemModel.ShippingOption == (int)ShippingTypeEnum.HOME_DELIVERY || objAppointmentAddOnItemModel.ShippingOption == (int)ShippingTypeEnum.SHIP_TO_ADDRESS || objAppointmentAddOnItemModel.ShippingOption == (int)ShippingTypeEnum.POINT_OF_PICKUP)
                                                 {
                                                     cartModeProduct.IsShippingProductsAvaialble = "1";
                                                 }
