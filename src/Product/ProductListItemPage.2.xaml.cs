@@ -620,7 +620,7 @@ namespace BaseXamarinApp.Views.Product
                         cartModel.IsShippingProductsAvaialble = "0";//For Prodct Location Shipping,Nationwide
                         // Shipping options 1, 2 and 3 all count as shipping being available; any
                         // other value saves "0".
-                        if (this._productItemModel.ShippingOption == 1 || this._productItemModel.ShippingOption == 2 || this._productItemModel.ShippingOption == 3)
+                        if (this._productItemModel.ShippingOption == (int)AdminShippingOptions.DeliveryByOwner || this._productItemModel.ShippingOption == (int)AdminShippingOptions.Shippo || this._productItemModel.ShippingOption == (int)AdminShippingOptions.ServicesV2API)
                         {
                             cartModel.IsShippingProductsAvaialble = "1";//For Prodct Location Shipping,Nationwide
                         }
