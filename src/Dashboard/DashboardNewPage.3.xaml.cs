@@ -149,7 +149,7 @@ namespace BaseXamarinApp.Views.Dashboard
                 TextColor = Color.Green,
                 FontSize = 12
             };
-            starLabel.SetDynamicResource(Label.FontFamilyProperty, "Fonticomoon");
+            starLabel.SetDynamicResource(Label.FontFamilyProperty, IconFontKey);
             memberBadgeStack.Children.Add(starLabel);
 
             memberStar.Content = memberBadgeStack;
@@ -225,7 +225,7 @@ namespace BaseXamarinApp.Views.Dashboard
                 VerticalOptions = LayoutOptions.CenterAndExpand,
                 VerticalTextAlignment = TextAlignment.Center
             };
-            locationIcon.SetDynamicResource(Label.FontFamilyProperty, "Fonticomoon");
+            locationIcon.SetDynamicResource(Label.FontFamilyProperty, IconFontKey);
             locationIcon.SetDynamicResource(Label.TextColorProperty, "DashboardAlternateColor");
 
             locationIconFrame.Content = locationIcon;
@@ -335,7 +335,7 @@ namespace BaseXamarinApp.Views.Dashboard
                 VerticalOptions = LayoutOptions.StartAndExpand,
                 VerticalTextAlignment = TextAlignment.Start
             };
-            locationArrow.SetDynamicResource(Label.FontFamilyProperty, "Fonticomoon");
+            locationArrow.SetDynamicResource(Label.FontFamilyProperty, IconFontKey);
             locationArrow.SetDynamicResource(Label.TextColorProperty, "DashboardAlternateRowTextColor");
 
             locationArrowStack.Children.Add(locationArrow);

@@ -213,7 +213,7 @@ namespace BaseXamarinApp.Views.Dashboard
             Application.Current.Resources.TryGetValue("FontAwesomeSolid", out object icon);
             Application.Current.Resources.TryGetValue("FontAwesomeRegular", out object icon1);
             Application.Current.Resources.TryGetValue("FontAwesomettfSolid", out object icon2);
-            Application.Current.Resources.TryGetValue("Fonticomoon", out object icon4);
+            Application.Current.Resources.TryGetValue(IconFontKey, out object icon4);
 
             var dashboardList = new List<DashboardModel>();
             if (_dashboardConfigurationModel.OutStandingBalance == true)
