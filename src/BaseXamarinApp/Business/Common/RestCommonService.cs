@@ -61,7 +61,7 @@ namespace BaseXamarinApp.Business.Common
             return Write<T>(payload.ToString(Formatting.None));
         }
 
-        #region Appointment, class, membership, package, product, cart, family members (set G)
+        #region Appointment, class, membership, package, product, cart, family members
 
         /// <summary>
         /// The third argument is the caller's query fragment, as for every read here.
@@ -436,7 +436,7 @@ namespace BaseXamarinApp.Business.Common
 
         #endregion
 
-        #region Login, customer, feature list (set F)
+        #region Login, customer, feature list
 
         /// <summary>
         /// Asked before sign-in, so no credentials go with it.
@@ -520,7 +520,7 @@ namespace BaseXamarinApp.Business.Common
 
         #endregion
 
-        #region Dashboard (set F)
+        #region Dashboard
 
         public DashboardConfigurationModel GetDashboardConfigurationList(string customername, string apikey, string queryParameter)
         {
@@ -554,7 +554,7 @@ namespace BaseXamarinApp.Business.Common
 
         #endregion
 
-        #region Address (set F)
+        #region Address
 
         public IEnumerable<DisplayAddressDetailsModel> GetAddressListByCustomerId(string customername, string apikey, string queryParameter)
         {
@@ -607,7 +607,7 @@ namespace BaseXamarinApp.Business.Common
 
         #endregion
 
-        #region My account (set F)
+        #region My account
 
         public IEnumerable<CustomerModel> GetMyProfileDetails(string customername, string apikey, string queryParameter)
         {
@@ -701,7 +701,7 @@ namespace BaseXamarinApp.Business.Common
 
         #endregion
 
-        #region Payment (set F)
+        #region Payment
 
         public IEnumerable<CardDetailsModel> GetCustomerCardDetails(string customername, string apikey, string queryParameter)
         {
@@ -725,7 +725,7 @@ namespace BaseXamarinApp.Business.Common
 
         #endregion
 
-        #region Notification, chat, gift card (set F)
+        #region Notification, chat, gift card
 
         public string SetNotificationReadStatus(string customername, string apikey, string queryParameter)
         {
