@@ -226,7 +226,10 @@ namespace BaseXamarinApp.Tests
                 app.SignIn();
                 app.Do("tap menu", "select My Account", "tap My Purchases", "pick \"Select Type\" Appointments", "tap ...", "tap Cancel", "tap OK");
                 Assert.Contains("Applicable cancellation penalty will be 45.00.", app.Screen);
-                app.Do("tap OK");
+                app.Do("tap Cancel");
+                Assert.Equal("booked", booked.Status);
+                Assert.DoesNotContain(app.Portal.Customer(Jane).Invoices, i => i.Amount == 45);
+                app.Do("tap Cancel", "tap OK", "tap OK");
                 Assert.Contains("Purchased item has been cancelled.", app.Screen);
                 Assert.DoesNotContain("Swedish Massage", app.Screen);
                 Assert.Equal("cancelled", booked.Status);
@@ -234,21 +237,6 @@ namespace BaseXamarinApp.Tests
             }
         }
 
-        [Fact]
-        public void J27_DecliningThePenaltyKeepsTheAppointment()
-        {
-            using (var app = new AppSession())
-            {
-                var soon = DateTime.Now.AddHours(3);
-                var booked = app.Portal.Data.Appointments.Single(a => a.Id == 6001);
-                booked.Date = Iso(soon);
-                booked.Time = soon.ToString("HH:mm");
-                app.SignIn();
-                app.Do("tap menu", "select My Account", "tap My Purchases", "pick \"Select Type\" Appointments", "tap ...", "tap Cancel", "tap OK", "tap Cancel");
-                Assert.Equal("booked", booked.Status);
-                Assert.DoesNotContain(app.Portal.Customer(Jane).Invoices, i => i.Amount == 45);
-            }
-        }
         [Fact]
         public void NewBookingProcess_ReviewsAndSavesTheSlotOfTheChosenDayAndStylist()
         {

@@ -291,23 +291,13 @@ namespace BaseXamarinApp.Tests
             {
                 app.Portal.Product(301).Inventory.ForEach(i => i.Quantity = 0);
                 app.SignIn();
-                app.Do("tap menu", "select Booking", "tap Packages", "tap Gift Sets", "select Spa Starter Kit", "select Downtown Studio", "select Pay in full");
-                Assert.Contains("No stock avialable for included product(s).", app.Screen);
-                Assert.Contains("== PackagePaymentOptionListPage", app.Screen);
-                Assert.Empty(Cart(app));
-            }
-        }
-
-        [Fact]
-        public void Package_IncludedProductOutOfStock_GoToNext()
-        {
-            using (var app = new AppSession())
-            {
-                app.Portal.Product(301).Inventory.ForEach(i => i.Quantity = 0);
-                app.SignIn();
                 app.Do("tap menu", "select Booking", "tap Packages", "tap Gift Sets", "select Spa Starter Kit", "select Downtown Studio", "tap GO TO NEXT");
                 Assert.Contains("No stock avialable for included product(s).", app.Screen);
                 Assert.Contains("== PackagePaymentOptionListPage", app.Screen);
+                app.Do("select Pay in full");
+                Assert.Contains("No stock avialable for included product(s).", app.Screen);
+                Assert.Contains("== PackagePaymentOptionListPage", app.Screen);
+                Assert.Empty(Cart(app));
             }
         }
     }
