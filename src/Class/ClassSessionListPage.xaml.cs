@@ -1,6 +1,7 @@
 using BaseXamarinApp.Business;
 using BaseXamarinApp.Model;
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -50,10 +51,10 @@ namespace BaseXamarinApp.Views.Class
             classSessionListLoader.IsVisible = true;
 
             string paramslist = "&classId=" + classId;
-            var sessionsTask = _classBusiness.GetClassSessionList(_username, _apiKey, paramslist);
+            IEnumerable<ClassSessionModel> sessions;
             try
             {
-                await sessionsTask;
+                sessions = await _classBusiness.GetClassSessionList(_username, _apiKey, paramslist);
             }
             catch (Exception)
             {
@@ -62,7 +63,6 @@ namespace BaseXamarinApp.Views.Class
                 SessionList.IsRefreshing = false;
                 return;
             }
-            var sessions = sessionsTask.Result;
             // When no sessions come back, only the message is shown; the list and button text are
             // left as they were.
             if (sessions.Count() == 0)

@@ -66,12 +66,9 @@ namespace Rg.Plugins.Popup.Services
                 }
 
                 page = _popupStack[_popupStack.Count - 1];
-                _popupStack.RemoveAt(_popupStack.Count - 1);
             }
 
-            ((IPageController)page).SendDisappearing();
-            page.Parent = null;
-            return Task.CompletedTask;
+            return RemovePageAsync(page, animate);
         }
 
         // Removes the given popup wherever it stands on the stack; one no longer there is left alone.
