@@ -121,9 +121,8 @@ namespace BaseXamarinApp.Views.Membership
                 }
                 else
                 {
-                    // When nothing was ticked, _familyMembersModelList is left as it was. A member
-                    // added on AddFamilyMember will then not appear in the list until at least one
-                    // row is ticked.
+                    // The reloaded rows replace the list whether or not anything was ticked, so a
+                    // member added on AddFamilyMember appears.
                     if (_familyMembersModelList.Where(w => w.IsSelected).ToList().Count() > 0)
                     {
                         {
@@ -137,8 +136,8 @@ namespace BaseXamarinApp.Views.Membership
 
                             }
                         }
-                        _familyMembersModelList = lstFamilyMembers.Where(c => !String.IsNullOrEmpty(c.FullName)).OrderBy(c => c.DisplayOrder).ToList();
                     }
+                    _familyMembersModelList = lstFamilyMembers.Where(c => !String.IsNullOrEmpty(c.FullName)).OrderBy(c => c.DisplayOrder).ToList();
                 }
                 noRecordsMessage.IsVisible = false;
             }
