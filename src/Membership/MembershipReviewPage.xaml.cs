@@ -77,8 +77,8 @@ namespace BaseXamarinApp.Views.Membership
 
         async void Button_Clicked(object sender, EventArgs e)
         {
-            // Ignores further taps while an add is in progress, so one tap adds at most one cart
-            // entry.
+            // Ignores further taps while an add is in progress, so one tap adds the membership
+            // (one cart entry per selected member) only once.
             if (_userTapped)
             {
                 return;
@@ -119,6 +119,7 @@ namespace BaseXamarinApp.Views.Membership
                     foreach (var item in _membershipItemModel.SelectedPersonModel.ToList())
                     {
                         cart.MemberId = item.Id;
+                        result = (await _cartBusiness.SavetoCart(_username, _apiKey, cart)).message;
                         if (result.Trim().ToUpper() != "CART ADDED")
                         {
                             break;
