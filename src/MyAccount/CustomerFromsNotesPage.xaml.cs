@@ -244,9 +244,10 @@ namespace BaseXamarinApp.Views.MyAccount
             // beginning of the filtered results.
             _searchString = keyword ?? "";
             _pageNo = 1;
-            // Filters only the rows already loaded for the current page, not the whole result set.
-            // The server sees the same text on the next page fetch through _searchString.
+            // Filters the rows already loaded at once, then fetches page 1 of the filtered results;
+            // the server sees the text through _searchString.
             BindFilterResultstoFormsNotesList(_searchString);
+            GetFormsNotesList();
         }
 
         private   void BindFilterResultstoFormsNotesList(string searchText = "")
@@ -297,6 +298,7 @@ namespace BaseXamarinApp.Views.MyAccount
             _searchString = keyword ?? "";
             _pageNo = 1;
             BindFilterResultstoFormsNotesList(_searchString);
+            GetFormsNotesList();
         }
         protected override bool OnBackButtonPressed()
         {

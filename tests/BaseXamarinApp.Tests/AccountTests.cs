@@ -257,6 +257,23 @@ namespace BaseXamarinApp.Tests
         }
 
         [Fact]
+        public void J33_SearchThenNextPagesTheFilteredForms()
+        {
+            using (var app = new AppSession())
+            {
+                // Ten newer forms fill the first page; with the seeded one, twelve intake forms follow.
+                for (var i = 0; i < 21; i++)
+                    Jane(app).Forms.Add(new StandInPortal.Data.CustomerForm { Id = 9800 + i, FormId = i < 10 ? 4 : 1, Status = "Filled",
+                        Date = StandInPortal.Portal.Dates.IsoMoment(app.Portal.Today.AddDays(i < 10 ? -1 - i : -30 - i)) });
+                app.SignIn();
+                app.Do("tap menu", "select My Account", "tap Forms/Agreements", "type searchBar Intake");
+                Assert.Contains("1 - 10 of 12", app.Screen);
+                app.Do("tap Next");
+                Assert.Contains("11 - 12 of 12", app.Screen);
+            }
+        }
+
+        [Fact]
         public void J34_SignPendingForms()
         {
             using (var app = new AppSession())
