@@ -66,8 +66,8 @@ namespace BaseXamarinApp.Views.Login
         private bool CheckValidations()
         {
             var isValidationSuccss = true;            
-            // An empty email is an error only when the provider requires it. Otherwise the text
-            // goes on to the format check below.
+            // An empty email is reported as required only when the provider requires it. Otherwise
+            // the text goes on to the format check below, which an empty text fails.
             if (string.IsNullOrEmpty(email.Text) && _requiredFieldsModel.EmailRequired)
             {
                 valdiationMsgemail.Text = "Email is required.";
@@ -78,7 +78,7 @@ namespace BaseXamarinApp.Views.Login
             else
             {
               
-                if (!StringExtensions.ValidateEmail(email.Text.Trim()))
+                if (!StringExtensions.ValidateEmail(string.IsNullOrEmpty(email.Text) ? "" : email.Text.Trim()))
                 {
                     valdiationMsgemail.Text = "Enter valid email.";
                     valdiationMsgemail.IsVisible = true;
