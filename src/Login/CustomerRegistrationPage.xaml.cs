@@ -253,10 +253,10 @@ namespace BaseXamarinApp.Views.Login
                 isValidationSuccss = false;
             }
 
-            if (_requiredFieldsModel.ReferralShow && referral.SelectedIndex == -1 && _requiredFieldsModel.ReferralShow)
+            if (_requiredFieldsModel.ReferralShow && referral.SelectedIndex == -1 && _requiredFieldsModel.ReferralRequired)
             {
-                valdiationMsgReferral.Text = "Carrier is required.";
-                valdiationMsgReferral.IsVisible = false;
+                valdiationMsgReferral.Text = "Referral is required.";
+                valdiationMsgReferral.IsVisible = true;
                 isValidationSuccss = false;
             }
 

@@ -32,5 +32,6 @@ namespace BaseXamarinApp.Model
         public bool WebsiteShow { get; set; }
         public bool WebsiteRequired { get; set; }
         public bool ReferralShow { get; set; }
+        public bool ReferralRequired { get; set; }
     }
 }
