@@ -190,7 +190,7 @@ namespace BaseXamarinApp.Views.Login
             if (_requiredFieldsModel.GenderShow && gender.SelectedIndex == -1 && _requiredFieldsModel.GenderRequired)
             {
                 valdiationMsggender.Text = "Gender is required.";
-                valdiationMsggender.IsVisible = false;
+                valdiationMsggender.IsVisible = true;
                 isValidationSuccss = false;
             }
 
