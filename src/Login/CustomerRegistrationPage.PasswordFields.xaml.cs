@@ -57,17 +57,18 @@ namespace BaseXamarinApp.Views.Login
                 }
 
                 // This is non-empty only when the length branch ran (6 or more characters), and
-                // then focus is requested on the confirm field again. Below 6 characters, all
-                // three hints are hidden.
+                // then focus is requested on the confirm field again. Below 6 characters, the
+                // length hint gets its text back and all three hints are shown.
                 if (!string.IsNullOrEmpty(valdiationMsgPassword.Text))
                 {
                     confirmpassword.Focus();
                 }
                 else
                 {
-                    valdiationMsgPassword.IsVisible = false;
-                    valdiationMsgPassword1.IsVisible = false;
-                    valdiationMsgPassword2.IsVisible = false;
+                    valdiationMsgPassword.Text = "Password should contain Minimum 6 Characters";
+                    valdiationMsgPassword.IsVisible = true;
+                    valdiationMsgPassword1.IsVisible = true;
+                    valdiationMsgPassword2.IsVisible = true;
                 }
             }
             else if (string.IsNullOrEmpty(password.Text))

@@ -348,6 +348,32 @@ namespace BaseXamarinApp.Tests
             }
         }
 
+        /// <summary>
+        /// The sign-up form follows the portal's shown and required flags, and says what stops it.
+        /// </summary>
+        [Fact]
+        public void SignUp_FollowsTheShownAndRequiredFlags()
+        {
+            using (var app = new AppSession())
+            {
+                var flags = app.Portal.Business.RequiredFields;
+                flags["EmailRequired"] = false; flags["GenderRequired"] = true; flags["ReferralShow"] = true; flags["ReferralRequired"] = true;
+                app.Restart();
+                app.Do("tap Sign Up", "type password abc12", "type confirmpassword abc12");
+                Assert.Contains("Password should contain Minimum 6 Characters", app.Screen);
+                app.Do("tap REGISTER");
+                Assert.Contains("Enter valid email.", app.Screen);
+                Assert.Contains("Gender is required.", app.Screen);
+                Assert.Contains("Referral is required.", app.Screen);
+                flags["ReferralRequired"] = false;
+                app.Restart();
+                app.Do("tap Sign Up", "type firstName Ann", "type lastName Lee", "type email ann@example.com", "type password abc123",
+                    "type confirmpassword abc123", "type mobile 5551234567", "pick gender Female", "tap \u2610", "tap REGISTER");
+                Assert.Contains("!! alert: Success: Registraion successfull.", app.Screen);
+                Assert.Equal("Female", app.Portal.Data.Customers.Single(c => c.Email == "ann@example.com").Gender);
+            }
+        }
+
         [Fact]
         public void CartCountdown_WarnsThenEmptiesTheCart()
         {
