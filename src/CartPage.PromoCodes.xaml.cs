@@ -19,22 +19,8 @@ namespace BaseXamarinApp.Views
         {
             try
             {
-                // The base total is the sum of the group totals plus the advance booking fee,
-                // before any coupon, credit or tax.
-                this._totalCartAmount = this._cartGroupModelList.Select(c => c.GroupTotal).Sum() + advanceBookingFee;
-                // Clamps at zero so the total never goes negative. For example, a 40.00 cart with
-                // a 50.00 gift card gives 0, not -10.00.
-                if (giftCardAmount > _totalCartAmount)
-                {
-                    _totalCartAmount = 0;
-                }
-                else
-                {
-                    _totalCartAmount -= giftCardAmount;
-                }
-
-                // Codes are only applied when the popup reports it finished. Otherwise only the
-                // base total above is recomputed.
+                // Codes are only applied when the popup reports it finished. Otherwise the total
+                // is left as it was.
                 if (isPopupdone)
                 {
                     var popupcode = (PopUp.PramotionalPopup)sender;
@@ -199,7 +185,10 @@ namespace BaseXamarinApp.Views
                         instoreamountBtn.IsVisible = true;
                     }
 
-                    double totalPriceVal = _totalCartAmount;
+                    // The base total is the sum of the group totals plus the advance booking fee,
+                    // before any coupon, credit or tax; it is taken after the code above, so a
+                    // promotion that dropped the fee leaves it out.
+                    double totalPriceVal = this._cartGroupModelList.Select(c => c.GroupTotal).Sum() + advanceBookingFee;
                     double totalamtToPay = 0.0;
                     double storeDisAndDiscCupAmt = 0;
                     // Every deduction except the gift card goes into one figure. For example, a 10

@@ -167,6 +167,9 @@ namespace BaseXamarinApp.Tests
                 Assert.Contains("Total\n$52.15", app.Screen);
 
                 app.Do("wait 0.1", "tap GIFT CARD", "type entryCode GC-2024-5000", "tap APPLY");
+                // A code refused after the card takes the card off once.
+                app.Do("tap PROMO CODE", "type entryCode WELCOME10", "tap APPLY", "wait 0.1");
+                Assert.Contains("Total\n$2.15", app.Screen);
                 // The cart refreshed keeps the card off its total.
                 app.Do("tap Shipping Policy", "back");
                 Assert.Contains("Total\n$2.15", app.Screen);
@@ -443,6 +446,18 @@ namespace BaseXamarinApp.Tests
                 app.Do("tap " + button, "type entryCode " + code, "tap APPLY");
                 Assert.Contains("-- popup AlertPopup --\n  " + message, app.Screen);
                 Assert.Contains("Total\n$28.75", app.Screen);
+            }
+        }
+
+        [Fact]
+        public void Codes_ClosedPopupKeepsTheTotal()
+        {
+            using (var app = new AppSession())
+            {
+                app.SignIn();
+                app.Do(BuyOil);
+                app.Do("tap PROMO CODE", "tap ClosesButton_Clicked", "tap CHECKOUT", "tap PROCEED", "tap PROCEED", "tap PAY");
+                Assert.Contains("Total:\n$28.75", app.Screen);
             }
         }
 
