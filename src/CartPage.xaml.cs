@@ -214,7 +214,9 @@ namespace BaseXamarinApp.Views
                         _appointmentSlotsForCalenderEvent = appointmentSlotsForCalenderEvent;
                     }
 
-                    if (cart.Where(c => c.IsGroupOnService == "1").Any())
+                    // A Groupon item anywhere in the cart decides this for every group, so a later
+                    // group without one does not undo it.
+                    if (_cartGroupModelList.SelectMany(c => c).Where(c => c.IsGroupOnService == "1").Any())
                     {
                         // For provider "2669" the gift card button is only hidden, and the Groupon
                         // handling below is skipped, so _isGroupOnService keeps its earlier value.

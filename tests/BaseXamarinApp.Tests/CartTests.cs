@@ -154,6 +154,25 @@ namespace BaseXamarinApp.Tests
         }
 
         [Fact]
+        public void K4_DealSiteServiceWithAProductAddOn()
+        {
+            using (var app = new AppSession())
+            {
+                app.SignIn();
+                // The oil sold with the Blowout is listed in the Products group, after it.
+                app.Portal.Service(302).AddOns.Add(new AddOn { Id = 503, Type = "product", ItemId = 301, Name = "Lavender Massage Oil to take home", Price = 15 });
+                AddToCart(app, "\"ItemType\":\"appointments\",\"ItemId\":302,\"LocationId\":1");
+                AddToCart(app, "\"ItemType\":\"product\",\"ItemId\":301,\"IsAddOn\":true,\"addonId\":503,\"ParentCartId\":\"" + app.Portal.Cart(Jane)[0].Id + "\"");
+                OpenCart(app);
+                app.Do("tap GROUPON CODE", "type entryCode GRPN-3582-1177", "tap APPLY");
+                Assert.Contains("Total\n$25.75", app.Screen);
+                app.Do("tap CHECKOUT", "tap PROCEED", "tap PROCEED", "tap PAY", "tap CONFIRM & PAY");
+                Assert.Contains("Your payment was successful", app.Screen);
+                Assert.Equal(25.75, LastOrder(app).Total);
+            }
+        }
+
+        [Fact]
         public void K5_GiftCard()
         {
             using (var app = new AppSession())
