@@ -425,6 +425,9 @@ namespace BaseXamarinApp.Views
             catch (Exception ex)
             {
                 _ = ex.Message;
+                // The totals may be half updated, so the customer is told they could not be loaded.
+                PopUp.AlertPopup alert = new PopUp.AlertPopup("A", "Error while loading the cart totals. Please try again.", true, 50, 30);
+                alert.Show();
             }
         }
 

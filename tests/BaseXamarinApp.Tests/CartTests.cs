@@ -106,6 +106,20 @@ namespace BaseXamarinApp.Tests
         }
 
         [Fact]
+        public void K2_TotalsNotLoadedSaySo()
+        {
+            using (var app = new AppSession())
+            {
+                app.SignIn();
+                app.Do(BuyOil);
+                // The phone loses the portal.
+                AppConfigs.AppUrl = "http://127.0.0.1:1";
+                app.Do("tap +");
+                Assert.Contains("Error while loading the cart totals. Please try again.", app.Screen);
+            }
+        }
+
+        [Fact]
         public void K3_PromoCode()
         {
             using (var app = new AppSession())
