@@ -466,16 +466,14 @@ namespace BaseXamarinApp.Views.Product
 
                 }
 
-                // The -1 branch updates the quantity but falls through; the else branch below then
-                // fails every limit check while selectedItemName is neither value and shows an
-                // alert.
+                // -1 means no stock limit is known, so the quantity rises with no limit check.
                 if (_inventoryQuanity == -1) //No inventory
                 {
                     btnQty.Text = count.ToString();
                     _productItemModel.Quantity = count;
                 }
 
-                if (_inventoryQuanity == 0) //Inventory is Zero
+                else if (_inventoryQuanity == 0) //Inventory is Zero
                 {
                     _productItemModel.Quantity = 0;
                     AlertPopup alertPopup = new AlertPopup("A", " Product out of Stock. ", true, 80, 50);

@@ -282,6 +282,16 @@ namespace BaseXamarinApp.Tests
                 Assert.DoesNotContain("Add To Cart", app.Screen);
                 Assert.Empty(Cart(app));
             }
+            using (var app = new AppSession())
+            {
+                // A product that keeps no stock has no limit.
+                app.Portal.Product(303).ManageInventory = 0;
+                app.SignIn();
+                app.Do("tap menu", "select Booking", "tap Products", "tap Body Care", "select Soy Gift Candle", "tap +", "tap +");
+                Assert.DoesNotContain("available quantity", app.Screen);
+                app.Do("tap Add To Cart");
+                Assert.Equal(2, (int)Assert.Single(Cart(app))["Quantity"]);
+            }
         }
 
         [Fact]
