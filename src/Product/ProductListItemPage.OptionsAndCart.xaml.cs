@@ -677,8 +677,15 @@ namespace BaseXamarinApp.Views.Product
             {
                 string err;
                 err = ex.Message;
-
-
+                // A failed save is reported and the frame enabled again, so the shopper can retry.
+                AlertPopup alertPopup = new AlertPopup("A", err, false, 140, 100);
+                alertPopup.Show();
+                Buttonframe.IsEnabled = true;
+                Application.Current.Resources.TryGetValue("PageThemePrimaryButonColor", out object buttonFrameColour);
+                Application.Current.Resources.TryGetValue("PageThemePrimaryButonTextColor", out object addtocartButtonTextColour);
+                Buttonframe.BackgroundColor = (Color)buttonFrameColour;
+                addtoCart.BackgroundColor = (Color)buttonFrameColour;
+                addtoCart.TextColor = (Color)addtocartButtonTextColour;
             }
         }
 

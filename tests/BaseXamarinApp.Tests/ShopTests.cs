@@ -284,12 +284,18 @@ namespace BaseXamarinApp.Tests
             }
             using (var app = new AppSession())
             {
-                // A product that keeps no stock has no limit.
+                // A product that keeps no stock has no limit; a refused save can be tried again.
                 app.Portal.Product(303).ManageInventory = 0;
                 app.SignIn();
                 app.Do("tap menu", "select Booking", "tap Products", "tap Body Care", "select Soy Gift Candle", "tap +", "tap +");
                 Assert.DoesNotContain("available quantity", app.Screen);
+                var keys = app.Portal.Customer(1001).ApiKeys.ToList();
+                app.Portal.Customer(1001).ApiKeys.Clear();
                 app.Do("tap Add To Cart");
+                Assert.Contains("Unknown apiKey", app.Screen);
+                app.Portal.Customer(1001).ApiKeys.AddRange(keys);
+                app.Do("tap OK", "tap Add To Cart");
+                Assert.Contains("Your Product has been added to cart successfully!", app.Screen);
                 Assert.Equal(2, (int)Assert.Single(Cart(app))["Quantity"]);
             }
         }
