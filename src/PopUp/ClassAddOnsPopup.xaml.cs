@@ -114,9 +114,7 @@ namespace BaseXamarinApp.Views.PopUp
                 valdiationMsg.IsVisible = false;
                 var selectedItem = custom.Items[custom.SelectedIndex];
                 OptionModel item = (OptionModel)custom.SelectedItem;
-                // This writes the custom option's name into Size, so picking a custom option
-                // replaces the size text shown on the product.
-                _productItemModel.Size = item.OptionName;
+                _productItemModel.Custom = item.OptionName;
                 _selectedCustomId = item.OptionId;
                 _selectedCustomName = item.OptionName;
                 _selectedCusomSurcharge = item.OptionSurcharge;
