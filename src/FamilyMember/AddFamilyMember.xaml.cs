@@ -351,10 +351,13 @@ namespace BaseXamarinApp.Views.FamilyMember
                 catch (Exception ex)
                 {
                     var userrole = ex.Message;
+                    AlertPopup alertPopup = new AlertPopup("A", "Error while saving member details...", true, 50, 30);
+                    alertPopup.Show();
                 }
 
                 // isSuccess stays false both when the service reports failure and when an
-                // exception was caught. Either way the page stays open with no message.
+                // exception was caught. Either way the page stays open; only the exception shows a
+                // message.
                 if (isSuccess)
                 {
                     AlertPopup alertPopup = new AlertPopup("A", "Member saved successfully.", true, 50, 30);

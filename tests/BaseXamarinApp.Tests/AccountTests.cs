@@ -114,6 +114,20 @@ namespace BaseXamarinApp.Tests
         }
 
         [Fact]
+        public void FamilyMemberSaveShowsAFailedCall()
+        {
+            using (var app = new AppSession())
+            {
+                app.SignIn();
+                app.Do("tap menu", "select My Account", "tap My Family", "tap editMember in John Doe", "type mobile (217) 555-0199");
+                // The portal no longer takes the session's key, so the save call fails.
+                Jane(app).ApiKeys.Clear();
+                app.Do("tap SAVE");
+                Assert.Contains("Error while saving member details...", app.Screen);
+            }
+        }
+
+        [Fact]
         public void J24_ManageSavedCards()
         {
             using (var app = new AppSession())
