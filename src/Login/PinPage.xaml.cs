@@ -115,8 +115,8 @@ namespace BaseXamarinApp.Views.Login
                 {
                     var installedVersionNumber = CrossLatestVersion.Current.InstalledVersionNumber.Replace("Alpha ","");
                     var latestVersionNumber = (await CrossLatestVersion.Current.GetLatestVersionNumber()).Replace("Alpha ", "");
-                    // Compared as doubles, "1.10" equals 1.1 and so counts as lower than "1.9".
-                    if (!(Convert.ToDouble(installedVersionNumber) >= Convert.ToDouble(latestVersionNumber)))
+                    // Compared part by part as versions, so "1.10" counts as higher than "1.9".
+                    if (!(new Version(installedVersionNumber) >= new Version(latestVersionNumber)))
                     {
                         await DisplayAlert("New Version", "There is a new version available and it will be updated now.", "OK");
                         await CrossLatestVersion.Current.OpenAppInStore();
@@ -125,7 +125,7 @@ namespace BaseXamarinApp.Views.Login
                         // is shown again.
                         installedVersionNumber = CrossLatestVersion.Current.InstalledVersionNumber.Replace("Alpha ", "");
                         latestVersionNumber = (await CrossLatestVersion.Current.GetLatestVersionNumber()).Replace("Alpha ", "");
-                        if (!(Convert.ToDouble(installedVersionNumber) >= Convert.ToDouble(latestVersionNumber)))
+                        if (!(new Version(installedVersionNumber) >= new Version(latestVersionNumber)))
                         {
                             getAppLatestVersion();
                         }
