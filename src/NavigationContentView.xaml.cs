@@ -222,8 +222,12 @@ namespace BaseXamarinApp.Views
 
                                 // Storing the timer in application properties shares one countdown
                                 // across every page's navigation bar. Pages built later read it
-                                // back instead of starting their own.
-                                Application.Current.Properties["CartCountdownTimer"] = _timer;
+                                // back instead of starting their own. A timer that another bar
+                                // cancelled and cleared is not stored again.
+                                if (!_timer.TimerCancel)
+                                {
+                                    Application.Current.Properties["CartCountdownTimer"] = _timer;
+                                }
                                 lblCartTimer.Text = _timer.Text;
                                 frmCartTimer.IsVisible = true;
 

@@ -392,5 +392,20 @@ namespace BaseXamarinApp.Tests
                 Assert.Empty(app.Portal.Cart(1001));
             }
         }
+
+        [Fact]
+        public void CartCountdown_EndsWhenTheCartIsEmptied()
+        {
+            using (var app = new AppSession())
+            {
+                app.Portal.Business.Styles["timerminutes"] = 2;
+                app.SignIn();
+                app.Do("tap menu", "select Booking", "tap Gift Cards", "select $25 Gift Card", "type toText Bob",
+                    "type toEmail bob@example.com", "tap Add to Cart", "tap CONTINUE SHOPPING", "wait 1.05", "tap OK");
+                // The user empties the cart, then opens a page: the countdown ends without an expiry.
+                app.Do("tap TapGestureRecognizer_Tapped", "tap Remove", "tap OK", "tap menu", "select My Account", "wait 0.05");
+                Assert.DoesNotContain("Cart items has been removed.", app.Screen);
+            }
+        }
     }
 }
