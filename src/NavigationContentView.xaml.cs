@@ -240,11 +240,16 @@ namespace BaseXamarinApp.Views
                                         lblCartTimer.Text = ((CountDownTimer)Application.Current.Properties["CartCountdownTimer"]).Text;
                                         Application.Current.Properties["IsTimerSeconds"] = _timer.TotalSec;
 
-                                        // Both flags are reset on every tick, so the
-                                        // "CartTimerPopup" check just below always passes. The
+                                        // "ZeroSeconds" is set while still missing and reset only
+                                        // while the countdown runs, so the expiry below runs once
+                                        // each time it reaches zero. "CartTimerPopup" is reset on
+                                        // every tick, so its check just below always passes. The
                                         // warning shows only because TotalSec equals 60 for a
                                         // single tick.
-                                        Application.Current.Properties["ZeroSeconds"] = "False";
+                                        if (_timer.TotalSec > 0 || !Application.Current.Properties.ContainsKey("ZeroSeconds"))
+                                        {
+                                            Application.Current.Properties["ZeroSeconds"] = "False";
+                                        }
                                         Application.Current.Properties["CartTimerPopup"] = "False";
                                         // Warns once, at 60 seconds remaining. With a 5 minute
                                         // session that is 240 seconds after the start.
