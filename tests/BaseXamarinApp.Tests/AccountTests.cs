@@ -110,17 +110,8 @@ namespace BaseXamarinApp.Tests
                 var family = Jane(app).Family;
                 Assert.Equal(new[] { "John", "Max" }, family.Select(m => m.FirstName).OrderBy(n => n));
                 Assert.Equal("(217) 555-0199", family.Single(m => m.FirstName == "John").MobilePhone);
-            }
-        }
-
-        [Fact]
-        public void FamilyMemberSaveShowsAFailedCall()
-        {
-            using (var app = new AppSession())
-            {
-                app.SignIn();
-                app.Do("tap menu", "select My Account", "tap My Family", "tap editMember in John Doe", "type mobile (217) 555-0199");
-                // The portal no longer takes the session's key, so the save call fails.
+                // The portal no longer takes the session's key, so the save call fails and says so.
+                app.Do("wait 0.1", "tap editMember in John Doe", "type mobile (217) 555-0100");
                 Jane(app).ApiKeys.Clear();
                 app.Do("tap SAVE");
                 Assert.Contains("Error while saving member details...", app.Screen);

@@ -102,17 +102,7 @@ namespace BaseXamarinApp.Tests
                 Assert.Contains("Shipping\n$0.00", app.Screen);
                 Assert.Contains("Total\n$81.00", app.Screen);
                 Assert.Equal(81, CartPricing.Totals(app.Portal, app.Portal.Cart(Jane), null).Total);
-            }
-        }
-
-        [Fact]
-        public void K2_TotalsNotLoadedSaySo()
-        {
-            using (var app = new AppSession())
-            {
-                app.SignIn();
-                app.Do(BuyOil);
-                // The phone loses the portal.
+                // The phone loses the portal: totals that can't be loaded say so.
                 AppConfigs.AppUrl = "http://127.0.0.1:1";
                 app.Do("tap +");
                 Assert.Contains("Error while loading the cart totals. Please try again.", app.Screen);
