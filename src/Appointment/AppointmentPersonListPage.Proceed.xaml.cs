@@ -66,8 +66,8 @@ namespace BaseXamarinApp.Views.Appointment {
 
        
         /// <summary>
-        /// Exceptions from saving are caught and dropped, so a failed save gives the user no
-        /// feedback.
+        /// Exceptions from saving are caught in saveCartDetails, which shows an error popup for a
+        /// failed save.
         /// </summary>
         private void Button_Clicked(object sender, EventArgs e)
 {

@@ -205,7 +205,7 @@ namespace BaseXamarinApp.Views.Appointment
                     _cartModel.IsGroupOnService = AppointmentListItemPage.objAppointmentListItemPage._isGroupOn ? "1" : "0";
                     _cartModel.ImageName = AppointmentListPage.objAppointmentListPage.imageUrl;
                     // memberId must hold a number here; an empty id makes int.Parse throw, and the
-                    // catch below ends the save without an alert.
+                    // catch below ends the save with an error popup.
                     _cartModel.MemberId = int.Parse(memberId.ToString());
                     _cartModel.AdditionalPrice = _selectedAppoinmentItemModel.AdditionalPersonPrice;
                     _cartModel.AdditionalPersonBeNamed = _selectedAppoinmentItemModel.AdditionalPersonBeNamed;
@@ -402,6 +402,8 @@ namespace BaseXamarinApp.Views.Appointment
             catch (Exception exception)
             {
                 var e = exception.Message;
+                AlertPopup alertpopup = new AlertPopup("A", "Error while adding to cart...", false, 140, 100);
+                alertpopup.Show();
             }
         }
     }

@@ -36,6 +36,16 @@ namespace BaseXamarinApp.Tests
 
         static string CartSlot(DateTime day) => day.ToString("MMM dd yyyy", CultureInfo.InvariantCulture) + " 11:00 AM";
 
+        /// <summary>Runs the commands while the portal refuses the session's key, as a failed network would.</summary>
+        static string Refused(AppSession app, params string[] commands)
+        {
+            var keys = app.Portal.Customer(Jane).ApiKeys.ToList();
+            app.Portal.Customer(Jane).ApiKeys.Clear();
+            var screen = app.Do(commands);
+            app.Portal.Customer(Jane).ApiKeys.AddRange(keys);
+            return screen;
+        }
+
         /// <summary>Swedish Massage with Maria at the Downtown Studio, up to the add-on page.</summary>
         static void OpenSwedish(AppSession app)
         {
@@ -84,7 +94,9 @@ namespace BaseXamarinApp.Tests
                 app.Do("type txtpurchasenumber 3", "tap PROCEED");
                 Assert.Contains("Qty", app.Screen);
                 Assert.Contains("Priya Nair", app.Screen);
-                app.Do("tap PROCEED", "tap PROCEED");
+                app.Do("tap PROCEED");
+                Assert.Contains("Error while adding to cart...", Refused(app, "tap PROCEED"));
+                app.Do("tap OK", "tap PROCEED");
                 Assert.Contains("has been added to cart", app.Screen);
                 var line = Lines(app, "appointments").Single();
                 Assert.Equal((202, 3, 40.0, "3"), ((int)line["ItemId"], (int)line["Quantity"], (double)line["Price"], (string)line["ResourceId"]));
