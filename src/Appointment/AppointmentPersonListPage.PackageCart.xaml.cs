@@ -19,8 +19,7 @@ namespace BaseXamarinApp.Views.Appointment
         /// Builds cart entries for the selected service and posts each one through
         /// _cartBusiness.SavetoCart. Nothing happens unless serviceId parses to a positive integer.
         /// Any exception, including one from a missing Application.Current.Properties key or a
-        /// failed int.Parse, is swallowed by the outer catch, so the user sees no popup and no
-        /// alert.
+        /// failed int.Parse, ends in the outer catch, which shows an error alert.
         /// </summary>
         private async void saveCartDetailsPackage()
         {
@@ -33,9 +32,9 @@ namespace BaseXamarinApp.Views.Appointment
                 bool _isSuccess = false;
                 string responseMsg = string.Empty;
                 CartModel cartSummaryModel = new CartModel();
-                // Convert.ToInt32 throws on a non-numeric serviceId, and the outer catch swallows
-                // it. A value of "0" or a negative number skips the whole method without any
-                // message.
+                // Convert.ToInt32 throws on a non-numeric serviceId, and the outer catch shows the
+                // error alert. A value of "0" or a negative number skips the whole method without
+                // any message.
                 if (AppointmentListPage.objAppointmentListPage.serviceId != null && Convert.ToInt32(AppointmentListPage.objAppointmentListPage.serviceId) > 0)
                 {
                     cartSummaryModel.Id = 0;
@@ -311,8 +310,8 @@ namespace BaseXamarinApp.Views.Appointment
 
                                 // SelectedDateSlot holds two dates joined by "$". The part before
                                 // is the display slot and the part after is the API slot. A value
-                                // without "$" makes slotParts[1] throw, and the outer catch swallows
-                                // it.
+                                // without "$" makes slotParts[1] throw, and the outer catch shows
+                                // the error alert.
                                 var slotParts = AppointmentProviderSlotsListPage.objAppointmentProviderSlotsListPage.objuserSelectedSlots[i].SelectedDateSlot.ToString().Split("$").ToList();
 
                                 // Convert.ToDateTime parses with the current culture, so the
@@ -647,9 +646,10 @@ namespace BaseXamarinApp.Views.Appointment
             }
             catch (Exception ex)
             {
-                // The exception is swallowed. Entries posted before the failure stay in the cart,
-                // and neither the checkout popup nor an alert is shown.
+                // Entries posted before the failure stay in the cart, and the checkout popup is
+                // not shown; only the error alert is.
                 var message = ex.Message;
+                await DisplayAlert("Error", "Error while adding to cart...", "OK");
             }
         }
     }

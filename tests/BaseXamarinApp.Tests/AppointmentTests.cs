@@ -115,8 +115,9 @@ namespace BaseXamarinApp.Tests
                 Assert.Contains("Select Options/Quantity for  Lavender Massage Oil", app.Screen);
                 app.Do("tap Select");
                 Assert.Contains("Quantity: 1", app.Screen);
-                app.Do("tap GO TO NEXT");
-                SlotAndSelf(app, day);
+                app.Do("tap GO TO NEXT", "pick calendar " + Iso(day), "tap 11:00 AM", "tap PROCEED", "tap PROCEED");
+                Assert.Contains("Error while adding to cart...", Refused(app, "tap PROCEED"));
+                app.Do("answer OK", "tap PROCEED");
                 Assert.Contains("has been added to cart", app.Screen);
                 var service = Lines(app, "appointments").Single(m => (int)m["ItemId"] == 101);
                 var upgrade = Lines(app, "appointments").Single(m => (int)m["ItemId"] == 104);
