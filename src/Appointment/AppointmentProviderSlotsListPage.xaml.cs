@@ -199,6 +199,7 @@ namespace BaseXamarinApp.Views.Appointment
             catch (Exception ex)
             {
                 var a = ex.Message;
+                await DisplayAlert("Warning", "Unable to load slots.", "OK");
             }
             return CommonSlotModelList;
         }

@@ -264,7 +264,9 @@ namespace BaseXamarinApp.Tests
                 Assert.Contains("Daniel Kim", app.Screen);
                 app.Do("back");
                 Assert.Single(app.Screen.Split('\n'), l => l == "Daniel Kim");
-                app.Do("tap PROCEED", "tap PROCEED", "tap PROCEED");
+                app.Do("tap PROCEED");
+                Assert.Contains("Unable to load slots.", Refused(app, "back"));
+                app.Do("answer OK", "tap PROCEED", "tap PROCEED", "tap PROCEED");
                 Assert.Contains("has been added to cart", app.Screen);
                 var line = Lines(app, "appointments").Single();
                 Assert.Equal((301, "5", day.ToString("MMM dd yyyy", CultureInfo.InvariantCulture) + " 02:30 PM"), ((int)line["ItemId"], (string)line["ResourceId"], (string)line["Slot"]));
