@@ -336,6 +336,7 @@ namespace BaseXamarinApp.Views.MyAccount
             catch (Exception er)
             {
                 var er1 = er.Message;
+                await DisplayAlert("Error", "Unable to reschedule the appointment.", "OK");
             }
         }
         /// <summary>

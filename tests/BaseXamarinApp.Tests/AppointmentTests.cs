@@ -219,7 +219,9 @@ namespace BaseXamarinApp.Tests
                 app.SignIn();
                 app.Do("tap menu", "select My Account", "tap My Purchases", "pick \"Select Type\" Appointments", "tap ...", "tap Reschedule", "tap OK");
                 Assert.Contains("== RescheduleAppointmentPage", app.Screen);
-                app.Do("pick appointmentDate " + Iso(day), "tap 11:00 AM", "tap PROCEED");
+                app.Do("pick appointmentDate " + Iso(day), "tap 11:00 AM");
+                Assert.Contains("Unable to reschedule the appointment.", Refused(app, "tap PROCEED"));
+                app.Do("answer OK", "tap PROCEED");
                 Assert.Contains("Purchased item has been rescheduled.", app.Screen);
                 Assert.Contains("Swedish Massage - " + day.ToString("MMM dd, yyyy", CultureInfo.InvariantCulture) + " 11:00 AM", app.Screen);
                 var booked = app.Portal.Data.Appointments.Single(a => a.Id == 6001);
