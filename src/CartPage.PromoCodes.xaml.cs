@@ -12,8 +12,8 @@ namespace BaseXamarinApp.Views
     {
         /// <summary>
         /// Runs when the promotional popup closes. It applies the returned code, then recomputes
-        /// discount, tax, shipping and the total shown. Any exception is caught and ignored, so the
-        /// screen keeps its earlier values.
+        /// discount, tax, shipping and the total shown. An exception is caught and the customer is
+        /// told the code could not be applied.
         /// </summary>
         private async void CallbackMethod(object sender, bool isPopupdone)
         {
@@ -263,6 +263,9 @@ namespace BaseXamarinApp.Views
             catch (Exception ex)
             {
                 var exmsg = ex.Message;
+                // The totals may be half updated, so the customer is told the code could not be applied.
+                PopUp.AlertPopup popup = new PopUp.AlertPopup("A", "Error while applying the code. Please try again.", true, 60, 30);
+                popup.Show();
             }
         }
 
@@ -508,11 +511,11 @@ namespace BaseXamarinApp.Views
                 Application.Current.Resources.TryGetValue("PageThemePrimaryButonColor", out buttonDisableColor);
                 Application.Current.Resources.TryGetValue("PageThemePrimaryButonTextColor", out buttonDisableTextColor);
 
-                // When the deal-site service is in use, its button is hidden. Otherwise the
-                // promotion button is re-enabled for a new code.
+                // When the deal-site service is in use, its button is shown and re-enabled for a new
+                // code. Otherwise the promotion and deal-site buttons are re-enabled for a new code.
                 if (this._isGroupOnService)
                 {
-                    this.groupOnBtn.IsVisible = false;
+                    this.groupOnBtn.IsVisible = true;
                     this.groupOnBtn.IsEnabled = true;
                     this.groupOnBtn.BackgroundColor = (Color)buttonDisableColor;
                     this.groupOnBtn.TextColor = (Color)buttonDisableTextColor;
@@ -522,6 +525,9 @@ namespace BaseXamarinApp.Views
                     this.promoCodeBtn.IsEnabled = true;
                     this.promoCodeBtn.BackgroundColor = (Color)buttonDisableColor;
                     this.promoCodeBtn.TextColor = (Color)buttonDisableTextColor;
+                    this.groupOnBtn.IsEnabled = true;
+                    this.groupOnBtn.BackgroundColor = (Color)buttonDisableColor;
+                    this.groupOnBtn.TextColor = (Color)buttonDisableTextColor;
                 }
             }
             catch (Exception ex)
@@ -572,8 +578,8 @@ namespace BaseXamarinApp.Views
                     param.couponcodes = couponCodes;
                     var jsonvalue = JsonConvert.SerializeObject(param);
                     var result = await _cartBusiness.CartCheckout(jsonvalue);
-                    // Any non-empty reply is treated as the invoice number. An empty reply shows
-                    // nothing, and the flag is still reset below.
+                    // Any non-empty reply is treated as the invoice number. An empty reply places
+                    // no order, which the customer is told after the catch.
                     if (!String.IsNullOrEmpty(result))
                     {
                         invoicenumber = result;
@@ -592,14 +598,22 @@ namespace BaseXamarinApp.Views
                             await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(popupmessage, true);
                         }
                     }
-                    // This is only reached when no exception occurs. After an exception,
-                    // _userTapped stays set and later taps return early.
+                    // This is only reached when no exception occurs. After an exception, the
+                    // catch resets _userTapped.
                     _userTapped = false;
                 }
             }
             catch (Exception ex)
             {
                 var msg=ex.Message;
+                _userTapped = false;
+            }
+            // An order not placed is told, and pay later can be tapped again.
+            if (!isSuccess)
+            {
+                this.btnPayLater.IsEnabled = true;
+                PopUp.AlertPopup popup = new PopUp.AlertPopup("A", "Your order could not be placed. Please try again.", true, 60, 30);
+                popup.Show();
             }
         }
     }

@@ -116,7 +116,12 @@ namespace BaseXamarinApp.Tests
             {
                 app.SignIn();
                 app.Do(BuyOil);
-                app.Do("tap PROMO CODE");
+                // The phone loses the portal: a code that can't be checked says so.
+                AppConfigs.AppUrl = "http://127.0.0.1:1";
+                app.Do("tap PROMO CODE", "type entryCode SAVE5", "tap APPLY");
+                Assert.Contains("Error while applying the code. Please try again.", app.Screen);
+                AppConfigs.AppUrl = app.Url;
+                app.Do("wait 0.1", "tap PROMO CODE");
                 Assert.Contains("Promotional Code", app.Screen);
                 app.Do("type entryCode SAVE5", "tap APPLY");
                 Assert.Contains("Promotion \"SAVE5\" applied for \"Lavender Massage Oil\". Amount Deducted - $5.00", app.Screen);
@@ -173,6 +178,28 @@ namespace BaseXamarinApp.Tests
                 app.Do("tap CHECKOUT", "tap PROCEED", "tap PROCEED", "tap PAY", "tap CONFIRM & PAY");
                 Assert.Contains("Your payment was successful", app.Screen);
                 Assert.Equal(25.75, LastOrder(app).Total);
+            }
+        }
+
+        /// <summary>
+        /// Business 2669 locks no code for a deal-site item: the code taken off with the promotion
+        /// can be entered again.
+        /// </summary>
+        [Fact]
+        public void K4_DealSiteCodeRemovedAndEnteredAgain()
+        {
+            using (var app = new AppSession())
+            {
+                app.Phone.App.Properties["ProviderId"] = "2669";
+                app.Restart();
+                app.SignIn();
+                AddToCart(app, "\"ItemType\":\"appointments\",\"ItemId\":302,\"LocationId\":1");
+                app.Do("select Illinois", "select Downtown Studio");
+                OpenCart(app);
+                app.Do("tap PROMO CODE", "type entryCode SAVE5", "tap APPLY", "tap GROUPON CODE", "type entryCode GRPN-3582-1177", "tap APPLY", "wait 0.1", "tap Remove#2");
+                Assert.Contains("Coupon code has been removed.", app.Screen);
+                app.Do("wait 0.1", "tap GROUPON CODE", "type entryCode GRPN-3582-1177", "tap APPLY");
+                Assert.Contains("Total\n$0.00", app.Screen);
             }
         }
 
@@ -292,7 +319,18 @@ namespace BaseXamarinApp.Tests
                 AddToCart(app, "\"ItemType\":\"appointments\",\"ItemId\":101,\"LocationId\":1");
                 OpenCart(app);
                 Assert.Contains("Total\n$81.00", app.Screen);
+                // The phone loses the portal, then the cart is emptied elsewhere: each order not
+                // placed says so, and pay later can be tapped again.
+                AppConfigs.AppUrl = "http://127.0.0.1:1";
                 app.Do("tap PAY LATER");
+                Assert.Contains("Your order could not be placed. Please try again.", app.Screen);
+                AppConfigs.AppUrl = app.Url;
+                var lines = app.Portal.Data.Carts.ToList();
+                app.Portal.Data.Carts.Clear();
+                app.Do("wait 0.1", "tap PAY LATER");
+                Assert.Contains("Your order could not be placed. Please try again.", app.Screen);
+                app.Portal.Data.Carts.AddRange(lines);
+                app.Do("wait 0.1", "tap PAY LATER");
                 Assert.Contains("Your transaction id is", app.Screen);
                 var invoice = Customer(app).Invoices.First(i => i.Id == LastOrder(app).InvoiceId);
                 Assert.Contains(invoice.Number, app.Screen);
