@@ -96,11 +96,13 @@ namespace BaseXamarinApp.Views
 
         /// <summary>
         /// The product-wise discount is the applied referral code, as CallbackMethod sets it, or
-        /// else the promotion applied; the tax is the shipping tax.
+        /// else the promotion applied, or else the deal-site code (type "2") the order carries;
+        /// the tax is the shipping tax.
         /// </summary>
         private void calculateProductWiseDisc()
         {
-            productwiseDisc = promoCodeCouponModel != null && promoCodeCouponModel.Amount > 0 ? promoCodeCouponModel.Amount : 0.0;
+            productwiseDisc = couponCodes != null && couponCodes.type == "2" ? Convert.ToDouble(couponCodes.discountamt) : 0.0;
+            productwiseDisc = promoCodeCouponModel != null && promoCodeCouponModel.Amount > 0 ? promoCodeCouponModel.Amount : productwiseDisc;
             productwiseDisc = referralCodeAmount > 0 ? referralCodeAmount : productwiseDisc;
             productwiseTaxAmt = cartshippingTax;
         }
@@ -269,17 +271,17 @@ namespace BaseXamarinApp.Views
                         }
                     }
 
-                    // These flags are reassigned on every group iteration, so the last group that
-                    // contains a shippable product decides pickup and address display. The reset
-                    // above the loop matters because this method runs again whenever the cart
-                    // changes.
+                    // These flags are set from the products of the whole cart, so a later group
+                    // that contains a shippable product does not undo an earlier group's pickup
+                    // or shipping. The reset above the loop matters because this method runs
+                    // again whenever the cart changes.
                     if (cart.Where(c => c.ItemType.ToLower() == "product" && c.IsShippingProductsAvaialble == "1").Any())
                     {
                         _isCartHasProducts = true;
-                        // Pickup and shipping are not exclusive. A group with both pickup and
+                        // Pickup and shipping are not exclusive. A cart with both pickup and
                         // shipped products sets both _isPickUpfromStore and _showShippingAddress
                         // to true.
-                        if (cart.Where(c => c.ItemType.ToLower() == "product"
+                        if (_cartGroupModelList.SelectMany(c => c).Where(c => c.ItemType.ToLower() == "product"
                          && c.IsPickUpfromStore == true).Any())
                         {
                             _isPickUpfromStore = true;
@@ -288,7 +290,7 @@ namespace BaseXamarinApp.Views
                         {
                             _isPickUpfromStore = false;
                         }
-                        if (cart.Where(c => c.ItemType.ToLower() == "product"
+                        if (_cartGroupModelList.SelectMany(c => c).Where(c => c.ItemType.ToLower() == "product"
                          && c.IsPickUpfromStore == false).Any())
                         {
                             _showShippingAddress = true;
@@ -517,8 +519,8 @@ namespace BaseXamarinApp.Views
                                             var CheckObj = JsonConvert.SerializeObject(checkoutModel);
                                             string orderno = await _cartBusiness.CartCheckout(CheckObj);
                                             // Only a non-empty order number counts as success.
-                                            // Otherwise no popup is shown and the user stays on
-                                            // the cart page.
+                                            // Otherwise the user is told after the catch and
+                                            // stays on the cart page.
                                             if (!string.IsNullOrEmpty(orderno))
                                             {
                                                 invoicenumber = orderno;
@@ -535,6 +537,12 @@ namespace BaseXamarinApp.Views
                                         catch (Exception ex)
                                         {
                                             _ = ex.Message;
+                                        }
+                                        // An order not placed, by an empty reply or a failed call, is told.
+                                        if (!isSuccess)
+                                        {
+                                            PopUp.AlertPopup alert = new PopUp.AlertPopup("A", "Your order could not be placed. Please try again.", true, 50, 30);
+                                            alert.Show();
                                         }
                                     }
                                 }

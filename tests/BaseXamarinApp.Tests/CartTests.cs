@@ -151,6 +151,9 @@ namespace BaseXamarinApp.Tests
                 app.Do("type entryCode GRPN-3582-1177", "tap APPLY");
                 Assert.Contains("Groupon code GRPN-3582-1177 applied successfully.", app.Screen);
                 Assert.Contains("Total\n$0.00", app.Screen);
+                // The cart refreshed keeps the code off its total.
+                app.Do("tap Shipping Policy", "back");
+                Assert.Contains("Total\n$0.00", app.Screen);
 
                 app.Do("tap CONFIRM BOOKING");
                 Assert.Contains("Confirm checkout.", app.Screen);
@@ -354,7 +357,12 @@ namespace BaseXamarinApp.Tests
                 Assert.Contains("Total\n$0.00", app.Screen);
                 app.Do("tap CONFIRM BOOKING");
                 Assert.Contains("Confirm checkout.", app.Screen);
+                // The phone loses the portal: the booking not placed says so.
+                AppConfigs.AppUrl = "http://127.0.0.1:1";
                 app.Do("tap OK");
+                Assert.Contains("Your order could not be placed. Please try again.", app.Screen);
+                AppConfigs.AppUrl = app.Url;
+                app.Do("wait 0.1", "tap CONFIRM BOOKING", "tap OK");
                 Assert.Contains("Your transaction id is", app.Screen);
                 Assert.Contains(app.Portal.Data.Appointments, a => a.CustomerId == Jane && a.ServiceId == 101 && a.PackageEnrollmentId == 8101);
                 Assert.Equal(3, Customer(app).Packages.First(p => p.Id == 8101).Items[0].Used);
