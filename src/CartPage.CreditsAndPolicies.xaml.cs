@@ -284,9 +284,11 @@ namespace BaseXamarinApp.Views
 
                 Xamarin.Forms.Application.Current.Resources.TryGetValue("PageThemePrimaryButonColor", out PageThemePrimaryButonColor);
                 Xamarin.Forms.Application.Current.Resources.TryGetValue("PageThemePrimaryButonTextColor", out PageThemePrimaryButonTextColor);
+                // On a group-on service the group-on button is shown and re-enabled, so a code can
+                // still be entered; the other discount buttons are left as they are.
                 if (_isGroupOnService)
                 {
-                    groupOnBtn.IsVisible = false;
+                    groupOnBtn.IsVisible = true;
                     groupOnBtn.IsEnabled = true;
                     groupOnBtn.BackgroundColor = (Color)PageThemePrimaryButonColor;
                     groupOnBtn.TextColor = (Color)PageThemePrimaryButonTextColor;

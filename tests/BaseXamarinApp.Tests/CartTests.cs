@@ -146,7 +146,8 @@ namespace BaseXamarinApp.Tests
                 AddToCart(app, "\"ItemType\":\"appointments\",\"ItemId\":302,\"LocationId\":1");
                 OpenCart(app);
                 Assert.Contains("Blowout", app.Screen);
-                app.Do("tap GROUPON CODE");
+                // Credit applied and taken off again leaves the code's button.
+                app.Do("tap APPLY IN-STORE CREDIT", "tap Remove#2", "wait 0.1", "tap GROUPON CODE");
                 Assert.Contains("Groupon Code", app.Screen);
                 app.Do("type entryCode GRPN-3582-1177", "tap APPLY");
                 Assert.Contains("Groupon code GRPN-3582-1177 applied successfully.", app.Screen);
