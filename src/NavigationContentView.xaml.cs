@@ -207,7 +207,10 @@ namespace BaseXamarinApp.Views
                         // a fresh CountDownTimer is created.
                         if (!Application.Current.Properties.ContainsKey("CartCountdownTimer") || (Application.Current.Properties.ContainsKey("CartCountdownTimer") && Application.Current.Properties["CartCountdownTimer"] == null))
                         {
-                            _popupshow = true;
+                            // No warning is pending yet, so the session can end even when no tick
+                            // lands on 60 seconds (a one-minute session). Zero minutes starts no
+                            // countdown and so never ends the session.
+                            _popupshow = Application.Current.Properties["CartTimerMinutes"].ToString() == "0";
                             _timer = new CountDownTimer();
                             _timer.IsVisible = true;
                             // Throws if "CartTimerMinutes" is absent or is not an integer.
@@ -260,9 +263,10 @@ namespace BaseXamarinApp.Views
                                             // A true result (the OK button) restarts the session.
                                             // The setter is driven to 0 and then back to the
                                             // configured minutes so the countdown restarts from
-                                            // the full value.
-                                            bool isRemove = await confirmPopup.Show();
+                                            // the full value. The warning is pending until it is
+                                            // answered.
                                             _popupshow = true;
+                                            bool isRemove = await confirmPopup.Show();
                                             if (isRemove && _cartCount > 0)
                                             {
                                                 _popupshow =false;
@@ -368,8 +372,9 @@ namespace BaseXamarinApp.Views
                             {
                                 Device.StartTimer(new TimeSpan(0, 0, 1), () =>
                                 {
-                                    if (CTSTimer.IsCancellationRequested)
+                                    if (CTSTimer.IsCancellationRequested || _timer.TimerCancel)
                                     {
+                                        frmCartTimer.IsVisible = false;
                                         return false;
                                     }
                                     frmCartTimer.IsVisible = true;
@@ -383,12 +388,14 @@ namespace BaseXamarinApp.Views
                     {
                         // Display-only loop: it mirrors the shared timer's text every second and
                         // never triggers the warning or expiry itself. Expiry is left to the
-                        // instance that started the countdown.
+                        // instance that started the countdown; once that cancels the shared timer,
+                        // this loop hides the frame and stops.
                         _timer = (CountDownTimer)Application.Current.Properties["CartCountdownTimer"];
                         Device.StartTimer(new TimeSpan(0, 0, 1), () =>
                         {
-                            if (CTSTimer.IsCancellationRequested)
+                            if (CTSTimer.IsCancellationRequested || _timer.TimerCancel)
                             {
+                                frmCartTimer.IsVisible = false;
                                 return false;
                             }
                             frmCartTimer.IsVisible = true;

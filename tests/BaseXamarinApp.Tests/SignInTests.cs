@@ -390,6 +390,12 @@ namespace BaseXamarinApp.Tests
                 var header = app.Screen.Split('\n').SkipWhile(l => !l.StartsWith("== FeatureListPage")).Skip(1).Take(4).ToList();
                 Assert.Equal(new[] { "{bellIcon}", "2", "{TapGestureRecognizer_Tapped}", "BOOKING" }, header);
                 Assert.Empty(app.Portal.Cart(1001));
+                // A one-minute session has no tick at 60 seconds and still ends; a page opened meanwhile drops its countdown.
+                app.Portal.Business.Styles["timerminutes"] = 1;
+                app.Do("tap menu", "select Booking", "tap Gift Cards", "select $25 Gift Card", "type toText Bob", "type toEmail bob@example.com",
+                    "tap Add to Cart", "tap CONTINUE SHOPPING", "tap menu", "select My Account", "wait 1.05");
+                Assert.Empty(app.Portal.Cart(1001));
+                Assert.DoesNotContain("00:00", app.Screen);
             }
         }
 
@@ -402,6 +408,10 @@ namespace BaseXamarinApp.Tests
                 app.SignIn();
                 app.Do("tap menu", "select Booking", "tap Gift Cards", "select $25 Gift Card", "type toText Bob",
                     "type toEmail bob@example.com", "tap Add to Cart", "tap CONTINUE SHOPPING", "wait 1.05", "tap OK");
+                // While the next warning waits for an answer, the session's end keeps the cart.
+                app.Do("wait 2.05");
+                Assert.Single(app.Portal.Cart(1001));
+                app.Do("tap OK");
                 // The user empties the cart, then opens a page: the countdown ends without an expiry.
                 app.Do("tap TapGestureRecognizer_Tapped", "tap Remove", "tap OK", "tap menu", "select My Account", "wait 0.05");
                 Assert.DoesNotContain("Cart items has been removed.", app.Screen);
