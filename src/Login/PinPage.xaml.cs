@@ -202,9 +202,9 @@ namespace BaseXamarinApp.Views.Login
                 model1.deviceType = deviceType;
                 model1.platform = platform;
                 model1.deviceVersion = versionString.ToString();
-                // appVersion carries the version the app was first installed at, not the current
-                // version. It becomes an empty string only before any version has been tracked.
-                model1.appVersion = firstInstalledVersion == null ? "" : firstInstalledVersion.ToString();
+                // appVersion carries the current version, not the one the app was first installed
+                // at. It becomes an empty string only when no version is known.
+                model1.appVersion = currentVersion == null ? "" : currentVersion.ToString();
                 // The login time is formatted in the device's current culture and local time zone.
                 model1.loginDateTime = DateTime.Now.ToString();
                 // Platform.ToString() returns "Android" on Android. Any other platform reads

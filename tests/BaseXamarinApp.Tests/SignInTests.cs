@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using StandInPortal.Data;
@@ -82,6 +83,12 @@ namespace BaseXamarinApp.Tests
                 Assert.DoesNotContain("crashed", app.Screen);
                 Assert.Empty(app.Portal.Cart(1001));
                 Assert.Equal(2, Jane(app).Devices.Count);
+                // An app updated since its first install reports the version it runs now.
+                File.WriteAllText(Path.Combine(app.Phone.DataFolder, "versiontracking.txt"), "version 0.9");
+                Xamarin.Essentials.VersionTracking.Track();
+                app.Restart();
+                app.Do(Pin("1234"));
+                Assert.Equal(Xamarin.Essentials.AppInfo.VersionString, (string)Jane(app).Devices.Last()["appVersion"]);
             }
         }
 
