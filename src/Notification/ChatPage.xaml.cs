@@ -23,13 +23,13 @@ namespace BaseXamarinApp.Views.Notification
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ChatPage : ContentPage
     {
-        public ObservableCollection<ChatGrouping<string, ChatDataModel>> ChatsGrouped { get; set; }
+        public ObservableCollection<ChatGrouping<string, ChatDataModel>> ChatsGrouped { get; set; } = new ObservableCollection<ChatGrouping<string, ChatDataModel>>();
         public ChatContactListModel _chatContactListModel;
         private readonly IChatBusiness _chatBusiness;
 
         ObservableCollection<ChatDataModel> Items = new ObservableCollection<ChatDataModel>();
 
-        public List<ChatDataModel> _chatDataModelList;
+        public List<ChatDataModel> _chatDataModelList = new List<ChatDataModel>();
         public string _username;
         public string _apiKey;
         public string _customerId;
@@ -303,6 +303,9 @@ namespace BaseXamarinApp.Views.Notification
             catch (Exception ex)
             {
                 var exx = ex.Message;
+                chatPageLoader.IsVisible = false;
+                chatPageLoader.IsRunning = false;
+                await DisplayAlert("Error", "The chat history could not be loaded.", "OK");
             }
         }
         /// <summary>
@@ -347,7 +350,7 @@ namespace BaseXamarinApp.Views.Notification
                     CustomerChatHistoryList.ItemsSource = ChatsGrouped;
                 }
 
-                // ChatsGrouped must already be set by the initial load, or this line throws.
+                // ChatsGrouped starts empty, so this holds even when the initial load failed.
                 if (ChatsGrouped.LastOrDefault() != null)
                 {
 
