@@ -28,86 +28,90 @@ namespace BaseXamarinApp.Views.MyAccount
             {
                 logoImage.Source = Application.Current.Properties["logoImageSource"].ToString();
             }
-            // Only an empty string takes the landing-page branch. A null address enters this
-            // branch, throws at Replace and ends in the catch.
-            if (pdfurl != "")
+            // The load is queued on the main thread and awaits the download and save, so the
+            // page shows at once with its indicator running instead of freezing the app.
+            Device.BeginInvokeOnMainThread(async () =>
             {
-                BusyIndicator.IsRunning = true;
-                BusyIndicator.IsVisible = true;
-                try
+                // Only an empty string takes the landing-page branch. A null address enters this
+                // branch, throws at Replace and ends in the catch.
+                if (pdfurl != "")
                 {
+                    BusyIndicator.IsRunning = true;
+                    BusyIndicator.IsVisible = true;
+                    try
+                    {
 
-                    string saveFileToDiskResult = string.Empty;
-                    var dependency = DependencyService.Get<ILocalFileProvider>();
-                    if (dependency == null)
-                    {
-                        DisplayAlert("Error loading PDF", "Computer says no", "OK");
-                        return;
-                    }
-                    var uri = new Uri(pdfurl.Replace(".pdf", ""));
-                    string fileName = uri.Segments.Last() + ".pdf";
-                    using (var httpClient = new System.Net.Http.HttpClient())
-                    {
-                        // Task.Run(...).Result blocks the constructor until the download finishes.
-                        // Failures arrive as an AggregateException, which the catch below turns
-                        // into an alert and a pop.
-                        var pdfStream = Task.Run(() => httpClient.GetStreamAsync(pdfurl)).Result;
-                        saveFileToDiskResult = Task.Run(() => dependency.SaveFileToDisk(pdfStream, fileName ?? "")).Result;
-                        localPathFile = saveFileToDiskResult;
+                        string saveFileToDiskResult = string.Empty;
+                        var dependency = DependencyService.Get<ILocalFileProvider>();
+                        if (dependency == null)
+                        {
+                            DisplayAlert("Error loading PDF", "Computer says no", "OK");
+                            return;
+                        }
+                        var uri = new Uri(pdfurl.Replace(".pdf", ""));
+                        string fileName = uri.Segments.Last() + ".pdf";
+                        using (var httpClient = new System.Net.Http.HttpClient())
+                        {
+                            // A failed download or save ends in the catch below, which turns it
+                            // into an alert and a pop.
+                            var pdfStream = await Task.Run(() => httpClient.GetStreamAsync(pdfurl));
+                            saveFileToDiskResult = await Task.Run(() => dependency.SaveFileToDisk(pdfStream, fileName ?? ""));
+                            localPathFile = saveFileToDiskResult;
 
                         
-                    }
+                        }
 
-                    if (string.IsNullOrWhiteSpace(saveFileToDiskResult))
+                        if (string.IsNullOrWhiteSpace(saveFileToDiskResult))
+                        {
+                            DisplayAlert("Error loading PDF", "Computer says no", "OK");
+                            return;
+                        }
+
+                        // On Android the web view gets the Google Docs viewer wrapping the remote
+                        // address. Other platforms load the PDF address directly. The saved local copy
+                        // is not what the view shows.
+                        if (Device.RuntimePlatform == "Android")
+                        {
+                            PdfView.Source = $"https://docs.google.com/gview?embedded=true&url={_pdfurl}";
+                        }
+                        else
+                        {
+                            PdfView.Source = pdfurl;
+                        }
+                    }
+                    catch (Exception)
                     {
                         DisplayAlert("Error loading PDF", "Computer says no", "OK");
+                        Navigation.PopAsync();
                         return;
-                    }
 
-                    // On Android the web view gets the Google Docs viewer wrapping the remote
-                    // address. Other platforms load the PDF address directly. The saved local copy
-                    // is not what the view shows.
-                    if (Device.RuntimePlatform == "Android")
+                    }
+                    // ProviderId must exist in Application.Current.Properties. This lookup sits
+                    // outside the try, so a missing key throws uncaught.
+                    if (Application.Current.Properties["ProviderId"].ToString() == "2766" || Application.Current.Properties["ProviderId"].ToString() == "2129")
                     {
-                        PdfView.Source = $"https://docs.google.com/gview?embedded=true&url={_pdfurl}";
+                        lblshare.IsVisible = true;
+                        imgshare.IsVisible = false;
                     }
                     else
                     {
-                        PdfView.Source = pdfurl;
+                        imgshare.IsVisible = true;
+                        lblshare.IsVisible = false;
+                    
                     }
-                }
-                catch (Exception)
-                {
-                    DisplayAlert("Error loading PDF", "Computer says no", "OK");
-                    Navigation.PopAsync();
-                    return;
-
-                }
-                // ProviderId must exist in Application.Current.Properties. This lookup sits
-                // outside the try, so a missing key throws from the constructor.
-                if (Application.Current.Properties["ProviderId"].ToString() == "2766" || Application.Current.Properties["ProviderId"].ToString() == "2129")
-                {
-                    lblshare.IsVisible = true;
-                    imgshare.IsVisible = false;
                 }
                 else
                 {
-                    imgshare.IsVisible = true;
+                    PdfView.Source = "https://www.landing-site.example/landingpage/index";
+                    imgshare.IsVisible = false;
                     lblshare.IsVisible = false;
-                    
+                    btnRefresh.IsVisible = false;
                 }
-            }
-            else
-            {
-                PdfView.Source = "https://www.landing-site.example/landingpage/index";
-                imgshare.IsVisible = false;
-                lblshare.IsVisible = false;
-                btnRefresh.IsVisible = false;
-            }
-            // This is reached only on paths that do not return early; the error paths above leave
-            // the indicator running.
-            BusyIndicator.IsRunning = false;
-            BusyIndicator.IsVisible = false;
+                // This is reached only on paths that do not return early; the error paths above leave
+                // the indicator running.
+                BusyIndicator.IsRunning = false;
+                BusyIndicator.IsVisible = false;
+            });
         }
 
         /// <summary>
@@ -125,7 +129,8 @@ namespace BaseXamarinApp.Views.MyAccount
 
         /// <summary>
         /// The share flow downloads the file again and overwrites localPathFile, so it relies on
-        /// the constructor having set that path. With no address the share icons stay hidden.
+        /// the page's first download having set that path. With no address the share icons stay
+        /// hidden.
         /// </summary>
         private async void img_Clicked(object sender, EventArgs e)
         {
@@ -136,7 +141,7 @@ namespace BaseXamarinApp.Views.MyAccount
                 Stream pdfStream;
                 using (var httpClient = new System.Net.Http.HttpClient())
                 {
-                     pdfStream = Task.Run(() => httpClient.GetStreamAsync(_pdfurl)).Result;
+                     pdfStream = await Task.Run(() => httpClient.GetStreamAsync(_pdfurl));
                 }
               
                 var file = localPathFile;
