@@ -163,9 +163,9 @@ namespace BaseXamarinApp.Views.Login
                 deviceInformation.deviceType = idiom.ToString();
                 deviceInformation.platform = platform.ToString();
                 deviceInformation.deviceVersion = version.ToString();
-                // The version reported is the first installed version, not the current one; null
+                // The version reported is the current version, not the first installed one; null
                 // becomes an empty string.
-                deviceInformation.appVersion = firstInstalledVersion == null ? "" : firstInstalledVersion;
+                deviceInformation.appVersion = currentVersion == null ? "" : currentVersion;
                 // Local time in the current culture's default format, with no time zone.
                 deviceInformation.loginDateTime = DateTime.Now.ToString();
                 // The device id key depends on the platform name; any platform other than Android

@@ -43,12 +43,16 @@ namespace BaseXamarinApp.Tests
             using (var app = new AppSession())
             {
                 PutInCart(app);
+                // An app updated since its first install reports the version it runs now.
+                File.WriteAllText(Path.Combine(app.Phone.DataFolder, "versiontracking.txt"), "version 0.9");
+                Xamarin.Essentials.VersionTracking.Track();
                 app.Do("type txtCustomerName jane@example.com", "type txtPassword Secret1!", "tap chkRemerme", "tap LOGIN");
                 Assert.Contains("== ConfirmPinPage", app.Screen);
                 // The cart is emptied at each login, and the phone is reported with its own id.
                 Assert.Empty(app.Portal.Cart(1001));
                 var device = Jane(app).Devices.Single();
                 Assert.Equal("Android", (string)device["platform"]);
+                Assert.Equal(Xamarin.Essentials.AppInfo.VersionString, (string)device["appVersion"]);
                 Assert.Equal(app.Phone.App.Properties["androidID"], (string)device["deviceId"]);
                 Assert.Equal(Jane(app).ApiKeys.Single(), app.Phone.App.Properties["apiKey"]);
             }
