@@ -54,8 +54,8 @@ namespace BaseXamarinApp.Views.MyAccount
                         {
                             // A failed download or save ends in the catch below, which turns it
                             // into an alert and a pop.
-                            var pdfStream = await Task.Run(() => httpClient.GetStreamAsync(pdfurl));
-                            saveFileToDiskResult = await Task.Run(() => dependency.SaveFileToDisk(pdfStream, fileName ?? ""));
+                            var pdfStream = await httpClient.GetStreamAsync(pdfurl);
+                            saveFileToDiskResult = await dependency.SaveFileToDisk(pdfStream, fileName ?? "");
                             localPathFile = saveFileToDiskResult;
 
                         
@@ -141,7 +141,7 @@ namespace BaseXamarinApp.Views.MyAccount
                 Stream pdfStream;
                 using (var httpClient = new System.Net.Http.HttpClient())
                 {
-                     pdfStream = await Task.Run(() => httpClient.GetStreamAsync(_pdfurl));
+                     pdfStream = await httpClient.GetStreamAsync(_pdfurl);
                 }
               
                 var file = localPathFile;

@@ -112,9 +112,7 @@ namespace BaseXamarinApp.Tests
                 Assert.Equal("(217) 555-0199", family.Single(m => m.FirstName == "John").MobilePhone);
                 // The portal no longer takes the session's key, so the save call fails and says so.
                 app.Do("wait 0.1", "tap editMember in John Doe", "type mobile (217) 555-0100");
-                Jane(app).ApiKeys.Clear();
-                app.Do("tap SAVE");
-                Assert.Contains("Error while saving member details...", app.Screen);
+                Assert.Contains("Error while saving member details...", app.Refused("tap SAVE"));
             }
         }
 

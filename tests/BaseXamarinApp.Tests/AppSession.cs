@@ -67,6 +67,18 @@ namespace BaseXamarinApp.Tests
         }
 
         /// <summary>
+        /// Runs the commands while the portal refuses the session's key, as a failed network would.
+        /// </summary>
+        public string Refused(params string[] commands)
+        {
+            var keys = Portal.Customer(1001).ApiKeys.ToList();
+            Portal.Customer(1001).ApiKeys.Clear();
+            Do(commands);
+            Portal.Customer(1001).ApiKeys.AddRange(keys);
+            return Screen;
+        }
+
+        /// <summary>
         /// Closes the app and starts it again on the same phone, as a user reopening it.
         /// </summary>
         public string Restart()

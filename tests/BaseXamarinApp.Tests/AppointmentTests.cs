@@ -36,16 +36,6 @@ namespace BaseXamarinApp.Tests
 
         static string CartSlot(DateTime day) => day.ToString("MMM dd yyyy", CultureInfo.InvariantCulture) + " 11:00 AM";
 
-        /// <summary>Runs the commands while the portal refuses the session's key, as a failed network would.</summary>
-        static string Refused(AppSession app, params string[] commands)
-        {
-            var keys = app.Portal.Customer(Jane).ApiKeys.ToList();
-            app.Portal.Customer(Jane).ApiKeys.Clear();
-            var screen = app.Do(commands);
-            app.Portal.Customer(Jane).ApiKeys.AddRange(keys);
-            return screen;
-        }
-
         /// <summary>Swedish Massage with Maria at the Downtown Studio, up to the add-on page.</summary>
         static void OpenSwedish(AppSession app)
         {
@@ -95,7 +85,7 @@ namespace BaseXamarinApp.Tests
                 Assert.Contains("Qty", app.Screen);
                 Assert.Contains("Priya Nair", app.Screen);
                 app.Do("tap PROCEED");
-                Assert.Contains("Error while adding to cart...", Refused(app, "tap PROCEED"));
+                Assert.Contains("Error while adding to cart...", app.Refused("tap PROCEED"));
                 app.Do("tap OK", "tap PROCEED");
                 Assert.Contains("has been added to cart", app.Screen);
                 var line = Lines(app, "appointments").Single();
@@ -116,7 +106,7 @@ namespace BaseXamarinApp.Tests
                 app.Do("tap Select");
                 Assert.Contains("Quantity: 1", app.Screen);
                 app.Do("tap GO TO NEXT", "pick calendar " + Iso(day), "tap 11:00 AM", "tap PROCEED", "tap PROCEED");
-                Assert.Contains("Error while adding to cart...", Refused(app, "tap PROCEED"));
+                Assert.Contains("Error while adding to cart...", app.Refused("tap PROCEED"));
                 app.Do("answer OK", "tap PROCEED");
                 Assert.Contains("has been added to cart", app.Screen);
                 var service = Lines(app, "appointments").Single(m => (int)m["ItemId"] == 101);
@@ -220,7 +210,7 @@ namespace BaseXamarinApp.Tests
                 app.Do("tap menu", "select My Account", "tap My Purchases", "pick \"Select Type\" Appointments", "tap ...", "tap Reschedule", "tap OK");
                 Assert.Contains("== RescheduleAppointmentPage", app.Screen);
                 app.Do("pick appointmentDate " + Iso(day), "tap 11:00 AM");
-                Assert.Contains("Unable to reschedule the appointment.", Refused(app, "tap PROCEED"));
+                Assert.Contains("Unable to reschedule the appointment.", app.Refused("tap PROCEED"));
                 app.Do("answer OK", "tap PROCEED");
                 Assert.Contains("Purchased item has been rescheduled.", app.Screen);
                 Assert.Contains("Swedish Massage - " + day.ToString("MMM dd, yyyy", CultureInfo.InvariantCulture) + " 11:00 AM", app.Screen);
@@ -267,7 +257,7 @@ namespace BaseXamarinApp.Tests
                 app.Do("back");
                 Assert.Single(app.Screen.Split('\n'), l => l == "Daniel Kim");
                 app.Do("tap PROCEED");
-                Assert.Contains("Unable to load slots.", Refused(app, "back"));
+                Assert.Contains("Unable to load slots.", app.Refused("back"));
                 app.Do("answer OK", "tap PROCEED", "tap PROCEED", "tap PROCEED");
                 Assert.Contains("has been added to cart", app.Screen);
                 var line = Lines(app, "appointments").Single();

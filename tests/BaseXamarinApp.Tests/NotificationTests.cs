@@ -88,11 +88,8 @@ namespace BaseXamarinApp.Tests
                 Assert.Contains("-- popup ChatImagePopup", app.Screen);
 
                 // A history that fails to load says so and stops the loader; a message sent after it shows.
-                var keys = app.Portal.Customer(1001).ApiKeys.ToList();
                 app.Do("back", "back");
-                app.Portal.Customer(1001).ApiKeys.Clear();
-                Assert.Contains("!! alert: Error: The chat history could not be loaded.", app.Do("select Maria Lopez"));
-                app.Portal.Customer(1001).ApiKeys.AddRange(keys);
+                Assert.Contains("!! alert: Error: The chat history could not be loaded.", app.Refused("select Maria Lopez"));
                 app.Do("answer OK", "type \"Type a message\" Still there?", "tap TapGestureRecognizer_SendTapped");
                 Assert.Contains("- Still there? |", app.Screen);
                 Assert.DoesNotContain("(busy)", app.Screen);

@@ -289,11 +289,7 @@ namespace BaseXamarinApp.Tests
                 app.SignIn();
                 app.Do("tap menu", "select Booking", "tap Products", "tap Body Care", "select Soy Gift Candle", "tap +", "tap +");
                 Assert.DoesNotContain("available quantity", app.Screen);
-                var keys = app.Portal.Customer(1001).ApiKeys.ToList();
-                app.Portal.Customer(1001).ApiKeys.Clear();
-                app.Do("tap Add To Cart");
-                Assert.Contains("Unknown apiKey", app.Screen);
-                app.Portal.Customer(1001).ApiKeys.AddRange(keys);
+                Assert.Contains("Unknown apiKey", app.Refused("tap Add To Cart"));
                 app.Do("tap OK", "tap Add To Cart");
                 Assert.Contains("Your Product has been added to cart successfully!", app.Screen);
                 Assert.Equal(2, (int)Assert.Single(Cart(app))["Quantity"]);

@@ -439,10 +439,7 @@ namespace BaseXamarinApp.Tests
                 app.Do("tap menu", "select Booking", "tap Gift Cards", "select $25 Gift Card", "type toText Bob",
                     "type toEmail bob@example.com", "tap Add to Cart", "tap CONTINUE SHOPPING", "wait 1.05", "tap NO", "wait 0.5");
                 // The portal fails the calls while the session runs out, then answers again.
-                var keys = app.Portal.Customer(1001).ApiKeys.ToList();
-                app.Portal.Customer(1001).ApiKeys.Clear();
-                app.Do("wait 0.7");
-                app.Portal.Customer(1001).ApiKeys.AddRange(keys);
+                app.Refused("wait 0.7");
                 app.Do("wait 0.1");
                 Assert.Single(app.Portal.Cart(1001));
             }
